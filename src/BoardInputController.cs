@@ -1,0 +1,152 @@
+using System;
+using Ruzzle;
+using UnityEngine;
+
+public class BoardInputController : MonoBehaviour
+{
+	private void Awake()
+	{
+		this.m_boardController = base.GetComponent<BoardController>();
+	}
+
+	private void Update()
+	{
+		if (Input.touchCount > 0)
+		{
+			// When no finger is tracked, the first touch that begins or moves over a tile becomes
+			// the tracked finger; other fingers are ignored.
+			if (this.m_currentTouchId < 0)
+			{
+				for (int i = 0; i < Input.touchCount; i++)
+				{
+					if (Input.GetTouch(i).phase == TouchPhase.Began || Input.GetTouch(i).phase == TouchPhase.Moved)
+					{
+						Vector3 vector = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+						Vector2 position = new Vector2(vector.x, vector.y);
+						TileController tileFromPoint = this.GetTileFromPoint(position);
+						if (tileFromPoint != null)
+						{
+							this.m_boardController.TrySelect(tileFromPoint);
+							this.m_currentTouchId = Input.GetTouch(i).fingerId;
+							this.m_lastTouchPosition = new Vector2(tileFromPoint.transform.position.x, tileFromPoint.transform.position.y);
+							break;
+						}
+					}
+				}
+			}
+			else
+			{
+				bool flag = false;
+				for (int j = 0; j < Input.touchCount; j++)
+				{
+					Touch touch = Input.GetTouch(j);
+					if (touch.fingerId == this.m_currentTouchId)
+					{
+						Vector3 vector2 = Camera.main.ScreenToWorldPoint(Input.GetTouch(j).position);
+						Vector2 endPoint = new Vector2(vector2.x, vector2.y);
+						// Sampling from the last tile's centre catches tiles crossed by a fast
+						// swipe within a single frame.
+						TileController tileController = this.SampleForTileFromPointToPoint(this.m_lastTouchPosition, endPoint);
+						if (tileController != null)
+						{
+							this.m_boardController.TrySelect(tileController);
+							this.m_lastTouchPosition = new Vector2(tileController.transform.position.x, tileController.transform.position.y);
+						}
+						flag = true;
+						// The tracked finger stays active until it ends or is cancelled; if it is
+						// no longer listed at all, the word is released as well.
+						if (touch.phase == TouchPhase.Ended || Input.GetTouch(j).phase == TouchPhase.Canceled)
+						{
+							flag = false;
+						}
+					}
+				}
+				if (!flag)
+				{
+					this.m_currentTouchId = -1;
+					this.m_lastTouchPosition = Vector2.zero;
+					this.m_boardController.ReleaseTouch();
+				}
+			}
+		}
+		else if (Input.GetMouseButtonDown(0))
+		{
+			// With no touches, the mouse gives the same start, drag and release flow as a single
+			// finger.
+			Vector2 vector3 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Vector2 position2 = new Vector2(vector3.x, vector3.y);
+			TileController tile = this.GetTileFromPoint(position2);
+			if (tile != null)
+			{
+				this.m_lastTouchPosition = new Vector2(tile.transform.position.x, tile.transform.position.y);
+				this.m_boardController.TrySelect(tile);
+			}
+		}
+		else if (Input.GetMouseButton(0))
+		{
+			Vector2 vector4 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Vector2 endPoint2 = new Vector2(vector4.x, vector4.y);
+			TileController tileController2 = this.SampleForTileFromPointToPoint(this.m_lastTouchPosition, endPoint2);
+			if (tileController2 != null)
+			{
+				this.m_boardController.TrySelect(tileController2);
+				this.m_lastTouchPosition = new Vector2(tileController2.transform.position.x, tileController2.transform.position.y);
+			}
+		}
+		else if (Input.GetMouseButtonUp(0))
+		{
+			this.m_currentTouchId = -1;
+			this.m_lastTouchPosition = Vector2.zero;
+			this.m_boardController.ReleaseTouch();
+		}
+	}
+
+	/// <summary>
+	/// Walks from start to end in steps of about m_pixelsPerTouchIteration and returns the first
+	/// tile that can be selected. For example a distance of 35 with steps of 10 gives 3 samples at
+	/// t = 0, 1/3 and 2/3, so end itself is not sampled.
+	/// </summary>
+	private TileController SampleForTileFromPointToPoint(Vector2 start, Vector2 end)
+	{
+		// A zero start means no tile is tracked, so only the end point is tested.
+		if (object.Equals(start, Vector2.zero))
+		{
+			return this.GetTileFromPoint(end);
+		}
+		float num = Vector2.Distance(start, end);
+		int num2 = Mathf.Max(1, (int)(num / this.m_pixelsPerTouchIteration));
+		for (int i = 0; i < num2; i++)
+		{
+			Vector2 point = Vector2.Lerp(start, end, 1f / (float)num2 * (float)i);
+			TileController tileFromPoint = this.GetTileFromPoint(point);
+			if (tileFromPoint != null && this.m_boardController.CanSelectTile(tileFromPoint))
+			{
+				return tileFromPoint;
+			}
+		}
+		return null;
+	}
+
+	private TileController GetTileFromPoint(Vector2 position)
+	{
+		foreach (TileController tileController in this.m_boardController.tileArray)
+		{
+			if (tileController.touchController.Overlaps(position))
+			{
+				return tileController;
+			}
+		}
+		return null;
+	}
+
+	private BoardController m_boardController;
+
+	private Vector2 m_lastTouchPosition;
+
+	private bool m_renderDebugLine;
+
+	[SerializeField]
+	private float m_pixelsPerTouchIteration = 10f;
+
+	private int m_currentTouchId = -1;
+}

@@ -1,0 +1,11 @@
+namespace DavinciConnector
+{
+	public class ExchangeRate : Response
+	{
+		public ExchangeRate () : base () 
+		{
+		}
+
+		public float rate { get; set; }
+	}
+}

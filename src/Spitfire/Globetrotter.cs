@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+
+namespace Spitfire
+{
+	public class Globetrotter
+	{
+		/// <summary>
+		/// Progress is recomputed from the full statistics, one step per entry with at least one
+		/// win, so a resync overwrites rather than adds.
+		/// </summary>
+		public static void SyncGlobetrotterAchievement(UserStatistics userStatistics) 
+		{
+			List<Achievement> achievementForKey = AchievementMethods.GetAchievementForKey(GameAchievement.GLOBETROTTER);
+			// Only the first entry of the list is read and written, and a null list is not guarded
+			// here.
+			if (!achievementForKey[0].userAchievement.completed)
+			{
+				int wonCount = 0;
+				foreach (UserStatistic current in userStatistics.statistics)
+				{
+					if (current.won > 0)
+					{
+						wonCount++;
+					}
+				}
+				achievementForKey[0].userAchievement.stepsComplete = wonCount;
+				AchievementHelper.CheckAchievementCompleted(achievementForKey[0]);
+				AchievementMethods.CommitAchievement(achievementForKey[0], achievementForKey);
+			}
+		}
+
+		public static void UpdateGlobetrotterAchievement(Game game)
+		{
+			// Runs only for a finished game, state 2, that the player won.
+			if (game.state == 2 && game.DidPlayerWin())
+			{
+				List<Achievement> achievementForKey = AchievementMethods.GetAchievementForKey(GameAchievement.GLOBETROTTER);
+				if (achievementForKey != null && !achievementForKey[0].userAchievement.completed)
+				{
+					UserStatistics allPlayerStatisticFromCache = StatisticMethods.GetAllPlayerStatisticFromCache();
+					int wonCount = 0;
+					// With no cached statistics the count stays zero and is still written as
+					// progress.
+					if (allPlayerStatisticFromCache != null)
+					{
+						foreach (UserStatistic current in allPlayerStatisticFromCache.statistics)
+						{
+							// Entries in this game's language are skipped, so that language adds
+							// no step here.
+							if (current.won > 0 && current.language != game.language)
+							{
+								wonCount++;
+							}
+						}
+					}
+					achievementForKey[0].userAchievement.stepsComplete = wonCount;
+					AchievementHelper.CheckAchievementCompleted(achievementForKey[0]);
+					AchievementMethods.CommitAchievement(achievementForKey[0], achievementForKey);
+				}
+			}
+		}
+	}
+}
