@@ -14,7 +14,7 @@ namespace DavinciConnector {
         /// </summary>
         public static byte[] Encrypt(byte[] data, byte[] key, byte[] salt) {
             byte[] encrypted;
-            using (SymmetricAlgorithm algorithm = SymmetricAlgorithm.Create()) {
+            using (SymmetricAlgorithm algorithm = Aes.Create()) {
                 algorithm.Mode = CipherMode.CBC;
                 algorithm.Key = key;
                 algorithm.IV = salt;
@@ -36,7 +36,7 @@ namespace DavinciConnector {
         public static byte[] Decrypt(byte[] data, byte[] key, byte[] salt) {
             byte[] decryptedData;
 
-            using (SymmetricAlgorithm algorithm = SymmetricAlgorithm.Create()) {
+            using (SymmetricAlgorithm algorithm = Aes.Create()) {
                 algorithm.Mode = CipherMode.CBC;
                 algorithm.Key = key;
                 algorithm.IV = salt;
