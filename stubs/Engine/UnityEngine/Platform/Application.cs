@@ -1,0 +1,90 @@
+// Stand-in for UnityEngine.Application as an Android build of the game sees it. The data folder
+// is the setting GAME_DATA_DIR, else ./userdata. Quit raises the quitting event, on which the
+// player program ends; OpenURL and the WebGL ExternalCall are logged.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        static LogCallback s_logCallback;
+
+        public static event Action quitting;
+
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.Android; }
+        }
+
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        public static bool isMobilePlatform
+        {
+            get { return true; }
+        }
+
+        public static bool isWebPlayer
+        {
+            get { return false; }
+        }
+
+        public static SystemLanguage systemLanguage
+        {
+            get { return SystemLanguage.English; }
+        }
+
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Path.GetFullPath(System.Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? "userdata");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static void OpenURL(string url)
+        {
+            Debug.Log("Application.OpenURL: " + url);
+        }
+
+        public static void ExternalCall(string functionName, params object[] args)
+        {
+            Debug.Log("Application.ExternalCall: " + functionName + "(" + string.Join(", ", args) + ")");
+        }
+
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+            if (quitting != null)
+                quitting();
+        }
+
+        public static void RegisterLogCallback(LogCallback handler)
+        {
+            s_logCallback = handler;
+        }
+
+        // Passes a logged message on to the handler the game registered, as Unity does for every
+        // Debug message and every uncaught exception.
+        internal static void CallLogCallback(string condition, string stackTrace, LogType type)
+        {
+            LogCallback handler = s_logCallback;
+            if (handler != null)
+                handler(condition, stackTrace, type);
+        }
+    }
+}
