@@ -74,7 +74,21 @@ namespace UnityEngine
         };
 
         static readonly object s_lock = new object();
+        static readonly List<Action> s_messages = new List<Action>();
         static JObject s_state;
+
+        static AndroidJavaObject()
+        {
+            EngineLoop.Frame += DeliverMessages;
+            EngineLoop.Resetting += () =>
+            {
+                lock (s_lock)
+                {
+                    s_messages.Clear();
+                    s_state = null;
+                }
+            };
+        }
 
         readonly string m_className;
         readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
@@ -191,7 +205,27 @@ namespace UnityEngine
 
         static void UnitySendMessage(string objectName, string methodName, string message)
         {
-            // TODO: deliver on the next frame through the frame loop.
+            lock (s_lock)
+            {
+                s_messages.Add(() =>
+                {
+                    GameObject target = GameObject.Find(objectName);
+                    if (target != null)
+                        target.SendMessage(methodName, message);
+                });
+            }
+        }
+
+        static void DeliverMessages()
+        {
+            Action[] messages;
+            lock (s_lock)
+            {
+                messages = s_messages.ToArray();
+                s_messages.Clear();
+            }
+            foreach (Action message in messages)
+                message();
         }
 
         static bool State(string key, bool defaultValue)

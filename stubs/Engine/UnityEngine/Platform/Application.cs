@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Application as an Android build of the game sees it. The data folder
-// is the setting GAME_DATA_DIR, else ./userdata. Quit raises the quitting event, on which the
-// player program ends; OpenURL and the WebGL ExternalCall are logged.
-using System;
+// is the setting GAME_DATA_DIR, else ./userdata. Quit ends the frame loop (EngineLoop.Quit);
+// OpenURL and the WebGL ExternalCall are logged. The log callback hears every Debug message.
 using System.IO;
 
 namespace UnityEngine
@@ -12,7 +11,15 @@ namespace UnityEngine
 
         static LogCallback s_logCallback;
 
-        public static event Action quitting;
+        static Application()
+        {
+            Debug.Logged += (condition, stackTrace, type) =>
+            {
+                LogCallback handler = s_logCallback;
+                if (handler != null)
+                    handler(condition, stackTrace, type);
+            };
+        }
 
         public static RuntimePlatform platform
         {
@@ -69,22 +76,12 @@ namespace UnityEngine
         public static void Quit()
         {
             Debug.Log("Application.Quit");
-            if (quitting != null)
-                quitting();
+            EngineLoop.Quit();
         }
 
         public static void RegisterLogCallback(LogCallback handler)
         {
             s_logCallback = handler;
-        }
-
-        // Passes a logged message on to the handler the game registered, as Unity does for every
-        // Debug message and every uncaught exception.
-        internal static void CallLogCallback(string condition, string stackTrace, LogType type)
-        {
-            LogCallback handler = s_logCallback;
-            if (handler != null)
-                handler(condition, stackTrace, type);
         }
     }
 }

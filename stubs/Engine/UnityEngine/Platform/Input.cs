@@ -32,6 +32,22 @@ namespace UnityEngine
         static bool s_mouseHeld, s_pendingMouseHeld, s_mouseDown, s_mouseUp;
         static HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>(), s_pendingKeys = new HashSet<KeyCode>();
 
+        static Input()
+        {
+            EngineLoop.Resetting += () =>
+            {
+                lock (s_lock)
+                {
+                    s_frame = -1;
+                    s_touches = new Touch[0];
+                    s_mousePosition = s_pendingMousePosition = Vector3.zero;
+                    s_mouseHeld = s_pendingMouseHeld = s_mouseDown = s_mouseUp = false;
+                    s_keysDown.Clear();
+                    s_pendingKeys.Clear();
+                }
+            };
+        }
+
         public static int touchCount
         {
             get

@@ -11,6 +11,9 @@
 //                          "components": [ { "$type": "EmojiDB", "emojis": [ ... ] } ],
 //                          "children": [ { "$type": "GameObject", "name": "...", ... } ] }
 //   A file without "$type" gives an object of the class asked for, else a TextAsset.
+//   A prefab's serialized fields that the file leaves empty are filled as the scene's are
+//   (SceneBuilder); the prefab itself lies under an inactive object, so it gets no messages
+//   until Instantiate copies it.
 // A Sprite is art, which is not here: any Sprite asked for is a blank placeholder. A missing
 // file, or an asset that is not of the class asked for, gives null. Each asset is loaded once.
 using System;
@@ -27,11 +30,25 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
+        static GameObject s_prefabs;
         static readonly JsonSerializer s_serializer = JsonSerializer.Create(new JsonSerializerSettings
         {
             ContractResolver = new SerializedFieldsResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
             Converters = { new PlaceholderConverter() },
         });
+
+        static Resources()
+        {
+            EngineLoop.Resetting += () =>
+            {
+                lock (s_loaded)
+                {
+                    s_loaded.Clear();
+                    s_prefabs = null;
+                }
+            };
+        }
 
         public static Object Load(string path)
         {
@@ -93,25 +110,30 @@ namespace UnityEngine
             if (typeName != null)
                 type = FindType(typeName);
             if (type == typeof(GameObject))
-                return CreatePrefab(json);
+            {
+                if (s_prefabs == null)
+                {
+                    s_prefabs = new GameObject("Resources");
+                    s_prefabs.SetActive(false);
+                }
+                return CreatePrefab(json, s_prefabs.transform);
+            }
             ScriptableObject asset = ScriptableObject.CreateInstance(type);
             Populate(json, asset);
             return asset;
         }
 
-        static GameObject CreatePrefab(JObject json)
+        static GameObject CreatePrefab(JObject json, Transform parent)
         {
             GameObject prefab = new GameObject((string)json["name"]);
+            prefab.transform.SetParent(parent, false);
+            foreach (JObject child in json["children"] ?? new JArray())
+                CreatePrefab(child, prefab.transform);
             foreach (JObject component in json["components"] ?? new JArray())
             {
                 string typeName = (string)component["$type"];
                 component.Remove("$type");
-                Populate(component, prefab.AddComponent(FindType(typeName)));
-            }
-            foreach (JObject child in json["children"] ?? new JArray())
-            {
-                child.Remove("$type");
-                CreatePrefab(child).transform.SetParent(prefab.transform, false);
+                Populate(component, SceneBuilder.Add(prefab, FindType(typeName)));
             }
             return prefab;
         }

@@ -11,6 +11,11 @@ namespace UnityEngine
     {
         static TouchScreenKeyboard s_open;
 
+        static TouchScreenKeyboard()
+        {
+            EngineLoop.Resetting += () => s_open = null;
+        }
+
         public string text { get; set; }
 
         public bool done { get; private set; }

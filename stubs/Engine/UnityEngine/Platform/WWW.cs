@@ -2,6 +2,7 @@
 // (a POST of the body with the headers when a body is given, else a GET). isDone turns true once
 // the answer is in; error is set, as in Unity, for a failed connection or an HTTP status of 400 or
 // more; responseHeaders holds the answer's headers (any case) and "STATUS", the status line.
+// A coroutine that yields it resumes on the first frame after it is done.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public sealed class WWW
+    public sealed class WWW : CustomYieldInstruction
     {
         static readonly HttpClient s_client = new HttpClient();
 
@@ -39,6 +40,11 @@ namespace UnityEngine
         public bool isDone
         {
             get { return m_isDone; }
+        }
+
+        public override bool keepWaiting
+        {
+            get { return !m_isDone; }
         }
 
         public string error
