@@ -27,6 +27,7 @@ public class ChatCellController : TableViewCell
 	[HideInInspector] public CellHeightChangedEvent onCellHeightChanged;
 
 	private bool rectChanged = false;
+	private int row;
 
 	public void SetMessage(int row, string username, string message, long timestamp, bool showAvatar, bool showUsername, DavinciConnector.User user)
 	{

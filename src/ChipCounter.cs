@@ -13,7 +13,7 @@ public class ChipCounter : MonoBehaviour
 
     void Start()
     {
-        CommerceMethods.RegisterChipWalletListener(OnChipWalletUpdated);
+        CommerceMethods.RegisterChipWalletListener(wallet => OnChipWalletUpdated(wallet));
     }
 
     void OnEnable()

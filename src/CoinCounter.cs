@@ -13,7 +13,7 @@ public class CoinCounter : MonoBehaviour
 
     void Start()
     {
-        CommerceMethods.RegisterCoinWalletListener(OnCoinWalletUpdated);
+        CommerceMethods.RegisterCoinWalletListener(wallet => OnCoinWalletUpdated(wallet));
     }
 
     void OnEnable()

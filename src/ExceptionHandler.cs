@@ -25,7 +25,7 @@ public class ExceptionHandler : MonoBehaviour
             stackTrace = stackTrace.Replace("\n", " ");
 
            // Only builds outside production and outside the editor send exceptions to analytics.
-           if (Ruzzle.Environment.CurrentEnvironmentType != Ruzzle.EnvironmentType.Prod &&
+           if (Ruzzle.Environment.CurrentEnvironmentType != Ruzzle.EnvironmentType.Production &&
                 !Application.isEditor)
             {
                 DavinciEvents.LogEvent(Spitfire.Event.GuiError, condition + stackTrace, string.Empty, string.Empty);

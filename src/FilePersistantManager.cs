@@ -1,6 +1,6 @@
 using UnityEngine;
 using Spitfire;
-using Spitfire.UserMethods;
+using static Spitfire.UserMethods;
 
 /// <summary>
 /// Thin wrapper over PlayerPrefs; on/off flags are stored as the ints 1 and 0.

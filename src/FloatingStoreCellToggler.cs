@@ -1,5 +1,6 @@
 using UnityEngine;
 using Spitfire;
+using DavinciConnector;
 using UnityEngine.UI;
 
 /// <summary>

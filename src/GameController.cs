@@ -442,7 +442,7 @@ public class GameController : AbstractGameController {
         this.ResetMove();
     }
 
-    private bool LookupWord(List<int> sequence) {
+    private bool LookupWord(IList<int> sequence) {
         // Special characters are removed from the traced word before the solver looks it up.
         return solver.ContainsWord(board, board.GetWordWithoutSpecialCharacters(sequence));
     }

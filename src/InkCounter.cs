@@ -19,7 +19,7 @@ public class InkCounter : MonoBehaviour
     private void Start()
     {
         // Registered in Start and never unregistered here.
-        CommerceMethods.RegisterInkWalletListener(OnInkWalletUpdated);
+        CommerceMethods.RegisterInkWalletListener(wallet => OnInkWalletUpdated(wallet));
     }
 
     /// <summary>

@@ -106,11 +106,11 @@ public class RegisterUserViewController : MonoBehaviour
 
 		if (error != null) {
 			//Find out what happend
-			if (error.IsServerError ("user already exists")) {
+			if (DavinciConnector.Utils.IsServerError (error, "user already exists")) {
 				Debug.Log ("User already exists");
 				this.ShowSuggestUsernamePopup (error);
 			} 
-			else if (error.IsServerError ("wrong password")) {
+			else if (DavinciConnector.Utils.IsServerError (error, "wrong password")) {
 				Debug.Log ("Wrong password");
 				this.WrongPassWordPopup ();
 			} else {
@@ -118,7 +118,7 @@ public class RegisterUserViewController : MonoBehaviour
 			}
 		} else {
 			Debug.Log("Sessions are set and you are ready to go");
-			TutorialController.Open(true);
+			TutorialController.Open(true, false);
 			// Stores the Android bundle version code as a string under a PlayerPrefs key at the
 			// moment of successful sign-up.
 			string versionCode = TrackedBundleVersion.CurrentAndroidBundleVersionCode.ToString ();

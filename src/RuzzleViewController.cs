@@ -8,7 +8,7 @@ public class RuzzleViewController : ViewController
 	#region Inspector variables
 
 	[SerializeField] private string m_headerTitle;
-	[SerializeField] private DavinciConnector.HeaderButtonOption[] m_headerButtons;
+	[SerializeField] private HeaderButtonOption[] m_headerButtons;
 
 	[SerializeField] private AlertViewNew m_confirmationPopupPrefab;
 	[SerializeField] private AlertViewNew m_noChoicePopupPrefab;
@@ -20,7 +20,7 @@ public class RuzzleViewController : ViewController
 	#region Properties
 
 	public string HeaderTitle  { get { return m_headerTitle;  } set { m_headerTitle  = value; } }
-	public DavinciConnector.HeaderButtonOption[] HeaderButtons { get { return m_headerButtons; } set { m_headerButtons = value; } }
+	public HeaderButtonOption[] HeaderButtons { get { return m_headerButtons; } set { m_headerButtons = value; } }
 
 	#endregion
 

@@ -38,7 +38,7 @@ public class SpitfireGameObject : Singleton<SpitfireGameObject>
     }
     
     // This should probably be exposed in the sample app
-    static byte[] sharedKey = Encryption.StringToByteArray( "SHARED_KEY_HEX_PLACEHOLDER" );
+    static byte[] sharedKey = Encryption.StringToByteArray( Ruzzle.Environment.GetParameterValue( "sharedKey" ) );
 
     // Called from unity or fb
     public void InitSpitfire( string locale )

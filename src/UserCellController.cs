@@ -22,6 +22,7 @@ public class UserCellController : TableViewCell
 
     private int language;
     private RuzzleUser user;
+    private int row;
 
     /// <summary>
     /// Cells are reused by the table, so every setter here rewrites the label, interactable state

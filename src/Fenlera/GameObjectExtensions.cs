@@ -92,5 +92,19 @@ namespace Fenlera
             }
             return comp;
         }
+
+        /// <summary>
+        /// Instantiates the prefab as a child of parent with local position zero, no rotation and
+        /// scale one.
+        /// </summary>
+        public static GameObject InstantiateUnderWithIdentityTransforms(this GameObject prefab, Transform parent)
+        {
+            GameObject instance = Object.Instantiate(prefab);
+            instance.transform.SetParent(parent, false);
+            instance.transform.localPosition = Vector3.zero;
+            instance.transform.localRotation = Quaternion.identity;
+            instance.transform.localScale = Vector3.one;
+            return instance;
+        }
     }
 }

@@ -99,7 +99,7 @@ namespace Spitfire
             return gameList.games;
         }
 
-        public static void GetAllGameLists(GameListsReceiver receiver)
+        public static void GetAllGameLists(GameListsReceiver receiver = null)
         {
             // Each request carries the cached list so the server can answer against it; the order
             // here fixes the response indices used below.

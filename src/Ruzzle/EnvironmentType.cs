@@ -1,0 +1,9 @@
+namespace Ruzzle
+{
+    public enum EnvironmentType
+    {
+        Development,
+        Staging,
+        Production,
+    }
+}
