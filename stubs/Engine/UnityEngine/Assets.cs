@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's assets and plain components (UnityEngine.Sprite, Texture,
 // Texture2D, RenderTexture, Material, Mesh, Camera, Animation, Animator, ParticleSystem, AudioClip,
-// Gizmos, Graphics, JsonUtility, TextGenerator, Debug, the attributes). Nothing is drawn: each keeps
+// Gizmos, Graphics, JsonUtility, Debug, the attributes). Nothing is drawn: each keeps
 // its state; a texture keeps its pixels and encodes them as a real PNG.
 using System;
 using System.Collections.Generic;
@@ -129,7 +129,9 @@ namespace UnityEngine
 
     public sealed class Mesh : Object
     {
-        public void Clear() { }
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public int[] triangles { get; set; } = new int[0];
+        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
     }
 
     public sealed class AudioClip : Object
@@ -260,27 +262,6 @@ namespace UnityEngine
     public static class Graphics
     {
         public static void Blit(Texture source, RenderTexture dest) { }
-    }
-
-    public struct TextGenerationSettings
-    {
-        public bool resizeTextForBestFit;
-        public int fontSize;
-        public Vector2 generationExtents;
-    }
-
-    // Lays text out on one line of square glyphs, a font size wide each.
-    public sealed class TextGenerator
-    {
-        public Rect rectExtents { get; private set; }
-        public int fontSizeUsedForBestFit { get; private set; }
-
-        public bool Populate(string str, TextGenerationSettings settings)
-        {
-            fontSizeUsedForBestFit = settings.fontSize;
-            rectExtents = new Rect(0, 0, (str ?? "").Length * settings.fontSize, settings.fontSize);
-            return true;
-        }
     }
 
     public class UnityException : Exception
