@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Events (UnityEvent, UnityAction): events whose listeners are added from
+// Stand-in for UnityEngine.Events (UnityEvent, UnityAction): events whose listeners are added from
 // code. Listeners live only at run time, as Unity's runtime listeners do: a copy made by
 // Instantiate starts with none.
 using System;
@@ -13,61 +13,34 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        [NonSerialized]
-        private List<Delegate> m_Calls;
+        [NonSerialized] List<Delegate> m_calls;
 
-        protected void AddCall(Delegate call)
-        {
-            if (m_Calls == null)
-                m_Calls = new List<Delegate>();
-            m_Calls.Add(call);
-        }
+        protected void AddCall(Delegate call) { (m_calls ?? (m_calls = new List<Delegate>())).Add(call); }
 
-        // A copy, so that a listener may add or remove listeners while the event runs.
-        protected Delegate[] Calls()
-        {
-            return m_Calls == null ? new Delegate[0] : m_Calls.ToArray();
-        }
+        // A copy: a listener may add listeners while the event runs.
+        protected Delegate[] Calls() { return m_calls == null ? new Delegate[0] : m_calls.ToArray(); }
 
-        public void RemoveAllListeners()
-        {
-            m_Calls = null;
-        }
+        public void RemoveAllListeners() { m_calls = null; }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in Calls())
-                call();
-        }
+        public void Invoke() { foreach (UnityAction call in Calls()) call(); }
     }
 
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in Calls())
-                call(arg0);
-        }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Calls()) call(arg0); }
     }
 
     [Serializable]
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> call in Calls())
-                call(arg0, arg1);
-        }
+        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> call in Calls()) call(arg0, arg1); }
     }
 }

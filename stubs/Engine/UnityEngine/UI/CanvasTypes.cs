@@ -1,48 +1,24 @@
-// Stands in for the UI types that Unity keeps in namespace UnityEngine: CanvasGroup, CanvasRenderer,
-// UIVertex, TextGenerator and TextGenerationSettings. Nothing is drawn: they hold their values.
+// Stand-in for the UI types that Unity keeps in namespace UnityEngine (CanvasGroup, CanvasRenderer,
+// UIVertex, TextGenerator, TextGenerationSettings). Nothing is drawn: they hold their values.
 namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
     {
-        [SerializeField]
-        private float m_Alpha = 1f;
-        [SerializeField]
-        private bool m_Interactable = true;
-        [SerializeField]
-        private bool m_BlocksRaycasts = true;
+        float m_alpha = 1f;
+        bool m_interactable = true;
+        bool m_blocksRaycasts = true;
 
-        public float alpha
-        {
-            get { return m_Alpha; }
-            set { m_Alpha = Mathf.Clamp01(value); }
-        }
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
-        }
+        public float alpha { get { return m_alpha; } set { m_alpha = Mathf.Clamp01(value); } }
+        public bool interactable { get { return m_interactable; } set { m_interactable = value; } }
+        public bool blocksRaycasts { get { return m_blocksRaycasts; } set { m_blocksRaycasts = value; } }
     }
 
     public sealed class CanvasRenderer : Component
     {
-        private float m_Alpha = 1f;
+        float m_alpha = 1f;
 
-        public float GetAlpha()
-        {
-            return m_Alpha;
-        }
-
-        public void SetAlpha(float alpha)
-        {
-            m_Alpha = alpha;
-        }
+        public float GetAlpha() { return m_alpha; }
+        public void SetAlpha(float alpha) { m_alpha = alpha; }
     }
 
     public struct UIVertex
@@ -58,7 +34,7 @@ namespace UnityEngine
         public Vector2 generationExtents;
     }
 
-    // Text is not measured: it fits its extents at the font size asked for.
+    // Text is not measured: it fits its extents at the size asked for.
     public sealed class TextGenerator
     {
         public Rect rectExtents { get; private set; }
