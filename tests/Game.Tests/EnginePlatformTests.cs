@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using DavinciConnector;
+using Fenlera;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+// The jobs that rest on the platform services: settings kept in PlayerPrefs, the build settings
+// from Resources, the Android plug-ins answering the game, and the game server reached over HTTP.
+// The tests share the engine's static state, so they run one at a time with the other engine tests.
+[Collection("Engine")]
+public class EnginePlatformTests : IDisposable
+{
+	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "engine-platform-" + Guid.NewGuid().ToString("N"));
+
+	public EnginePlatformTests()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
+		EngineLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		if (Directory.Exists(m_dataDir))
+			Directory.Delete(m_dataDir, true);
+	}
+
+	[Fact]
+	public void CustomRetryWaitsOutEachIntervalThenStops()
+	{
+		RetryConfig config = JsonConvert.DeserializeObject<RetryConfig>("{\"Key\":\"rateUs\",\"Type\":\"Custom\",\"Intervals\":[{\"Hours\":1},{\"Days\":2}]}");
+
+		Assert.True(config.IsTimeToRetry());
+		config.ScheduleNextRetryTime();
+		Assert.False(config.IsTimeToRetry());
+		PlayerPrefs.SetString("rateUs", DateTime.Now.AddHours(-2).ToString());
+		Assert.True(config.IsTimeToRetry());
+		config.ScheduleNextRetryTime();
+		PlayerPrefs.SetString("rateUs", DateTime.Now.AddDays(-1).ToString());
+		Assert.False(config.IsTimeToRetry());
+		PlayerPrefs.SetString("rateUs", DateTime.Now.AddDays(-3).ToString());
+		Assert.True(config.IsTimeToRetry());
+		config.ScheduleNextRetryTime();
+		PlayerPrefs.SetString("rateUs", DateTime.Now.AddYears(-1).ToString());
+		Assert.False(config.IsTimeToRetry());
+	}
+
+	[Fact]
+	public void RecurringRetryRepeatsItsIntervalUpToMaxRetries()
+	{
+		RetryConfig config = JsonConvert.DeserializeObject<RetryConfig>("{\"Key\":\"promo\",\"Type\":\"Recurring\",\"Intervals\":[{\"Minutes\":30}],\"MaxRetries\":2}");
+
+		Assert.True(config.IsTimeToRetry());
+		config.ScheduleNextRetryTime();
+		Assert.False(config.IsTimeToRetry());
+		PlayerPrefs.SetString("promo", DateTime.Now.AddMinutes(-31).ToString());
+		Assert.True(config.IsTimeToRetry());
+		config.ScheduleNextRetryTime();
+		PlayerPrefs.SetString("promo", DateTime.Now.AddMinutes(-31).ToString());
+		Assert.True(config.IsTimeToRetry());
+		config.ScheduleNextRetryTime();
+		PlayerPrefs.SetString("promo", DateTime.Now.AddMinutes(-31).ToString());
+		Assert.False(config.IsTimeToRetry());
+	}
+
+	[Fact]
+	public void EnvironmentResourceGivesTheDevelopmentServerOfAnAndroidBuild()
+	{
+		Assert.Equal(Ruzzle.EnvironmentType.Development, Ruzzle.Environment.CurrentEnvironmentType);
+		Assert.Equal("http://127.0.0.1:8080/api/", Ruzzle.Environment.GetParameterValue("apiURL"));
+		Assert.Null(Ruzzle.Environment.GetParameterValue("noSuchKey"));
+		Assert.True(Ruzzle.Environment.IsAndroid());
+		Assert.False(Ruzzle.Environment.IsiOS());
+	}
+
+	[Fact]
+	public void GrantedStoragePermissionMovesGameDataToExternalStorage()
+	{
+		new GameObject("AndroidPermissions").AddComponent<AndroidPermissions>();
+		new GameObject("AndroidFileStorageResolver").AddComponent<AndroidFileStorageResolver>();
+		string internalStorage = DataPathResolver.ruzzlePersistentDataPath;
+		Assert.Equal(DataPathResolver.persistentDataPath, internalStorage);
+
+		Dictionary<AndroidPermissions.Permission, bool> granted = null;
+		AndroidPermissions.Instance.GrantPermission(AndroidPermissions.Permission.WRITE_EXTERNAL_STORAGE, result => granted = result);
+		Assert.Null(granted);
+		EngineLoop.Step(0.1f);
+
+		Assert.True(granted[AndroidPermissions.Permission.WRITE_EXTERNAL_STORAGE]);
+		Assert.Single(granted);
+		Assert.Equal(DataPathResolver.publicPersistentDataPath, DataPathResolver.ruzzlePersistentDataPath);
+		Assert.NotEqual(internalStorage, DataPathResolver.ruzzlePersistentDataPath);
+		Assert.True(Directory.Exists(DataPathResolver.ruzzlePersistentDataPath));
+	}
+
+	[Fact]
+	public void HttpExecutorReadsStatusBodyHeadersAndServerErrors()
+	{
+		int port = FreePort();
+		var seen = new List<string>();
+		using (var listener = new HttpListener())
+		{
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Start();
+			new Thread(() =>
+			{
+				while (listener.IsListening)
+				{
+					HttpListenerContext context;
+					try { context = listener.GetContext(); } catch (HttpListenerException) { return; }
+					string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+					lock (seen) seen.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + body + " " + context.Request.Headers["X-Davinci-No-500"] + " " + context.Request.ContentType);
+					if (context.Request.Url.AbsolutePath == "/fail")
+						context.Response.AddHeader("X-DAVINCI-ERROR", "True");
+					context.Response.AddHeader("payload-session", "0011");
+					byte[] answer = Encoding.UTF8.GetBytes("answer");
+					context.Response.OutputStream.Write(answer, 0, answer.Length);
+					context.Response.Close();
+				}
+			}) { IsBackground = true }.Start();
+
+			var executor = new UnityHttpExecutor();
+			var ok = (UnityHttpExecutor.UnityHttpResponse)executor.Request("http://127.0.0.1:" + port + "/ok", Encoding.UTF8.GetBytes("question"), new Dictionary<string, string> { { "Content-Type", "application/json" } });
+			HttpResponse fail = executor.Request("http://127.0.0.1:" + port + "/fail", Encoding.UTF8.GetBytes("?"), new Dictionary<string, string>());
+
+			Assert.True(SpinWait.SpinUntil(() => ok.Done && fail.Done, 10000));
+			Assert.False(ok.Error);
+			Assert.Equal(200, ok.Status);
+			Assert.Equal("answer", Encoding.UTF8.GetString(ok.Body));
+			Assert.Equal("0011", ok.GetHeader("payload-session"));
+			Assert.Null(ok.GetHeader("no-such-header"));
+			Assert.Contains("POST /ok question True application/json", seen);
+			Assert.False(fail.Error);
+			Assert.Equal(500, fail.Status);
+			listener.Stop();
+		}
+
+		HttpResponse unreachable = new UnityHttpExecutor().Request("http://127.0.0.1:" + port + "/ok", new byte[0], new Dictionary<string, string>());
+		Assert.True(SpinWait.SpinUntil(() => unreachable.Done, 10000));
+		Assert.True(unreachable.Error);
+		Assert.False(string.IsNullOrEmpty(unreachable.ErrorMessage));
+	}
+
+	static int FreePort()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+}
