@@ -71,8 +71,9 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "")
         {
+            // Unity's native store has no null string: a null default comes back as "".
             JValue value = Get(key, JTokenType.String);
-            return value != null ? (string)value : defaultValue;
+            return value != null ? (string)value : defaultValue ?? string.Empty;
         }
 
         public static void SetString(string key, string value)
