@@ -277,9 +277,9 @@ namespace UnityEngine
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
                 var members = new List<MemberInfo>();
-                if (!objectType.IsSerializable && !typeof(Object).IsAssignableFrom(objectType)) return members;
+                if (!objectType.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(objectType)) return members;
                 foreach (FieldInfo f in objectType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly
                         && !(f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition().Name.Contains("Dictionary")))
                         members.Add(f);
                 return members;
