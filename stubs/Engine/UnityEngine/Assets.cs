@@ -396,6 +396,14 @@ namespace UnityEngine.Serialization
     }
 }
 
-namespace UnityEngine.SceneManagement { }
+// The scripts name these namespaces in using directives only; a namespace exists in the library
+// only through a type in it.
+namespace UnityEngine.SceneManagement
+{
+    internal static class SceneManager { }
+}
 
-namespace UnityEngine.Assertions { }
+namespace UnityEngine.Assertions
+{
+    internal static class Assert { }
+}
