@@ -269,7 +269,8 @@ namespace UnityEngine
         public UnityException(string message) : base(message) { }
     }
 
-    // Unity's JsonUtility: public and [SerializeField] fields of [Serializable] types; no dictionaries.
+    // Unity's JsonUtility: public and [SerializeField] fields whose type Unity serializes (primitives,
+    // strings, enums, engine structs, [Serializable] classes, arrays and lists of them); no dictionaries.
     public static class JsonUtility
     {
         class UnityFields : DefaultContractResolver
@@ -277,12 +278,18 @@ namespace UnityEngine
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
                 var members = new List<MemberInfo>();
-                if (!objectType.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(objectType)) return members;
                 foreach (FieldInfo f in objectType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly
-                        && !(f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition().Name.Contains("Dictionary")))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && Serializable(f.FieldType))
                         members.Add(f);
                 return members;
+            }
+
+            static bool Serializable(Type t)
+            {
+                if (t.IsArray) t = t.GetElementType();
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
+                return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType && t.Namespace == "UnityEngine"
+                    || !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false);
             }
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
@@ -296,7 +303,6 @@ namespace UnityEngine
         static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings { ContractResolver = new UnityFields() };
 
         public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, s_settings); }
-        public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj, s_settings); }
     }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
