@@ -56,7 +56,12 @@ namespace UnityEngine
             RunInvokes();
             foreach (Coroutine routine in s_coroutines.ToArray())
                 if (routine.Ready(false)) routine.Advance();
-            Frame?.Invoke();
+            if (Frame != null)
+                foreach (Action hook in Frame.GetInvocationList())
+                {
+                    try { hook(); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
 
             foreach (Component c in Scripts())
                 if (c.m_started && c.m_enabledCalled && !c.m_destroyed) Messages.Call(c, "LateUpdate");
