@@ -183,8 +183,8 @@ namespace DG.Tweening
             {
                 return false;
             }
-            float t = m_duration > 0f ? Mathf.Clamp01(position / m_duration) : 1f;
-            m_setter(m_start + (m_end - m_start) * t);
+            float t = m_duration > 0f ? position / m_duration : 1f;
+            m_setter(t >= 1f ? m_end : m_start + (m_end - m_start) * Mathf.Max(0f, t));
             return true;
         }
 
@@ -270,7 +270,8 @@ namespace DG.Tweening
 
             foreach (Tween child in m_children)
             {
-                float local = position - child.m_sequencedPosition;
+                // At the sequence's end every child is at its own end.
+                float local = position >= m_duration ? child.m_duration : position - child.m_sequencedPosition;
                 if (local < 0f || child.m_complete)
                 {
                     continue;

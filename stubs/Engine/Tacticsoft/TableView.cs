@@ -124,7 +124,7 @@ namespace Tacticsoft
         {
             if (m_content == null)
             {
-                m_content = new GameObject("Content").transform;
+                m_content = new GameObject("Content", typeof(RectTransform)).transform;
                 m_content.SetParent(transform, false);
             }
             return m_content;
@@ -135,7 +135,7 @@ namespace Tacticsoft
         {
             if (m_reusableCellContainer == null)
             {
-                m_reusableCellContainer = new GameObject("ReusableCells").transform;
+                m_reusableCellContainer = new GameObject("ReusableCells", typeof(RectTransform)).transform;
                 m_reusableCellContainer.SetParent(transform, false);
                 m_reusableCellContainer.gameObject.SetActive(false);
             }
