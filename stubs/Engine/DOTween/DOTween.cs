@@ -99,14 +99,25 @@ namespace DG.Tweening
     }
 }
 
+// The game names these namespaces in using directives only. A namespace needs a type to reach
+// another assembly, so each holds an empty internal one.
 namespace DG.Tweening.Plugins
 {
+    internal static class Namespace
+    {
+    }
 }
 
 namespace DG.Tweening.Plugins.Options
 {
+    internal static class Namespace
+    {
+    }
 }
 
 namespace DG.Tweening.Plugins.Core.PathCore
 {
+    internal static class Namespace
+    {
+    }
 }
