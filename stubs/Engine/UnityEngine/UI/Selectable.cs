@@ -58,6 +58,8 @@ namespace UnityEngine.UI
         }
     }
 
+    // With its Image, as the editor's UI menu makes a button.
+    [RequireComponent(typeof(Image))]
     public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
