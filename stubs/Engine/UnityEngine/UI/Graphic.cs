@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.UI's graphics (Graphic, MaskableGraphic, Text, Image, RawImage): they
-// hold what they would show; nothing is drawn.
+// hold what they would show; nothing is drawn. As the canvas does before it draws, a graphic whose
+// vertices are dirty builds its mesh once a frame (a quad for its rect; a Text, a quad for each
+// character on one line) and hands it to the mesh effects on its object.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine.UI
 {
@@ -8,6 +11,14 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : EventSystems.UIBehaviour
     {
+        static readonly List<Graphic> s_dirty = new List<Graphic>();
+
+        static Graphic()
+        {
+            EngineLoop.Frame += Rebuild;
+            EngineLoop.Resetting += s_dirty.Clear;
+        }
+
         Color m_color = Color.white;
         Material m_material;
 
@@ -16,9 +27,46 @@ namespace UnityEngine.UI
         public virtual Texture mainTexture { get { return null; } }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
 
-        public virtual void SetVerticesDirty() { }
+        public virtual void SetVerticesDirty() { if (!s_dirty.Contains(this)) s_dirty.Add(this); }
         public virtual void SetMaterialDirty() { }
-        protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
+
+        protected virtual void OnPopulateMesh(VertexHelper vh)
+        {
+            Rect r = rectTransform.rect;
+            vh.Clear();
+            vh.AddUIVertexQuad(Quad(r.xMin, r.yMin, r.xMax, r.yMax));
+        }
+
+        protected UIVertex[] Quad(float xMin, float yMin, float xMax, float yMax)
+        {
+            Color32 c = m_color;
+            return new[]
+            {
+                new UIVertex { position = new Vector3(xMin, yMin), color = c }, new UIVertex { position = new Vector3(xMin, yMax), color = c },
+                new UIVertex { position = new Vector3(xMax, yMax), color = c }, new UIVertex { position = new Vector3(xMax, yMin), color = c }
+            };
+        }
+
+        // An inactive graphic waits until it is active; an effect's exception is logged.
+        static void Rebuild()
+        {
+            s_dirty.RemoveAll(g => g == null);
+            foreach (Graphic g in s_dirty.ToArray())
+            {
+                if (!g.IsActive()) continue;
+                s_dirty.Remove(g);
+                var vh = new VertexHelper();
+                try
+                {
+                    g.OnPopulateMesh(vh);
+                    foreach (BaseMeshEffect effect in g.GetComponents<BaseMeshEffect>()) effect.ModifyMesh(vh);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
 
         // The fade ends at once: nothing is drawn in between.
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -37,8 +85,25 @@ namespace UnityEngine.UI
         int m_fontSize = 14;
         bool m_bestFit;
 
-        public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
+        public virtual string text
+        {
+            get { return m_text; }
+            set
+            {
+                if (m_text == (value ?? "")) return;
+                m_text = value ?? "";
+                SetVerticesDirty();
+            }
+        }
         public int fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
+
+        protected override void OnPopulateMesh(VertexHelper vh)
+        {
+            Rect r = rectTransform.rect;
+            vh.Clear();
+            for (int i = 0; i < m_text.Length; i++)
+                vh.AddUIVertexQuad(Quad(r.xMin + i * m_fontSize, r.yMax - m_fontSize, r.xMin + (i + 1) * m_fontSize, r.yMax));
+        }
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {
