@@ -344,7 +344,7 @@ public class GameCardCellController : TableViewCell
 	}
 
 	private void SetChatNotification() {
-		int chatCount = Spitfire.GameHelper.GetNumberOfUnreadChatMessages(game.chatConversation);
+		int chatCount = GameHelper.GetNumberOfUnreadChatMessages(game.chatConversation);
 		if (chatCount > 0) {
 			chatNotification.SetActive(true);
 			chatNotification.transform.GetChild(0).GetComponent<Text>().text = chatCount.ToString();
