@@ -62,16 +62,13 @@ namespace Facebook.Unity
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             Log("API " + method + " " + query + (formData != null ? " " + Json.Serialize(formData) : string.Empty));
-            IGraphResult answer = Graph(query, method);
-            if (callback != null)
-            {
-                callback(answer);
-            }
+            Answer(Graph(query, method), callback);
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, UnityEngine.WWWForm formData)
         {
-            API(query, method, callback, (IDictionary<string, string>)null);
+            Log("API " + method + " " + query + " with a form");
+            Answer(Graph(query, method), callback);
         }
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
@@ -182,6 +179,14 @@ namespace Facebook.Unity
                 return GraphError("Unsupported " + method.ToString().ToLower() + " request: " + path);
             }
             return new GraphResult(new ResultContainer(Json.Serialize(answer)));
+        }
+
+        private static void Answer(IGraphResult answer, FacebookDelegate<IGraphResult> callback)
+        {
+            if (callback != null)
+            {
+                callback(answer);
+            }
         }
 
         private static object Field(AccessToken token, string field)
