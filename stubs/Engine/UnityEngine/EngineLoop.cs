@@ -100,13 +100,22 @@ namespace UnityEngine
             }
         }
 
-        // Every live component of an active object, in creation order.
-        static IEnumerable<Component> Scripts()
+        // Every script of an active object: root objects in creation order, each with its
+        // children in sibling order.
+        static List<Component> Scripts()
         {
-            foreach (GameObject go in GameObject.s_all.ToArray())
-                if (!go.m_destroyed && go.activeInHierarchy)
-                    foreach (Component c in go.m_components.ToArray())
-                        if (c is MonoBehaviour) yield return c;
+            var scripts = new List<Component>();
+            foreach (GameObject go in GameObject.s_all)
+                if (go.transform.m_parent == null) Collect(go, scripts);
+            return scripts;
+        }
+
+        static void Collect(GameObject go, List<Component> scripts)
+        {
+            if (!go.m_activeSelf || go.m_destroyed) return;
+            foreach (Component c in go.m_components)
+                if (c is MonoBehaviour) scripts.Add(c);
+            foreach (Transform child in go.transform.m_children) Collect(child.gameObject, scripts);
         }
 
         static void RunInvokes()
