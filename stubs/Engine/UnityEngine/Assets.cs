@@ -42,8 +42,6 @@ namespace UnityEngine
             if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color;
         }
 
-        public Color GetPixel(int x, int y) { return m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-
         // Nothing is rendered: the screen reads as black.
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -112,11 +110,7 @@ namespace UnityEngine
         Texture2D m_texture;
         Rect m_rect;
 
-        internal Sprite() : this(new Texture2D(1, 1)) { }
-
-        Sprite(Texture2D texture) { m_texture = texture; m_rect = new Rect(0, 0, texture.width, texture.height); }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(texture) { m_rect = rect }; }
+        internal Sprite() { m_texture = new Texture2D(1, 1); m_rect = new Rect(0, 0, 1, 1); }
 
         public Rect rect { get { return m_rect; } }
         public Texture2D texture { get { return m_texture; } }
@@ -230,8 +224,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public string playingState { get; private set; }
-        public void Play(string stateName) { playingState = stateName; }
+        string m_state;
+        public void Play(string stateName) { m_state = stateName; }
     }
 
     public sealed class ParticleSystem : Component
@@ -244,11 +238,10 @@ namespace UnityEngine
         }
 
         public bool playOnAwake { get; set; }
-        public bool isPlaying { get; private set; }
         public int particleCount { get { return 0; } }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         public int GetParticles(Particle[] particles) { return 0; }
         public void SetParticles(Particle[] particles, int size) { }
     }

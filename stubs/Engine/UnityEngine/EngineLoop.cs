@@ -38,7 +38,6 @@ namespace UnityEngine
         public static void Step(float seconds)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = seconds;
             Time.unscaledTime += seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -176,7 +175,7 @@ namespace UnityEngine
             s_coroutines.Clear();
             s_invokes.Clear();
             s_destroyQueue.Clear();
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0f;
+            Time.time = Time.deltaTime = Time.unscaledTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
             quitRequested = false;

@@ -55,11 +55,6 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone.Copy(original, t => t.SetParent(parent, false));
-        }
-
         // Destroyed at the end of the frame; until then the object is still there.
         public static void Destroy(Object obj)
         {
@@ -143,7 +138,6 @@ namespace UnityEngine
         }
 
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public Transform transform { get { return (Transform)m_components[0]; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_activeSelf; } }
@@ -272,11 +266,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return s_all.Where(go => !go.m_destroyed && go.activeInHierarchy && go.tag == tag).ToArray();
-        }
 
         #endregion
 
@@ -416,8 +405,6 @@ namespace UnityEngine
         public bool IsInvoking(string methodName) { return EngineLoop.s_invokes.Exists(i => i.owner == this && i.method == methodName); }
 
         #endregion
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     // Calls Unity's messages by name, private ones too, the most derived declaration first.

@@ -50,8 +50,6 @@ namespace UnityEngine
             else if (wasActive && !isActive) Messages.Deactivate(gameObject);
         }
 
-        public int GetSiblingIndex() { return m_parent != null ? m_parent.m_children.IndexOf(this) : 0; }
-
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null) return;
