@@ -7,7 +7,7 @@ using Xunit;
 
 // The navigation jobs: NavigationManager pushing and popping the game's views on the frame loop,
 // each view showing and hiding through a transition that takes time, as the scene's animated
-// activators do. The tests share the engine's static state, so they run with the other engine tests.
+// activators do; and the slide activator timing its clip to the panel's width. The tests share the engine's static state, so they run with the other engine tests.
 [Collection("Engine")]
 public class EngineCoreTests : IDisposable
 {
@@ -124,5 +124,23 @@ public class EngineCoreTests : IDisposable
 		Assert.True(m_root.gameObject.activeSelf);
 		Assert.False(m_settings.gameObject.activeSelf);
 		Assert.False(m_navigation.HasViewControllerInStack(m_menu));
+	}
+
+	[Fact]
+	public void SlideOnANarrowPanelStartsPartWayThroughItsClip()
+	{
+		GameObject panel = SceneBuilder.Create("Panel");
+		((RectTransform)panel.transform).sizeDelta = new Vector2(600f, 400f);
+		var clip = new AnimationClip { name = "SlideLeft", length = 0.9f };
+		var activator = SceneBuilder.Add<RuzzleSlideAnimationActivator>(panel, "m_animSlideLeft", clip);
+		bool shown = false;
+
+		activator.ShowLeft(() => shown = true);
+		EngineLoop.Run(0.5f);
+		Assert.False(shown);
+		EngineLoop.Run(0.2f);
+
+		Assert.True(shown);
+		Assert.True(activator.isActive);
 	}
 }
