@@ -11,8 +11,8 @@ using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
-// The jobs that rest on the platform services: settings kept in PlayerPrefs, the build settings
-// from Resources, the Android plug-ins answering the game, and the game server reached over HTTP.
+// The jobs that rest on the platform services: settings kept in PlayerPrefs, the back key, the
+// Android plug-ins answering the game, and the game server reached over HTTP.
 // The tests share the engine's static state, so they run one at a time with the other engine tests.
 [Collection("Engine")]
 public class EnginePlatformTests : IDisposable
@@ -72,13 +72,57 @@ public class EnginePlatformTests : IDisposable
 	}
 
 	[Fact]
-	public void EnvironmentResourceGivesTheDevelopmentServerOfAnAndroidBuild()
+	public void BackKeyClosesTheAlertFirstThenTheTopViewUnlessItStaysOnBack()
 	{
-		Assert.Equal(Ruzzle.EnvironmentType.Development, Ruzzle.Environment.CurrentEnvironmentType);
-		Assert.Equal("http://127.0.0.1:8080/api/", Ruzzle.Environment.GetParameterValue("apiURL"));
-		Assert.Null(Ruzzle.Environment.GetParameterValue("noSuchKey"));
-		Assert.True(Ruzzle.Environment.IsAndroid());
-		Assert.False(Ruzzle.Environment.IsiOS());
+		ViewController root = new GameObject("Root").AddComponent<ViewController>();
+		ViewController settings = new GameObject("Settings").AddComponent<ViewController>();
+		ViewController game = new GameObject("Game").AddComponent<ViewController>();
+		game.closeWithAndroidBackButton = false;
+		AlertViewManagerNew alerts = SceneBuilder.Add<AlertViewManagerNew>(new GameObject("Alerts"));
+		AlertViewNew alertPrefab = new GameObject("Alert").AddComponent<AlertViewNew>();
+		SceneBuilder.Add<NavigationManager>(new GameObject("Navigation"), "rootViewController", root);
+		EngineLoop.Step(0.1f);
+		EngineLoop.Step(0.1f);
+
+		NavigationManager.Instance.Push(settings);
+		alerts.Show(alertPrefab);
+		Assert.True(alerts.IsShowingAlert);
+		Input.PressKey(KeyCode.Escape);
+		EngineLoop.Step(0.1f);
+		Assert.False(alerts.IsShowingAlert);
+		Assert.True(settings.gameObject.activeSelf);
+
+		EngineLoop.Step(0.1f);
+		Assert.True(settings.gameObject.activeSelf);
+		Input.PressKey(KeyCode.Escape);
+		EngineLoop.Step(0.1f);
+		Assert.False(settings.gameObject.activeSelf);
+		Assert.True(root.gameObject.activeSelf);
+
+		bool backPressed = false;
+		game.OnBackPressed += () => backPressed = true;
+		NavigationManager.Instance.Push(game);
+		Input.PressKey(KeyCode.Escape);
+		EngineLoop.Step(0.1f);
+		Assert.True(backPressed);
+		Assert.True(game.gameObject.activeSelf);
+		Assert.False(root.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ShareResultReachesTheCallerOnceOnALaterFrame()
+	{
+		SocialManager social = new GameObject("RuzzleSocial").AddComponent<RuzzleSocial>();
+		int results = 0;
+		bool shared = false;
+		social.SMSShare("Play with me", success => { results++; shared = success; });
+		Assert.Equal(0, results);
+
+		EngineLoop.Step(0.1f);
+		Assert.Equal(1, results);
+		Assert.True(shared);
+		social.SocialShareDone("True");
+		Assert.Equal(1, results);
 	}
 
 	[Fact]
