@@ -164,22 +164,12 @@ namespace UnityEngine
             return placeholder;
         }
 
-        // The fields Unity's serializer reads and writes: public ones and those marked
-        // [SerializeField], never properties.
+        // The fields Unity's serializer reads and writes (see Serialized), never properties.
         class SerializedFieldsResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
-                List<MemberInfo> fields = new List<MemberInfo>();
-                for (Type type = objectType; type != null && type != typeof(object); type = type.BaseType)
-                {
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if ((field.IsPublic || field.IsDefined(typeof(SerializeField), true)) && !field.IsNotSerialized && !field.IsInitOnly)
-                            fields.Add(field);
-                    }
-                }
-                return fields;
+                return Serialized.Of(objectType, Serialized.IsEngine(objectType)).Cast<MemberInfo>().ToList();
             }
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
