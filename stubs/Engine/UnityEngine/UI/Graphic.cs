@@ -95,6 +95,7 @@ namespace UnityEngine.UI
                 SetVerticesDirty();
             }
         }
+
         public int fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
 
         protected override void OnPopulateMesh(VertexHelper vh)
