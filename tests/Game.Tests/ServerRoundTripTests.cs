@@ -1,0 +1,80 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using DavinciConnector;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Client requests through the real QueueExecutor and UnityHttpExecutor (encryption, signing,
+    /// status and error headers) against the game server stand-in on a free loopback port.
+    /// </summary>
+    public class ServerRoundTripTests : IDisposable
+    {
+        readonly GameServer.Server m_server;
+        readonly QueueExecutor m_queue;
+
+        public ServerRoundTripTests()
+        {
+            m_server = new GameServer.Server(GameServer.Server.FreePort());
+            m_server.Start();
+            byte[] key = Encryption.StringToByteArray(Ruzzle.Environment.GetParameterValue("sharedKey"));
+            m_queue = new QueueExecutor("http://127.0.0.1:" + m_server.Port + "/api/", 1, new MemoryPersistence(), new UnityHttpExecutor(), key);
+            m_queue.Platform = "android";
+            m_queue.Version = "2.1.2";
+            m_queue.Locale = "en_US";
+        }
+
+        public void Dispose()
+        {
+            m_server.Dispose();
+        }
+
+        /// <summary>
+        /// Queues the request and runs the queue's frames until the receiver is called.
+        /// </summary>
+        (T, Error) Send<T>(Request<T> request) where T : Response
+        {
+            T answer = null;
+            Error error = null;
+            bool done = false;
+            m_queue.QueueRequest(request, (response, e) => { answer = response; error = e; done = true; });
+            var clock = Stopwatch.StartNew();
+            while (!done && clock.ElapsedMilliseconds < 10000)
+            {
+                m_queue.Update();
+                Thread.Sleep(2);
+            }
+            Assert.True(done, "no answer to " + request.GetType().Name);
+            return (answer, error);
+        }
+
+        [Fact]
+        public void RegisterLoginAndErrors()
+        {
+            string hash = Encryption.Encode("secret");
+            var (registered, error) = Send(new RequestRegister { user = new SessionUser { username = "Tester", password = hash, deviceId = "device-1" } });
+            Assert.Null(error);
+            Assert.True(registered.userId > 0);
+
+            var (_, taken) = Send(new RequestRegister { user = new SessionUser { username = "tester", password = hash } });
+            Assert.True(Utils.IsServerError(taken, ServerError.USER_ALREADY_EXIST));
+            Assert.Equal(3, Newtonsoft.Json.JsonConvert.DeserializeObject<string[]>(((ServerError)taken).ServerDescription).Length);
+
+            var (_, wrong) = Send(new RequestLogin { user = new SessionUser { username = "Tester", password = Encryption.Encode("other") } });
+            Assert.True(Utils.IsServerError(wrong, ServerError.WRONG_PASSWORD));
+            var (_, unknown) = Send(new RequestLogin { user = new SessionUser { username = "Nobody", password = hash } });
+            Assert.True(Utils.IsServerError(unknown, ServerError.UNKOWN_USERNAME));
+
+            var (device, _) = Send(new RequestDeviceLogin { user = new SessionUser { deviceId = "device-1", userId = -1 } });
+            Assert.Equal(hash, device.password);
+
+            var (user, loginError) = Send(new RequestLogin { user = new SessionUser { username = device.username, password = device.password } });
+            Assert.Null(loginError);
+            Assert.Equal(registered.userId, user.userId);
+            Assert.False(string.IsNullOrEmpty(user.session));
+            Assert.NotEqual(registered.session, user.session);
+        }
+    }
+}
