@@ -16,8 +16,8 @@ public class FacebookLogin : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Guards against double taps while a login is running; the flag is cleared only in the sign-in
-	/// callback.
+	/// Guards against double taps while a login is running; the flag is cleared when the Facebook
+	/// login fails or in the sign-in callback.
 	/// </summary>
 	public void LoginWithFacebookClicked()
 	{
@@ -26,16 +26,20 @@ public class FacebookLogin : MonoBehaviour {
 			return;
 		}
 
-		facebookIntegration.Login(OnFacebookLoggedIn);
 		loginInProgress = true;
+		facebookIntegration.Login(OnFacebookLoggedIn);
 	}
 
 	/// <summary>
-	/// Server sign-in is attempted only when not already logged in, whatever the success flag says.
+	/// Server sign-in is attempted only after a Facebook login and when not already logged in.
 	/// </summary>
 	private void OnFacebookLoggedIn(bool success)
 	{
-		if (!Spitfire.UserMethods.IsLoggedIn)
+		if (!success)
+		{
+			loginInProgress = false;
+		}
+		else if (!Spitfire.UserMethods.IsLoggedIn)
 		{
 			Spitfire.UserMethods.LoginWithFacebook(Facebook.Unity.AccessToken.CurrentAccessToken.UserId, Facebook.Unity.AccessToken.CurrentAccessToken.TokenString, LoggedInSpitfireCallback);
 		}
