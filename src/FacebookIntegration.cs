@@ -91,9 +91,9 @@ public class FacebookIntegration : MonoBehaviour {
 			}
 
 			UserMethods.GetFacebookUsersById(facebookIds, FilePersistantManager.GetCurrentLanguage(), delegate(RuzzleUserList userList, DavinciConnector.Error error) {
-				if (userList != null && userList.users != null)
+				if (userList != null && userList.user != null)
 				{
-					ruzzleUsers = userList.users;
+					ruzzleUsers = userList.user;
 				}
 				else
 				{
