@@ -186,7 +186,7 @@ public static class FilePersistantManager
 		int slotValue = -1;
 		long currentPlayerId = 0;
 
-		if (Player.User != null) {
+		if (Player != null) {
 			currentPlayerId = Player.userId;
 		}
 
