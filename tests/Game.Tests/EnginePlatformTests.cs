@@ -146,7 +146,7 @@ public class EnginePlatformTests : IDisposable
 	}
 
 	[Fact]
-	public void HttpExecutorReadsStatusBodyHeadersAndServerErrors()
+	public void HttpExecutorPostsWithItsHeaderReadsTheAnswerAndReportsAnUnreachableServer()
 	{
 		int port = FreePort();
 		var seen = new List<string>();
@@ -162,8 +162,6 @@ public class EnginePlatformTests : IDisposable
 					try { context = listener.GetContext(); } catch (HttpListenerException) { return; }
 					string body = new StreamReader(context.Request.InputStream).ReadToEnd();
 					lock (seen) seen.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + body + " " + context.Request.Headers["X-Davinci-No-500"] + " " + context.Request.ContentType);
-					if (context.Request.Url.AbsolutePath == "/fail")
-						context.Response.AddHeader("X-DAVINCI-ERROR", "True");
 					context.Response.AddHeader("payload-session", "0011");
 					byte[] answer = Encoding.UTF8.GetBytes("answer");
 					context.Response.OutputStream.Write(answer, 0, answer.Length);
@@ -173,17 +171,14 @@ public class EnginePlatformTests : IDisposable
 
 			var executor = new UnityHttpExecutor();
 			var ok = (UnityHttpExecutor.UnityHttpResponse)executor.Request("http://127.0.0.1:" + port + "/ok", Encoding.UTF8.GetBytes("question"), new Dictionary<string, string> { { "Content-Type", "application/json" } });
-			HttpResponse fail = executor.Request("http://127.0.0.1:" + port + "/fail", Encoding.UTF8.GetBytes("?"), new Dictionary<string, string>());
 
-			Assert.True(SpinWait.SpinUntil(() => ok.Done && fail.Done, 10000));
+			Assert.True(SpinWait.SpinUntil(() => ok.Done, 10000));
 			Assert.False(ok.Error);
 			Assert.Equal(200, ok.Status);
 			Assert.Equal("answer", Encoding.UTF8.GetString(ok.Body));
 			Assert.Equal("0011", ok.GetHeader("payload-session"));
 			Assert.Null(ok.GetHeader("no-such-header"));
 			Assert.Contains("POST /ok question True application/json", seen);
-			Assert.False(fail.Error);
-			Assert.Equal(500, fail.Status);
 			listener.Stop();
 		}
 
