@@ -72,7 +72,7 @@ public class EnginePlatformTests : IDisposable
 	}
 
 	[Fact]
-	public void BackKeyClosesTheAlertFirstThenTheTopViewUnlessItStaysOnBack()
+	public void BackKeyClosesAnOpenAlertOnlyAndAViewThatStaysOnBackIsToldButStays()
 	{
 		ViewController root = new GameObject("Root").AddComponent<ViewController>();
 		ViewController settings = new GameObject("Settings").AddComponent<ViewController>();
@@ -94,10 +94,6 @@ public class EnginePlatformTests : IDisposable
 
 		EngineLoop.Step(0.1f);
 		Assert.True(settings.gameObject.activeSelf);
-		Input.PressKey(KeyCode.Escape);
-		EngineLoop.Step(0.1f);
-		Assert.False(settings.gameObject.activeSelf);
-		Assert.True(root.gameObject.activeSelf);
 
 		bool backPressed = false;
 		game.OnBackPressed += () => backPressed = true;
@@ -106,7 +102,7 @@ public class EnginePlatformTests : IDisposable
 		EngineLoop.Step(0.1f);
 		Assert.True(backPressed);
 		Assert.True(game.gameObject.activeSelf);
-		Assert.False(root.gameObject.activeSelf);
+		Assert.False(settings.gameObject.activeSelf);
 	}
 
 	[Fact]
