@@ -10,7 +10,7 @@ namespace GameServer
     public static class Shop
     {
         // The client's GameAchievement names, in its order (Unknown first).
-        static readonly string[] s_achievements = { "Unknown", "NOTNOW", "BOOKWORM", "CHALLENGE", "CHECKMATE", "CLOSECALL", "DABOMB", "DICTIONARY", "DISTANCE", "FANTASTICFOUR", "FRIENDLY", "GLOBETROTTER", "HOOKED", "JUGGERNAUT", "LEMON", "NOLIMIT", "NOOB", "ONFIRE", "SPEEDSTER", "SWEETSIXTEEN", "TIE", "TOPNOTCH", "ULTIMATE", "UNDERDOG" };
+        static readonly string[] s_achievements = { "Unknown", "BOOKWORM", "CHALLENGE", "CHECKMATE", "CLOSECALL", "DABOMB", "DICTIONARY", "DISTANCE", "FANTASTICFOUR", "FRIENDLY", "GLOBETROTTER", "HOOKED", "JUGGERNAUT", "LEMON", "NOLIMIT", "NOOB", "NOTNOW", "ONFIRE", "SPEEDSTER", "SWEETSIXTEEN", "TIE", "TOPNOTCH", "ULTIMATE", "UNDERDOG" };
         static readonly int[] s_tierSteps = { 1, 10, 50 };
         static readonly JArray s_products = Products();
 

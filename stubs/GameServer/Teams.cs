@@ -9,7 +9,7 @@ namespace GameServer
 {
     public static class Teams
     {
-        public const int TournamentRunning = 0, TournamentFinished = 1;
+        public const int TournamentRunning = 1, TournamentFinished = 2;
         const long Week = 7L * 24 * 3600 * 1000;
         static readonly int[] s_rewards = { 500, 250, 100 };
 

@@ -20,7 +20,7 @@ namespace GameServer
             routes["user/updateUsername"] = UpdateUsername;
             routes["user/registerPushId"] = c => { c.Me["deviceToken"] = c.Obj("user")["deviceToken"]; return c.Me.DeepClone(); };
             routes["user/readUsersByFacebookIds"] = c => new JObject { ["user"] = ByFacebookIds(c, false) };
-            routes["user/readRuzzleUsersByFacebookIds"] = c => new JObject { ["user"] = ByFacebookIds(c, true), ["users"] = ByFacebookIds(c, true) };
+            routes["user/readRuzzleUsersByFacebookIds"] = c => new JObject { ["user"] = ByFacebookIds(c, true), ["users"] = ByFacebookIds(c, true), ["gameLanguage"] = c.Int("gameLanguage") };
             routes["user/readUsers"] = ReadUsers;
             routes["user/blockUser"] = c => Block(c, true);
             routes["user/unblockUser"] = c => Block(c, false);
@@ -178,7 +178,7 @@ namespace GameServer
         {
             int language = c.Int("gameLanguage", 0);
             var friends = ((JArray)c.Me["_friends"]).Select(t => c.State.UserById((long)t)).Where(u => u != null);
-            return new JObject { ["users"] = new JArray(friends.Select(u => c.State.Public(u, language))), ["language"] = language };
+            return new JObject { ["users"] = new JArray(friends.Select(u => c.State.Public(u, language))), ["gameLanguage"] = language };
         }
 
         /// <summary>

@@ -13,15 +13,16 @@ namespace GameServer
     {
         // The client's language numbers (BoardConstants.Language); a list is Dictionaries/<name>.txt.
         static readonly string[] s_languages = { "English", "Swedish", "Norwegian", "French", "German", "Greek", "Italian", "Danish", "Dutch", "BrazilianPortugese", "Russian", "Turkish", "Spanish" };
-        // No bonus, double and triple letter, double and triple word.
-        static readonly char[] s_bonuses = { 'D', 'D', 'T', 'V', 'W' };
+        // Double and triple letter, double and triple word, as the client places them.
+        static readonly char[] s_bonuses = { 'D', 'T', 'T', 'V', 'V', 'W' };
+        // The client's letter points A to Z (Board); other letters score 1.
+        static readonly int[] s_letterPoints = { 1, 4, 4, 2, 1, 4, 3, 4, 1, 10, 5, 1, 3, 1, 1, 4, 10, 1, 1, 1, 2, 4, 4, 8, 4, 10 };
 
         class Language
         {
             public HashSet<string> Words = new HashSet<string>();
             public HashSet<string> Prefixes = new HashSet<string>();
             public string Letters = "";
-            public Dictionary<char, int> Points = new Dictionary<char, int>();
         }
 
         readonly string m_folder;
@@ -35,7 +36,7 @@ namespace GameServer
 
         /// <summary>
         /// The language's own list, else the English one. Letters are drawn as often as they occur
-        /// in the list; rarer letters score more.
+        /// in the list.
         /// </summary>
         Language Get(int language)
         {
@@ -58,7 +59,6 @@ namespace GameServer
             foreach (var pair in counts)
             {
                 lang.Letters += new string(pair.Key, Math.Max(1, pair.Value * 100 / most));
-                lang.Points[pair.Key] = Math.Min(10, 1 + (int)Math.Log2((double)most / pair.Value));
             }
             m_languages[language] = lang;
             return lang;
@@ -127,17 +127,17 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Letter points times D (2) or T (3), the sum times V (2) or W (3), plus the long-word
-        /// points of the client's GameHelper (5 per letter from the fifth, at most 25).
+        /// The client's scoring: letter points times D (2) or T (3), the sum times V (2) or W (3),
+        /// plus the long-word points of GameHelper (5 per letter from the fifth, at most 25).
         /// </summary>
-        public int Score(int language, JObject board, IList<int> sequence)
+        public int Score(JObject board, IList<int> sequence)
         {
-            Language lang = Get(language);
             string letters = (string)board["board"], bonus = (string)board["bonus"];
             int sum = 0, factor = 1;
             foreach (int tile in sequence)
             {
-                int points = lang.Points.TryGetValue(letters[tile], out int p) ? p : 1;
+                int letter = letters[tile] - 'A';
+                int points = letter >= 0 && letter < s_letterPoints.Length ? s_letterPoints[letter] : 1;
                 char b = bonus[tile];
                 sum += points * (b == 'D' ? 2 : b == 'T' ? 3 : 1);
                 factor *= b == 'V' ? 2 : b == 'W' ? 3 : 1;
@@ -155,7 +155,7 @@ namespace GameServer
             JObject board = (JObject)round["board"];
             var moves = Find(language, (string)board["board"])
                 .Where(w => m_random.NextDouble() < skill)
-                .Select(w => new Move { Word = w.Key, Sequence = w.Value, Score = Score(language, board, w.Value) })
+                .Select(w => new Move { Word = w.Key, Sequence = w.Value, Score = Score(board, w.Value) })
                 .OrderBy(m => m_random.Next()).ToList();
             for (int i = 0; i < moves.Count; i++) moves[i].Time = (i + 1) * 110000 / (moves.Count + 1);
             round[player + "Moves"] = Moves.Encode(moves);
