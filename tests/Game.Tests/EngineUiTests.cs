@@ -1,16 +1,34 @@
+using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// The tutorial's pages (ScrollViewSnapper): a released drag settles on a page and reports it.
+// The UI rules the jobs rest on: the tutorial's pages (ScrollViewSnapper) settle on a page and
+// report it; the settings controls (SettingsButton) keep their PlayerPrefs value as they are tapped.
 [Collection("Engine")]
-public class EngineUiTests
+public class EngineUiTests : IDisposable
 {
+	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "engine-ui-" + Guid.NewGuid().ToString("N"));
+
+	public EngineUiTests()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
+		EngineLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		if (Directory.Exists(m_dataDir))
+			Directory.Delete(m_dataDir, true);
+	}
+
 	// Three 400-wide pages side by side in a 400-wide view; content at contentX when released.
 	static RectTransform ReleaseAt(float contentX, int maxSnapAhead, float maxDistance, out int[] finished)
 	{
-		EngineLoop.Reset();
 		GameObject view = SceneBuilder.Create("Pages");
 		((RectTransform)view.transform).sizeDelta = new Vector2(400f, 300f);
 		var content = (RectTransform)SceneBuilder.Create("Content", view.transform).transform;
@@ -48,5 +66,40 @@ public class EngineUiTests
 
 		Assert.Equal(1, finished[0]);
 		Assert.InRange(content.anchoredPosition.x, -401f, -399f);
+	}
+
+	[Fact]
+	public void SettingsToggleStartsOnForANewKeyAndStoresEachTap()
+	{
+		GameObject go = SceneBuilder.Create("Sound");
+		Toggle toggle = SceneBuilder.Add<Toggle>(go);
+		SceneBuilder.Add<SettingsButton>(go, "settingKey", "sound", "setValue", 1, "unsetValue", 0);
+
+		EngineLoop.Step(1f / 30f);
+		Assert.True(toggle.isOn);
+		Assert.Equal(1, PlayerPrefs.GetInt("sound", -1));
+		toggle.OnPointerClick(new PointerEventData(null));
+		Assert.Equal(0, PlayerPrefs.GetInt("sound", -1));
+		toggle.OnPointerClick(new PointerEventData(null));
+		Assert.Equal(1, PlayerPrefs.GetInt("sound", -1));
+	}
+
+	[Fact]
+	public void SettingsButtonStepsThroughItsValuesAndWraps()
+	{
+		GameObject go = SceneBuilder.Create("Speed");
+		Button button = SceneBuilder.Add<Button>(go);
+		SettingsButton settings = SceneBuilder.Add<SettingsButton>(go, "settingKey", "speed", "valueRotateList", new[] { 1, 2, 4 });
+		EngineLoop.Step(1f / 30f);
+
+		button.OnPointerClick(new PointerEventData(null));
+		Assert.Equal("2", settings.valueText.text);
+		button.OnPointerClick(new PointerEventData(null));
+		Assert.Equal(4, PlayerPrefs.GetInt("speed"));
+		button.OnPointerClick(new PointerEventData(null));
+		Assert.Equal(1, PlayerPrefs.GetInt("speed"));
+		PlayerPrefs.SetInt("speed", 3);
+		button.OnPointerClick(new PointerEventData(null));
+		Assert.Equal(1, PlayerPrefs.GetInt("speed"));
 	}
 }
