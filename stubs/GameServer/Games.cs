@@ -182,7 +182,7 @@ namespace GameServer
                 round["_" + side + "Words"] = sent["wordsInRound"];
                 round["_" + side + "Best"] = sent["bestWord"];
                 RoundStats(c.State, me, (int)game["language"], sent, side);
-                Gain(me, c.Int("xpGained"));
+                Gain(c.State, me, c.Int("xpGained"));
                 c.State.Credit(me, State.Ink, c.Int("inkGained"));
                 game["lastUpdated"] = State.Now;
                 Advance(c.State, game);
@@ -191,13 +191,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Experience, and the level it reaches (a level every 1000 points).
+        /// Experience, and the level it reaches.
         /// </summary>
-        public static void Gain(JObject user, int xp)
+        public static void Gain(State state, JObject user, int xp)
         {
             var progress = (JObject)user["userProgress"];
-            progress["userExperience"] = (int)progress["userExperience"] + xp;
-            progress["userExperienceLevel"] = Math.Max((int)progress["userExperienceLevel"], 1 + (int)progress["userExperience"] / 1000);
+            int experience = (int)progress["userExperience"] + xp;
+            progress["userExperience"] = experience;
+            progress["userExperienceLevel"] = Math.Max((int)progress["userExperienceLevel"], state.Levels.Count(min => min <= experience));
         }
 
         static void RoundStats(State state, JObject user, int language, JObject round, string side)

@@ -21,6 +21,8 @@ namespace GameServer
         public readonly List<JObject> Leagues = new List<JObject>();
         public readonly List<JObject> Tournaments = new List<JObject>();
         public readonly List<JObject> Events = new List<JObject>();
+        // The experience each level starts at (the client's GameConfiguration).
+        public int[] Levels = { 0 };
         long m_nextId = 100;
 
         public State(Words words)

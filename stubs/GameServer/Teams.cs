@@ -73,26 +73,34 @@ namespace GameServer
         /// </summary>
         public static JObject TournamentFor(State state, JObject user)
         {
-            Current(state);
+            JObject current = Current(state);
             string id = user["userId"].ToString();
             JObject unclaimed = state.Tournaments.FirstOrDefault(t => (int)t["state"] == TournamentFinished && t["_scores"][id] != null && !t["_claimed"].Any(x => (string)x == id));
-            return TournamentOut(state, unclaimed ?? Current(state));
+            if (unclaimed == null)
+            {
+                // The player takes part in the running tournament from the first look at it.
+                current["_scores"][id] = (int?)current["_scores"][id] ?? 0;
+                user["tournamentId"] = current["tournamentId"];
+            }
+            return TournamentOut(state, unclaimed ?? current);
         }
 
         /// <summary>
-        /// Enters the running tournament (a tournamentId of -1 or an old one) and adds the score.
+        /// Enters the running tournament (a tournamentId of -1 or an old one). A player's score is
+        /// the sum of each day's best round, as the client counts it.
         /// </summary>
         static JToken PlayTournamentRound(Call c)
         {
             JObject me = c.Me, tournament = Current(c.State);
             string id = me["userId"].ToString();
-            var scores = (JObject)tournament["_scores"];
-            scores[id] = ((int?)scores[id] ?? 0) + c.Int("score");
             string today = DateTime.UtcNow.ToString("yyyyMMdd");
             if ((string)tournament["_day"] != today) { tournament["_day"] = today; tournament["_daily"] = new JObject(); }
-            tournament["_daily"][id] = ((int?)tournament["_daily"][id] ?? 0) + c.Int("score");
+            int best = (int?)tournament["_daily"][id] ?? 0, score = c.Int("score");
+            var scores = (JObject)tournament["_scores"];
+            scores[id] = ((int?)scores[id] ?? 0) + Math.Max(0, score - best);
+            tournament["_daily"][id] = Math.Max(best, score);
             me["tournamentId"] = tournament["tournamentId"];
-            Games.Gain(me, c.Int("xpGained"));
+            Games.Gain(c.State, me, c.Int("xpGained"));
             c.State.Credit(me, State.Ink, c.Int("inkGained"));
             return new JObject { ["tournament"] = TournamentOut(c.State, tournament), ["userProgress"] = me["userProgress"].DeepClone() };
         }

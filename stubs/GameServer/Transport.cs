@@ -72,6 +72,8 @@ namespace GameServer
             Port = port;
             m_key = ReadSharedKey(Path.Combine(resources, "Environment.json"));
             State = new State(new Words(Path.Combine(resources, "Dictionaries")));
+            string levels = Path.Combine(resources, "GameConfiguration.json");
+            if (File.Exists(levels)) State.Levels = JObject.Parse(File.ReadAllText(levels))["levels"].Select(l => (int)l["minimumExperience"]).ToArray();
             Users.Register(m_routes);
             Games.Register(m_routes);
             Shop.Register(m_routes);
