@@ -171,8 +171,10 @@ namespace GameServer
                 error = true;
                 answer = new JObject { ["message"] = e.Message, ["description"] = e.Description };
             }
-            catch (Exception e) when (e is JsonException || e is CryptographicException || e is FormatException)
+            catch (Exception e)
             {
+                // An answer the client can read, so that a request it cannot serve is not retried forever.
+                Console.Error.WriteLine(path + ": " + e);
                 error = true;
                 answer = new JObject { ["message"] = "internal error", ["description"] = e.Message };
             }
