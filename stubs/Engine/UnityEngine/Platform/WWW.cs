@@ -62,6 +62,12 @@ namespace UnityEngine
             get { return m_isDone ? m_responseHeaders : new Dictionary<string, string>(); }
         }
 
+        // No image is decoded: a finished download gives a blank texture.
+        public Texture2D texture
+        {
+            get { return new Texture2D(1, 1); }
+        }
+
         public static string EscapeURL(string s)
         {
             return WebUtility.UrlEncode(s);
