@@ -72,6 +72,8 @@ namespace GameServer
             Port = port;
             m_key = ReadSharedKey(Path.Combine(resources, "Environment.json"));
             State = new State(new Words(Path.Combine(resources, "Dictionaries")));
+            string levels = Path.Combine(resources, "GameConfiguration.json");
+            if (File.Exists(levels)) State.Levels = JObject.Parse(File.ReadAllText(levels))["levels"].Select(l => (int)l["minimumExperience"]).ToArray();
             Users.Register(m_routes);
             Games.Register(m_routes);
             Shop.Register(m_routes);
@@ -169,8 +171,10 @@ namespace GameServer
                 error = true;
                 answer = new JObject { ["message"] = e.Message, ["description"] = e.Description };
             }
-            catch (Exception e) when (e is JsonException || e is CryptographicException || e is FormatException)
+            catch (Exception e)
             {
+                // An answer the client can read, so that a request it cannot serve is not retried forever.
+                Console.Error.WriteLine(path + ": " + e);
                 error = true;
                 answer = new JObject { ["message"] = "internal error", ["description"] = e.Message };
             }
