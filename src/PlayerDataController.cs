@@ -50,7 +50,7 @@ public class PlayerDataController : MonoBehaviour
         }
     }
 
-    public void SetScoreStatsView(GameRound gameRound, bool opponent)
+    public void SetScoreStatsView(GameRound gameRound, bool opponent = false)
     {
         if (!opponent)
         {
