@@ -20,7 +20,7 @@ public class GameResultData : Singleton<GameResultData>
 	public GameRound currentGameRound;
 	public Board board;
 
-	public IList<GameRoundMove> listMoves = new List<GameRoundMove>();
+	public List<GameRoundMove> listMoves = new List<GameRoundMove>();
 	public List<GameRoundMove> listAllMoves = new List<GameRoundMove>();
 	public List<string> allWords = new List<string>();
 

@@ -163,7 +163,7 @@ public class StatsController : MonoBehaviour
         m_tableViewController.GenerateData();
 
         m_mySide.SetPlayerData(UserMethods.Player);
-        m_mySide.SetScoreStatsView(m_gameRound);
+        m_mySide.SetScoreStatsView(m_gameRound, false);
 
         m_opponentSide.SetPlayerData(m_game.Opponent);
         m_opponentSide.SetScoreStatsView(m_gameRound, true);
