@@ -111,6 +111,11 @@ namespace Spitfire
         /// </summary>
         private static GameLevelConfiguration FindFeature(GameFeature feature, out GameFeatureDefinition definition)
         {
+            definition = null;
+            if (gameConfiguration == null)
+            {
+                return null;
+            }
             foreach (GameLevelConfiguration levelConfiguration in gameConfiguration.levels)
             {
                 definition = levelConfiguration.features.Find(item => item.feature == feature);

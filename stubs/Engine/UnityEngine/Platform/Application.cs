@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Application as an Android build of the game sees it. The data folder
 // is the setting GAME_DATA_DIR, else ./userdata. Quit ends the frame loop (EngineLoop.Quit);
 // OpenURL and the WebGL ExternalCall are logged. The log callback hears every Debug message.
+using System;
 using System.IO;
 
 namespace UnityEngine
@@ -16,8 +17,9 @@ namespace UnityEngine
             Debug.Logged += (condition, stackTrace, type) =>
             {
                 LogCallback handler = s_logCallback;
-                if (handler != null)
-                    handler(condition, stackTrace, type);
+                // As in Unity, an exception in a log handler does not reach the code that logged.
+                try { handler?.Invoke(condition, stackTrace, type); }
+                catch (Exception e) { Console.Error.WriteLine("Exception in a log handler: " + e.Message); }
             };
         }
 

@@ -1,0 +1,122 @@
+/*
+ * The game's one scene, as the scene file builds it in the editor: the objects that scripts find
+ * by type, name or tag, the alert prefabs, the header, and every view (a RuzzleViewController, its
+ * activator and its controllers) under the canvas. All views start active, so each Awake sets its
+ * static view controller; NavigationManager then hides all but the root, the splash view. Fields
+ * that the scene file sets are given by name; the engine fills the rest.
+ */
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Fenlera;
+
+public static class GameScene
+{
+	static Transform s_canvas;
+	static AlertViewNew s_choiceAlert;
+	static AlertViewNew s_singleAlert;
+
+	// Views pushed over the screen beneath them.
+	static readonly Type[] s_modalViews =
+	{
+		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
+		typeof(BuyCoinsController), typeof(BuyInkController), typeof(BuyChipsController), typeof(TeamPromoteDemotePopup), typeof(TeamRewardPopup),
+	};
+
+	static readonly Type[] s_views =
+	{
+		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
+		typeof(ChatController), typeof(ChooseOpponentController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
+		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
+		typeof(PlayerStatsController), typeof(ProfileController), typeof(ReplayController), typeof(RuzzleFriendsController),
+		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
+		typeof(ShopViewController), typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
+		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
+		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
+		typeof(TournamentWelcomeController), typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
+	};
+
+	[RuntimeInitializeOnLoadMethod]
+	public static void Load()
+	{
+		SceneBuilder.Add<EventSystem>(SceneBuilder.Create("EventSystem"));
+		GameObject world = SceneBuilder.Create("WorldScripts");
+		SceneBuilder.Add<AvatarFlagResources>(world);
+		GameObject results = SceneBuilder.Create("GameResultData");
+		results.tag = "GameResultData";
+		GameResultData gameResultData = SceneBuilder.Add<GameResultData>(results);
+		GameObject facebook = SceneBuilder.Create("Facebook");
+		facebook.tag = "Facebook";
+		SceneBuilder.Add<FacebookIntegration>(facebook);
+		foreach (Type type in new[] { typeof(SpitfireGameObject), typeof(LocalizationManager), typeof(SoundPlayer), typeof(AdTracker),
+			typeof(AndroidPermissions), typeof(AndroidFileStorageResolver), typeof(NotificationManager), typeof(RuzzleIABManager),
+			typeof(RuzzleSocial), typeof(ExceptionHandler), typeof(AdjustMultiplatform), typeof(IncomingCallManager), typeof(DashboardController) })
+			SceneBuilder.Add(SceneBuilder.Create(type.Name), type);
+
+		s_choiceAlert = Prefab<MessageChoiceAlertView>();
+		s_singleAlert = Prefab<SingleButtonAlertView>();
+		MultipleChoiceAlertView multipleChoiceAlert = Prefab<MultipleChoiceAlertView>();
+		s_canvas = SceneBuilder.Create("Canvas").transform;
+		HeaderController header = SceneBuilder.Add<HeaderController>(SceneBuilder.Create("Header", s_canvas));
+
+		RuzzleViewController splash = View("SplashView", false, typeof(RuzzleSplashController));
+		RuzzleViewController login = View("LoginView", false);
+		Transform panels = login.transform;
+		GameObject usernamePanel = Panel("LoginWithRuzzleAccount", panels);
+		GameObject registerPanel = Panel("RegisterRuzzleAccount", panels);
+		GameObject forgotPanel = Panel("ForgotPassword", panels);
+		LoginViewController loginController = SceneBuilder.Add<LoginViewController>(login.gameObject,
+			"m_mainButtonsView", Panel("MainButtons", panels).GetComponent<CanvasGroup>(),
+			"m_loginWithRuzzleAccountView", usernamePanel.GetComponent<CanvasGroup>(),
+			"m_registerRuzzleAccountView", registerPanel.GetComponent<CanvasGroup>(),
+			"m_forgotPasswordView", forgotPanel.GetComponent<CanvasGroup>());
+		SceneBuilder.Add<FacebookLogin>(login.gameObject, "loginViewController", loginController);
+		SceneBuilder.Add<UsernameLoginView>(usernamePanel, "loginViewController", loginController);
+		SceneBuilder.Add<RegisterUserViewController>(registerPanel, "loginViewController", loginController,
+			"m_usernamePopupPrefab", multipleChoiceAlert);
+		SceneBuilder.Add<ResetPasswordLoginView>(forgotPanel);
+
+		RuzzleViewController main = View("MainView", false, typeof(MainViewController), typeof(PullToRefreshController),
+			typeof(ToggleUserImage), typeof(DashboardEventHandler), typeof(AdsBannerController));
+		SceneBuilder.Add<MainTableViewContoller>(main.gameObject, "m_mainViewController", main.GetComponent<MainViewController>());
+
+		GameOverController gameOver = View("GameOverView", false, typeof(GameOverController)).GetComponent<GameOverController>();
+		View("GameView", false).gameObject.AddComponent<AdsInterstitialController>();
+		SceneBuilder.Add<GameController>(GameObject.Find("GameView"), "gameOverView", gameOver);
+		foreach (Type type in s_views) View(type.Name, false, type);
+		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		foreach (BoardMiniController miniBoard in UnityEngine.Object.FindObjectsOfType<BoardMiniController>())
+			miniBoard.gameResultData = gameResultData;
+
+		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
+		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
+			"rootViewController", splash, "m_headerController", header);
+	}
+
+	static RuzzleViewController View(string name, bool modal, params Type[] controllers)
+	{
+		GameObject go = SceneBuilder.Create(name, s_canvas);
+		RuzzleViewController view = SceneBuilder.Add<RuzzleViewController>(go, "isModal", modal,
+			"m_confirmationPopupPrefab", s_choiceAlert, "m_noChoicePopupPrefab", s_singleAlert);
+		if (!modal)
+			SceneBuilder.Add<RuzzleSlideActivator>(go);
+		foreach (Type type in controllers)
+			SceneBuilder.Add(go, type);
+		return view;
+	}
+
+	static GameObject Panel(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add<CanvasGroup>(go);
+		return go;
+	}
+
+	// An alert prefab: inactive and outside the canvas, copied by AlertViewManagerNew to show it.
+	static T Prefab<T>() where T : Component
+	{
+		GameObject go = SceneBuilder.Create(typeof(T).Name);
+		go.SetActive(false);
+		return SceneBuilder.Add<T>(go);
+	}
+}
