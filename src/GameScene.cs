@@ -3,7 +3,8 @@
  * by type, name or tag, the alert prefabs, the header, and every view (a RuzzleViewController, its
  * activator and its controllers) under the canvas. All views start active, so each Awake sets its
  * static view controller; NavigationManager then hides all but the root, the splash view. Fields
- * that the scene file sets are given by name; the engine fills the rest.
+ * that the scene file sets are given by name, references to the scene's objects are shared, and the
+ * engine fills the rest.
  */
 using System;
 using UnityEngine;
@@ -44,7 +45,7 @@ public static class GameScene
 		SceneBuilder.Add<AvatarFlagResources>(world);
 		GameObject results = SceneBuilder.Create("GameResultData");
 		results.tag = "GameResultData";
-		GameResultData gameResultData = SceneBuilder.Add<GameResultData>(results);
+		SceneBuilder.Share(SceneBuilder.Add<GameResultData>(results));
 		GameObject facebook = SceneBuilder.Create("Facebook");
 		facebook.tag = "Facebook";
 		SceneBuilder.Add<FacebookIntegration>(facebook);
@@ -58,6 +59,7 @@ public static class GameScene
 		MultipleChoiceAlertView multipleChoiceAlert = Prefab<MultipleChoiceAlertView>();
 		s_canvas = SceneBuilder.Create("Canvas").transform;
 		HeaderController header = SceneBuilder.Add<HeaderController>(SceneBuilder.Create("Header", s_canvas));
+		SceneBuilder.Share(header);
 
 		RuzzleViewController splash = View("SplashView", false, typeof(RuzzleSplashController));
 		RuzzleViewController login = View("LoginView", false);
@@ -70,6 +72,7 @@ public static class GameScene
 			"m_loginWithRuzzleAccountView", usernamePanel.GetComponent<CanvasGroup>(),
 			"m_registerRuzzleAccountView", registerPanel.GetComponent<CanvasGroup>(),
 			"m_forgotPasswordView", forgotPanel.GetComponent<CanvasGroup>());
+		SceneBuilder.Share(loginController);
 		SceneBuilder.Add<FacebookLogin>(login.gameObject, "loginViewController", loginController);
 		SceneBuilder.Add<UsernameLoginView>(usernamePanel, "loginViewController", loginController);
 		SceneBuilder.Add<RegisterUserViewController>(registerPanel, "loginViewController", loginController,
@@ -78,15 +81,13 @@ public static class GameScene
 
 		RuzzleViewController main = View("MainView", false, typeof(MainViewController), typeof(PullToRefreshController),
 			typeof(ToggleUserImage), typeof(DashboardEventHandler), typeof(AdsBannerController));
-		SceneBuilder.Add<MainTableViewContoller>(main.gameObject, "m_mainViewController", main.GetComponent<MainViewController>());
+		SceneBuilder.Add<MainTableViewContoller>(main.gameObject);
 
 		GameOverController gameOver = View("GameOverView", false, typeof(GameOverController)).GetComponent<GameOverController>();
 		View("GameView", false).gameObject.AddComponent<AdsInterstitialController>();
-		SceneBuilder.Add<GameController>(GameObject.Find("GameView"), "gameOverView", gameOver);
+		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
 		foreach (Type type in s_views) View(type.Name, false, type);
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
-		foreach (BoardMiniController miniBoard in UnityEngine.Object.FindObjectsOfType<BoardMiniController>())
-			miniBoard.gameResultData = gameResultData;
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
@@ -101,7 +102,7 @@ public static class GameScene
 		if (!modal)
 			SceneBuilder.Add<RuzzleSlideActivator>(go);
 		foreach (Type type in controllers)
-			SceneBuilder.Add(go, type);
+			SceneBuilder.Share(SceneBuilder.Add(go, type));
 		return view;
 	}
 

@@ -5,7 +5,7 @@
 //                        text, input, toggle and button state
 //   tap NAME             a Button's onClick, a Toggle flipped, else a pointer click on that object
 //   call TYPE.METHOD ... a public method of the active component of that type (a scene button)
-//   type NAME TEXT       an InputField's text, then its onEndEdit
+//   type NAME TEXT       an InputField's text, then its onEndEdit; else the on-screen keyboard's
 //   swipe ID ID ...      a finger down on the first tile (0-15, row by row), over each, up on the last
 //   back                 the Escape key
 //   wait SECONDS         frames run on without commands
@@ -170,8 +170,15 @@ static class Program
 	static void Type(string rest)
 	{
 		string[] words = rest.Split(' ', 2);
+		string text = words.Length > 1 ? words[1] : "";
 		InputField field = Find(words[0]).GetComponent<InputField>();
-		field.text = words.Length > 1 ? words[1] : "";
+		if (field == null)
+		{
+			// A label fed by the on-screen keyboard.
+			TouchScreenKeyboard.Submit(text);
+			return;
+		}
+		field.text = text;
 		field.onEndEdit.Invoke(field.text);
 	}
 
