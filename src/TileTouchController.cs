@@ -23,7 +23,7 @@ public class TileTouchController : MonoBehaviour
 	/// </summary>
 	public bool Overlaps(Vector2 point)
 	{
-		RectTransform area = this.GetComponentInParent<RectTransform>();
+		RectTransform area = (RectTransform)this.transform;
 		Vector2 halfSize = new Vector2(area.rect.width * area.lossyScale.x, area.rect.height * area.lossyScale.y) / 2f;
 		Vector2 offset = point - (Vector2)area.position;
 		if (this.m_isFirstSelection)
