@@ -19,7 +19,7 @@ public class TileTouchController : MonoBehaviour
 
 	/// <summary>
 	/// point is in world space. The circle's radius is m_laterSelectionRadius times half the
-	/// tile's narrower side.
+	/// area's narrower side.
 	/// </summary>
 	public bool Overlaps(Vector2 point)
 	{
