@@ -122,6 +122,30 @@ public class EnginePlatformTests : IDisposable
 	}
 
 	[Fact]
+	public void PhonePermissionPopupClosesOnceTheDeviceGrantsIt()
+	{
+		ViewController root = new GameObject("Root").AddComponent<ViewController>();
+		GameObject popupObject = new GameObject("GamePausePopup");
+		SceneBuilder.Add<RuzzleViewController>(popupObject, "isModal", true);
+		GamePausePopupController popup = SceneBuilder.Add<GamePausePopupController>(popupObject);
+		SceneBuilder.Add<NavigationManager>(new GameObject("Navigation"), "rootViewController", root);
+		new GameObject("AndroidPermissions").AddComponent<AndroidPermissions>();
+		EngineLoop.Step(0.1f);
+		EngineLoop.Step(0.1f);
+		GamePausePopupController.Open();
+		Assert.True(popupObject.activeSelf);
+
+		popup.OnAcceptClicked();
+		Assert.True(popupObject.activeSelf);
+		EngineLoop.Step(0.1f);
+
+		Assert.False(popupObject.activeSelf);
+		Assert.True(root.gameObject.activeSelf);
+		Assert.True(AndroidPermissions.Instance.HasPermission(AndroidPermissions.Permission.READ_PHONE_STATE));
+		Assert.True(PlayerPrefsX.GetBool("neverShowReadPhoneStatePermissionAgain"));
+	}
+
+	[Fact]
 	public void GrantedStoragePermissionMovesGameDataToExternalStorage()
 	{
 		new GameObject("AndroidPermissions").AddComponent<AndroidPermissions>();
