@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
+using System.Collections.Generic;
 using DavinciConnector;
+using Spitfire;
 using Xunit;
 
 namespace Game.Tests
@@ -75,6 +77,60 @@ namespace Game.Tests
             Assert.Equal(registered.userId, user.userId);
             Assert.False(string.IsNullOrEmpty(user.session));
             Assert.NotEqual(registered.session, user.session);
+        }
+        CacheableGameLists Refresh()
+        {
+            var (lists, error) = Send(new RequestRefreshCache
+            {
+                requests = new List<RequestGameList> { new RequestGameList(), new RequestGameList(), new RequestGameList(), new RequestGameList() },
+                includeTournaments = true
+            });
+            Assert.Null(error);
+            Assert.Equal(4, lists.cacheableGameList.Count);
+            return lists;
+        }
+
+        /// <summary>
+        /// The game lists after login; a game against a random opponent runs through its three
+        /// rounds and moves from the running games to the finished ones.
+        /// </summary>
+        [Fact]
+        public void GameListsAndARandomGameToItsEnd()
+        {
+            var (player, error) = Send(new RequestRegister { user = new SessionUser { username = "Lister", password = Encryption.Encode("pw") } });
+            Assert.Null(error);
+            m_queue.UserId = player.userId;
+            m_queue.Session = player.session;
+
+            CacheableGameLists lists = Refresh();
+            Assert.All(lists.cacheableGameList, list => Assert.Empty(list.games));
+            Assert.Contains(lists.tournament.participants, p => p.user.userId == player.userId);
+
+            var (game, createError) = Send(new RequestCreateGame { game = new Spitfire.Game { language = 0, player2User = new RuzzleUser { userId = -1 }, requestedRanking = 1500 } });
+            Assert.Null(createError);
+            Assert.True(game.id > 0);
+            Assert.NotEqual(-1, game.player2User.userId);
+            Assert.Equal(game.id, Assert.Single(Refresh().cacheableGameList[2].games).id);
+
+            for (int i = 0; i < 3; i++)
+            {
+                GameRound round = game.CurrentRound;
+                Assert.True(round.player2Done);
+                Assert.Equal(16, round.board.board.Length);
+                round.player1Moves = "0,1;4,5,6";
+                round.player1MoveTimes = "1000;5000";
+                round.player1Score = 100;
+                round.player1Done = true;
+                var (answer, playError) = Send(new RequestPlayRound { round = round, xpGained = 10 });
+                Assert.Null(playError);
+                game = answer.game;
+            }
+            Assert.Equal(GameState.FINISHED, game.state);
+            Assert.Equal(300, game.player1Score);
+
+            lists = Refresh();
+            Assert.Empty(lists.cacheableGameList[2].games);
+            Assert.Equal(game.id, Assert.Single(lists.cacheableGameList[3].games).id);
         }
     }
 }
