@@ -132,5 +132,86 @@ namespace Game.Tests
             Assert.Empty(lists.cacheableGameList[2].games);
             Assert.Equal(game.id, Assert.Single(lists.cacheableGameList[3].games).id);
         }
+        void SignIn(string name)
+        {
+            var (player, error) = Send(new RequestRegister { user = new SessionUser { username = name, password = Encryption.Encode("pw") } });
+            Assert.Null(error);
+            m_queue.UserId = player.userId;
+            m_queue.Session = player.session;
+        }
+
+        long Balance(string currency)
+        {
+            var (wallet, error) = Send(new RequestGetBalance { currency = currency });
+            Assert.Null(error);
+            Assert.Equal(currency, wallet.currency.ToString());
+            return wallet.amount;
+        }
+
+        /// <summary>
+        /// A purchase in coins credits the product's wallet; AddInk charges the ink at the
+        /// RefillInk rate; too few coins and real money without a store both fail.
+        /// </summary>
+        [Fact]
+        public void PurchasesMoveCoinsChipsAndInk()
+        {
+            SignIn("Shopper");
+            var (details, _) = Send(new RequestCommerceDetails());
+            Func<string, CommerceProduct> product = name => details.products.Find(p => p.name == name);
+            long coins = Balance("1"), chips = Balance("8"), ink = Balance("6");
+
+            CommerceProduct pack = product("ChipsPack1");
+            Assert.Null(Send(new RequestPurchase { product = pack, currency = "1" }).Item2);
+            Assert.Equal(coins - pack.prices[0].amount, Balance("1"));
+            Assert.Equal(chips + pack.walletAmount.amount, Balance("8"));
+
+            CommerceProduct addInk = product("AddInk");
+            addInk.walletAmount.amount = 40;
+            Assert.Null(Send(new RequestPurchase { product = addInk, currency = "1" }).Item2);
+            Assert.Equal(ink + 40, Balance("6"));
+            Assert.Equal(coins - pack.prices[0].amount - 20, Balance("1"));
+
+            Assert.NotNull(Send(new RequestPurchase { product = product("InkBottleUpgrade4"), currency = "1" }).Item2);
+            Assert.True(Utils.IsServerError(Send(new RequestPurchase { product = product("RuzzleCoinStack1"), currency = "3", receipt = "r" }).Item2, ServerError.INVALID_RECEIPT));
+        }
+
+        /// <summary>
+        /// A team is created (a taken name is refused), a team game is chosen with a bet in chips
+        /// and played to its end, and the result counts for the team.
+        /// </summary>
+        [Fact]
+        public void TeamGameWithABet()
+        {
+            SignIn("Captain");
+            var (created, error) = Send(new RequestCreateTeam { team = new Team { name = "Word Nerds", icon = 1 } });
+            Assert.Null(error);
+            Assert.Equal(created.team.teamId, created.user.teamDetails.teamId);
+            Assert.Contains(created.team.members, m => m.user.userId == m_queue.UserId);
+            Assert.True(Utils.IsServerError(Send(new RequestCreateTeam { team = new Team { name = "word nerds" } }).Item2, ServerError.INVALID_TEAMNAME));
+
+            var (offers, _) = Send(new RequestRequestTeamGame { gameLanguage = 0 });
+            Assert.Equal(3, offers.games.Count);
+            long chips = Balance("8");
+            var (accepted, acceptError) = Send(new RequestAcceptTeamGame { game = offers.games[0], betAmount = 10 });
+            Assert.Null(acceptError);
+            Assert.Equal(chips - 10, Balance("8"));
+
+            TeamGame game = accepted.game;
+            for (int i = 0; i < 3; i++)
+            {
+                GameRound round = game.CurrentRound;
+                round.player1Score = 1000;
+                round.player1Done = true;
+                var (result, playError) = Send(new RequestPlayTeamplayRound { round = round });
+                Assert.Null(playError);
+                game = result.game;
+                if (i == 2)
+                {
+                    Assert.Equal(1, result.team.stats.won);
+                }
+            }
+            Assert.Equal(GameState.FINISHED, game.state);
+            Assert.Equal(chips - 10 + (long)(10 * game.odds), Balance("8"));
+        }
     }
 }
