@@ -216,13 +216,14 @@ namespace GameServer
         {
             var copy = (JObject)team.DeepClone();
             copy["leagueStats"] = team["stats"].DeepClone();
-            int position = (int?)team["_archived"]?["teams"]?.Select((t, i) => (t, i)).FirstOrDefault(x => (long)x.t["teamId"] == (long)team["teamId"]).i ?? 0;
+            // The season reward goes by the team's place in the archived league.
+            int position = (team["_archived"]?["teams"] ?? new JArray()).Select(t => (long)t["teamId"]).ToList().IndexOf((long)team["teamId"]);
             copy["members"] = new JArray(team["_members"].Select(id => state.UserById((long)id)).Where(u => u != null).Select(u => new JObject
             {
                 ["user"] = state.Public(u, (int)team["language"]),
                 ["memberStatistics"] = state.Stats(u, (int)team["language"]).DeepClone(),
                 ["stats"] = team["_memberStats"][u["userId"].ToString()]?.DeepClone() ?? Stats(),
-                ["reward"] = new JObject { ["currency"] = State.Coins, ["amount"] = position < s_rewards.Length ? s_rewards[position] / 5 : 10 },
+                ["reward"] = new JObject { ["currency"] = State.Coins, ["amount"] = position >= 0 && position < s_rewards.Length ? s_rewards[position] / 5 : 10 },
                 ["claimed"] = team["_claimed"]?.Any(x => (long)x == (long)u["userId"]) ?? false,
             }));
             return copy;
