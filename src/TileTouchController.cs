@@ -19,11 +19,11 @@ public class TileTouchController : MonoBehaviour
 
 	/// <summary>
 	/// point is in world space. The circle's radius is m_laterSelectionRadius times half the
-	/// tile's narrower side.
+	/// area's narrower side.
 	/// </summary>
 	public bool Overlaps(Vector2 point)
 	{
-		RectTransform area = this.GetComponentInParent<RectTransform>();
+		RectTransform area = (RectTransform)this.transform;
 		Vector2 halfSize = new Vector2(area.rect.width * area.lossyScale.x, area.rect.height * area.lossyScale.y) / 2f;
 		Vector2 offset = point - (Vector2)area.position;
 		if (this.m_isFirstSelection)
