@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 // The game's own wrappers over Facebook and the store, run through the service stand-ins and the
-// game server stand-in: a Facebook login through FacebookIntegration and FacebookLogin, and a
-// purchase with real money through RuzzleIABManager and IABManager.
+// game server stand-in: a Facebook login through FacebookIntegration and FacebookLogin, and the
+// store set up through RuzzleIABManager and IABManager.
 [Collection("Engine")]
 public class GlueTests : IDisposable
 {
@@ -72,6 +72,27 @@ public class GlueTests : IDisposable
 		Assert.False(facebook.userDontHaveUsername);
 		Assert.Equal("Ann", UserMethods.Player.username);
 		Assert.Equal("1000123", UserMethods.Player.facebookId);
+	}
+
+	[Fact]
+	public void StoreIsSetUpAfterTheLoginAndRestoresNoPremium()
+	{
+		StartSpitfire();
+		new GameObject("IAB").AddComponent<RuzzleIABManager>();
+		EngineLoop.Step(0.1f);
+
+		// The commerce details that follow the login list the store products; IABManager maps
+		// them to store SKUs, starts the store and asks it for the products and purchases.
+		Assert.False(RuzzleIABManager.instance.IsInited());
+		UserMethods.RegisterUser("Buyer", "secret", "buyer@example.com", (user, error) => Assert.Null(error));
+		RunUntil(() => RuzzleIABManager.instance.IsInited(), 10000);
+		Assert.True(RuzzleIABManager.instance.IsInited());
+		Assert.Contains("Premium", RuzzleIABManager.instance.productIds);
+		Assert.Contains("RuzzleCoinStack1", RuzzleIABManager.instance.productIds);
+
+		// Nothing was bought in the store, so restoring leaves the game without premium.
+		RuzzleIABManager.instance.RestoreLegacyPremium();
+		Assert.False(UserMethods.IsPremium());
 	}
 
 	static void StartSpitfire()
