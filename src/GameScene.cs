@@ -9,6 +9,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Fenlera;
 
 public static class GameScene
@@ -35,6 +36,8 @@ public static class GameScene
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
 		typeof(TournamentWelcomeController), typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
+		typeof(TeamJoinViewController), typeof(TeamSelectShirtController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
+		typeof(TeamInviteFriendsController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
@@ -50,15 +53,16 @@ public static class GameScene
 		facebook.tag = "Facebook";
 		SceneBuilder.Add<FacebookIntegration>(facebook);
 		foreach (Type type in new[] { typeof(SpitfireGameObject), typeof(LocalizationManager), typeof(SoundPlayer), typeof(AdTracker),
-			typeof(AndroidPermissions), typeof(AndroidFileStorageResolver), typeof(NotificationManager), typeof(RuzzleIABManager),
+			typeof(AndroidPermissions), typeof(AndroidFileStorageResolver), typeof(RuzzleIABManager),
 			typeof(RuzzleSocial), typeof(ExceptionHandler), typeof(AdjustMultiplatform), typeof(IncomingCallManager), typeof(DashboardController) })
-			SceneBuilder.Add(SceneBuilder.Create(type.Name), type);
+			Singleton(type);
 
 		s_choiceAlert = Prefab<MessageChoiceAlertView>();
 		s_singleAlert = Prefab<SingleButtonAlertView>();
 		MultipleChoiceAlertView multipleChoiceAlert = Prefab<MultipleChoiceAlertView>();
 		s_canvas = SceneBuilder.Create("Canvas").transform;
-		HeaderController header = SceneBuilder.Add<HeaderController>(SceneBuilder.Create("Header", s_canvas));
+		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
+		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
 
 		RuzzleViewController splash = View("SplashView", false, typeof(RuzzleSplashController));
@@ -92,6 +96,13 @@ public static class GameScene
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
 			"rootViewController", splash, "m_headerController", header);
+		// Starts after the splash view has set up the server client that it listens to.
+		Singleton(typeof(NotificationManager));
+	}
+
+	static Component Singleton(Type type)
+	{
+		return SceneBuilder.Add(SceneBuilder.Create(type.Name), type);
 	}
 
 	static RuzzleViewController View(string name, bool modal, params Type[] controllers)
@@ -104,6 +115,15 @@ public static class GameScene
 		foreach (Type type in controllers)
 			SceneBuilder.Share(SceneBuilder.Add(go, type));
 		return view;
+	}
+
+	// An object of the scene with the components that the scripts expect on it.
+	static GameObject Part(string name, Transform parent, params Type[] components)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		foreach (Type type in components)
+			SceneBuilder.Add(go, type);
+		return go;
 	}
 
 	static GameObject Panel(string name, Transform parent)
