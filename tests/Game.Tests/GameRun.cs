@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game as the Player runs it: its scene (GameScene.Load) on a manual clock, in a fresh data
+/// folder, against the server stand-in on a free loopback port. Tests that use it belong to the
+/// "Engine" collection, since the engine's state is static.
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+	public readonly GameServer.Server Server;
+	readonly string m_dataDir;
+
+	public GameRun()
+	{
+		EngineLoop.Reset();
+		m_dataDir = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
+		Server = new GameServer.Server(GameServer.Server.FreePort());
+		Server.Start();
+		Ruzzle.Environment.Instance.parameters.First(p => p.key == "apiURL" && p.environment == Ruzzle.Environment.Instance.type)
+			.value = "http://127.0.0.1:" + Server.Port + "/api/";
+		GameScene.Load();
+	}
+
+	/// <summary>Runs frames (a 30th of a second each) until the condition holds; the server answers in real time.</summary>
+	public void RunUntil(Func<bool> condition, float seconds = 20f)
+	{
+		for (float t = 0f; !condition(); t += 1f / 30f)
+		{
+			Assert.True(t < seconds, "timed out");
+			EngineLoop.Step(1f / 30f);
+			Thread.Sleep(2);
+		}
+	}
+
+	public void Run(float seconds)
+	{
+		float end = Time.time + seconds;
+		RunUntil(() => Time.time >= end, seconds + 1f);
+	}
+
+	/// <summary>The view on top of the navigation stack.</summary>
+	public static T Top<T>() where T : Component
+	{
+		return Fenlera.NavigationManager.Instance.CurrentView.GetComponent<T>();
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		Server.Dispose();
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		try { Directory.Delete(m_dataDir, true); } catch (IOException) { }
+	}
+}
