@@ -95,6 +95,19 @@ public class GlueTests : IDisposable
 		Assert.False(UserMethods.IsPremium());
 	}
 
+	[Fact]
+	public void GameCenterButtonSignsInOnceAndTheSignInIsKept()
+	{
+		GameObject view = new GameObject("Profile");
+		view.AddComponent<RuzzleViewController>();
+		ProfileController profile = view.AddComponent<ProfileController>();
+		Assert.False(FilePersistantManager.IsGameCenterActive());
+
+		profile.GameCenterClicked();
+		Assert.True(FilePersistantManager.IsGameCenterActive());
+		Assert.True(Social.localUser.authenticated);
+	}
+
 	static void StartSpitfire()
 	{
 		new GameObject("AdTracker").AddComponent<AdTracker>();
