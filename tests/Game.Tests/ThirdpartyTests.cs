@@ -1,8 +1,10 @@
 using Fenlera;
+using Spitfire;
 using UnityEngine;
 using Xunit;
 
-// The views' show and hide animations: the game moves on when a tween completes.
+// The views' show and hide animations (the game moves on when a tween completes) and a word list
+// built by its table view's data source.
 [Collection("Engine")]
 public class ThirdpartyTests
 {
@@ -60,5 +62,47 @@ public class ThirdpartyTests
 			EngineLoop.Run(0.3f);
 			Assert.Equal(50f, item.anchoredPosition.y);
 		}
+	}
+
+	[Fact]
+	public void WordListShowsThePracticeWordsBestFirstBetweenTwoSpacerRows()
+	{
+		EngineLoop.Reset();
+		AbstractGameController.GameMode mode = AbstractGameController.currentGameMode;
+		try
+		{
+			AbstractGameController.currentGameMode = AbstractGameController.GameMode.PracticeMode;
+			GameResultData result = SceneBuilder.Add<GameResultData>(SceneBuilder.Create("Result"));
+			var list = SceneBuilder.Add<StatsTableViewController>(SceneBuilder.Create("Words"));
+
+			foreach (string word in new[] { "ARE", "TEAR", "EAR" })
+				result.listMoves.Add(new GameRoundMove { Word = word, TotalScore = word.Length * 2 });
+			list.GenerateData();
+			list.tableView.ReloadData();
+			Assert.Equal(new[] { "", "TEAR", "ARE", "EAR", "" }, ShownWords(list));
+
+			// Shown again with fewer words, the cells are reused and the spacers stay at the ends.
+			result.listMoves.RemoveAt(1);
+			list.GenerateData();
+			list.tableView.ReloadData();
+			Assert.Equal(new[] { "", "ARE", "EAR", "" }, ShownWords(list));
+		}
+		finally
+		{
+			AbstractGameController.currentGameMode = mode;
+		}
+	}
+
+	// The rows under the table, top to bottom: a word cell's word, "" for a spacer cell.
+	static string[] ShownWords(StatsTableViewController list)
+	{
+		var words = new System.Collections.Generic.List<string>();
+		foreach (Tacticsoft.TableViewCell cell in list.tableView.GetComponentsInChildren<Tacticsoft.TableViewCell>())
+		{
+			var wordCell = cell as StatsScrollViewCell;
+			Assert.True(wordCell != null || cell is EmptyCellController);
+			words.Add(wordCell != null ? wordCell.leftWord.text : "");
+		}
+		return words.ToArray();
 	}
 }
