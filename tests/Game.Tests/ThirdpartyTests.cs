@@ -81,7 +81,7 @@ public class ThirdpartyTests
 			list.tableView.ReloadData();
 			Assert.Equal(new[] { "", "TEAR", "ARE", "EAR", "" }, ShownWords(list));
 
-			// Shown again with fewer words, the cells are reused and the spacers stay at the ends.
+			// Reloaded with fewer words, only the new rows show and the spacers stay at the ends.
 			result.listMoves.RemoveAt(1);
 			list.GenerateData();
 			list.tableView.ReloadData();
