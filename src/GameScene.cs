@@ -35,7 +35,7 @@ public static class GameScene
 		typeof(ShopViewController), typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
-		typeof(TournamentWelcomeController), typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
+		typeof(TournamentWelcomeController), typeof(TutorialViewController), typeof(WallpaperViewController),
 		typeof(TeamJoinViewController), typeof(TeamSelectShirtController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 		typeof(TeamInviteFriendsController),
 	};
@@ -82,6 +82,12 @@ public static class GameScene
 		SceneBuilder.Add<RegisterUserViewController>(registerPanel, "loginViewController", loginController,
 			"m_usernamePopupPrefab", multipleChoiceAlert);
 		SceneBuilder.Add<ResetPasswordLoginView>(forgotPanel);
+
+		// The tutorial's two page rows, the snapper's scroll content.
+		RuzzleViewController tutorial = View(typeof(TutorialController).Name, false);
+		GameObject snapper = Part("Pages", tutorial.transform, typeof(ScrollViewSnapper));
+		SceneBuilder.Share(SceneBuilder.Add<TutorialController>(tutorial.gameObject, "m_snapper", snapper.GetComponent<ScrollViewSnapper>(),
+			"m_tutorialContainer", Pages("TutorialPages", snapper.transform, 5), "m_tutorialCoinsInkContainer", Pages("CoinsInkPages", snapper.transform, 6)));
 
 		RuzzleViewController main = View("MainView", false, typeof(MainViewController), typeof(PullToRefreshController),
 			typeof(ToggleUserImage), typeof(DashboardEventHandler), typeof(AdsBannerController));
@@ -130,6 +136,14 @@ public static class GameScene
 	{
 		GameObject go = SceneBuilder.Create(name, parent);
 		SceneBuilder.Add<CanvasGroup>(go);
+		return go;
+	}
+
+	static GameObject Pages(string name, Transform parent, int count)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		for (int i = 0; i < count; i++)
+			SceneBuilder.Create("Page" + (i + 1), go.transform);
 		return go;
 	}
 
