@@ -44,6 +44,18 @@ public sealed class GameRun : IDisposable
 		RunUntil(() => Time.time >= end, seconds + 1f);
 	}
 
+	/// <summary>Starts the game again against the same server: with keepData the stored settings stay, else they are wiped as by a reinstall on the same device.</summary>
+	public void Relaunch(bool keepData)
+	{
+		EngineLoop.Reset();
+		if (!keepData)
+		{
+			PlayerPrefs.DeleteAll();
+			foreach (string dir in Directory.GetDirectories(m_dataDir)) Directory.Delete(dir, true);
+		}
+		GameScene.Load();
+	}
+
 	/// <summary>The view on top of the navigation stack.</summary>
 	public static T Top<T>() where T : Component
 	{
