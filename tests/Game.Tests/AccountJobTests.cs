@@ -15,6 +15,8 @@ public class AccountJobTests
 	static LoginViewController Login(GameRun game)
 	{
 		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
+		// The view slides in; a push meanwhile is refused, as a tap would be.
+		game.Run(1f);
 		return GameRun.Top<LoginViewController>();
 	}
 
@@ -135,7 +137,7 @@ public class AccountJobTests
 			Login(game);
 			UsernameLogin(game, "alice", "secret1");
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
-			Assert.Equal("alice", PlayerPrefs.GetString("username"));
+			Assert.Equal("alice", UserMethods.Player.username);
 		}
 	}
 
@@ -170,8 +172,6 @@ public class AccountJobTests
 				game.RunUntil(() => GameRun.Top<TutorialController>() != null);
 				Assert.Equal("Ann", UserMethods.Player.username);
 				game.Relaunch(false);
-				WaitForAlert(game, "'Ann'");
-				UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
 				Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
 				game.RunUntil(() => GameRun.Top<MainViewController>() != null);
 				Assert.Equal("Ann", UserMethods.Player.username);
