@@ -103,6 +103,14 @@ static class Program
 		foreach (GameObject screen in Screens())
 		{
 			Console.WriteLine("[" + screen.name + "]");
+			// The methods that the scene's buttons call: `call TYPE.METHOD`.
+			foreach (MonoBehaviour script in screen.GetComponents<MonoBehaviour>().Where(s => s.GetType().Assembly == s_game))
+			{
+				var actions = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
+					.Where(m => !m.IsSpecialName && m.ReturnType == typeof(void) && m.GetParameters().All(p => p.ParameterType.IsPrimitive || p.ParameterType == typeof(string)))
+					.Select(m => m.Name).Distinct().ToList();
+				if (actions.Count > 0) Console.WriteLine("  " + script.GetType().Name + ": " + string.Join(", ", actions));
+			}
 			Print(screen.transform, 1);
 		}
 	}
