@@ -15,24 +15,8 @@ using Xunit;
 // Android plug-ins answering the game, and the game server reached over HTTP.
 // The tests share the engine's static state, so they run one at a time with the other engine tests.
 [Collection("Engine")]
-public class EnginePlatformTests : IDisposable
+public class EnginePlatformTests : EngineTest
 {
-	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "engine-platform-" + Guid.NewGuid().ToString("N"));
-
-	public EnginePlatformTests()
-	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
-		EngineLoop.Reset();
-	}
-
-	public void Dispose()
-	{
-		EngineLoop.Reset();
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(m_dataDir))
-			Directory.Delete(m_dataDir, true);
-	}
-
 	[Fact]
 	public void CustomRetryWaitsOutEachIntervalThenStops()
 	{

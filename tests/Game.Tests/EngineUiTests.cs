@@ -8,24 +8,8 @@ using Xunit;
 // The UI rules the jobs rest on: the tutorial's pages (ScrollViewSnapper) settle on a page and
 // report it; the settings controls (SettingsButton) keep their PlayerPrefs value as they are tapped.
 [Collection("Engine")]
-public class EngineUiTests : IDisposable
+public class EngineUiTests : EngineTest
 {
-	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "engine-ui-" + Guid.NewGuid().ToString("N"));
-
-	public EngineUiTests()
-	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
-		EngineLoop.Reset();
-	}
-
-	public void Dispose()
-	{
-		EngineLoop.Reset();
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(m_dataDir))
-			Directory.Delete(m_dataDir, true);
-	}
-
 	// Three 400-wide pages side by side in a 400-wide view; content at contentX when released.
 	static RectTransform ReleaseAt(float contentX, int maxSnapAhead, float maxDistance, out int[] finished)
 	{

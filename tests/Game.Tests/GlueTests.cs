@@ -10,17 +10,14 @@ using Xunit;
 // game server stand-in: a Facebook login through FacebookIntegration and FacebookLogin, and the
 // store set up through RuzzleIABManager and IABManager.
 [Collection("Engine")]
-public class GlueTests : IDisposable
+public class GlueTests : EngineTest
 {
-	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "glue-" + Guid.NewGuid().ToString("N"));
 	readonly GameServer.Server m_server;
 	readonly string m_apiUrl;
 
 	public GlueTests()
 	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
 		SetFacebookIdentity(null, null);
-		EngineLoop.Reset();
 		m_server = new GameServer.Server(GameServer.Server.FreePort());
 		m_server.Start();
 		m_apiUrl = SetParameter("apiURL", "http://127.0.0.1:" + m_server.Port + "/api/");
@@ -29,16 +26,13 @@ public class GlueTests : IDisposable
 		FacebookIntegration.invitableFriends = null;
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Facebook.Unity.FB.LogOut();
 		SetFacebookIdentity(null, null);
-		EngineLoop.Reset();
 		SetParameter("apiURL", m_apiUrl);
 		m_server.Dispose();
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(m_dataDir))
-			Directory.Delete(m_dataDir, true);
+		base.Dispose();
 	}
 
 	[Fact]

@@ -8,24 +8,8 @@ using Xunit;
 // The resources the screens rest on: the English texts, the achievements' names and descriptions,
 // and the emoji catalogue that texts with emoji in them are laid out with.
 [Collection("Engine")]
-public class ResourcesTests : IDisposable
+public class ResourcesTests : EngineTest
 {
-	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "resources-" + Guid.NewGuid().ToString("N"));
-
-	public ResourcesTests()
-	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
-		EngineLoop.Reset();
-	}
-
-	public void Dispose()
-	{
-		EngineLoop.Reset();
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(m_dataDir))
-			Directory.Delete(m_dataDir, true);
-	}
-
 	[Fact]
 	public void EnglishTextsLoadToTheLastLineAndKeepTheirPlaceholders()
 	{

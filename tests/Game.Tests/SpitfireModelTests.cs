@@ -9,24 +9,17 @@ using Xunit;
 // in the server's encoding, levels from experience and features unlocked by level.
 // They share the engine's static state (PlayerPrefs, Resources) and UserMethods.Player.
 [Collection("Engine")]
-public class SpitfireModelTests : IDisposable
+public class SpitfireModelTests : EngineTest
 {
-	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "spitfire-models-" + Guid.NewGuid().ToString("N"));
-
 	public SpitfireModelTests()
 	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
-		EngineLoop.Reset();
 		UserMethods.Player = new RuzzleSessionUser { userId = 7, userProgress = new UserProgress() };
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		UserMethods.Player = null;
-		EngineLoop.Reset();
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(m_dataDir))
-			Directory.Delete(m_dataDir, true);
+		base.Dispose();
 	}
 
 	static Spitfire.Game NewGame(long player1, long player2, int state, int score1, int score2, int roundsPlayed)
