@@ -83,9 +83,33 @@ public static class GameScene
 			"m_usernamePopupPrefab", multipleChoiceAlert);
 		SceneBuilder.Add<ResetPasswordLoginView>(forgotPanel);
 
-		RuzzleViewController main = View("MainView", false, typeof(MainViewController), typeof(PullToRefreshController),
-			typeof(ToggleUserImage), typeof(DashboardEventHandler), typeof(AdsBannerController));
-		SceneBuilder.Add<MainTableViewContoller>(main.gameObject);
+		// The dashboard: its game list is a scroll view whose content takes copies of the cell prefabs.
+		Transform prefabs = SceneBuilder.Create("DashboardPrefabs").transform;
+		prefabs.gameObject.SetActive(false);
+		GameObject gameCell = Part("GameCard", prefabs, typeof(Image), typeof(LayoutElement));
+		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
+			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
+		GameObject refreshCell = Part("PullToRefresh", prefabs, typeof(LayoutElement));
+		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
+		SceneBuilder.Add<PullToRefreshCell>(refreshCell, "refreshArrow", Part("Arrow", refreshCell.transform, typeof(Image), typeof(Shadow)).GetComponent<Image>());
+		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler), typeof(AdsBannerController));
+		PullToRefreshController pullToRefresh = SceneBuilder.Add<PullToRefreshController>(main.gameObject, "pullToRefreshCell", refreshCell.GetComponent<PullToRefreshCell>());
+		// The list and the view point at each other: both are set up before the view wakes.
+		main.gameObject.SetActive(false);
+		GameObject scroll = Part("GameList", main.transform, typeof(ScrollRect));
+		RectTransform content = SceneBuilder.Create("Content", scroll.transform).GetComponent<RectTransform>();
+		scroll.GetComponent<ScrollRect>().content = content;
+		MainTableViewContoller table = scroll.AddComponent<MainTableViewContoller>();
+		MainViewController mainController = SceneBuilder.Add<MainViewController>(main.gameObject, "m_tableView", table,
+			"m_profileImage", SceneBuilder.Add<ToggleUserImage>(main.gameObject), "m_teamPlayRibbon", Labelled("TeamPlayRibbon", main.transform).GetComponentInChildren<Text>(),
+			"m_chatNotifiationTeamPlay", Labelled("TeamChatBadge", main.transform));
+		SceneBuilder.Share(mainController);
+		object[] tableFields = { "m_parentContent", content, "m_pullToRefreshController", pullToRefresh, "m_mainViewController", mainController,
+			"m_gameCellPrefab", gameCell, "m_refreshPrefab", refreshCell, "m_headerPrefab", Part("Header", prefabs, typeof(HeaderCellController)),
+			"m_footerPrefab", Part("Footer", prefabs, typeof(FooterContoller)) };
+		for (int i = 0; i < tableFields.Length; i += 2)
+			SceneBuilder.Set(table, (string)tableFields[i], tableFields[i + 1]);
+		main.gameObject.SetActive(true);
 
 		GameOverController gameOver = View("GameOverView", false, typeof(GameOverController)).GetComponent<GameOverController>();
 		View("GameView", false).gameObject.AddComponent<AdsInterstitialController>();
@@ -123,6 +147,14 @@ public static class GameScene
 		GameObject go = SceneBuilder.Create(name, parent);
 		foreach (Type type in components)
 			SceneBuilder.Add(go, type);
+		return go;
+	}
+
+	// An object with a child Text, as the cells' badges and labels have.
+	static GameObject Labelled(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		Part("Text", go.transform, typeof(Text));
 		return go;
 	}
 
