@@ -45,7 +45,9 @@ public static class GameScene
 	{
 		SceneBuilder.Add<EventSystem>(SceneBuilder.Create("EventSystem"));
 		GameObject world = SceneBuilder.Create("WorldScripts");
-		SceneBuilder.Add<AvatarFlagResources>(world);
+		AvatarFlagResources avatarsAndFlags = SceneBuilder.Add<AvatarFlagResources>(world);
+		// A flag for each board language.
+		avatarsAndFlags.flags = Array.ConvertAll(new int[Enum.GetValues(typeof(BoardConstants.Language)).Length], i => UnityEngine.Object.Instantiate(avatarsAndFlags.defaultAvatar));
 		GameObject results = SceneBuilder.Create("GameResultData");
 		results.tag = "GameResultData";
 		SceneBuilder.Share(SceneBuilder.Add<GameResultData>(results));
