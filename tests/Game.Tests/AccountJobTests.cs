@@ -49,9 +49,11 @@ public class AccountJobTests
 	{
 		Register(game, username, password, username + "@example.com");
 		game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+		game.Run(1f);
 		for (int page = 0; page < 5; page++)
 			UnityEngine.Object.FindObjectOfType<NextButtonController>().OnNextClicked();
 		game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+		game.Run(1f);
 	}
 
 	static void UsernameLogin(GameRun game, string username, string password)
@@ -191,9 +193,193 @@ public class AccountJobTests
 		{
 			Login(game);
 			Input.PressKey(KeyCode.Escape);
-			WaitForAlert(game, "QUIT_APPLICATION_EXIT_BUTTON");
+			WaitForAlert(game, "Do you want to quit the game?");
 			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
 			Assert.True(EngineLoop.quitRequested);
+		}
+	}
+
+	[Fact]
+	public void LogoutClearsStoredCredentialsAndOpensLoginView()
+	{
+		using (var game = new GameRun())
+		{
+			RegisterToDashboard(game, "alice", "secret1");
+			SettingsMobileController.Open();
+			game.Run(1f);
+			GameRun.Top<SettingsMobileController>().onClickAccountSettings();
+			game.RunUntil(() => GameRun.Top<SettingsAccountController>() != null);
+			game.Run(1f);
+			GameRun.Top<SettingsAccountController>().LogoutClicked();
+			Login(game);
+			Assert.False(UserMethods.CanAutologin());
+			game.Relaunch(true);
+			Login(game);
+		}
+	}
+
+	[Fact]
+	public void BackOnDashboardAsksToQuitAndQuits()
+	{
+		using (var game = new GameRun())
+		{
+			RegisterToDashboard(game, "alice", "secret1");
+			Input.PressKey(KeyCode.Escape);
+			WaitForAlert(game, "Do you want to quit the game?");
+			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
+			Assert.True(EngineLoop.quitRequested);
+		}
+	}
+
+	#endregion
+
+	#region Error paths
+
+	[Fact]
+	public void LoginErrorsShowTheirPopups()
+	{
+		using (var game = new GameRun())
+		{
+			RegisterToDashboard(game, "alice", "secret1");
+			game.Relaunch(false);
+			WaitForAlert(game, "'alice'");
+			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
+			Login(game);
+
+			UsernameLogin(game, "bob", "secret1");
+			WaitForAlert(game, "Unknown username");
+			UnityEngine.Object.FindObjectOfType<SingleButtonAlertView>().Confirm();
+			game.RunUntil(() => Alert() == null);
+
+			UsernameLogin(game, "alice", "wrong11");
+			WaitForAlert(game, "Incorrect password");
+			Assert.NotNull(GameRun.Top<LoginViewController>());
+		}
+	}
+
+	[Fact]
+	public void StoredCredentialsTheServerRefusesLeadToLoginView()
+	{
+		using (var game = new GameRun())
+		{
+			RegisterToDashboard(game, "alice", "secret1");
+			game.Relaunch(true);
+			PlayerPrefs.SetString("password", PlayerPrefs.GetString("username"));
+			game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
+		}
+	}
+
+	[Fact]
+	public void RegisterChecksPasswordAndAsksOnceForMissingEmail()
+	{
+		using (var game = new GameRun())
+		{
+			Register(game, "alice", "abcd", "");
+			WaitForAlert(game, "Password must contain at least 5 characters");
+			UnityEngine.Object.FindObjectOfType<SingleButtonAlertView>().Confirm();
+			game.RunUntil(() => Alert() == null);
+
+			var form = UnityEngine.Object.FindObjectOfType<RegisterUserViewController>();
+			form.passwordInputField.text = "abcde";
+			form.RegisterAction();
+			WaitForAlert(game, "Without an email address");
+			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
+			game.RunUntil(() => Alert() == null);
+
+			form.RegisterAction();
+			game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+			Assert.Equal("alice", UserMethods.Player.username);
+		}
+	}
+
+	[Fact]
+	public void TakenNameOffersSuggestionsAndPickingOneRegistersIt()
+	{
+		using (var game = new GameRun())
+		{
+			RegisterToDashboard(game, "alice", "secret1");
+			game.Relaunch(false);
+			WaitForAlert(game, "'alice'");
+			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
+			Register(game, "alice", "other11", "other@example.com");
+			game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultipleChoiceAlertView>() != null);
+			string choice = Alert().Split('|')[2];
+			Assert.StartsWith("alice", choice);
+			UnityEngine.Object.FindObjectOfType<MultipleChoiceAlertView>().ConfirmChoice1();
+			game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+			Assert.Equal(choice, UserMethods.Player.username);
+		}
+	}
+
+	[Fact]
+	public void ResetPasswordErrorsShowTheirPopups()
+	{
+		using (var game = new GameRun())
+		{
+			Login(game).ForgotPassword();
+			game.Run(0.6f);
+			var panel = UnityEngine.Object.FindObjectOfType<ResetPasswordLoginView>();
+			panel.OnSubmit();
+			WaitForAlert(game, "Enter your email address to reset your password.");
+			UnityEngine.Object.FindObjectOfType<SingleButtonAlertView>().Confirm();
+			game.RunUntil(() => Alert() == null);
+
+			panel.emailInputField.text = "nobody@example.com";
+			panel.OnSubmit();
+			WaitForAlert(game, "No user found with this email address");
+		}
+	}
+
+	[Fact]
+	public void CancelledFacebookLoginStaysOnLoginViewAndCanRetry()
+	{
+		using (var game = new GameRun())
+		{
+			FacebookLogin facebook = Login(game).GetComponent<FacebookLogin>();
+			facebook.LoginWithFacebookClicked();
+			game.Run(1f);
+			Assert.NotNull(GameRun.Top<LoginViewController>());
+			Assert.False(UserMethods.IsLoggedIn);
+
+			System.Environment.SetEnvironmentVariable("FB_USER_ID", "1002");
+			System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Bo Ek");
+			try
+			{
+				facebook.LoginWithFacebookClicked();
+				game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+				Assert.Equal("Bo", UserMethods.Player.username);
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
+				System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+			}
+		}
+	}
+
+	[Fact]
+	public void FacebookSignUpWithATakenNameTakesTheFirstSuggestion()
+	{
+		using (var game = new GameRun())
+		{
+			RegisterToDashboard(game, "Ann", "secret1");
+			game.Relaunch(false);
+			WaitForAlert(game, "'Ann'");
+			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
+			System.Environment.SetEnvironmentVariable("FB_USER_ID", "1003");
+			System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Ann Lee");
+			try
+			{
+				Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
+				game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+				Assert.NotEqual("Ann", UserMethods.Player.username);
+				Assert.StartsWith("Ann", UserMethods.Player.username);
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
+				System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+			}
 		}
 	}
 
