@@ -109,7 +109,7 @@ public static class GameScene
 		scroll.GetComponent<ScrollRect>().content = content;
 		MainTableViewContoller table = scroll.AddComponent<MainTableViewContoller>();
 		MainViewController mainController = SceneBuilder.Add<MainViewController>(main.gameObject, "m_tableView", table,
-			"m_profileImage", SceneBuilder.Add<ToggleUserImage>(main.gameObject), "m_teamPlayRibbon", Labelled("TeamPlayRibbon", main.transform).GetComponentInChildren<Text>(),
+			"m_profileImage", SceneBuilder.Add<ToggleUserImage>(main.gameObject), "m_teamPlayRibbon", Labelled("TeamPlayRibbon", main.transform).GetComponentInChildren<Text>(true),
 			"m_chatNotifiationTeamPlay", Labelled("TeamChatBadge", main.transform));
 		SceneBuilder.Share(mainController);
 		object[] tableFields = { "m_parentContent", content, "m_pullToRefreshController", pullToRefresh, "m_mainViewController", mainController,

@@ -183,6 +183,7 @@ public class AccountJobTests
 		{
 			System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
 			System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+			Facebook.Unity.FB.LogOut();
 		}
 	}
 
@@ -353,6 +354,7 @@ public class AccountJobTests
 			{
 				System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
 				System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+				Facebook.Unity.FB.LogOut();
 			}
 		}
 	}
@@ -379,6 +381,7 @@ public class AccountJobTests
 			{
 				System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
 				System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+				Facebook.Unity.FB.LogOut();
 			}
 		}
 	}
