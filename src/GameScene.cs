@@ -7,6 +7,7 @@
  * engine fills the rest.
  */
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -17,6 +18,8 @@ public static class GameScene
 	static Transform s_canvas;
 	static AlertViewNew s_choiceAlert;
 	static AlertViewNew s_singleAlert;
+	static GameObject s_tilePrefab;
+	static Transform s_prefabs;
 
 	// Views pushed over the screen beneath them.
 	static readonly Type[] s_modalViews =
@@ -44,6 +47,9 @@ public static class GameScene
 	public static void Load()
 	{
 		SceneBuilder.Add<EventSystem>(SceneBuilder.Create("EventSystem"));
+		GameObject camera = SceneBuilder.Create("Main Camera");
+		camera.tag = "MainCamera";
+		SceneBuilder.Add<Camera>(camera);
 		GameObject world = SceneBuilder.Create("WorldScripts");
 		SceneBuilder.Add<AvatarFlagResources>(world);
 		GameObject results = SceneBuilder.Create("GameResultData");
@@ -52,10 +58,18 @@ public static class GameScene
 		GameObject facebook = SceneBuilder.Create("Facebook");
 		facebook.tag = "Facebook";
 		SceneBuilder.Add<FacebookIntegration>(facebook);
-		foreach (Type type in new[] { typeof(SpitfireGameObject), typeof(LocalizationManager), typeof(SoundPlayer), typeof(AdTracker),
+		foreach (Type type in new[] { typeof(SpitfireGameObject), typeof(LocalizationManager), typeof(AdTracker),
 			typeof(AndroidPermissions), typeof(AndroidFileStorageResolver), typeof(RuzzleIABManager),
 			typeof(RuzzleSocial), typeof(ExceptionHandler), typeof(AdjustMultiplatform), typeof(IncomingCallManager), typeof(DashboardController) })
 			Singleton(type);
+
+		// The sound clips, each named after the field that plays it.
+		var sounds = new System.Collections.Generic.List<object>();
+		foreach (string sound in new[] { "startSound", "endSound", "errorSound", "repeatSound", "correctSound1", "correctSound2", "correctSound3",
+			"clickSound1", "clickSound2", "clickSound3", "clickSound4", "clickSound5", "clickSound6", "clickSound7", "tickSound1", "tickSound2", "tileHit", "levelUp" })
+			sounds.AddRange(new object[] { sound, sound });
+		sounds.AddRange(new object[] { "audioClips", sounds.Where((o, i) => i % 2 == 0).Cast<string>().ToArray() });
+		SceneBuilder.Add<SoundPlayer>(SceneBuilder.Create("SoundPlayer"), sounds.ToArray());
 
 		s_choiceAlert = Prefab<MessageChoiceAlertView>();
 		s_singleAlert = Prefab<SingleButtonAlertView>();
@@ -87,10 +101,43 @@ public static class GameScene
 			typeof(ToggleUserImage), typeof(DashboardEventHandler), typeof(AdsBannerController));
 		SceneBuilder.Add<MainTableViewContoller>(main.gameObject);
 
-		GameOverController gameOver = View("GameOverView", false, typeof(GameOverController)).GetComponent<GameOverController>();
-		View("GameView", false).gameObject.AddComponent<AdsInterstitialController>();
-		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
-		foreach (Type type in s_views) View(type.Name, false, type);
+		GameObject prefabs = SceneBuilder.Create("Prefabs");
+		prefabs.SetActive(false);
+		s_prefabs = prefabs.transform;
+		s_tilePrefab = ActivePrefab<TileController>();
+		RuzzleViewController gameOverView = View("GameOverView", false);
+		GameOverController gameOver = SceneBuilder.Add<GameOverController>(gameOverView.gameObject,
+			"m_boardController", Board("Board", gameOverView.transform));
+		SceneBuilder.Share(gameOver);
+		RuzzleViewController gameView = View("GameView", false);
+		gameView.gameObject.AddComponent<AdsInterstitialController>();
+		BoardController board = Board("Board", gameView.transform);
+		SceneBuilder.Add<BoardInputController>(board.gameObject);
+		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", gameView.transform));
+		SceneBuilder.Set(board, "wordController", word);
+		SceneBuilder.Set(word.commentController, "wordController", word);
+		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<GameController>(gameView.gameObject,
+			"boardController", board, "wordController", word, "wordControllerPosition", word.transform));
+		RuzzleViewController replay = View("ReplayController", false);
+		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
+			"opponentBoardController", Board("OpponentBoard", replay.transform)));
+		RuzzleViewController stats = View("StatsController", false);
+		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
+		((RectTransform)mini.transform).sizeDelta = new Vector2(400f, 400f);
+		BoardMiniController miniBoard = SceneBuilder.Add<BoardMiniController>(mini, "tilePrefab", ActivePrefab<TileMiniController>(), "parentContent", mini);
+		SceneBuilder.Share(SceneBuilder.Add<StatsController>(stats.gameObject, "m_boardMiniController", miniBoard,
+			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(SceneBuilder.Create("TableView", stats.transform), "boardMiniController", miniBoard)));
+		RuzzleViewController summary = View("ClassicGameSummaryController", false);
+		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
+		SceneBuilder.Share(SceneBuilder.Add<ClassicGameSummaryController>(summary.gameObject, "roundController1", Round("Round1", summary.transform),
+			"roundController2", Round("Round2", summary.transform), "roundController3", Round("Round3", summary.transform),
+			"mySide", PlayerData("MySide", summary.transform), "opponentSide", PlayerData("OpponentSide", summary.transform),
+			"gameSummaryBottomController", SceneBuilder.Add<GameSummaryBottomController>(bottom.gameObject,
+				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		foreach (Type type in s_views)
+			if (type != typeof(ReplayController) && type != typeof(StatsController) && type != typeof(ClassicGameSummaryController)) View(type.Name, false, type);
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
@@ -123,6 +170,53 @@ public static class GameScene
 		GameObject go = SceneBuilder.Create(name, parent);
 		foreach (Type type in components)
 			SceneBuilder.Add(go, type);
+		return go;
+	}
+
+	// A 4x4 board: its tiles laid out by its grid, their lines under the line holder.
+	static BoardController Board(string name, Transform parent)
+	{
+		GameObject go = Part(name, parent, typeof(GridLayoutGroup));
+		((RectTransform)go.transform).sizeDelta = new Vector2(400f, 400f);
+		return SceneBuilder.Add<BoardController>(go, "tilePrefab", s_tilePrefab, "parentContent", go, "lineHolder", SceneBuilder.Create("Lines", parent));
+	}
+
+	// An object whose first child is its label.
+	static GameObject Labelled(string name, Transform parent, params Type[] components)
+	{
+		GameObject go = Part(name, parent, components);
+		Part("Text", go.transform, typeof(Text));
+		return go;
+	}
+
+	// A player's name, picture, score and level star (with its number as the star's first child).
+	static PlayerDataController PlayerData(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		return SceneBuilder.Add<PlayerDataController>(go, "levelStar", Labelled("LevelStar", go.transform, typeof(Image)).GetComponent<Image>());
+	}
+
+	// A round of the summary: its score bar (the left bar first), the two lines shown before it
+	// is played, and the scores and word counts found by name.
+	static RoundController Round(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		GameObject slider = Part("Slider", go.transform, typeof(Slider));
+		Part("LeftBar", slider.transform, typeof(Image));
+		GameObject notYetPlayed = Part("NotYetPlayed", go.transform);
+		Part("Current", notYetPlayed.transform, typeof(Text));
+		Part("Other", notYetPlayed.transform, typeof(Text));
+		GameObject scores = Part("Scores", go.transform);
+		foreach (string label in new[] { "LeftScore", "LeftNumberOfWords", "RightScore", "RightNumberOfWords" })
+			Part(label, scores.transform, typeof(Text));
+		return SceneBuilder.Add<RoundController>(go, "slidergameObject", slider, "notYetPlayed", notYetPlayed, "hideForResignGame", scores);
+	}
+
+	// A prefab whose copies start active: active itself, under an inactive holder outside the canvas.
+	static GameObject ActivePrefab<T>() where T : Component
+	{
+		GameObject go = SceneBuilder.Create(typeof(T).Name, s_prefabs);
+		SceneBuilder.Add<T>(go);
 		return go;
 	}
 
