@@ -17,6 +17,7 @@ public static class GameScene
 	static Transform s_canvas;
 	static AlertViewNew s_choiceAlert;
 	static AlertViewNew s_singleAlert;
+	static Transform s_prefabs;
 
 	// Views pushed over the screen beneath them.
 	static readonly Type[] s_modalViews =
@@ -30,7 +31,7 @@ public static class GameScene
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(ChatController), typeof(ChooseOpponentController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
-		typeof(PlayerStatsController), typeof(ProfileController), typeof(ReplayController), typeof(RuzzleFriendsController),
+		typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
 		typeof(ShopViewController), typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
@@ -61,6 +62,8 @@ public static class GameScene
 		s_singleAlert = Prefab<SingleButtonAlertView>();
 		MultipleChoiceAlertView multipleChoiceAlert = Prefab<MultipleChoiceAlertView>();
 		s_canvas = SceneBuilder.Create("Canvas").transform;
+		s_prefabs = SceneBuilder.Create("Prefabs").transform;
+		s_prefabs.gameObject.SetActive(false);
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
@@ -91,6 +94,7 @@ public static class GameScene
 		View("GameView", false).gameObject.AddComponent<AdsInterstitialController>();
 		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
 		foreach (Type type in s_views) View(type.Name, false, type);
+		ProfileView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
@@ -98,6 +102,53 @@ public static class GameScene
 			"rootViewController", splash, "m_headerController", header);
 		// Starts after the splash view has set up the server client that it listens to.
 		Singleton(typeof(NotificationManager));
+	}
+
+	// My profile: four tabs, each a toggle (its second child the label) and a content.
+	static void ProfileView()
+	{
+		RuzzleViewController view = View("ProfileController", false);
+		Transform t = view.transform;
+		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
+		foreach (string label in new[] { "Title", "Arrow", "Text" })
+			Part(label, moreLevels.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
+			"statsContent", StatsContent("StatsContent", t),
+			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
+			"achivementsContent", Part("AchievementsContent", t, typeof(AchievementsContentController)),
+			"topListContent", Part("TopListContent", t, typeof(TopListContentController)),
+			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
+			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
+		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
+		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement));
+		rewards.pagingMoreLevelsPrefab = moreLevels;
+		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+	}
+
+	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.
+	static GameObject StatsContent(string name, Transform parent)
+	{
+		GameObject page = Template("StatsPage", typeof(LayoutElement));
+		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", Template("ChartCell", typeof(ChartRankingProfileView)),
+			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
+			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
+		GameObject content = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
+		return content;
+	}
+
+	static Toggle Tab(string name, Transform parent)
+	{
+		GameObject go = Part(name, parent, typeof(Toggle));
+		Part("Background", go.transform, typeof(Image));
+		Part("Label", go.transform, typeof(Text));
+		return go.GetComponent<Toggle>();
+	}
+
+	// A prefab of the scene: active, under an inactive holder, so that its copies start.
+	static GameObject Template(string name, params Type[] components)
+	{
+		return Part(name, s_prefabs, components);
 	}
 
 	static Component Singleton(Type type)

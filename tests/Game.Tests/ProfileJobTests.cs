@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Fenlera;
+using Spitfire;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class ProfileJobTests
+{
+	// A new player signed in through the game's registration call, on the dashboard.
+	internal static GameRun SignedIn(string name, List<string> errors)
+	{
+		var game = new GameRun();
+		UnityEngine.Debug.Logged += (m, s, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + "\n" + s); };
+		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
+		game.Run(2f);
+		bool done = false;
+		UserMethods.RegisterUser(name, "secret1", name + "@example.com", (u, e) => { Assert.Null(e); MainViewController.Open(); done = true; });
+		game.RunUntil(() => done && GameRun.Top<MainViewController>() != null);
+		game.Run(2f);
+		return game;
+	}
+
+	[Fact]
+	public void Explore()
+	{
+		var errors = new List<string>();
+		using (var game = SignedIn("alice", errors))
+		{
+			ProfileController.Open();
+			game.Run(3f);
+			Assert.True(false, string.Join("\n----\n", errors.Where(e => !e.Contains("PullToRefreshCell") && !e.Contains("PathParticle")).Distinct().Take(8)));
+		}
+	}
+}
