@@ -33,7 +33,7 @@ public static class GameScene
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
 		typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(ShopViewController), typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
+		typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
 		typeof(TournamentWelcomeController), typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
@@ -95,6 +95,7 @@ public static class GameScene
 		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
+		ShopView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
@@ -123,6 +124,15 @@ public static class GameScene
 		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement));
 		rewards.pagingMoreLevelsPrefab = moreLevels;
 		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+	}
+
+	// The shop: its table's section header and feature cell prefabs.
+	static void ShopView()
+	{
+		RuzzleViewController view = View(typeof(ShopViewController).Name, false);
+		SceneBuilder.Share(SceneBuilder.Add<ShopViewController>(view.gameObject,
+			"headerPrefab", Template("ShopHeaderCell", typeof(ShopHeaderCell)).GetComponent<ShopHeaderCell>(),
+			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
 	}
 
 	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.

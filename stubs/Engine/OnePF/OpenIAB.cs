@@ -1,7 +1,7 @@
 /*
  * Stand-in for OnePF OpenIAB, the in-app billing plug-in. No store is reached: billing is
- * supported, the store lists no products and the user owns none, and every purchase fails as
- * cancelled by the user, so the game is never paid. Each answer is raised through
+ * supported, the store lists each product it is asked about at one placeholder price, the user owns
+ * none, and every purchase fails as cancelled by the user, so the game is never paid. Each answer is raised through
  * OpenIABEventManager before the call returns.
  */
 using System.Collections.Generic;
@@ -40,7 +40,7 @@ namespace OnePF
         public static void queryInventory(string[] skus)
         {
             Debug.Log("[OpenIAB] queryInventory " + string.Join(",", skus ?? new string[0]));
-            OpenIABEventManager.RaiseQueryInventorySucceeded(new Inventory(new List<SkuDetails>(), new List<Purchase>(s_owned)));
+            OpenIABEventManager.RaiseQueryInventorySucceeded(new Inventory((skus ?? new string[0]).Select(sku => new SkuDetails { Sku = sku, Price = "$0.99", PriceValue = "0.99", CurrencyCode = "USD" }).ToList(), new List<Purchase>(s_owned)));
         }
 
         public static void purchaseProduct(string sku, string developerPayload = "")
