@@ -23,7 +23,7 @@ public static class GameScene
 	static readonly Type[] s_modalViews =
 	{
 		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
-		typeof(BuyCoinsController), typeof(BuyInkController), typeof(BuyChipsController), typeof(TeamPromoteDemotePopup), typeof(TeamRewardPopup),
+		typeof(TeamPromoteDemotePopup), typeof(TeamRewardPopup),
 	};
 
 	static readonly Type[] s_views =
@@ -97,6 +97,7 @@ public static class GameScene
 		ProfileView();
 		ShopView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		StorePopups();
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
@@ -133,6 +134,18 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<ShopViewController>(view.gameObject,
 			"headerPrefab", Template("ShopHeaderCell", typeof(ShopHeaderCell)).GetComponent<ShopHeaderCell>(),
 			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
+	}
+
+	// The popups that sell coins, ink and chips, with their cell prefabs.
+	static void StorePopups()
+	{
+		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(View(typeof(BuyCoinsController).Name, true).gameObject,
+			"packPrefab", Template("CoinPack", typeof(Image), typeof(LayoutElement), typeof(CoinPackController))));
+		GameObject inkCell = Template("InkCell", typeof(Image), typeof(LayoutElement), typeof(ShopCellController));
+		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(View(typeof(BuyInkController).Name, true).gameObject,
+			"inkPrefab", inkCell, "inRefillPrefab", inkCell));
+		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(View(typeof(BuyChipsController).Name, true).gameObject,
+			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
 	}
 
 	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.

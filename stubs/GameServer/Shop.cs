@@ -104,7 +104,7 @@ namespace GameServer
             if (product == null) throw new ServerError("entity not found", "no product " + sent["name"]);
             if (currency == State.Money) throw new ServerError("invalid receipt", "no store to verify the receipt against");
             string name = (string)product["name"];
-            long credit = (long?)product["walletAmount"]?["amount"] ?? 0, cost;
+            long credit = (long?)(product["walletAmount"] as JObject)?["amount"] ?? 0, cost;
             if (name == "RefillInk" || name == "AddInk")
             {
                 credit = Math.Max(0, (long?)sent["walletAmount"]?["amount"] ?? 0);
