@@ -25,17 +25,17 @@ public static class GameScene
 	static readonly Type[] s_modalViews =
 	{
 		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
-		typeof(BuyCoinsController), typeof(BuyInkController), typeof(BuyChipsController), typeof(TeamPromoteDemotePopup), typeof(TeamRewardPopup),
+		typeof(TeamPromoteDemotePopup), typeof(TeamRewardPopup),
 	};
 
 	static readonly Type[] s_views =
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
-		typeof(ChatController), typeof(ChooseOpponentController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
+		typeof(ChatController), typeof(ChooseOpponentController), typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
-		typeof(PlayerStatsController), typeof(ProfileController), typeof(ReplayController), typeof(RuzzleFriendsController),
+		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(ShopViewController), typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
+		typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
 		typeof(TournamentWelcomeController), typeof(TutorialViewController), typeof(WallpaperViewController),
@@ -80,6 +80,8 @@ public static class GameScene
 		s_singleAlert = Prefab<SingleButtonAlertView>();
 		MultipleChoiceAlertView multipleChoiceAlert = Prefab<MultipleChoiceAlertView>();
 		s_canvas = SceneBuilder.Create("Canvas").transform;
+		s_prefabs = SceneBuilder.Create("Prefabs").transform;
+		s_prefabs.gameObject.SetActive(false);
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
@@ -166,15 +168,85 @@ public static class GameScene
 				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
-		foreach (Type type in s_views)
-			if (type != typeof(ReplayController) && type != typeof(StatsController) && type != typeof(ClassicGameSummaryController)) View(type.Name, false, type);
+		foreach (Type type in s_views) View(type.Name, false, type);
+		ProfileView();
+		ShopView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		StorePopups();
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
 			"rootViewController", splash, "m_headerController", header);
 		// Starts after the splash view has set up the server client that it listens to.
 		Singleton(typeof(NotificationManager));
+	}
+
+	// My profile: four tabs, each a toggle (its second child the label) and a content.
+	static void ProfileView()
+	{
+		RuzzleViewController view = View("ProfileController", false);
+		Transform t = view.transform;
+		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
+		foreach (string label in new[] { "Title", "Arrow", "Text" })
+			Part(label, moreLevels.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
+			"statsContent", StatsContent("StatsContent", t),
+			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
+			"achivementsContent", Part("AchievementsContent", t, typeof(AchievementsContentController)),
+			"topListContent", Part("TopListContent", t, typeof(TopListContentController)),
+			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
+			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
+		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
+		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement));
+		rewards.pagingMoreLevelsPrefab = moreLevels;
+		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+	}
+
+	// The shop: its table's section header and feature cell prefabs.
+	static void ShopView()
+	{
+		RuzzleViewController view = View(typeof(ShopViewController).Name, false);
+		SceneBuilder.Share(SceneBuilder.Add<ShopViewController>(view.gameObject,
+			"headerPrefab", Template("ShopHeaderCell", typeof(ShopHeaderCell)).GetComponent<ShopHeaderCell>(),
+			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
+	}
+
+	// The popups that sell coins, ink and chips, with their cell prefabs.
+	static void StorePopups()
+	{
+		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(View(typeof(BuyCoinsController).Name, true).gameObject,
+			"packPrefab", Template("CoinPack", typeof(Image), typeof(LayoutElement), typeof(CoinPackController))));
+		GameObject inkCell = Template("InkCell", typeof(Image), typeof(LayoutElement), typeof(ShopCellController));
+		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(View(typeof(BuyInkController).Name, true).gameObject,
+			"inkPrefab", inkCell, "inRefillPrefab", inkCell));
+		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(View(typeof(BuyChipsController).Name, true).gameObject,
+			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
+	}
+
+	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.
+	static GameObject StatsContent(string name, Transform parent)
+	{
+		GameObject page = Template("StatsPage", typeof(LayoutElement));
+		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", Template("ChartCell", typeof(ChartRankingProfileView)),
+			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
+			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
+		GameObject content = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
+		return content;
+	}
+
+	static Toggle Tab(string name, Transform parent)
+	{
+		GameObject go = Part(name, parent, typeof(Toggle));
+		Part("Background", go.transform, typeof(Image));
+		Part("Label", go.transform, typeof(Text));
+		return go.GetComponent<Toggle>();
+	}
+
+	// A prefab of the scene: active, under an inactive holder, so that its copies start.
+	static GameObject Template(string name, params Type[] components)
+	{
+		return Part(name, s_prefabs, components);
 	}
 
 	static Component Singleton(Type type)
