@@ -22,22 +22,21 @@ public static class GameScene
 	static readonly Type[] s_modalViews =
 	{
 		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
-		typeof(BuyCoinsController), typeof(BuyInkController), typeof(BuyChipsController), typeof(TeamPromoteDemotePopup), typeof(TeamRewardPopup),
+		typeof(BuyCoinsController), typeof(BuyInkController), typeof(BuyChipsController), typeof(TeamPromoteDemotePopup),
 	};
 
 	static readonly Type[] s_views =
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
-		typeof(ChatController), typeof(ChooseOpponentController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
+		typeof(ChatController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
 		typeof(PlayerStatsController), typeof(ProfileController), typeof(ReplayController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(ShopViewController), typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
-		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
+		typeof(ShopViewController), typeof(StatsController), typeof(TeamInfoViewController),
+		typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
 		typeof(TournamentWelcomeController), typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
-		typeof(TeamJoinViewController), typeof(TeamSelectShirtController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
-		typeof(TeamInviteFriendsController),
+		typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
@@ -45,7 +44,14 @@ public static class GameScene
 	{
 		SceneBuilder.Add<EventSystem>(SceneBuilder.Create("EventSystem"));
 		GameObject world = SceneBuilder.Create("WorldScripts");
-		SceneBuilder.Add<AvatarFlagResources>(world);
+		world.SetActive(false);
+		AvatarFlagResources art = SceneBuilder.Add<AvatarFlagResources>(world,
+			"teamplayGradientTopColors", new[] { Color.white, Color.white, Color.white }, "teamplayGradientBotColors", new[] { Color.black, Color.black, Color.black });
+		// Blank art under the names and in the numbers that the team views read.
+		SceneBuilder.Set(art, "teamAvatars", Sprites(art.defaultTeamAvatar, "teamplay_shirt_set_01_", 4));
+		SceneBuilder.Set(art, "divisionIcons", Sprites(art.defaultTeamAvatar, "division_", 3));
+		SceneBuilder.Set(art, "divisionTrophyIcons", Sprites(art.defaultTeamAvatar, "division_trophy_", 3));
+		world.SetActive(true);
 		GameObject results = SceneBuilder.Create("GameResultData");
 		results.tag = "GameResultData";
 		SceneBuilder.Share(SceneBuilder.Add<GameResultData>(results));
@@ -92,12 +98,62 @@ public static class GameScene
 		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
 		foreach (Type type in s_views) View(type.Name, false, type);
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		TeamViews();
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
 			"rootViewController", splash, "m_headerController", header);
 		// Starts after the splash view has set up the server client that it listens to.
 		Singleton(typeof(NotificationManager));
+	}
+
+	// The team views and the prefabs of their rows and cards.
+	static void TeamViews()
+	{
+		GameObject teamCell = Part("TeamCell", null, typeof(Image), typeof(TeamLeagueCellController));
+		Controller(typeof(TeamJoinViewController), false, "m_cellPrefab", teamCell);
+		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Part("ShirtButton", null, typeof(AvatarButtonController)));
+		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image)));
+		Controller(typeof(TeamRewardPopup), true, "cellPrefab", teamCell);
+
+		GameObject friend = Part("FriendCell", null, typeof(Image), typeof(UserCellController));
+		Part("Label", friend.GetComponent<UserCellController>().playButton.transform, typeof(Text));
+		Controller(typeof(TeamInviteFriendsController), false, "friendPrefab", friend.GetComponent<UserCellController>());
+
+		RuzzleViewController team = View("TeamViewController", false);
+		GameObject league = SceneBuilder.Create("LeagueContent", team.transform);
+		SceneBuilder.Add<LeagueViewController>(league, "m_cellPrefab", teamCell);
+		GameObject tabs = SceneBuilder.Create("TopButtons", team.transform);
+		GameObject left = Part("LeftButton", tabs.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", tabs.transform, typeof(Image), typeof(LayoutElement));
+		TopBarButtonsController topButtons = SceneBuilder.Add<TopBarButtonsController>(tabs, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
+		SceneBuilder.Share(SceneBuilder.Add<TeamViewController>(team.gameObject, "myTeamContent", Part("MyTeamContent", team.transform, typeof(TeamInfoController)),
+			"leaugeContent", league, "topButtonsController", topButtons));
+
+		Controller(typeof(ChooseOpponentController), false, "opponentCardPrefab", Part("OpponentCard", null, typeof(TeamMemberCardController)),
+			"spinningLoaderPrefab", SceneBuilder.Create("SpinningLoader"));
+		RuzzleViewController summary = View("TeamGameSummaryController", false);
+		GameObject boosters = SceneBuilder.Create("TeamBoosters", summary.transform);
+		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Part("TeamHelpBooster", boosters.transform, typeof(BoosterButton)));
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>()));
+	}
+
+	static void Controller(Type type, bool modal, params object[] fields)
+	{
+		SceneBuilder.Share(SceneBuilder.Add(View(type.Name, modal).gameObject, type, fields));
+	}
+
+	static Sprite[] Sprites(Sprite blank, string prefix, int count)
+	{
+		Sprite[] sprites = new Sprite[count];
+		for (int i = 0; i < count; i++)
+		{
+			sprites[i] = UnityEngine.Object.Instantiate(blank);
+			sprites[i].name = prefix + i;
+		}
+		return sprites;
 	}
 
 	static Component Singleton(Type type)

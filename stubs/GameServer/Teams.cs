@@ -10,6 +10,8 @@ namespace GameServer
     public static class Teams
     {
         public const int TournamentRunning = 1, TournamentFinished = 2;
+        // A team's privacy: 1 is open to all, 0 by invitation; a team is full at 6, as the client counts.
+        const int Open = 1, MaxMembers = 6;
         const long Week = 7L * 24 * 3600 * 1000;
         static readonly int[] s_rewards = { 500, 250, 100 };
 
@@ -19,11 +21,11 @@ namespace GameServer
             routes["tournament/claimPrice"] = ClaimTournamentPrice;
             routes["team/readTeam"] = c => Result(c, TeamById(c.State, c.Long("teamId")));
             routes["team/readLeague"] = ReadLeague;
-            routes["team/requestAvailableTeams"] = c => Found(c, t => (int)t["privacy"] == 0 && (int)t["language"] == c.Int("gameLanguage") && t["_members"].Count() < 20);
+            routes["team/requestAvailableTeams"] = c => Found(c, t => (int)t["privacy"] == Open && (int)t["language"] == c.Int("gameLanguage") && t["_members"].Count() < MaxMembers);
             routes["team/findTeam"] = c => Found(c, t => ((string)t["name"]).IndexOf(c.Str("teamName") ?? "", StringComparison.OrdinalIgnoreCase) >= 0);
             routes["team/createTeam"] = CreateTeam;
             routes["team/updateTeam"] = UpdateTeam;
-            routes["team/joinTeam"] = c => { Join(c.State, c.Me, TeamById(c.State, c.Long("teamId"))); return Result(c, MyTeam(c)); };
+            routes["team/joinTeam"] = JoinTeam;
             routes["team/leaveTeam"] = c => { Leave(c.State, c.Me); return Result(c, null); };
             routes["team/kickFromTeam"] = KickFromTeam;
             routes["team/resignCaptain"] = ResignCaptain;
@@ -196,7 +198,7 @@ namespace GameServer
         {
             var team = new JObject
             {
-                ["teamId"] = state.NextId(), ["name"] = name, ["icon"] = icon, ["language"] = language, ["privacy"] = 0, ["captainId"] = 0,
+                ["teamId"] = state.NextId(), ["name"] = name, ["icon"] = icon, ["language"] = language, ["privacy"] = Open, ["captainId"] = 0,
                 ["leagueId"] = 1, ["division"] = 1, ["stats"] = Stats(), ["betAmount"] = 0, ["description"] = "",
                 ["chatConversation"] = new JObject { ["messages"] = new JArray() }, ["_members"] = new JArray(), ["_memberStats"] = new JObject(),
             };
@@ -264,6 +266,15 @@ namespace GameServer
             return result;
         }
 
+        static JToken JoinTeam(Call c)
+        {
+            JObject team = TeamById(c.State, c.Long("teamId"));
+            if (team["_members"].Count() >= MaxMembers && !team["_members"].Any(x => (long)x == (long)c.Me["userId"]))
+                throw new ServerError("internal error", "team " + team["teamId"] + " is full");
+            Join(c.State, c.Me, team);
+            return Result(c, team);
+        }
+
         static void Join(State state, JObject user, JObject team)
         {
             Leave(state, user);
@@ -302,7 +313,7 @@ namespace GameServer
             League(c.State, 1);
             JObject team = NewTeam(c.State, ValidName(c.State, sent, null), (int?)sent["icon"] ?? 0, (int?)sent["language"] ?? 0);
             team["description"] = sent["description"] ?? "";
-            team["privacy"] = sent["privacy"] ?? 0;
+            team["privacy"] = sent["privacy"] ?? Open;
             Join(c.State, c.Me, team);
             team["captainId"] = c.Me["userId"];
             return Result(c, team);
