@@ -113,7 +113,7 @@ public static class GameScene
 		GameObject teamCell = Part("TeamCell", null, typeof(Image), typeof(TeamLeagueCellController));
 		Controller(typeof(TeamJoinViewController), false, "m_cellPrefab", teamCell);
 		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Part("ShirtButton", null, typeof(AvatarButtonController)));
-		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image)));
+		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image), typeof(Button)));
 		Controller(typeof(TeamRewardPopup), true, "cellPrefab", teamCell);
 
 		GameObject friend = Part("FriendCell", null, typeof(Image), typeof(UserCellController));

@@ -15,7 +15,6 @@ public class TeamJobTests
 	// (the game's development level override).
 	static void SignUp(GameRun game, string name, int level)
 	{
-		UnityEngine.Debug.Logged += (m, st, t) => System.IO.File.AppendAllText("/tmp/teamlog.txt", t + ": " + m + "\n" + (t == LogType.Exception ? st + "\n" : ""));
 		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
 		game.Run(1f);
 		bool signedUp = false;
@@ -51,6 +50,63 @@ public class TeamJobTests
 			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayHelper.IsTeamFetched());
 			long teamId = TeamplayMethods.team.teamId;
 			Assert.Equal(teamId, (long)ServerUser(game)["teamDetails"]["teamId"]);
+		}
+	}
+
+	// The open single-button alert's title, or null.
+	static string AlertTitle()
+	{
+		SingleButtonAlertView alert = Object.FindObjectsOfType<SingleButtonAlertView>().FirstOrDefault();
+		return alert == null ? null : alert.GetComponentsInChildren<Text>(true).First(t => t.name == "m_titleText").text;
+	}
+
+	// A new team: invite-only, with a chosen shirt; a short name is refused before any request and
+	// a taken name by the server, each with its alert.
+	[Fact]
+	public void CaptainCreatesAnInviteOnlyTeamAndTakenOrShortNamesAreRefused()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Captain", 10);
+			GameRun.Top<MainViewController>().ShowTeamPlayView();
+			game.RunUntil(() => GameRun.Top<TeamTutorialController>() != null);
+			game.Run(1f);
+			GameRun.Top<TeamTutorialController>().JoinTeamClicked();
+			game.RunUntil(() => GameRun.Top<TeamJoinViewController>() != null && game.Server.State.Teams.Count > 0);
+			game.Run(1f);
+			GameRun.Top<TeamJoinViewController>().OnClickCreateTeam();
+			game.RunUntil(() => GameRun.Top<TeamCreateViewController>() != null);
+			game.Run(1f);
+			TeamCreateViewController create = GameRun.Top<TeamCreateViewController>();
+			InputField name = create.GetComponentsInChildren<InputField>(true).First(f => f.name == "m_teamName");
+
+			int teams = game.Server.State.Teams.Count;
+			name.text = "Ab";
+			create.OnClickCreateTeam();
+			game.Run(1f);
+			Assert.Equal(LocalizationManager.Localize("TEAM_CREATE_NAME_TOO_SHORT_TITLE"), AlertTitle());
+			Assert.Equal(teams, game.Server.State.Teams.Count);
+			Object.FindObjectsOfType<SingleButtonAlertView>().First().Confirm();
+			game.Run(1f);
+
+			string taken = (string)game.Server.State.Teams[0]["name"];
+			name.text = taken.ToUpper();
+			create.OnClickCreateTeam();
+			game.RunUntil(() => AlertTitle() == LocalizationManager.Localize("TEAM_CREATE_NAME_ALREADY_TAKEN_TITLE"));
+			Object.FindObjectsOfType<SingleButtonAlertView>().First().Confirm();
+			game.Run(1f);
+
+			name.text = "Night Owls";
+			create.OnClickPrivacy();
+			create.ShirtSelected(103);
+			create.OnClickCreateTeam();
+			game.RunUntil(() => TeamplayHelper.IsInTeam());
+			JObject team = game.Server.State.Teams.Last();
+			Assert.Equal("Night Owls", (string)team["name"]);
+			Assert.Equal(0, (int)team["privacy"]);
+			Assert.Equal(103, (int)team["icon"]);
+			Assert.Equal(UserMethods.Player.userId, (long)team["captainId"]);
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
 		}
 	}
 }
