@@ -35,7 +35,7 @@ public static class GameScene
 		typeof(ShopViewController), typeof(StatsController), typeof(TeamInfoViewController),
 		typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
-		typeof(TournamentWelcomeController), typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
+		typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
 		typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 	};
 
@@ -107,7 +107,7 @@ public static class GameScene
 		Singleton(typeof(NotificationManager));
 	}
 
-	// The team views and the prefabs of their rows and cards.
+	// The team and tournament views with the prefabs of their rows and cards, and their boosters.
 	static void TeamViews()
 	{
 		GameObject teamCell = Part("TeamCell", null, typeof(Image), typeof(TeamLeagueCellController));
@@ -137,7 +137,19 @@ public static class GameScene
 		RuzzleViewController summary = View("TeamGameSummaryController", false);
 		GameObject boosters = SceneBuilder.Create("TeamBoosters", summary.transform);
 		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Part("TeamHelpBooster", boosters.transform, typeof(BoosterButton)));
-		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>()));
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>(),
+			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName)));
+
+		RuzzleViewController welcome = View("TournamentWelcomeController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentWelcomeController>(welcome.gameObject,
+			"timeBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			"bonusBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+	}
+
+	// A booster's button, selling the product of that name.
+	static BoosterButton Booster(Transform parent, string product)
+	{
+		return SceneBuilder.Add<BoosterButton>(Part(product, parent, typeof(Image), typeof(Button)), "m_boosterName", product);
 	}
 
 	static void Controller(Type type, bool modal, params object[] fields)

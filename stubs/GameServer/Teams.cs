@@ -71,19 +71,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A finished tournament the user has not claimed yet, else the running one.
+        /// A finished tournament the user has not claimed yet, else the running one once the
+        /// user has played in it; none before that (the client then offers to join).
         /// </summary>
         public static JObject TournamentFor(State state, JObject user)
         {
             JObject current = Current(state);
             string id = user["userId"].ToString();
             JObject unclaimed = state.Tournaments.FirstOrDefault(t => (int)t["state"] == TournamentFinished && t["_scores"][id] != null && !t["_claimed"].Any(x => (string)x == id));
-            if (unclaimed == null)
-            {
-                // The player takes part in the running tournament from the first look at it.
-                current["_scores"][id] = (int?)current["_scores"][id] ?? 0;
-                user["tournamentId"] = current["tournamentId"];
-            }
+            if (unclaimed == null && current["_scores"][id] == null) return null;
             return TournamentOut(state, unclaimed ?? current);
         }
 

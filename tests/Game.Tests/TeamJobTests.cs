@@ -109,4 +109,34 @@ public class TeamJobTests
 			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
 		}
 	}
+
+	// A player who has not played this week's tournament is offered to join it; the extra time
+	// booster is bought with ink and used up by the round, whose result enters the player.
+	[Fact]
+	public void PlayerJoinsTheTournamentWithTheTimeBoosterAndTheRoundReachesTheServer()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Racer", 7);
+			PlayerPrefs.SetInt("developmentGameTime", 1);
+			Assert.True(TournamentHelper.IsTournamentPending());
+			GameRun.Top<MainViewController>().ShowTournamentView();
+			game.RunUntil(() => GameRun.Top<TournamentWelcomeController>() != null);
+			game.Run(1f);
+			TournamentWelcomeController welcome = GameRun.Top<TournamentWelcomeController>();
+			long ink = game.Server.State.Balance(ServerUser(game), 6);
+			welcome.timeBoosterButton.BoosterButtonPressed();
+			Assert.True(welcome.timeBoosterButton.IsActivated());
+			Assert.False(welcome.bonusBoosterButton.IsActivated());
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 6) == ink - 40);
+
+			welcome.onClickPlayTournament();
+			Assert.False(welcome.timeBoosterButton.IsActivated());
+			game.RunUntil(() => GameRun.Top<GameController>() != null);
+			Assert.Equal(21f, Object.FindObjectOfType<TimeController>().GetTime());
+			long tournamentId = (long)game.Server.State.Tournaments.Last()["tournamentId"];
+			game.RunUntil(() => game.Server.State.Tournaments.Last()["_scores"][UserMethods.Player.userId.ToString()] != null);
+			game.RunUntil(() => TournamentHelper.IsTournamentActive() && TournamentMethods.tournament.tournamentId == tournamentId, 40f);
+		}
+	}
 }
