@@ -25,7 +25,7 @@ public static class GameScene
 	static readonly Type[] s_modalViews =
 	{
 		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
-		typeof(BuyCoinsController), typeof(BuyInkController), typeof(BuyChipsController), typeof(TeamPromoteDemotePopup),
+		typeof(TeamPromoteDemotePopup),
 	};
 
 	static readonly Type[] s_views =
@@ -33,9 +33,9 @@ public static class GameScene
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(ChatController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
-		typeof(PlayerStatsController), typeof(ProfileController), typeof(ReplayController), typeof(RuzzleFriendsController),
+		typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(ShopViewController), typeof(StatsController), typeof(TeamInfoViewController),
+		typeof(StatsController), typeof(TeamInfoViewController),
 		typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
 		typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
@@ -81,6 +81,8 @@ public static class GameScene
 		s_singleAlert = Prefab<SingleButtonAlertView>();
 		MultipleChoiceAlertView multipleChoiceAlert = Prefab<MultipleChoiceAlertView>();
 		s_canvas = SceneBuilder.Create("Canvas").transform;
+		s_prefabs = SceneBuilder.Create("Prefabs").transform;
+		s_prefabs.gameObject.SetActive(false);
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
@@ -107,9 +109,6 @@ public static class GameScene
 			typeof(ToggleUserImage), typeof(DashboardEventHandler), typeof(AdsBannerController));
 		SceneBuilder.Add<MainTableViewContoller>(main.gameObject);
 
-		GameObject prefabs = SceneBuilder.Create("Prefabs");
-		prefabs.SetActive(false);
-		s_prefabs = prefabs.transform;
 		s_tilePrefab = ActivePrefab<TileController>();
 		RuzzleViewController gameOverView = View("GameOverView", false);
 		GameOverController gameOver = SceneBuilder.Add<GameOverController>(gameOverView.gameObject,
@@ -144,7 +143,10 @@ public static class GameScene
 				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
 		foreach (Type type in s_views)
 			if (type != typeof(ReplayController) && type != typeof(StatsController) && type != typeof(ClassicGameSummaryController)) View(type.Name, false, type);
+		ProfileView();
+		ShopView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		StorePopups();
 		TeamViews();
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
@@ -213,6 +215,74 @@ public static class GameScene
 			sprites[i].name = prefix + i;
 		}
 		return sprites;
+	}
+
+	// My profile: four tabs, each a toggle (its second child the label) and a content.
+	static void ProfileView()
+	{
+		RuzzleViewController view = View("ProfileController", false);
+		Transform t = view.transform;
+		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
+		foreach (string label in new[] { "Title", "Arrow", "Text" })
+			Part(label, moreLevels.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
+			"statsContent", StatsContent("StatsContent", t),
+			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
+			"achivementsContent", Part("AchievementsContent", t, typeof(AchievementsContentController)),
+			"topListContent", Part("TopListContent", t, typeof(TopListContentController)),
+			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
+			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
+		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
+		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement));
+		rewards.pagingMoreLevelsPrefab = moreLevels;
+		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+	}
+
+	// The shop: its table's section header and feature cell prefabs.
+	static void ShopView()
+	{
+		RuzzleViewController view = View(typeof(ShopViewController).Name, false);
+		SceneBuilder.Share(SceneBuilder.Add<ShopViewController>(view.gameObject,
+			"headerPrefab", Template("ShopHeaderCell", typeof(ShopHeaderCell)).GetComponent<ShopHeaderCell>(),
+			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
+	}
+
+	// The popups that sell coins, ink and chips, with their cell prefabs.
+	static void StorePopups()
+	{
+		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(View(typeof(BuyCoinsController).Name, true).gameObject,
+			"packPrefab", Template("CoinPack", typeof(Image), typeof(LayoutElement), typeof(CoinPackController))));
+		GameObject inkCell = Template("InkCell", typeof(Image), typeof(LayoutElement), typeof(ShopCellController));
+		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(View(typeof(BuyInkController).Name, true).gameObject,
+			"inkPrefab", inkCell, "inRefillPrefab", inkCell));
+		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(View(typeof(BuyChipsController).Name, true).gameObject,
+			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
+	}
+
+	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.
+	static GameObject StatsContent(string name, Transform parent)
+	{
+		GameObject page = Template("StatsPage", typeof(LayoutElement));
+		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", Template("ChartCell", typeof(ChartRankingProfileView)),
+			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
+			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
+		GameObject content = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
+		return content;
+	}
+
+	static Toggle Tab(string name, Transform parent)
+	{
+		GameObject go = Part(name, parent, typeof(Toggle));
+		Part("Background", go.transform, typeof(Image));
+		Part("Label", go.transform, typeof(Text));
+		return go.GetComponent<Toggle>();
+	}
+
+	// A prefab of the scene: active, under an inactive holder, so that its copies start.
+	static GameObject Template(string name, params Type[] components)
+	{
+		return Part(name, s_prefabs, components);
 	}
 
 	static Component Singleton(Type type)
