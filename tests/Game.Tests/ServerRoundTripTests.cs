@@ -104,7 +104,7 @@ namespace Game.Tests
 
             CacheableGameLists lists = Refresh();
             Assert.All(lists.cacheableGameList, list => Assert.Empty(list.games));
-            Assert.Contains(lists.tournament.participants, p => p.user.userId == player.userId);
+            Assert.Null(lists.tournament); // none until the player plays in the running tournament
 
             var (game, createError) = Send(new RequestCreateGame { game = new Spitfire.Game { language = 0, player2User = new RuzzleUser { userId = -1 }, requestedRanking = 1500 } });
             Assert.Null(createError);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Fenlera;
 using Newtonsoft.Json.Linq;
@@ -26,7 +27,19 @@ public class TeamJobTests
 		game.Run(1f);
 	}
 
-	JObject ServerUser(GameRun game)
+	// A finger down on the first tile, over each, up on the last, one frame a step, as the Player's swipe.
+	static void Swipe(GameRun game, BoardController board, IList<int> ids)
+	{
+		foreach (int id in ids)
+		{
+			Input.SetMouse(board.GetTileFromId(id).transform.position, true);
+			game.Run(1f / 30f);
+		}
+		Input.SetMouse(board.GetTileFromId(ids[ids.Count - 1]).transform.position, false);
+		game.Run(2f / 30f);
+	}
+
+	static JObject ServerUser(GameRun game)
 	{
 		return game.Server.State.UserById(UserMethods.Player.userId);
 	}
@@ -134,9 +147,20 @@ public class TeamJobTests
 			Assert.False(welcome.timeBoosterButton.IsActivated());
 			game.RunUntil(() => GameRun.Top<GameController>() != null);
 			Assert.Equal(21f, Object.FindObjectOfType<TimeController>().GetTime());
-			long tournamentId = (long)game.Server.State.Tournaments.Last()["tournamentId"];
-			game.RunUntil(() => game.Server.State.Tournaments.Last()["_scores"][UserMethods.Player.userId.ToString()] != null);
-			game.RunUntil(() => TournamentHelper.IsTournamentActive() && TournamentMethods.tournament.tournamentId == tournamentId, 40f);
+			GameController play = GameRun.Top<GameController>();
+			game.RunUntil(() => play.TimeController.isTimeRunning);
+			var words = new List<string>();
+			var moves = new List<GameRoundMove>();
+			new Solver().FindAllWords(play.board, words, moves);
+			Swipe(game, play.boardController, moves.OrderByDescending(m => m.Sequence.Count).First().Sequence);
+			int score = GameResultData.Instance.totalScore;
+			Assert.True(score > 0);
+
+			game.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
+			JObject tournament = game.Server.State.Tournaments.Last();
+			game.RunUntil(() => (int?)tournament["_scores"][UserMethods.Player.userId.ToString()] == score);
+			Assert.True(TournamentHelper.IsTournamentActive());
+			Assert.Equal((long)tournament["tournamentId"], TournamentMethods.tournament.tournamentId);
 		}
 	}
 }
