@@ -46,7 +46,7 @@ public static class GameScene
 	{
 		SceneBuilder.Add<EventSystem>(SceneBuilder.Create("EventSystem"));
 		GameObject world = SceneBuilder.Create("WorldScripts");
-		SceneBuilder.Add<AvatarFlagResources>(world);
+		SceneBuilder.Add<AvatarFlagResources>(world, "flags", Array.ConvertAll(new int[13], i => Resources.Load<Sprite>("Flags/flag")));
 		GameObject results = SceneBuilder.Create("GameResultData");
 		results.tag = "GameResultData";
 		SceneBuilder.Share(SceneBuilder.Add<GameResultData>(results));
@@ -129,7 +129,12 @@ public static class GameScene
 	static GameObject StatsContent(string name, Transform parent)
 	{
 		GameObject page = Template("StatsPage", typeof(LayoutElement));
-		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", Template("ChartCell", typeof(ChartRankingProfileView)),
+		GameObject chart = Template("ChartCell");
+		GameObject dates = Part("XAxisLabels", chart.transform);
+		for (int i = 0; i < 5; i++)
+			Part("Date" + i, dates.transform, typeof(Text));
+		SceneBuilder.Add<ChartRankingProfileView>(chart, "xAxisLabels", dates);
+		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", chart,
 			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
 			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
 		GameObject content = SceneBuilder.Create(name, parent);

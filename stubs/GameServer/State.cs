@@ -137,7 +137,8 @@ namespace GameServer
                 {
                     ["userId"] = user["userId"], ["language"] = language, ["type"] = 0,
                     ["ranking"] = 1500, ["bestRanking"] = 1500,
-                    ["rankingOverTime"] = new JArray(), ["subsetOfRankingOverTime"] = new JArray(),
+                    ["rankingOverTime"] = new JArray(new JObject { ["ranking"] = 1500, ["timestamp"] = Now }),
+                    ["subsetOfRankingOverTime"] = new JArray(new JObject { ["ranking"] = 1500, ["timestamp"] = Now }),
                     ["bestScoreInRound"] = 0, ["mostWordsInRound"] = 0, ["bestScoreInMatch"] = 0,
                     ["matchesPlayed"] = 0, ["won"] = 0, ["lost"] = 0, ["draw"] = 0,
                     ["longestWord"] = "", ["bestWord"] = "", ["bestWordScore"] = 0,

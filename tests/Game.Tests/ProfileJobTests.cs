@@ -31,7 +31,7 @@ public class ProfileJobTests
 		{
 			ProfileController.Open();
 			game.Run(3f);
-			Assert.True(false, string.Join("\n----\n", errors.Where(e => !e.Contains("PullToRefreshCell") && !e.Contains("PathParticle")).Distinct().Take(8)));
+			Assert.True(false, string.Join("\n----\n", errors.Where(e => !e.Contains("PullToRefreshCell") && !e.Contains("PathParticle") && !e.Contains("MainTableViewContoller")).Distinct().Take(8)));
 		}
 	}
 }
