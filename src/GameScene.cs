@@ -109,14 +109,15 @@ public static class GameScene
 	{
 		RuzzleViewController view = View("ProfileController", false);
 		Transform t = view.transform;
+		TopBarButtonsController topBar = TopBar();
 		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
 		foreach (string label in new[] { "Title", "Arrow", "Text" })
 			Part(label, moreLevels.transform, typeof(Text));
 		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
 			"statsContent", StatsContent("StatsContent", t),
 			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
-			"achivementsContent", Part("AchievementsContent", t, typeof(AchievementsContentController)),
-			"topListContent", Part("TopListContent", t, typeof(TopListContentController)),
+			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar),
+			"topListContent", Content<TopListContentController>("TopListContent", t, topBar),
 			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
 			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
 		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
@@ -140,6 +141,24 @@ public static class GameScene
 		GameObject content = SceneBuilder.Create(name, parent);
 		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
 		return content;
+	}
+
+	static GameObject Content<T>(string name, Transform parent, TopBarButtonsController topBar) where T : Component
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add<T>(go, "topButtonsPrefab", topBar);
+		return go;
+	}
+
+	// A cell of two tabs, each an image with its label (a Text with a Shadow) first.
+	static TopBarButtonsController TopBar()
+	{
+		GameObject bar = Template("TopBarButtons");
+		GameObject left = Part("LeftButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		return SceneBuilder.Add<TopBarButtonsController>(bar, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
 	}
 
 	static Toggle Tab(string name, Transform parent)

@@ -31,6 +31,19 @@ public class ProfileJobTests
 		{
 			ProfileController.Open();
 			game.Run(3f);
+			var profile = GameRun.Top<ProfileController>();
+			profile.rewardButton.isOn = true; profile.ShowRewardsContent(); game.Run(1f);
+			profile.achivementsButton.isOn = true; profile.ShowAchievementsContent(); game.Run(1f);
+			var ach = profile.achivementsContent.GetComponent<AchievementsContentController>();
+			ach.CompletedAchievementsClicked(); game.Run(1f);
+			ach.AllAchievementsClicked(); game.Run(1f);
+			profile.topListButton.isOn = true; profile.ShowTopListContent(); game.Run(2f);
+			var top = profile.topListContent.GetComponent<TopListContentController>();
+			top.GlobalRankingClicked(); game.Run(2f);
+			top.FriendsRankingClicked(); game.Run(2f);
+			profile.GameCenterClicked(); game.Run(1f);
+			errors.Add(string.Join(",", top.tableView.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
+			errors.Add(string.Join(",", ach.tableView.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
 			Assert.True(false, string.Join("\n----\n", errors.Where(e => !e.Contains("PullToRefreshCell") && !e.Contains("PathParticle") && !e.Contains("MainTableViewContoller")).Distinct().Take(8)));
 		}
 	}
