@@ -7,6 +7,7 @@
  * engine fills the rest.
  */
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -116,7 +117,7 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
 			"statsContent", StatsContent("StatsContent", t),
 			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
-			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar),
+			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar, "achievementPrefab", AchievementCell()),
 			"topListContent", Content<TopListContentController>("TopListContent", t, topBar),
 			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
 			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
@@ -143,11 +144,22 @@ public static class GameScene
 		return content;
 	}
 
-	static GameObject Content<T>(string name, Transform parent, TopBarButtonsController topBar) where T : Component
+	static GameObject Content<T>(string name, Transform parent, TopBarButtonsController topBar, params object[] fields) where T : Component
 	{
 		GameObject go = SceneBuilder.Create(name, parent);
-		SceneBuilder.Add<T>(go, "topButtonsPrefab", topBar);
+		SceneBuilder.Add(go, typeof(T), new object[] { "topButtonsPrefab", topBar }.Concat(fields).ToArray());
 		return go;
+	}
+
+	// An achievement's row: the icon, or the greyed icon when not completed, and a dot a level.
+	static AchievementsCellController AchievementCell()
+	{
+		GameObject cell = Template("AchievementCell", typeof(RawImage));
+		GameObject notCompleted = Part("NotCompleted", cell.transform);
+		Part("Icon", notCompleted.transform, typeof(Image));
+		GameObject dots = Part("Indicators", cell.transform);
+		return SceneBuilder.Add<AchievementsCellController>(cell, "notCompleted", notCompleted, "indicatorParent", dots,
+			"indicators", Array.ConvertAll(new int[5], i => Part("Indicator" + i, dots.transform, typeof(Image))));
 	}
 
 	// A cell of two tabs, each an image with its label (a Text with a Shadow) first.
