@@ -118,11 +118,12 @@ public static class GameScene
 			"statsContent", StatsContent("StatsContent", t),
 			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
 			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar, "achievementPrefab", AchievementCell()),
-			"topListContent", Content<TopListContentController>("TopListContent", t, topBar),
+			"topListContent", Content<TopListContentController>("TopListContent", t, topBar,
+				"userPrefab", Template("TopListCell", typeof(RawImage), typeof(TopListCellController)).GetComponent<TopListCellController>()),
 			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
 			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
 		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
-		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement));
+		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
 		rewards.pagingMoreLevelsPrefab = moreLevels;
 		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
 	}
