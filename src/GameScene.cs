@@ -31,8 +31,7 @@ public static class GameScene
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(ChatController), typeof(ChooseOpponentController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
-		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
-		typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
+		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
 		typeof(ShopViewController), typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
@@ -96,6 +95,7 @@ public static class GameScene
 		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
+		PlayerDetailView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
@@ -126,6 +126,21 @@ public static class GameScene
 		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
 		rewards.pagingMoreLevelsPrefab = moreLevels;
 		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+	}
+
+	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
+	static void PlayerDetailView()
+	{
+		RuzzleViewController view = View("PlayerDetailController", false);
+		Transform t = view.transform;
+		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
+		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
+		{
+			GameObject button = Part(holder, t, typeof(Image), typeof(Button));
+			Part("Label", button.transform, typeof(Text));
+			fields.AddRange(new object[] { holder, button });
+		}
+		SceneBuilder.Share(SceneBuilder.Add<PlayerDetailController>(view.gameObject, fields.ToArray()));
 	}
 
 	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.

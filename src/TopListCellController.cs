@@ -27,13 +27,9 @@ public class TopListCellController : TableViewCell
 		SetData(user, position);
 	}
 
-    /// <summary>
-    /// The converted user gets no userId, so it keeps the default value that CellClicked compares
-    /// against the player's id.
-    /// </summary>
     public void SetCellData(RankUser user, int position)
     {
-        RuzzleUser convertedUser = new RuzzleUser() { avatarId = user.avatarId, facebookId = user.facebookid, username = user.userName, ranking = user.ranking.ranking };
+        RuzzleUser convertedUser = new RuzzleUser() { userId = user.userId, avatarId = user.avatarId, facebookId = user.facebookid, username = user.userName, ranking = user.ranking.ranking };
         this.user = convertedUser;
         SetData(convertedUser, position);
     }

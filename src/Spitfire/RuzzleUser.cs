@@ -91,6 +91,7 @@ namespace Spitfire
     {
         public RankUser() {}
 
+        public long          userId      { get; set; }
         public string        userName    { get; set; }
         public int           avatarId    { get; set; }
         public string        facebookid  { get; set; }

@@ -29,6 +29,7 @@ public class ProfileJobTests
 		var errors = new List<string>();
 		using (var game = SignedIn("alice", errors))
 		{
+			lock (game.Server.State) game.Server.State.NewUser("bob", "x");
 			ProfileController.Open();
 			game.Run(3f);
 			var profile = GameRun.Top<ProfileController>();
@@ -42,6 +43,18 @@ public class ProfileJobTests
 			top.GlobalRankingClicked(); game.Run(2f);
 			top.FriendsRankingClicked(); game.Run(2f);
 			profile.GameCenterClicked(); game.Run(1f);
+			top.GlobalRankingClicked(); game.Run(2f);
+			errors.Add(string.Join(",", top.tableView.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
+			top.tableView.GetComponentsInChildren<TopListCellController>().First(c => c.playerName.text == "BOB").CellClicked(); game.Run(2f);
+			var detail = GameRun.Top<PlayerDetailController>();
+			detail.AddClicked(); game.Run(1f);
+			detail.BlockClicked(); game.Run(1f);
+			detail.BlockClicked(); game.Run(1f);
+			detail.PlayClicked(); game.Run(1f);
+			errors.Add(string.Join(",", detail.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
+			Singleton<AlertViewManagerNew>.Instance.GetComponentInChildren<MessageChoiceAlertView>().Confirm(); game.Run(2f);
+			errors.Add(GameRun.Top<RuzzleViewController>().name);
+			errors.Add(game.Server.State.Users.First(u => (string)u["username"] == "alice").ToString());
 			errors.Add(string.Join(",", top.tableView.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
 			errors.Add(string.Join(",", ach.tableView.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
 			Assert.True(false, string.Join("\n----\n", errors.Where(e => !e.Contains("PullToRefreshCell") && !e.Contains("PathParticle") && !e.Contains("MainTableViewContoller")).Distinct().Take(8)));
