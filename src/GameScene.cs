@@ -32,7 +32,7 @@ public static class GameScene
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(ChatController), typeof(FacebookInvitesController),
-		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
+		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController),
@@ -175,6 +175,7 @@ public static class GameScene
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		ShopView();
+		PlayerDetailView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		StorePopups();
 		TeamViews();
@@ -252,20 +253,37 @@ public static class GameScene
 	{
 		RuzzleViewController view = View("ProfileController", false);
 		Transform t = view.transform;
+		TopBarButtonsController topBar = TopBar();
 		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
 		foreach (string label in new[] { "Title", "Arrow", "Text" })
 			Part(label, moreLevels.transform, typeof(Text));
 		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
 			"statsContent", StatsContent("StatsContent", t),
 			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
-			"achivementsContent", Part("AchievementsContent", t, typeof(AchievementsContentController)),
-			"topListContent", Part("TopListContent", t, typeof(TopListContentController)),
+			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar, "achievementPrefab", AchievementCell()),
+			"topListContent", Content<TopListContentController>("TopListContent", t, topBar,
+				"userPrefab", Template("TopListCell", typeof(RawImage), typeof(TopListCellController)).GetComponent<TopListCellController>()),
 			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
 			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
 		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
-		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement));
+		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
 		rewards.pagingMoreLevelsPrefab = moreLevels;
 		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+	}
+
+	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
+	static void PlayerDetailView()
+	{
+		RuzzleViewController view = View("PlayerDetailController", false);
+		Transform t = view.transform;
+		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
+		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
+		{
+			GameObject button = Part(holder, t, typeof(Image), typeof(Button));
+			Part("Label", button.transform, typeof(Text));
+			fields.AddRange(new object[] { holder, button });
+		}
+		SceneBuilder.Share(SceneBuilder.Add<PlayerDetailController>(view.gameObject, fields.ToArray()));
 	}
 
 	// The shop: its table's section header and feature cell prefabs.
@@ -293,12 +311,46 @@ public static class GameScene
 	static GameObject StatsContent(string name, Transform parent)
 	{
 		GameObject page = Template("StatsPage", typeof(LayoutElement));
-		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", Template("ChartCell", typeof(ChartRankingProfileView)),
+		GameObject chart = Template("ChartCell");
+		GameObject dates = Part("XAxisLabels", chart.transform);
+		for (int i = 0; i < 5; i++)
+			Part("Date" + i, dates.transform, typeof(Text));
+		SceneBuilder.Add<ChartRankingProfileView>(chart, "xAxisLabels", dates);
+		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", chart,
 			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
 			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
 		GameObject content = SceneBuilder.Create(name, parent);
 		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
 		return content;
+	}
+
+	static GameObject Content<T>(string name, Transform parent, TopBarButtonsController topBar, params object[] fields) where T : Component
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add(go, typeof(T), new object[] { "topButtonsPrefab", topBar }.Concat(fields).ToArray());
+		return go;
+	}
+
+	// An achievement's row: the icon, or the greyed icon when not completed, and a dot a level.
+	static AchievementsCellController AchievementCell()
+	{
+		GameObject cell = Template("AchievementCell", typeof(RawImage));
+		GameObject notCompleted = Part("NotCompleted", cell.transform);
+		Part("Icon", notCompleted.transform, typeof(Image));
+		GameObject dots = Part("Indicators", cell.transform);
+		return SceneBuilder.Add<AchievementsCellController>(cell, "notCompleted", notCompleted, "indicatorParent", dots,
+			"indicators", Array.ConvertAll(new int[5], i => Part("Indicator" + i, dots.transform, typeof(Image))));
+	}
+
+	// A cell of two tabs, each an image with its label (a Text with a Shadow) first.
+	static TopBarButtonsController TopBar()
+	{
+		GameObject bar = Template("TopBarButtons");
+		GameObject left = Part("LeftButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		return SceneBuilder.Add<TopBarButtonsController>(bar, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
 	}
 
 	static Toggle Tab(string name, Transform parent)
