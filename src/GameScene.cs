@@ -84,13 +84,17 @@ public static class GameScene
 		SceneBuilder.Add<ResetPasswordLoginView>(forgotPanel);
 
 		RuzzleViewController main = View("MainView", false, typeof(MainViewController), typeof(PullToRefreshController),
-			typeof(ToggleUserImage), typeof(DashboardEventHandler), typeof(AdsBannerController));
+			typeof(ToggleUserImage), typeof(DashboardEventHandler));
 		SceneBuilder.Add<MainTableViewContoller>(main.gameObject);
+		SceneBuilder.Add<AdsBannerController>(main.gameObject, "m_bannerPlacement", "dashboard");
 
 		GameOverController gameOver = View("GameOverView", false, typeof(GameOverController)).GetComponent<GameOverController>();
 		View("GameView", false).gameObject.AddComponent<AdsInterstitialController>();
 		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
 		foreach (Type type in s_views) View(type.Name, false, type);
+		// Leaving a round's summary shows an interstitial.
+		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("ClassicGameSummaryController"), "showAdOnBack", true);
+		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));

@@ -505,12 +505,10 @@ namespace ObvoTec {
     }
 
     /// <summary>
-    /// The impression is added before the day check, so the first show of a new day resets the
-    /// count to 0 rather than 1.
+    /// The impression is added after the day check, so the first show of a new day counts 1.
     /// </summary>
     public void Shown() {
       intervalData.tickCount = 0;
-      intervalData.todayImpressionCount += 1;
       intervalData.lastImpressionDateString = DateTime.Now.ToString();
       DateTime todayImpressionCountDateString = DateTime.Parse(intervalData.todayImpressionCountDateString);
       // Compares only day of year, so the same date a year later counts as the same day.
@@ -519,6 +517,7 @@ namespace ObvoTec {
         intervalData.todayImpressionCountDateString = DateTime.Now.ToString();
         intervalData.todayImpressionCount = 0;
       }
+      intervalData.todayImpressionCount += 1;
 
       Save(intervalId);
     }

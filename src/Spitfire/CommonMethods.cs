@@ -46,6 +46,7 @@ namespace Spitfire
                         settings = response;
                         mainRefreshTime = response.mainRefreshTime;
                         chatRefreshTime = response.chatRefreshTime;
+                        ObvoTec.AdSupport.Initialize(response.adConfig);
                         if (response.timestamp > 0)
                         {
                             serverTimeOffset = response.timestamp - CommonHelper.GetCurrentUnixTimeInMilliSeconds();

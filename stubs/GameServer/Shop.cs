@@ -224,9 +224,31 @@ namespace GameServer
             return new JObject
             {
                 ["properties"] = new JArray(properties.Select(p => new JObject { ["key"] = p.Key, ["value"] = p.Value })),
-                ["timestamp"] = State.Now, ["mainRefreshTime"] = 60, ["chatRefreshTime"] = 30, ["adConfig"] = "",
+                ["timestamp"] = State.Now, ["mainRefreshTime"] = 60, ["chatRefreshTime"] = 30, ["adConfig"] = AdConfig((string)c.Body["adConfigId"]),
                 ["bannerCampaigns"] = new JArray(), ["notifications"] = new JArray(new JObject { ["time"] = 1440, ["type"] = "reminder" }),
             };
+        }
+
+        // The ad set-up that an ad config id of the client's Environment names: a banner for the
+        // dashboard, the interstitials after a round (at most two a day) and a rewarded video, each
+        // with an ad unit of the ad stand-in. A client without an id gets none.
+        static string AdConfig(string adConfigId)
+        {
+            if (string.IsNullOrEmpty(adConfigId))
+                return "";
+            Func<string, string, JObject> placement = (name, interval) => new JObject { ["name"] = name, ["adUnitId"] = adConfigId + "-" + name, ["intervalId"] = interval };
+            string[] interstitials = { "gamesummary", "tournamentsummary", "practice", "teamplaysummary" };
+            return new JObject
+            {
+                ["testMode"] = 1,
+                ["banner"] = new JObject { ["placements"] = new JArray(placement("dashboard", null)) },
+                ["interstitial"] = new JObject
+                {
+                    ["placements"] = new JArray(interstitials.SelectMany(p => new[] { "A", "B", "C" }.Select(v => placement(p + v, "summary")))),
+                    ["intervals"] = new JArray(new JObject { ["id"] = "summary", ["timeDelay"] = 0, ["tickDelay"] = 0, ["maxImpressions"] = 2, ["sessionTickDelay"] = 0, ["totalTickDelay"] = 0 }),
+                },
+                ["rewardedVideo"] = new JObject { ["placements"] = new JArray(placement("reward", null)) },
+            }.ToString(Newtonsoft.Json.Formatting.None);
         }
 
         static JToken Store(Call c, string kind)

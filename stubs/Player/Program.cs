@@ -8,6 +8,7 @@
 //   type NAME TEXT       an InputField's text, then its onEndEdit; else the on-screen keyboard's
 //   swipe ID ID ...      a finger down on the first tile (0-15, row by row), over each, up on the last
 //   back                 the Escape key
+//   ring                 a phone call comes in and ends (the game loses focus and gets it back)
 //   wait SECONDS         frames run on without commands
 //   quit                 ends the player (so does the end of the input)
 using System;
@@ -76,6 +77,7 @@ static class Program
 			case "type": Type(rest); break;
 			case "swipe": Swipe(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray()); break;
 			case "back": Input.PressKey(KeyCode.Escape); break;
+			case "ring": AndroidJavaObject.IncomingCall(); break;
 			case "wait": s_waitUntil = Time.unscaledTime + float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture); break;
 			case "quit": Application.Quit(); return false;
 			default: Console.WriteLine("! unknown command: " + words[0]); break;

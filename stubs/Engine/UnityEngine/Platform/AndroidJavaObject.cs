@@ -27,11 +27,16 @@ namespace UnityEngine
         const string Legacy = "se.meldenix.rumble.util.LegacyDataMigrator";
         const string Utils = "se.meldenix.rumble.util.GeneralUtils";
         const string Push = "se.meldenix.rumble.notifications.google2device.GCMReceiver";
+        const string PushManager = "se.meldenix.rumble.notifications.google2device.GCMNotificationManager";
+        const string Reminders = "se.meldenix.localnotifications.LocalNotificationHandler";
+        const string Phone = "se.meldenix.rumble.phoneCallListener.CustomPhoneStateListener";
         const string Sharing = "se.meldenix.sharing.SharingActivity";
         const string Twitter = "se.meldenix.twitter.TwitterShareActivity";
 
-        // The game object that receives the permission plug-in's results.
+        // The game objects that receive the plug-ins' messages.
         const string PermissionsObject = "AndroidPermissions";
+        const string NotificationsObject = "NotificationManager";
+        const string CallsObject = "IncomingCallManager";
 
         static readonly Dictionary<string, Func<AndroidJavaObject, object[], object>> s_answers = new Dictionary<string, Func<AndroidJavaObject, object[], object>>
         {
@@ -67,6 +72,11 @@ namespace UnityEngine
             { Push + ".setPushEnabled", (o, a) => SetState("push", (bool)a[0]) },
             { Push + ".setPushVibrateEnabled", (o, a) => SetState("pushVibrate", (bool)a[0]) },
             { Push + ".setPushSoundEnabled", (o, a) => SetState("pushSound", (bool)a[0]) },
+            { PushManager + ".register", (o, a) => { UnitySendMessage(NotificationsObject, "RegisterPushId", DeviceHash("push id").Substring(0, 32)); return null; } },
+            { Reminders + ".scheduleNotification", (o, a) => { lock (s_lock) Reminder().Add(new JObject { ["seconds"] = (int)a[1], ["title"] = (string)a[2], ["body"] = (string)a[3] }); return null; } },
+            { Reminders + ".cancelAllNotifications", (o, a) => { lock (s_lock) Reminder().Clear(); return null; } },
+            { Phone + ".IsCallState", (o, a) => State("callState", false) },
+            { Phone + ".ResetCallState", (o, a) => SetState("callState", false) },
             { Sharing + ".isSMSAvailable", (o, a) => true },
             { Sharing + ".smsShare", (o, a) => ShareDone(a) },
             { Sharing + ".emailShare", (o, a) => ShareDone(a) },
@@ -201,6 +211,37 @@ namespace UnityEngine
         {
             UnitySendMessage((string)args[args.Length - 2], (string)args[args.Length - 1], "True");
             return null;
+        }
+
+        // The local reminders scheduled on the device and not yet cancelled, with their delay in
+        // seconds, title and body.
+        public static JArray ScheduledReminders
+        {
+            get { lock (s_lock) return (JArray)Reminder().DeepClone(); }
+        }
+
+        static JArray Reminder()
+        {
+            if (DeviceState["reminders"] == null)
+                DeviceState["reminders"] = new JArray();
+            return (JArray)DeviceState["reminders"];
+        }
+
+        // A phone call rings while the game runs: the game loses focus, the phone listener notes
+        // the call and tells the game, and when the call ends the game has focus again.
+        public static void IncomingCall()
+        {
+            Debug.Log("Android: incoming phone call");
+            SetState("callState", true);
+            EngineLoop.SendApplicationFocus(false);
+            EngineLoop.SendApplicationPause(true);
+            UnitySendMessage(CallsObject, "CallStateRinging", "");
+            lock (s_lock)
+                s_messages.Add(() =>
+                {
+                    EngineLoop.SendApplicationPause(false);
+                    EngineLoop.SendApplicationFocus(true);
+                });
         }
 
         static void UnitySendMessage(string objectName, string methodName, string message)
