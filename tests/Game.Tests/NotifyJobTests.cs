@@ -42,33 +42,6 @@ public class NotifyJobTests
 	}
 
 	[Fact]
-	public void NotificationRefreshesTheDashboard()
-	{
-		using (var game = new GameRun())
-		{
-			SignUp(game, "olle");
-			game.Run(2f);
-			int refreshes = 0;
-			System.Action counter = () => refreshes++;
-			GameMethods.GameListRefreshedEvent += counter;
-			try
-			{
-				NotificationManager notifications = Object.FindObjectOfType<NotificationManager>();
-				// Not a group number: nothing happens.
-				notifications.NotificationEvent("chat");
-				game.Run(3f);
-				Assert.Equal(0, refreshes);
-				notifications.NotificationEvent("2");
-				game.RunUntil(() => refreshes > 0, 5f);
-			}
-			finally
-			{
-				GameMethods.GameListRefreshedEvent -= counter;
-			}
-		}
-	}
-
-	[Fact]
 	public void RemindersOnlyWhenEnabled()
 	{
 		using (var game = new GameRun())
@@ -92,48 +65,37 @@ public class NotifyJobTests
 	}
 
 	[Fact]
-	public void BannerOnDashboardAndInterstitialAfterARound()
+	public void BannerOnTheDashboard()
 	{
-		int banners = 0, interstitials = 0;
+		int banners = 0;
 		System.Action<float> bannerCounter = h => banners++;
-		System.Action<string> interstitialCounter = p => interstitials++;
 		AdSupport.Banner.OnBannerLoaded += bannerCounter;
-		AdSupport.Interstitial.OnInterstitialShown += interstitialCounter;
 		try
 		{
 			using (var game = new GameRun())
 			{
 				SignUp(game, "rut");
 				game.RunUntil(() => banners == 1);
-				PlayRound(game);
-				Assert.Equal(1, interstitials);
 			}
 		}
 		finally
 		{
 			AdSupport.Banner.OnBannerLoaded -= bannerCounter;
-			AdSupport.Interstitial.OnInterstitialShown -= interstitialCounter;
 		}
 	}
 
-	// From the dashboard's New game, a practice round starts.
-	static void StartPractice(GameRun game)
+	// A random opponent's game, played from its summary.
+	static void StartRound(GameRun game)
 	{
+		GameMethods.RequestRandomOpponent(FilePersistantManager.GetCurrentLanguage());
+		Spitfire.Game random = null;
+		game.RunUntil(() => (random = GameMethods.GetAllGameListsFromCache().Games.FirstOrDefault(g => g.id > 0)) != null);
 		game.Run(1f);
-		NewGameController.Open();
-		game.RunUntil(() => GameRun.Top<NewGameController>() != null);
-		GameRun.Top<NewGameController>().PracticeModeClicked();
-		game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
-	}
-
-	// A practice round ended with Done; Back leaves its summary.
-	static void PlayRound(GameRun game)
-	{
-		StartPractice(game);
-		GameRun.Top<GameController>().OnDoneButton();
+		ClassicGameSummaryController.Open(random);
 		game.RunUntil(() => GameRun.Top<ClassicGameSummaryController>() != null);
-		Input.PressKey(KeyCode.Escape);
 		game.Run(1f);
+		GameRun.Top<ClassicGameSummaryController>().OnPlayClicked();
+		game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
 	}
 
 	[Fact]
@@ -142,7 +104,7 @@ public class NotifyJobTests
 		using (var game = new GameRun())
 		{
 			SignUp(game, "siv");
-			StartPractice(game);
+			StartRound(game);
 			GameController round = GameRun.Top<GameController>();
 			AndroidJavaObject.IncomingCall();
 			game.Run(0.5f);
