@@ -121,7 +121,8 @@ public static class GameScene
 		GameObject refreshCell = Part("PullToRefresh", s_prefabs, typeof(LayoutElement));
 		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
 		SceneBuilder.Add<PullToRefreshCell>(refreshCell, "refreshArrow", Part("Arrow", refreshCell.transform, typeof(Image), typeof(Shadow)).GetComponent<Image>());
-		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler), typeof(AdsBannerController));
+		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler));
+		SceneBuilder.Add<AdsBannerController>(main.gameObject, "m_bannerPlacement", "dashboard");
 		PullToRefreshController pullToRefresh = SceneBuilder.Add<PullToRefreshController>(main.gameObject, "pullToRefreshCell", refreshCell.GetComponent<PullToRefreshCell>());
 		// The list and the view point at each other: both are set up before the view wakes.
 		main.gameObject.SetActive(false);
@@ -153,7 +154,8 @@ public static class GameScene
 		SceneBuilder.Set(board, "wordController", word);
 		SceneBuilder.Set(word.commentController, "wordController", word);
 		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<GameController>(gameView.gameObject,
-			"boardController", board, "wordController", word, "wordControllerPosition", word.transform));
+			"boardController", board, "wordController", word, "wordControllerPosition", word.transform,
+			"gamePauseView", Panel("GamePauseView", gameView.transform)));
 		RuzzleViewController replay = View("ReplayController", false);
 		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
 			"opponentBoardController", Board("OpponentBoard", replay.transform)));
@@ -179,6 +181,9 @@ public static class GameScene
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		StorePopups();
 		TeamViews();
+		// Leaving a round's summary shows an interstitial.
+		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
+		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
