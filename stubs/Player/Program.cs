@@ -3,7 +3,7 @@
 // a person's commands from standard input, one a line:
 //   show                 the top view, the header and any open alert: each active object with its
 //                        text, input, toggle and button state
-//   tap NAME             a Button's onClick, a Toggle flipped, else a pointer click on that object
+//   tap NAME             a pointer click on that object: a Button clicks, a Toggle flips
 //   call TYPE.METHOD ... a public method of the active component of that type (a scene button)
 //   type NAME TEXT       an InputField's text, then its onEndEdit; else the on-screen keyboard's
 //   swipe ID ID ...      a finger down on the first tile (0-15, row by row), over each, up on the last
@@ -164,17 +164,11 @@ static class Program
 
 	#region Commands
 
+	// A pointer click, as a finger's tap: a Button clicks and a Toggle flips unless it is not interactable.
 	static void Tap(GameObject go)
 	{
-		Button button = go.GetComponent<Button>();
-		Toggle toggle = go.GetComponent<Toggle>();
-		if (button != null) button.onClick.Invoke();
-		else if (toggle != null) toggle.isOn = !toggle.isOn;
-		else
-		{
-			var data = new PointerEventData(EventSystem.current);
-			foreach (IPointerClickHandler handler in go.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
-		}
+		var data = new PointerEventData(EventSystem.current);
+		foreach (IPointerClickHandler handler in go.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
 	}
 
 	static void Type(string rest)
@@ -188,6 +182,7 @@ static class Program
 			TouchScreenKeyboard.Submit(text);
 			return;
 		}
+		Tap(field.gameObject);
 		field.text = text;
 		field.onEndEdit.Invoke(field.text);
 	}
