@@ -37,7 +37,7 @@ public static class GameScene
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
 		typeof(TournamentWelcomeController), typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
 		typeof(TeamJoinViewController), typeof(TeamSelectShirtController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
-		typeof(TeamInviteFriendsController),
+		typeof(TeamInviteFriendsController), typeof(PreviousOpponentsController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
@@ -89,7 +89,7 @@ public static class GameScene
 		Transform prefabs = SceneBuilder.Create("DashboardPrefabs").transform;
 		prefabs.gameObject.SetActive(false);
 		GameObject gameCell = Part("GameCard", prefabs, typeof(Image), typeof(LayoutElement));
-		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
+		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform, typeof(Image)).GetComponent<Image>(),
 			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
 		GameObject refreshCell = Part("PullToRefresh", prefabs, typeof(LayoutElement));
 		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
@@ -118,6 +118,21 @@ public static class GameScene
 		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
 		foreach (Type type in s_views) View(type.Name, false, type);
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
+
+		// The cells of the lists of players to invite: a row's button has its label as first child.
+		GameObject genericCell = Part("GenericUserCell", prefabs, typeof(Image));
+		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
+		GameObject userCell = Part("UserCell", prefabs, typeof(Image));
+		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<InvitedListController>(), UnityEngine.Object.FindObjectOfType<PreviousOpponentsController>() })
+			SceneBuilder.Set(list, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), UnityEngine.Object.FindObjectOfType<FacebookInvitesController>() })
+		{
+			SceneBuilder.Set(list, "friendPrefab", userCell.GetComponent<UserCellController>());
+			SceneBuilder.Set(list, "headerPrefab", Part("HeaderCell", prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>());
+		}
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), "searchPrefab", Part("SearchCell", prefabs, typeof(Image), typeof(SearchFieldCellController)).GetComponent<SearchFieldCellController>());
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<FacebookInvitesController>(), "loadingPrefab", Part("LoadingCell", prefabs, typeof(EmptyCellController)).GetComponent<EmptyCellController>());
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
@@ -152,10 +167,10 @@ public static class GameScene
 		return go;
 	}
 
-	// An object with a child Text, as the cells' badges and labels have.
-	static GameObject Labelled(string name, Transform parent)
+	// An object whose first child is its label.
+	static GameObject Labelled(string name, Transform parent, params Type[] components)
 	{
-		GameObject go = SceneBuilder.Create(name, parent);
+		GameObject go = Part(name, parent, components);
 		Part("Text", go.transform, typeof(Text));
 		return go;
 	}

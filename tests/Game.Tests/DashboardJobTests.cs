@@ -29,6 +29,14 @@ public class DashboardJobTests
 		return game.Server.State.UserByName(name);
 	}
 
+	// A label's text; one that can show emoji holds it as its source (the same when the emoji
+	// catalogue is loaded).
+	static string Shown(Text text)
+	{
+		EmojiText emoji = text.GetComponent<EmojiText>();
+		return emoji != null ? emoji.SourceText : text.text;
+	}
+
 	// The dashboard's rows, each as its texts joined by " | ".
 	static List<string> Cells()
 	{
@@ -36,7 +44,7 @@ public class DashboardJobTests
 		var rows = new List<string>();
 		for (int i = 0; i < content.childCount; i++)
 			if (content.GetChild(i).gameObject.activeSelf)
-				rows.Add(string.Join(" | ", content.GetChild(i).GetComponentsInChildren<Text>().Where(t => t.text != "").Select(t => t.text)));
+				rows.Add(string.Join(" | ", content.GetChild(i).GetComponentsInChildren<Text>().Select(Shown).Where(t => !string.IsNullOrEmpty(t))));
 		return rows;
 	}
 
@@ -61,7 +69,7 @@ public class DashboardJobTests
 		using (var game = new GameRun())
 		{
 			JObject me = LogIn(game, "ann", "Dora");
-			Assert.Contains("Ann", GameObject.Find("MainView").GetComponentsInChildren<Text>().Select(t => t.text));
+			Assert.Contains("Ann", GameObject.Find("MainView").GetComponentsInChildren<Text>().Select(Shown));
 			Assert.True(HasCell("Random opponent"));
 
 			GameServer.State state = game.Server.State;
@@ -76,6 +84,100 @@ public class DashboardJobTests
 			Assert.True(cells.FindIndex(c => c.Contains("Playing with Bea")) < cells.FindIndex(c => c.Contains("WAITING FOR OPPONENT")));
 			Assert.True(HasCell("Waiting for 1 friend to accept game"));
 			Assert.True(cells.FindIndex(c => c.Contains("COMPLETED GAMES")) < cells.FindIndex(c => c.Contains("You won! Score: 120 - 80")));
+		}
+	}
+	// The confirm-or-cancel popup on screen, if any.
+	static MessageChoiceAlertView Popup()
+	{
+		return Object.FindObjectOfType<MessageChoiceAlertView>();
+	}
+
+	static GameCardCellController Cell(MainTableViewContoller.CellKind kind)
+	{
+		return Object.FindObjectsOfType<GameCardCellController>().First(c => c.cellKind == kind);
+	}
+
+	static bool Declined(GameRun game, JObject invite)
+	{
+		return game.Server.State.GameById((long)invite["id"])["_declined"] != null;
+	}
+
+	[Fact]
+	public void AnIncomingInviteAsksOnceAndAcceptStartsTheGameWhileDeclineRemovesIt()
+	{
+		using (var game = new GameRun())
+		{
+			JObject me = LogIn(game, "ann", "Dora", "Eve");
+			GameServer.State state = game.Server.State;
+			JObject fromDora = GameServer.Games.Invite(state, state.UserByName("Dora"), (long)me["userId"], 0, 0);
+			JObject fromEve = GameServer.Games.Invite(state, state.UserByName("Eve"), (long)me["userId"], 0, 0);
+			PullToRefresh();
+			game.RunUntil(() => Popup() != null);
+			Assert.Equal("Dora has invited you to a game (Language: English)", Popup().GetComponentsInChildren<Text>().Select(t => t.text).First(t => t.Contains("invited")));
+			Popup().Confirm();
+			game.RunUntil(() => Popup() != null && Popup().GetComponentsInChildren<Text>().Any(t => t.text.StartsWith("Eve")));
+			Popup().Cancel();
+			game.RunUntil(() => Declined(game, fromEve) && HasCell("Playing with Dora"));
+			Assert.Equal(GameServer.State.Running, (int)state.GameById((long)fromDora["id"])["state"]);
+
+			// A refresh offers neither invite again.
+			PullToRefresh();
+			game.Run(2f);
+			Assert.Null(Popup());
+		}
+	}
+
+	[Fact]
+	public void SentInvitesAreListedAndCancelledOneByOne()
+	{
+		using (var game = new GameRun())
+		{
+			JObject me = LogIn(game, "ann", "Dora", "Eve");
+			GameServer.State state = game.Server.State;
+			JObject toDora = GameServer.Games.Invite(state, me, (long)state.UserByName("Dora")["userId"], 0, 0);
+			JObject toEve = GameServer.Games.Invite(state, me, (long)state.UserByName("Eve")["userId"], 0, 0);
+			PullToRefresh();
+			game.RunUntil(() => HasCell("Waiting for 2 friends to accept game"));
+			Cell(MainTableViewContoller.CellKind.PendingInvitation).OnClick();
+			game.RunUntil(() => GameRun.Top<InvitedListController>() != null);
+			InvitedListController list = GameRun.Top<InvitedListController>();
+			Assert.Equal(2, list.GetNumberOfRowsForTableView(list.tableView));
+
+			list.RemoveCell(0);
+			game.RunUntil(() => Declined(game, toDora));
+			Assert.False(Declined(game, toEve));
+			Assert.Equal(1, list.GetNumberOfRowsForTableView(list.tableView));
+			game.Run(1f);
+			list.RemoveCell(0);
+			game.RunUntil(() => Declined(game, toEve) && GameRun.Top<MainViewController>() != null);
+		}
+	}
+
+	[Fact]
+	public void ClearingFinishedGamesAsksFirstThenHidesThem()
+	{
+		using (var game = new GameRun())
+		{
+			JObject me = LogIn(game, "ann");
+			GameServer.State state = game.Server.State;
+			JObject finished = state.NewGame(me, state.UserByName("Cleo"), 0, 0, GameServer.State.Finished);
+			finished["lastUpdated"] = GameServer.State.Now - 60000;
+			PullToRefresh();
+			game.RunUntil(() => HasCell("Game with Cleo"));
+
+			Object.FindObjectsOfType<HeaderCellController>().First(h => h.clearAllGamesButton.gameObject.activeSelf).clearAllGamesButton.onClick.Invoke();
+			game.RunUntil(() => Popup() != null);
+			Popup().Cancel();
+			game.Run(1f);
+			Assert.True(HasCell("Game with Cleo"));
+
+			Object.FindObjectsOfType<HeaderCellController>().First(h => h.clearAllGamesButton.gameObject.activeSelf).clearAllGamesButton.onClick.Invoke();
+			game.RunUntil(() => Popup() != null);
+			Popup().Confirm();
+			game.RunUntil(() => !HasCell("Game with Cleo") && !HasCell("COMPLETED GAMES"));
+			PullToRefresh();
+			game.Run(2f);
+			Assert.False(HasCell("Game with Cleo"));
 		}
 	}
 }
