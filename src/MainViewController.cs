@@ -5,7 +5,7 @@
  * callbacks or Clear, goes through OnGameListRefreshed, which rebuilds the table, offers the first
  * pending invite as a popup and resets the pull-to-refresh control. The static view controller is
  * only set in Awake, so the static Open, PopTo and Clear need an instance to have woken first.
- * When an invite popup hides, the stored invite list is passed back into the popup method.
+ * When an invite popup hides, the invites still in the stored list are offered next.
  */
 using UnityEngine;
 using System.Collections;
@@ -309,7 +309,10 @@ public class MainViewController : MonoBehaviour
 	
 	public void InvitesPopupHidden()
 	{
-		ShowGameInvitePopup(m_processedGameInvites);
+		// The handled invite has left the list: the rest are offered as new ones.
+		List<Game> remaining = m_processedGameInvites;
+		m_processedGameInvites = new List<Game>();
+		ShowGameInvitePopup(remaining);
 	}
 
 	public void SetTopbarProfile()

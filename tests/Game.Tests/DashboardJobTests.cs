@@ -16,6 +16,8 @@ public class DashboardJobTests
 	// tutorial does; other players (others) are registered on the server.
 	static JObject LogIn(GameRun game, string name, params string[] others)
 	{
+		// A new process starts with no listeners: drop those of the dashboards of earlier tests.
+		typeof(GameMethods).GetField("GameListRefreshedEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		foreach (string other in others)
 			game.Server.State.NewUser(other, "pw");
 		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
