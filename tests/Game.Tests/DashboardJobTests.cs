@@ -145,7 +145,7 @@ public class DashboardJobTests
 			InvitedListController list = GameRun.Top<InvitedListController>();
 			Assert.Equal(2, list.GetNumberOfRowsForTableView(list.tableView));
 
-			list.RemoveCell(0);
+			Rows<GenericUserCellController>("GeneralCell_").First(c => c.playerName.text == "Dora").playButton.onClick.Invoke();
 			game.RunUntil(() => Declined(game, toDora));
 			Assert.False(Declined(game, toEve));
 			Assert.Equal(1, list.GetNumberOfRowsForTableView(list.tableView));
@@ -180,6 +180,98 @@ public class DashboardJobTests
 			PullToRefresh();
 			game.Run(2f);
 			Assert.False(HasCell("Game with Cleo"));
+		}
+	}
+	// The games the server holds between the two players, in any state.
+	static List<JObject> GamesBetween(GameRun game, JObject me, string other)
+	{
+		GameServer.State state = game.Server.State;
+		JObject them = state.UserByName(other);
+		return state.Games.Where(g => state.IsIn(g, me) && state.IsIn(g, them)).ToList();
+	}
+
+	// The rows of a list view (copies of its cell prefab), by the name the list gives them.
+	static T[] Rows<T>(string name) where T : Component
+	{
+		return Object.FindObjectsOfType<T>().Where(c => c.name.StartsWith(name)).ToArray();
+	}
+
+	static void OpenNewGameMenu(GameRun game)
+	{
+		NewGameController.Open();
+		game.RunUntil(() => GameRun.Top<NewGameController>() != null);
+		game.Run(1f);
+	}
+
+	[Fact]
+	public void ARandomOpponentFromTheDashboardOrTheMenuGivesARunningGame()
+	{
+		using (var game = new GameRun())
+		{
+			JObject me = LogIn(game, "ann");
+			Cell(MainTableViewContoller.CellKind.ChallengeRandomOpponent).OnClick();
+			game.RunUntil(() => HasCell("Playing with"));
+			Assert.Single(game.Server.State.Games.Where(g => game.Server.State.IsIn(g, me)));
+
+			OpenNewGameMenu(game);
+			GameRun.Top<NewGameController>().GetRandomOpponent();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			PullToRefresh();
+			game.RunUntil(() => Cells().Count(c => c.Contains("Playing with")) == 2);
+		}
+	}
+
+	[Fact]
+	public void AFriendFoundByNameIsAddedThenInvited()
+	{
+		using (var game = new GameRun())
+		{
+			JObject me = LogIn(game, "ann", "Dora");
+			OpenNewGameMenu(game);
+			GameRun.Top<NewGameController>().RuzzleFriendsClicked();
+			game.RunUntil(() => GameRun.Top<RuzzleFriendsController>() != null);
+			game.Run(1f);
+			SearchFieldCellController search = Rows<SearchFieldCellController>("RuzzleSearchCellController_").Single();
+
+			// A name that nobody has finds nobody.
+			search.inputField.text = "Nobody";
+			search.OnFinishedTyping();
+			game.Run(1f);
+			Assert.Empty(Rows<UserCellController>("RuzzleFriendCellController_"));
+
+			search.inputField.text = "dora";
+			search.OnFinishedTyping();
+			game.RunUntil(() => Rows<UserCellController>("RuzzleFriendCellController_").Length == 1);
+			Rows<UserCellController>("RuzzleFriendCellController_").Single().playButton.onClick.Invoke();
+			game.RunUntil(() => ((JArray)game.Server.State.UserByName("ann")["_friends"]).Count == 1);
+
+			// Now a friend: the row asks to invite.
+			game.RunUntil(() => Rows<UserCellController>("RuzzleFriendCellController_").Any(c => c.playerName.text == "Dora" && c.playButton.GetComponentInChildren<Text>().text == "Play"));
+			Rows<UserCellController>("RuzzleFriendCellController_").First(c => c.playerName.text == "Dora").playButton.onClick.Invoke();
+			game.RunUntil(() => Popup() != null);
+			Popup().Confirm();
+			game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 1);
+			MainViewController.PopTo();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.RunUntil(() => HasCell("Waiting for 1 friend to accept game"));
+		}
+	}
+
+	[Fact]
+	public void APreviousOpponentIsListedAndInvitedAgain()
+	{
+		using (var game = new GameRun())
+		{
+			JObject me = LogIn(game, "ann", "Dora");
+			GameServer.Games.Finish(game.Server.State, game.Server.State.NewGame(me, game.Server.State.UserByName("Dora"), 0, 0, GameServer.State.Running));
+			OpenNewGameMenu(game);
+			GameRun.Top<NewGameController>().PreviousOpponentsClicked();
+			game.RunUntil(() => GameRun.Top<PreviousOpponentsController>() != null);
+			game.RunUntil(() => Rows<GenericUserCellController>("PreviousOpponentCellController_").Any(c => c.playerName.text == "Dora"));
+			Rows<GenericUserCellController>("PreviousOpponentCellController_").First(c => c.playerName.text == "Dora").playButton.onClick.Invoke();
+			game.RunUntil(() => Popup() != null);
+			Popup().Confirm();
+			game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 2);
 		}
 	}
 }
