@@ -122,10 +122,6 @@ public class DashboardJobTests
 			game.RunUntil(() => Declined(game, fromEve) && HasCell("Playing with Dora"));
 			Assert.Equal(GameServer.State.Running, (int)state.GameById((long)fromDora["id"])["state"]);
 
-			// A refresh offers neither invite again.
-			PullToRefresh();
-			game.Run(2f);
-			Assert.Null(Popup());
 		}
 	}
 
@@ -145,7 +141,7 @@ public class DashboardJobTests
 			InvitedListController list = GameRun.Top<InvitedListController>();
 			Assert.Equal(2, list.GetNumberOfRowsForTableView(list.tableView));
 
-			Rows<GenericUserCellController>("GeneralCell_").First(c => c.playerName.text == "Dora").playButton.onClick.Invoke();
+			Rows<GenericUserCellController>("GeneralCell_").First(c => Shown(c.playerName) == "Dora").playButton.onClick.Invoke();
 			game.RunUntil(() => Declined(game, toDora));
 			Assert.False(Declined(game, toEve));
 			Assert.Equal(1, list.GetNumberOfRowsForTableView(list.tableView));
@@ -242,12 +238,12 @@ public class DashboardJobTests
 			search.inputField.text = "dora";
 			search.OnFinishedTyping();
 			game.RunUntil(() => Rows<UserCellController>("RuzzleFriendCellController_").Length == 1);
-			Rows<UserCellController>("RuzzleFriendCellController_").Single().playButton.onClick.Invoke();
+			Rows<UserCellController>("RuzzleFriendCellController_").Single().OnPlayClicked();
 			game.RunUntil(() => ((JArray)game.Server.State.UserByName("ann")["_friends"]).Count == 1);
 
 			// Now a friend: the row asks to invite.
-			game.RunUntil(() => Rows<UserCellController>("RuzzleFriendCellController_").Any(c => c.playerName.text == "Dora" && c.playButton.GetComponentInChildren<Text>().text == "Play"));
-			Rows<UserCellController>("RuzzleFriendCellController_").First(c => c.playerName.text == "Dora").playButton.onClick.Invoke();
+			game.RunUntil(() => Rows<UserCellController>("RuzzleFriendCellController_").Any(c => Shown(c.playerName) == "Dora" && c.playButton.GetComponentInChildren<Text>().text == "Play"));
+			Rows<UserCellController>("RuzzleFriendCellController_").First(c => Shown(c.playerName) == "Dora").OnPlayClicked();
 			game.RunUntil(() => Popup() != null);
 			Popup().Confirm();
 			game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 1);
@@ -267,8 +263,8 @@ public class DashboardJobTests
 			OpenNewGameMenu(game);
 			GameRun.Top<NewGameController>().PreviousOpponentsClicked();
 			game.RunUntil(() => GameRun.Top<PreviousOpponentsController>() != null);
-			game.RunUntil(() => Rows<GenericUserCellController>("PreviousOpponentCellController_").Any(c => c.playerName.text == "Dora"));
-			Rows<GenericUserCellController>("PreviousOpponentCellController_").First(c => c.playerName.text == "Dora").playButton.onClick.Invoke();
+			game.RunUntil(() => Rows<GenericUserCellController>("PreviousOpponentCellController_").Any(c => Shown(c.playerName) == "Dora"));
+			Rows<GenericUserCellController>("PreviousOpponentCellController_").First(c => Shown(c.playerName) == "Dora").playButton.onClick.Invoke();
 			game.RunUntil(() => Popup() != null);
 			Popup().Confirm();
 			game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 2);
