@@ -247,6 +247,7 @@ public class DashboardJobTests
 			game.RunUntil(() => Popup() != null);
 			Popup().Confirm();
 			game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 1);
+			game.Run(1f);
 			MainViewController.PopTo();
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
 			game.RunUntil(() => HasCell("Waiting for 1 friend to accept game"));
