@@ -207,7 +207,7 @@ public class DashboardJobTests
 			JObject me = LogIn(game, "ann");
 			Cell(MainTableViewContoller.CellKind.ChallengeRandomOpponent).OnClick();
 			game.RunUntil(() => HasCell("Playing with"));
-			Assert.Single(game.Server.State.Games.Where(g => game.Server.State.IsIn(g, me)));
+			Assert.Single(game.Server.State.Games, g => game.Server.State.IsIn(g, me));
 
 			OpenNewGameMenu(game);
 			GameRun.Top<NewGameController>().GetRandomOpponent();
@@ -269,6 +269,54 @@ public class DashboardJobTests
 			game.RunUntil(() => Popup() != null);
 			Popup().Confirm();
 			game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 2);
+		}
+	}
+	[Fact]
+	public void InvitesOutsideTheGameReachTheDeviceWithTheMessage()
+	{
+		using (var game = new GameRun())
+		{
+			LogIn(game, "ann");
+			OpenNewGameMenu(game);
+			var log = new List<string>();
+			System.Action<string, string, LogType> listen = (text, stack, type) => log.Add(text);
+			UnityEngine.Debug.Logged += listen;
+			try
+			{
+				NewGameController menu = GameRun.Top<NewGameController>();
+				menu.SendWhatsAppMessage();
+				Assert.Contains(log, l => l.StartsWith("Android: android.app.Activity.startActivity(android.content.Intent{")
+					&& l.Contains("action=android.intent.action.SEND") && l.Contains("type=text/plain")
+					&& l.Contains("android.intent.extra.TEXT=Play a word game with me! My username is ann."));
+				menu.SendTextMessage();
+				Assert.Contains(log, l => l.StartsWith("Application.OpenURL: sms:?subject=&body=Play%20a%20word%20game%20with%20me") && l.EndsWith("My%20username%20is%20ann."));
+				menu.SendEmailMessage();
+				Assert.Contains(log, l => l.StartsWith("Application.OpenURL: mailto:?subject=Play%20a%20word%20game%20with%20me") && l.EndsWith("&body=Play%20a%20word%20game%20with%20me!%20My%20username%20is%20ann."));
+				menu.TwitterFollowersClicked();
+				Assert.Contains(log, l => l.StartsWith("Android: se.meldenix.twitter.TwitterShareActivity.share(\"Play a word game with me! My username is ann.\""));
+			}
+			finally
+			{
+				UnityEngine.Debug.Logged -= listen;
+			}
+		}
+	}
+
+	[Fact]
+	public void APracticeGameIsPlayedOnALocalBoardAndEndsInItsStats()
+	{
+		using (var game = new GameRun())
+		{
+			LogIn(game, "ann");
+			int calls = game.Server.State.Games.Count;
+			OpenNewGameMenu(game);
+			GameRun.Top<NewGameController>().PracticeModeClicked();
+			game.RunUntil(() => GameRun.Top<GameController>() != null);
+			game.Run(5f);
+			Assert.Equal(16, Object.FindObjectsOfType<TileController>().Count(t => t.gameObject.activeInHierarchy));
+			GameRun.Top<GameController>().OnDoneButton();
+			game.RunUntil(() => GameRun.Top<StatsController>() != null);
+			Assert.Equal(calls, game.Server.State.Games.Count);
 		}
 	}
 }

@@ -70,6 +70,7 @@ namespace UnityEngine
             { Sharing + ".isSMSAvailable", (o, a) => true },
             { Sharing + ".smsShare", (o, a) => ShareDone(a) },
             { Sharing + ".emailShare", (o, a) => ShareDone(a) },
+            { Twitter + ".isTwitterAvailable", (o, a) => true },
             { Twitter + ".share", (o, a) => ShareDone(a) },
         };
 
