@@ -106,8 +106,12 @@ public static class GameScene
 		s_prefabs = prefabs.transform;
 		s_tilePrefab = ActivePrefab<TileController>();
 		RuzzleViewController gameOverView = View("GameOverView", false);
+		var meters = new System.Collections.Generic.List<object>();
+		foreach (string meter in new[] { "experienceMeter", "accuracyMeter", "longestWordMeter", "inkGanedMeter", "swipeDistanceMeter", "bestWordMeter" })
+			meters.AddRange(new object[] { meter, Meter(meter, gameOverView.transform) });
 		GameOverController gameOver = SceneBuilder.Add<GameOverController>(gameOverView.gameObject,
-			"m_boardController", Board("Board", gameOverView.transform));
+			"m_boardController", Board("Board", gameOverView.transform),
+			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
 		RuzzleViewController gameView = View("GameView", false);
 		gameView.gameObject.AddComponent<AdsInterstitialController>();
@@ -120,13 +124,16 @@ public static class GameScene
 			"boardController", board, "wordController", word, "wordControllerPosition", word.transform));
 		RuzzleViewController replay = View("ReplayController", false);
 		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
-			"opponentBoardController", Board("OpponentBoard", replay.transform)));
+			"opponentBoardController", Board("OpponentBoard", replay.transform),
+			"playerPortrait", PlayerData("PlayerPortrait", replay.transform), "opponentPortrait", PlayerData("OpponentPortrait", replay.transform)));
 		RuzzleViewController stats = View("StatsController", false);
 		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
 		((RectTransform)mini.transform).sizeDelta = new Vector2(400f, 400f);
 		BoardMiniController miniBoard = SceneBuilder.Add<BoardMiniController>(mini, "tilePrefab", ActivePrefab<TileMiniController>(), "parentContent", mini);
 		SceneBuilder.Share(SceneBuilder.Add<StatsController>(stats.gameObject, "m_boardMiniController", miniBoard,
-			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(SceneBuilder.Create("TableView", stats.transform), "boardMiniController", miniBoard)));
+			"m_foundWordsText", Part("FoundWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"m_allWordsText", Part("AllWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(Part("TableView", stats.transform, typeof(LayoutElement)), "boardMiniController", miniBoard)));
 		RuzzleViewController summary = View("ClassicGameSummaryController", false);
 		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
 		SceneBuilder.Share(SceneBuilder.Add<ClassicGameSummaryController>(summary.gameObject, "roundController1", Round("Round1", summary.transform),
@@ -218,6 +225,15 @@ public static class GameScene
 		GameObject go = SceneBuilder.Create(typeof(T).Name, s_prefabs);
 		SceneBuilder.Add<T>(go);
 		return go;
+	}
+
+	// A bar of the round's results: its slider with the fill that pops.
+	static GameOverStatController Meter(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		Slider slider = Part("Slider", go.transform, typeof(Slider)).GetComponent<Slider>();
+		slider.fillRect = (RectTransform)SceneBuilder.Create("Fill", slider.transform).transform;
+		return SceneBuilder.Add<GameOverStatController>(go, "slider", slider);
 	}
 
 	static GameObject Panel(string name, Transform parent)

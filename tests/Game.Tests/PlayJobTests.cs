@@ -50,7 +50,7 @@ public class PlayJobTests
 	}
 
 	[Fact]
-	public void RandomGameRoundIsScoredAndReachesServer()
+	public void RandomGameRoundIsScoredSentAndShownInStatsAndReplay()
 	{
 		using (var run = new GameRun())
 		{
@@ -63,12 +63,34 @@ public class PlayJobTests
 
 			Swipe(run, play.boardController, move.Sequence);
 			Assert.Equal(1, GameResultData.Instance.numberOfRightWords);
-			Assert.Equal(play.board.TotalScoreForSequence(move.Sequence), GameResultData.Instance.totalScore);
+			int score = play.board.TotalScoreForSequence(move.Sequence);
+			Assert.Equal(score, GameResultData.Instance.totalScore);
 
 			run.RunUntil(() => GameRun.Top<GameOverController>() != null, 200f);
 			JObject serverGame = run.Server.State.GameById(game.id);
 			run.RunUntil(() => (bool)serverGame["rounds"][0][game.IsPlayer1 ? "player1Done" : "player2Done"]);
 			Assert.Equal(GameResultData.Instance.totalScore, (int)serverGame["rounds"][0][game.IsPlayer1 ? "player1Score" : "player2Score"]);
+
+			run.Run(1f);
+			GameRun.Top<GameOverController>().Close();
+			run.RunUntil(() => GameRun.Top<StatsController>() != null || GameRun.Top<LevelUpController>() != null);
+			if (GameRun.Top<LevelUpController>() != null)
+			{
+				run.Run(1f);
+				GameRun.Top<LevelUpController>().OnContinuePressed();
+				run.RunUntil(() => GameRun.Top<StatsController>() != null);
+			}
+			StatsTableViewController table = GameRun.Top<StatsController>().GetComponentInChildren<StatsTableViewController>();
+			Assert.Contains(move.Word, table.allFoundMoves.Select(m => m.Word));
+			Assert.Equal(words.Count, GameResultData.Instance.allWords.Count);
+			Assert.Equal(play.board.tiles.Select(c => play.board.TileLetterAt(c)), BoardMiniController.tileArray.Select(t => t.label_Letter.text));
+			run.Run(1f);
+			GameRun.Top<StatsController>().OnReplayPressed();
+			run.RunUntil(() => GameRun.Top<ReplayController>() != null);
+			ReplayController replay = GameRun.Top<ReplayController>();
+			run.Run(125f);
+			Assert.Equal(score.ToString(), replay.playerScoreText.text);
+			Assert.Equal(replay.round.OpponentScore.ToString(), replay.opponentScoreText.text);
 		}
 	}
 }
