@@ -143,8 +143,12 @@ public static class GameScene
 				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		RuzzleViewController chat = View("ChatController", false);
+		SceneBuilder.Share(SceneBuilder.Add<ChatController>(chat.gameObject, "cellPrefabLeft", ChatCell("ChatCellLeft", ChatController.CellKind.LeftCell),
+			"cellPrefabRight", ChatCell("ChatCellRight", ChatController.CellKind.RightCell), "cellPrefabDayStamp", ChatCell("ChatCellDayStamp", ChatController.CellKind.DayStampCell)));
 		foreach (Type type in s_views)
-			if (type != typeof(ReplayController) && type != typeof(StatsController) && type != typeof(ClassicGameSummaryController)) View(type.Name, false, type);
+			if (type != typeof(ReplayController) && type != typeof(StatsController) && type != typeof(ClassicGameSummaryController) && type != typeof(ChatController))
+				View(type.Name, false, type);
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
@@ -234,6 +238,13 @@ public static class GameScene
 		Slider slider = Part("Slider", go.transform, typeof(Slider)).GetComponent<Slider>();
 		slider.fillRect = (RectTransform)SceneBuilder.Create("Fill", slider.transform).transform;
 		return SceneBuilder.Add<GameOverStatController>(go, "slider", slider);
+	}
+
+	// A chat bubble prefab, with the event its height changes are reported through.
+	static ChatCellController ChatCell(string name, ChatController.CellKind kind)
+	{
+		return SceneBuilder.Add<ChatCellController>(SceneBuilder.Create(name, s_prefabs), "cellKind", kind,
+			"onCellHeightChanged", new ChatCellController.CellHeightChangedEvent());
 	}
 
 	static GameObject Panel(string name, Transform parent)

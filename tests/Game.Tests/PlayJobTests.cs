@@ -93,4 +93,69 @@ public class PlayJobTests
 			Assert.Equal(replay.round.OpponentScore.ToString(), replay.opponentScoreText.text);
 		}
 	}
+
+	static ClassicGameSummaryController OpenSummary(GameRun run, Spitfire.Game game)
+	{
+		ClassicGameSummaryController.Open(game);
+		run.RunUntil(() => GameRun.Top<ClassicGameSummaryController>() != null);
+		run.Run(1f);
+		return GameRun.Top<ClassicGameSummaryController>();
+	}
+
+	// The open alert's confirm button.
+	static void Confirm(GameRun run)
+	{
+		run.RunUntil(() => AlertViewManagerNew.Instance.IsShowingAlert);
+		Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
+		run.Run(1f);
+	}
+
+	[Fact]
+	public void SummaryResignAsksFirstThenFinishesGameForOpponent()
+	{
+		using (var run = new GameRun())
+		{
+			Spitfire.Game game = StartRandomGame(run);
+			ClassicGameSummaryController summary = OpenSummary(run, game);
+			summary.OnResignClicked();
+			run.Run(1f);
+			JObject serverGame = run.Server.State.GameById(game.id);
+			Assert.Equal(1, (int)serverGame["state"]);
+			Confirm(run);
+			run.RunUntil(() => (int)serverGame["state"] == 2);
+			Assert.Equal(game.Opponent.userId, (long)serverGame["winner"]);
+		}
+	}
+
+	[Fact]
+	public void SummaryRematchInvitesSameOpponentAgain()
+	{
+		using (var run = new GameRun())
+		{
+			Spitfire.Game game = StartRandomGame(run);
+			OpenSummary(run, game).OnRematchClicked();
+			Confirm(run);
+			run.RunUntil(() => run.Server.State.Games.Count(g => run.Server.State.IsIn(g, run.Server.State.UserById(game.Opponent.userId))) == 2);
+		}
+	}
+
+	[Fact]
+	public void ChatFromSummarySendsMessageAndShowsIt()
+	{
+		using (var run = new GameRun())
+		{
+			Spitfire.Game game = StartRandomGame(run);
+			OpenSummary(run, game).OnChatClicked();
+			run.RunUntil(() => GameRun.Top<ChatController>() != null);
+			run.Run(1f);
+			ChatController chat = GameRun.Top<ChatController>();
+			chat.ShowKeyboard();
+			TouchScreenKeyboard.Submit("good luck");
+			run.Run(0.5f);
+			JObject serverGame = run.Server.State.GameById(game.id);
+			run.RunUntil(() => serverGame["chatConversation"]["messages"].Any(m => (string)m["message"] == "good luck"));
+			Assert.Equal("good luck", chat.chatConversation.messages.Last().message);
+			Assert.Contains(chat.tableView.GetComponentsInChildren<ChatCellController>(), c => c.text.GetComponent<EmojiText>().SourceText == "good luck");
+		}
+	}
 }
