@@ -8,6 +8,7 @@
 //   type NAME TEXT       an InputField's text, then its onEndEdit; else the on-screen keyboard's
 //   swipe ID ID ...      a finger down on the first tile (0-15, row by row), over each, up on the last
 //   back                 the Escape key
+//   ring                 a phone call comes in and ends (the game loses focus and gets it back)
 //   wait SECONDS         frames run on without commands
 //   quit                 ends the player (so does the end of the input)
 using System;
@@ -76,6 +77,7 @@ static class Program
 			case "type": Type(rest); break;
 			case "swipe": Swipe(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray()); break;
 			case "back": Input.PressKey(KeyCode.Escape); break;
+			case "ring": AndroidJavaObject.IncomingCall(); break;
 			case "wait": s_waitUntil = Time.unscaledTime + float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture); break;
 			case "quit": Application.Quit(); return false;
 			default: Console.WriteLine("! unknown command: " + words[0]); break;
@@ -103,6 +105,14 @@ static class Program
 		foreach (GameObject screen in Screens())
 		{
 			Console.WriteLine("[" + screen.name + "]");
+			// The methods that the scene's buttons call: `call TYPE.METHOD`.
+			foreach (MonoBehaviour script in screen.GetComponents<MonoBehaviour>().Where(s => s.GetType().Assembly == s_game))
+			{
+				var actions = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
+					.Where(m => !m.IsSpecialName && m.ReturnType == typeof(void) && m.GetParameters().All(p => p.ParameterType.IsPrimitive || p.ParameterType == typeof(string)))
+					.Select(m => m.Name).Distinct().ToList();
+				if (actions.Count > 0) Console.WriteLine("  " + script.GetType().Name + ": " + string.Join(", ", actions));
+			}
 			Print(screen.transform, 1);
 		}
 	}
