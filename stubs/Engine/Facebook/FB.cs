@@ -2,7 +2,8 @@
  * Stand-in for the Facebook SDK's static FB class. No Facebook service is reached: Init succeeds
  * at once; a login signs in the local identity named by the settings FB_USER_ID and FB_USER_NAME
  * (FB_USER_EMAIL optional) and is cancelled when they are unset; Graph calls answer that identity
- * with an empty friend list and a blank picture; requests and shares succeed and are logged.
+ * with the friends of the setting FB_FRIENDS (none when unset) and a blank picture; requests and
+ * shares succeed and are logged.
  * Callbacks run before the call returns.
  */
 namespace Facebook.Unity
@@ -203,13 +204,20 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// The signed-in identity has no friends and no requests: each list edge is empty.
+        /// The signed-in identity's friends are those of the setting FB_FRIENDS ("id:name,id:name"),
+        /// none when it is unset; it has no invitable friends and no requests.
         /// </summary>
         private static object Edge(string edge)
         {
             switch (edge)
             {
                 case "friends":
+                    var friends = new Dictionary<string, object>();
+                    friends["data"] = (System.Environment.GetEnvironmentVariable("FB_FRIENDS") ?? string.Empty)
+                        .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                        .Select(friend => (object)new Dictionary<string, object> { { "id", friend.Split(':')[0] }, { "name", friend.Substring(friend.IndexOf(':') + 1) } })
+                        .ToList();
+                    return friends;
                 case "invitable_friends":
                 case "apprequests":
                     var answer = new Dictionary<string, object>();
