@@ -24,7 +24,7 @@ public static class GameScene
 	// Views pushed over the screen beneath them.
 	static readonly Type[] s_modalViews =
 	{
-		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
+		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController),
 		typeof(TeamPromoteDemotePopup),
 	};
 
@@ -187,6 +187,12 @@ public static class GameScene
 		ShopView();
 		PlayerDetailView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		// The level-up popup's animator and its three feature cards.
+		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, true, typeof(Animator));
+		var cards = new System.Collections.Generic.List<LevelUpFeatureCardController>();
+		for (int i = 1; i <= 3; i++)
+			cards.Add(SceneBuilder.Add<LevelUpFeatureCardController>(SceneBuilder.Create("FeatureCard" + i, levelUp.transform)));
+		SceneBuilder.Share(SceneBuilder.Add<LevelUpController>(levelUp.gameObject, "featureCards", cards));
 		StorePopups();
 		TeamViews();
 		// Leaving a round's summary shows an interstitial.

@@ -277,10 +277,9 @@ namespace Spitfire
         public static void PlayRound(Game game, GameRoundResult result, RequestReceiver<GameResponse> reciever)
         {
             // Do experience and levels
-            UserMethods.Player.userProgress.userExperience += result.Experience;
-            // Level is computed after experience was already added, so WillLevelUp and
-            // GetCurrentLevelNumber see the new total.
+            // Level is computed before the experience is added, since WillLevelUp adds it itself.
             UserMethods.Player.userProgress.userExperienceLevel = UserMethods.WillLevelUp(result.Experience) ? UserMethods.GetCurrentLevelNumber() + 1 : UserMethods.GetCurrentLevelNumber();
+            UserMethods.Player.userProgress.userExperience += result.Experience;
 
             GameRound round = game.CurrentRound;
             round.swipeDistance = result.SwipeDistance;

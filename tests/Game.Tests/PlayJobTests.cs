@@ -158,4 +158,102 @@ public class PlayJobTests
 			Assert.Contains(chat.tableView.GetComponentsInChildren<ChatCellController>(), c => c.text.GetComponent<EmojiText>().SourceText == "good luck");
 		}
 	}
+
+	// A round played to its end from the summary, the words swiped first.
+	static void PlayRound(GameRun run, Spitfire.Game game, IEnumerable<GameRoundMove> moves)
+	{
+		GameController play = PlayFromSummary(run, game);
+		foreach (GameRoundMove move in moves)
+			Swipe(run, play.boardController, move.Sequence);
+		run.RunUntil(() => GameRun.Top<GameOverController>() != null, 200f);
+		run.Run(1f);
+	}
+
+	static List<GameRoundMove> BoardMoves(Board board)
+	{
+		var moves = new List<GameRoundMove>();
+		new Solver().FindAllWords(board, new List<string>(), moves);
+		return moves;
+	}
+
+	[Fact]
+	public void WrongAndRepeatedWordsAreRefused()
+	{
+		using (var run = new GameRun())
+		{
+			GameController play = PlayFromSummary(run, StartRandomGame(run));
+			GameRoundMove move = BoardMoves(play.board).First();
+			// A path of neighbours that spells no word.
+			List<int> wrong = new[] { 0, 1, 2, 3, 7, 6, 5, 4 }.ToList();
+			while (play.solver.ContainsWord(play.board, play.board.GetWordWithoutSpecialCharacters(wrong)))
+				wrong.RemoveAt(wrong.Count - 1);
+
+			Swipe(run, play.boardController, wrong);
+			Swipe(run, play.boardController, move.Sequence);
+			Swipe(run, play.boardController, move.Sequence);
+			Assert.Equal(1, GameResultData.Instance.numberOfWrongWords);
+			Assert.Equal(1, GameResultData.Instance.numberOfRightWords);
+			Assert.Equal(play.board.TotalScoreForSequence(move.Sequence), GameResultData.Instance.totalScore);
+		}
+	}
+
+	[Fact]
+	public void ThreeRoundsFinishTheGameWithItsWinner()
+	{
+		using (var run = new GameRun())
+		{
+			Spitfire.Game game = StartRandomGame(run);
+			// The development build's round length.
+			PlayerPrefs.SetInt("developmentGameTime", 3);
+			JObject serverGame = run.Server.State.GameById(game.id);
+			for (int round = 0; round < 3; round++)
+			{
+				PlayRound(run, GameMethods.GetGameFromCache(game.id), new GameRoundMove[0]);
+				run.RunUntil(() => (bool)serverGame["rounds"][round][game.IsPlayer1 ? "player1Done" : "player2Done"]);
+			}
+			Assert.Equal(2, (int)serverGame["state"]);
+			Assert.Equal(game.Opponent.userId, (long)serverGame["winner"]);
+			run.RunUntil(() => GameMethods.GetAllGameListsFromCache().FinishedGames.Any(g => g.id == game.id && g.DidPlayerLose()));
+		}
+	}
+
+	[Fact]
+	public void LevelUpFollowsRoundWhoseXpPassesTheLevel()
+	{
+		using (var run = new GameRun())
+		{
+			GameController play = PlayFromSummary(run, StartRandomGame(run));
+			// Two words every five seconds earn the most experience a round gives.
+			var moves = new Queue<GameRoundMove>(BoardMoves(play.board));
+			while (play.TimeController.isTimeRunning && moves.Count >= 2)
+			{
+				Swipe(run, play.boardController, moves.Dequeue().Sequence);
+				Swipe(run, play.boardController, moves.Dequeue().Sequence);
+				run.Run(4.4f);
+			}
+			Assert.True(GameResultData.Instance.GetXPGained() > 100);
+			run.RunUntil(() => GameRun.Top<GameOverController>() != null, 200f);
+			run.Run(2f);
+			GameRun.Top<GameOverController>().Close();
+			run.RunUntil(() => GameRun.Top<LevelUpController>() != null);
+			Assert.Equal(2, GameRun.Top<LevelUpController>().level);
+			run.Run(1f);
+			GameRun.Top<LevelUpController>().OnContinuePressed();
+			run.RunUntil(() => GameRun.Top<StatsController>() != null);
+		}
+	}
+
+	[Fact]
+	public void RoundXpBelowTheLevelsEndKeepsTheLevel()
+	{
+		using (var run = new GameRun())
+		{
+			Spitfire.Game game = StartRandomGame(run);
+			GameMethods.PlayRound(game, new GameRoundResult { Experience = 60, Moves = new List<GameRoundMove>() }, (r, e) => { });
+			Assert.Equal(60, UserMethods.GetCurrentExperience());
+			Assert.Equal(1, UserMethods.GetCurrentLevelNumber());
+			GameMethods.PlayRound(game, new GameRoundResult { Experience = 50, Moves = new List<GameRoundMove>() }, (r, e) => { });
+			Assert.Equal(2, UserMethods.GetCurrentLevelNumber());
+		}
+	}
 }
