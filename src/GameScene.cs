@@ -67,6 +67,10 @@ public static class GameScene
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
+		GameObject wallet = SceneBuilder.Create("Wallet", headerObject.transform);
+		SceneBuilder.Add<CoinCounter>(wallet, "m_coinText", Counter("Coins", wallet.transform));
+		SceneBuilder.Add<InkCounter>(wallet, "m_inkText", Counter("Ink", wallet.transform));
+		SceneBuilder.Add<ChipCounter>(wallet, "m_chipText", Counter("Chips", wallet.transform));
 
 		RuzzleViewController splash = View("SplashView", false, typeof(RuzzleSplashController));
 		RuzzleViewController login = View("LoginView", false);
@@ -134,6 +138,14 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<ShopViewController>(view.gameObject,
 			"headerPrefab", Template("ShopHeaderCell", typeof(ShopHeaderCell)).GetComponent<ShopHeaderCell>(),
 			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
+	}
+
+	// A wallet counter's label: a number from the start, animated as the wallet changes.
+	static Text Counter(string name, Transform parent)
+	{
+		Text label = Part(name, parent, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>();
+		label.text = "0";
+		return label;
 	}
 
 	// The popups that sell coins, ink and chips, with their cell prefabs.

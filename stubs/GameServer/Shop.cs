@@ -69,19 +69,19 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A wallet (CommerceWallet). Chips below 20 refill to 20 an hour after they ran low.
+        /// A wallet (CommerceWallet). Below 100 chips, 10 chips come an hour after the last fill;
+        /// autoRefillTimestamp is the start of that hour.
         /// </summary>
         public static JObject Wallet(State state, JObject user, int currency)
         {
-            long refillAt = 0;
-            if (currency == State.Chips && state.Balance(user, State.Chips) < 20)
+            long refillAt = 0, chips = state.Balance(user, State.Chips);
+            if (currency == State.Chips && chips < 100)
             {
                 refillAt = (long?)user["_chipsRefill"] ?? 0;
-                if (refillAt == 0) user["_chipsRefill"] = refillAt = State.Now + 3600000;
-                else if (refillAt <= State.Now)
+                if (refillAt == 0 || refillAt + 3600000 <= State.Now)
                 {
-                    state.Credit(user, State.Chips, 20 - state.Balance(user, State.Chips));
-                    user["_chipsRefill"] = refillAt = 0;
+                    if (refillAt != 0) state.Credit(user, State.Chips, Math.Min(10, 100 - chips));
+                    user["_chipsRefill"] = refillAt = State.Now;
                 }
             }
             return new JObject

@@ -14,7 +14,15 @@ public class StoreJobTests
 	readonly ITestOutputHelper m_out;
 	public StoreJobTests(ITestOutputHelper output) { m_out = output; }
 
-	// A player of the server at this level with these coins, ink and chips, signed in through the login view.
+	// The wallet counters register for good, as the game runs once; an earlier run's stay on the static events.
+	static GameRun NewGame()
+	{
+		foreach (string name in new[] { "CoinWalletRefreshedEvent", "InkWalletRefreshedEvent", "ChipWalletRefreshedEvent" })
+			typeof(CommerceMethods).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		return new GameRun();
+	}
+
+	// A player of the server at this level with these coins, ink and chips, signed in through the login view and in the shop.
 	static JObject SignIn(GameRun game, int level, long coins, long ink = 200, long chips = 50)
 	{
 		JObject user = game.Server.State.NewUser("shopper", DavinciConnector.Encryption.Encode("secret12"));
@@ -30,6 +38,9 @@ public class StoreJobTests
 		form.passwordInputField.text = "secret12";
 		form.LoginAction();
 		game.RunUntil(() => GameRun.Top<MainViewController>() != null && CommerceMethods.CommerceDetailsReceived() && RuzzleIABManager.instance.IsInited());
+		// The header's Store button.
+		ShopViewController.Open();
+		game.Run(0.5f);
 		return user;
 	}
 
@@ -47,11 +58,9 @@ public class StoreJobTests
 	[Fact]
 	public void ShopSellsAFeatureForCoinsThenOpensTheCoinShopWhenShort()
 	{
-		using (var game = new GameRun())
+		using (GameRun game = NewGame())
 		{
 			JObject user = SignIn(game, 5, 150);
-			ShopViewController.Open();
-			game.Run(0.5f);
 			BuyButtonController stats = ShopCell(GameFeature.StatsPack1).buyButton;
 			Assert.Equal("100", stats.priceText.text);
 			Assert.True(stats.GetButton().interactable);
@@ -76,7 +85,7 @@ public class StoreJobTests
 	[Fact]
 	public void CoinPacksAreListedWithStorePricesAndAnUnpaidPurchaseLeavesThePopupOpen()
 	{
-		using (var game = new GameRun())
+		using (GameRun game = NewGame())
 		{
 			JObject user = SignIn(game, 1, 100);
 			BuyCoinsController.Open();
@@ -90,6 +99,46 @@ public class StoreJobTests
 			Assert.NotNull(GameRun.Top<BuyCoinsController>());
 			Assert.Equal(100L, CommerceMethods.AvailableCoins);
 			Assert.Equal(100L, (long)user["_wallet"]["1"]);
+		}
+	}
+
+	[Fact]
+	public void InkRefillIsPaidInCoinsAndTheCountersFollow()
+	{
+		using (GameRun game = NewGame())
+		{
+			JObject user = SignIn(game, 1, 100, 50);
+			game.RunUntil(() => GameObject.Find("Ink").GetComponent<Text>().text == "50");
+			BuyInkController.Open();
+			game.Run(0.5f);
+			BuyButtonController refill = GameRun.Top<BuyInkController>().GetComponentsInChildren<ShopCellController>()[0].buyButton;
+			Assert.Equal("75", refill.priceText.text);
+
+			refill.BuyProduct();
+			game.RunUntil(() => (long)user["_wallet"]["6"] == 200);
+			Assert.Equal(25L, (long)user["_wallet"]["1"]);
+			game.RunUntil(() => GameObject.Find("Ink").GetComponent<Text>().text == "200" && GameObject.Find("Coins").GetComponent<Text>().text == "25");
+			Assert.True(GameRun.Top<BuyInkController>().GetComponentsInChildren<ShopCellController>()[0].buyButton.purchasedText.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ChipPackIsPaidInCoinsAndClosesThePopup()
+	{
+		using (GameRun game = NewGame())
+		{
+			JObject user = SignIn(game, 1, 100, 200, 30);
+			game.RunUntil(() => GameObject.Find("Chips").GetComponent<Text>().text == "30");
+			BuyChipsController.Open();
+			game.Run(0.5f);
+			BuyButtonController[] packs = GameRun.Top<BuyChipsController>().GetComponentsInChildren<BuyButtonController>();
+			Assert.Equal(new[] { "50", "100", "150", "200", "250" }, packs.Select(p => p.priceText.text));
+
+			packs[0].BuyProduct();
+			game.RunUntil(() => GameRun.Top<ShopViewController>() != null);
+			Assert.Equal(90L, (long)user["_wallet"]["8"]);
+			Assert.Equal(50L, (long)user["_wallet"]["1"]);
+			game.RunUntil(() => GameObject.Find("Chips").GetComponent<Text>().text == "90");
 		}
 	}
 }
