@@ -7,6 +7,7 @@
  * engine fills the rest.
  */
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -17,46 +18,67 @@ public static class GameScene
 	static Transform s_canvas;
 	static AlertViewNew s_choiceAlert;
 	static AlertViewNew s_singleAlert;
+	static GameObject s_tilePrefab;
 	static Transform s_prefabs;
 
 	// Views pushed over the screen beneath them.
 	static readonly Type[] s_modalViews =
 	{
 		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
-		typeof(TeamPromoteDemotePopup), typeof(TeamRewardPopup),
+		typeof(TeamPromoteDemotePopup),
 	};
 
 	static readonly Type[] s_views =
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
-		typeof(ChatController), typeof(ChooseOpponentController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
-		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
-		typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
+		typeof(ChatController), typeof(FacebookInvitesController),
+		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
+		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
-		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
+		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
-		typeof(TournamentWelcomeController), typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
-		typeof(TeamJoinViewController), typeof(TeamSelectShirtController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
-		typeof(TeamInviteFriendsController),
+		typeof(TutorialViewController), typeof(WallpaperViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
 	public static void Load()
 	{
 		SceneBuilder.Add<EventSystem>(SceneBuilder.Create("EventSystem"));
+		// Prefabs wait under an inactive holder outside the canvas.
+		s_prefabs = SceneBuilder.Create("Prefabs").transform;
+		s_prefabs.gameObject.SetActive(false);
+		GameObject camera = SceneBuilder.Create("Main Camera");
+		camera.tag = "MainCamera";
+		SceneBuilder.Add<Camera>(camera);
 		GameObject world = SceneBuilder.Create("WorldScripts");
-		SceneBuilder.Add<AvatarFlagResources>(world);
+		world.SetActive(false);
+		AvatarFlagResources art = SceneBuilder.Add<AvatarFlagResources>(world,
+			"teamplayGradientTopColors", new[] { Color.white, Color.white, Color.white }, "teamplayGradientBotColors", new[] { Color.black, Color.black, Color.black });
+		// Blank art under the names and in the numbers that the team views read.
+		SceneBuilder.Set(art, "teamAvatars", Sprites(art.defaultTeamAvatar, "teamplay_shirt_set_01_", 4));
+		SceneBuilder.Set(art, "divisionIcons", Sprites(art.defaultTeamAvatar, "division_", 3));
+		SceneBuilder.Set(art, "divisionTrophyIcons", Sprites(art.defaultTeamAvatar, "division_trophy_", 3));
+		// A flag for each board language.
+		art.flags = Array.ConvertAll(new int[Enum.GetValues(typeof(BoardConstants.Language)).Length], i => UnityEngine.Object.Instantiate(art.defaultAvatar));
+		world.SetActive(true);
 		GameObject results = SceneBuilder.Create("GameResultData");
 		results.tag = "GameResultData";
 		SceneBuilder.Share(SceneBuilder.Add<GameResultData>(results));
 		GameObject facebook = SceneBuilder.Create("Facebook");
 		facebook.tag = "Facebook";
 		SceneBuilder.Add<FacebookIntegration>(facebook);
-		foreach (Type type in new[] { typeof(SpitfireGameObject), typeof(LocalizationManager), typeof(SoundPlayer), typeof(AdTracker),
+		foreach (Type type in new[] { typeof(SpitfireGameObject), typeof(LocalizationManager), typeof(AdTracker),
 			typeof(AndroidPermissions), typeof(AndroidFileStorageResolver), typeof(RuzzleIABManager),
 			typeof(RuzzleSocial), typeof(ExceptionHandler), typeof(AdjustMultiplatform), typeof(IncomingCallManager), typeof(DashboardController) })
 			Singleton(type);
+
+		// The sound clips, each named after the field that plays it.
+		var sounds = new System.Collections.Generic.List<object>();
+		foreach (string sound in new[] { "startSound", "endSound", "errorSound", "repeatSound", "correctSound1", "correctSound2", "correctSound3",
+			"clickSound1", "clickSound2", "clickSound3", "clickSound4", "clickSound5", "clickSound6", "clickSound7", "tickSound1", "tickSound2", "tileHit", "levelUp" })
+			sounds.AddRange(new object[] { sound, sound });
+		sounds.AddRange(new object[] { "audioClips", sounds.Where((o, i) => i % 2 == 0).Cast<string>().ToArray() });
+		SceneBuilder.Add<SoundPlayer>(SceneBuilder.Create("SoundPlayer"), sounds.ToArray());
 
 		s_choiceAlert = Prefab<MessageChoiceAlertView>();
 		s_singleAlert = Prefab<SingleButtonAlertView>();
@@ -90,18 +112,82 @@ public static class GameScene
 			"m_usernamePopupPrefab", multipleChoiceAlert);
 		SceneBuilder.Add<ResetPasswordLoginView>(forgotPanel);
 
-		RuzzleViewController main = View("MainView", false, typeof(MainViewController), typeof(PullToRefreshController),
-			typeof(ToggleUserImage), typeof(DashboardEventHandler), typeof(AdsBannerController));
-		SceneBuilder.Add<MainTableViewContoller>(main.gameObject);
+		// The tutorial's two page rows, the snapper's scroll content.
+		RuzzleViewController tutorial = View(typeof(TutorialController).Name, false);
+		GameObject snapper = Part("Pages", tutorial.transform, typeof(ScrollViewSnapper));
+		SceneBuilder.Share(SceneBuilder.Add<TutorialController>(tutorial.gameObject, "m_snapper", snapper.GetComponent<ScrollViewSnapper>(),
+			"m_tutorialContainer", Pages("TutorialPages", snapper.transform, 5), "m_tutorialCoinsInkContainer", Pages("CoinsInkPages", snapper.transform, 6)));
 
-		GameOverController gameOver = View("GameOverView", false, typeof(GameOverController)).GetComponent<GameOverController>();
-		View("GameView", false).gameObject.AddComponent<AdsInterstitialController>();
-		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
+		// The dashboard: its game list is a scroll view whose content takes copies of the cell prefabs.
+		GameObject gameCell = Part("GameCard", s_prefabs, typeof(Image), typeof(LayoutElement));
+		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
+			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
+		GameObject refreshCell = Part("PullToRefresh", s_prefabs, typeof(LayoutElement));
+		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
+		SceneBuilder.Add<PullToRefreshCell>(refreshCell, "refreshArrow", Part("Arrow", refreshCell.transform, typeof(Image), typeof(Shadow)).GetComponent<Image>());
+		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler));
+		SceneBuilder.Add<AdsBannerController>(main.gameObject, "m_bannerPlacement", "dashboard");
+		PullToRefreshController pullToRefresh = SceneBuilder.Add<PullToRefreshController>(main.gameObject, "pullToRefreshCell", refreshCell.GetComponent<PullToRefreshCell>());
+		// The list and the view point at each other: both are set up before the view wakes.
+		main.gameObject.SetActive(false);
+		GameObject scroll = Part("GameList", main.transform, typeof(ScrollRect));
+		RectTransform content = SceneBuilder.Create("Content", scroll.transform).GetComponent<RectTransform>();
+		scroll.GetComponent<ScrollRect>().content = content;
+		MainTableViewContoller table = scroll.AddComponent<MainTableViewContoller>();
+		MainViewController mainController = SceneBuilder.Add<MainViewController>(main.gameObject, "m_tableView", table,
+			"m_profileImage", SceneBuilder.Add<ToggleUserImage>(main.gameObject), "m_teamPlayRibbon", Labelled("TeamPlayRibbon", main.transform).GetComponentInChildren<Text>(),
+			"m_chatNotifiationTeamPlay", Labelled("TeamChatBadge", main.transform));
+		SceneBuilder.Share(mainController);
+		object[] tableFields = { "m_parentContent", content, "m_pullToRefreshController", pullToRefresh, "m_mainViewController", mainController,
+			"m_gameCellPrefab", gameCell, "m_refreshPrefab", refreshCell, "m_headerPrefab", Part("Header", s_prefabs, typeof(HeaderCellController)),
+			"m_footerPrefab", Part("Footer", s_prefabs, typeof(FooterContoller)) };
+		for (int i = 0; i < tableFields.Length; i += 2)
+			SceneBuilder.Set(table, (string)tableFields[i], tableFields[i + 1]);
+		main.gameObject.SetActive(true);
+
+		s_tilePrefab = ActivePrefab<TileController>();
+		RuzzleViewController gameOverView = View("GameOverView", false);
+		GameOverController gameOver = SceneBuilder.Add<GameOverController>(gameOverView.gameObject,
+			"m_boardController", Board("Board", gameOverView.transform));
+		SceneBuilder.Share(gameOver);
+		RuzzleViewController gameView = View("GameView", false);
+		gameView.gameObject.AddComponent<AdsInterstitialController>();
+		BoardController board = Board("Board", gameView.transform);
+		SceneBuilder.Add<BoardInputController>(board.gameObject);
+		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", gameView.transform));
+		SceneBuilder.Set(board, "wordController", word);
+		SceneBuilder.Set(word.commentController, "wordController", word);
+		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<GameController>(gameView.gameObject,
+			"boardController", board, "wordController", word, "wordControllerPosition", word.transform,
+			"gamePauseView", Panel("GamePauseView", gameView.transform)));
+		RuzzleViewController replay = View("ReplayController", false);
+		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
+			"opponentBoardController", Board("OpponentBoard", replay.transform)));
+		RuzzleViewController stats = View("StatsController", false);
+		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
+		((RectTransform)mini.transform).sizeDelta = new Vector2(400f, 400f);
+		BoardMiniController miniBoard = SceneBuilder.Add<BoardMiniController>(mini, "tilePrefab", ActivePrefab<TileMiniController>(), "parentContent", mini);
+		SceneBuilder.Share(SceneBuilder.Add<StatsController>(stats.gameObject, "m_boardMiniController", miniBoard,
+			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(SceneBuilder.Create("TableView", stats.transform), "boardMiniController", miniBoard)));
+		RuzzleViewController summary = View("ClassicGameSummaryController", false);
+		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
+		SceneBuilder.Share(SceneBuilder.Add<ClassicGameSummaryController>(summary.gameObject, "roundController1", Round("Round1", summary.transform),
+			"roundController2", Round("Round2", summary.transform), "roundController3", Round("Round3", summary.transform),
+			"mySide", PlayerData("MySide", summary.transform), "opponentSide", PlayerData("OpponentSide", summary.transform),
+			"gameSummaryBottomController", SceneBuilder.Add<GameSummaryBottomController>(bottom.gameObject,
+				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		ShopView();
+		PlayerDetailView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		StorePopups();
+		TeamViews();
+		// Leaving a round's summary shows an interstitial.
+		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
+		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
@@ -110,25 +196,103 @@ public static class GameScene
 		Singleton(typeof(NotificationManager));
 	}
 
+	// The team and tournament views with the prefabs of their rows and cards, and their boosters.
+	static void TeamViews()
+	{
+		GameObject teamCell = Part("TeamCell", null, typeof(Image), typeof(TeamLeagueCellController));
+		Controller(typeof(TeamJoinViewController), false, "m_cellPrefab", teamCell);
+		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Part("ShirtButton", null, typeof(AvatarButtonController)));
+		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image), typeof(Button)));
+		Controller(typeof(TeamRewardPopup), true, "cellPrefab", teamCell);
+
+		GameObject friend = Part("FriendCell", null, typeof(Image), typeof(UserCellController));
+		Part("Label", friend.GetComponent<UserCellController>().playButton.transform, typeof(Text));
+		Controller(typeof(TeamInviteFriendsController), false, "friendPrefab", friend.GetComponent<UserCellController>());
+
+		RuzzleViewController team = View("TeamViewController", false);
+		GameObject league = SceneBuilder.Create("LeagueContent", team.transform);
+		SceneBuilder.Add<LeagueViewController>(league, "m_cellPrefab", teamCell);
+		GameObject tabs = SceneBuilder.Create("TopButtons", team.transform);
+		GameObject left = Part("LeftButton", tabs.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", tabs.transform, typeof(Image), typeof(LayoutElement));
+		TopBarButtonsController topButtons = SceneBuilder.Add<TopBarButtonsController>(tabs, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
+		SceneBuilder.Share(SceneBuilder.Add<TeamViewController>(team.gameObject, "myTeamContent", Part("MyTeamContent", team.transform, typeof(TeamInfoController)),
+			"leaugeContent", league, "topButtonsController", topButtons));
+
+		Controller(typeof(ChooseOpponentController), false, "opponentCardPrefab", Part("OpponentCard", null, typeof(TeamMemberCardController)),
+			"spinningLoaderPrefab", SceneBuilder.Create("SpinningLoader"));
+		RuzzleViewController summary = View("TeamGameSummaryController", false);
+		GameObject boosters = SceneBuilder.Create("TeamBoosters", summary.transform);
+		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Part("TeamHelpBooster", boosters.transform, typeof(BoosterButton)));
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>(),
+			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName)));
+
+		RuzzleViewController welcome = View("TournamentWelcomeController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentWelcomeController>(welcome.gameObject,
+			"timeBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			"bonusBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+	}
+
+	// A booster's button, selling the product of that name.
+	static BoosterButton Booster(Transform parent, string product)
+	{
+		return SceneBuilder.Add<BoosterButton>(Part(product, parent, typeof(Image), typeof(Button)), "m_boosterName", product);
+	}
+
+	static void Controller(Type type, bool modal, params object[] fields)
+	{
+		SceneBuilder.Share(SceneBuilder.Add(View(type.Name, modal).gameObject, type, fields));
+	}
+
+	static Sprite[] Sprites(Sprite blank, string prefix, int count)
+	{
+		Sprite[] sprites = new Sprite[count];
+		for (int i = 0; i < count; i++)
+		{
+			sprites[i] = UnityEngine.Object.Instantiate(blank);
+			sprites[i].name = prefix + i;
+		}
+		return sprites;
+	}
+
 	// My profile: four tabs, each a toggle (its second child the label) and a content.
 	static void ProfileView()
 	{
 		RuzzleViewController view = View("ProfileController", false);
 		Transform t = view.transform;
+		TopBarButtonsController topBar = TopBar();
 		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
 		foreach (string label in new[] { "Title", "Arrow", "Text" })
 			Part(label, moreLevels.transform, typeof(Text));
 		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
 			"statsContent", StatsContent("StatsContent", t),
 			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
-			"achivementsContent", Part("AchievementsContent", t, typeof(AchievementsContentController)),
-			"topListContent", Part("TopListContent", t, typeof(TopListContentController)),
+			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar, "achievementPrefab", AchievementCell()),
+			"topListContent", Content<TopListContentController>("TopListContent", t, topBar,
+				"userPrefab", Template("TopListCell", typeof(RawImage), typeof(TopListCellController)).GetComponent<TopListCellController>()),
 			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
 			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
 		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
-		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement));
+		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
 		rewards.pagingMoreLevelsPrefab = moreLevels;
 		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+	}
+
+	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
+	static void PlayerDetailView()
+	{
+		RuzzleViewController view = View("PlayerDetailController", false);
+		Transform t = view.transform;
+		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
+		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
+		{
+			GameObject button = Part(holder, t, typeof(Image), typeof(Button));
+			Part("Label", button.transform, typeof(Text));
+			fields.AddRange(new object[] { holder, button });
+		}
+		SceneBuilder.Share(SceneBuilder.Add<PlayerDetailController>(view.gameObject, fields.ToArray()));
 	}
 
 	// The shop: its table's section header and feature cell prefabs.
@@ -164,12 +328,46 @@ public static class GameScene
 	static GameObject StatsContent(string name, Transform parent)
 	{
 		GameObject page = Template("StatsPage", typeof(LayoutElement));
-		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", Template("ChartCell", typeof(ChartRankingProfileView)),
+		GameObject chart = Template("ChartCell");
+		GameObject dates = Part("XAxisLabels", chart.transform);
+		for (int i = 0; i < 5; i++)
+			Part("Date" + i, dates.transform, typeof(Text));
+		SceneBuilder.Add<ChartRankingProfileView>(chart, "xAxisLabels", dates);
+		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", chart,
 			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
 			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
 		GameObject content = SceneBuilder.Create(name, parent);
 		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
 		return content;
+	}
+
+	static GameObject Content<T>(string name, Transform parent, TopBarButtonsController topBar, params object[] fields) where T : Component
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add(go, typeof(T), new object[] { "topButtonsPrefab", topBar }.Concat(fields).ToArray());
+		return go;
+	}
+
+	// An achievement's row: the icon, or the greyed icon when not completed, and a dot a level.
+	static AchievementsCellController AchievementCell()
+	{
+		GameObject cell = Template("AchievementCell", typeof(RawImage));
+		GameObject notCompleted = Part("NotCompleted", cell.transform);
+		Part("Icon", notCompleted.transform, typeof(Image));
+		GameObject dots = Part("Indicators", cell.transform);
+		return SceneBuilder.Add<AchievementsCellController>(cell, "notCompleted", notCompleted, "indicatorParent", dots,
+			"indicators", Array.ConvertAll(new int[5], i => Part("Indicator" + i, dots.transform, typeof(Image))));
+	}
+
+	// A cell of two tabs, each an image with its label (a Text with a Shadow) first.
+	static TopBarButtonsController TopBar()
+	{
+		GameObject bar = Template("TopBarButtons");
+		GameObject left = Part("LeftButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		return SceneBuilder.Add<TopBarButtonsController>(bar, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
 	}
 
 	static Toggle Tab(string name, Transform parent)
@@ -212,10 +410,65 @@ public static class GameScene
 		return go;
 	}
 
+	// A 4x4 board: its tiles laid out by its grid, their lines under the line holder.
+	static BoardController Board(string name, Transform parent)
+	{
+		GameObject go = Part(name, parent, typeof(GridLayoutGroup));
+		((RectTransform)go.transform).sizeDelta = new Vector2(400f, 400f);
+		return SceneBuilder.Add<BoardController>(go, "tilePrefab", s_tilePrefab, "parentContent", go, "lineHolder", SceneBuilder.Create("Lines", parent));
+	}
+
+	// An object whose first child is its label.
+	static GameObject Labelled(string name, Transform parent, params Type[] components)
+	{
+		GameObject go = Part(name, parent, components);
+		Part("Text", go.transform, typeof(Text));
+		return go;
+	}
+
+	// A player's name, picture, score and level star (with its number as the star's first child).
+	static PlayerDataController PlayerData(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		return SceneBuilder.Add<PlayerDataController>(go, "levelStar", Labelled("LevelStar", go.transform, typeof(Image)).GetComponent<Image>());
+	}
+
+	// A round of the summary: its score bar (the left bar first), the two lines shown before it
+	// is played, and the scores and word counts found by name.
+	static RoundController Round(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		GameObject slider = Part("Slider", go.transform, typeof(Slider));
+		Part("LeftBar", slider.transform, typeof(Image));
+		GameObject notYetPlayed = Part("NotYetPlayed", go.transform);
+		Part("Current", notYetPlayed.transform, typeof(Text));
+		Part("Other", notYetPlayed.transform, typeof(Text));
+		GameObject scores = Part("Scores", go.transform);
+		foreach (string label in new[] { "LeftScore", "LeftNumberOfWords", "RightScore", "RightNumberOfWords" })
+			Part(label, scores.transform, typeof(Text));
+		return SceneBuilder.Add<RoundController>(go, "slidergameObject", slider, "notYetPlayed", notYetPlayed, "hideForResignGame", scores);
+	}
+
+	// A prefab whose copies start active: active itself, under an inactive holder outside the canvas.
+	static GameObject ActivePrefab<T>() where T : Component
+	{
+		GameObject go = SceneBuilder.Create(typeof(T).Name, s_prefabs);
+		SceneBuilder.Add<T>(go);
+		return go;
+	}
+
 	static GameObject Panel(string name, Transform parent)
 	{
 		GameObject go = SceneBuilder.Create(name, parent);
 		SceneBuilder.Add<CanvasGroup>(go);
+		return go;
+	}
+
+	static GameObject Pages(string name, Transform parent, int count)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		for (int i = 0; i < count; i++)
+			SceneBuilder.Create("Page" + (i + 1), go.transform);
 		return go;
 	}
 
