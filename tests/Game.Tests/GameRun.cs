@@ -24,7 +24,15 @@ public sealed class GameRun : IDisposable
 		Server.Start();
 		Ruzzle.Environment.Instance.parameters.First(p => p.key == "apiURL" && p.environment == Ruzzle.Environment.Instance.type)
 			.value = "http://127.0.0.1:" + Server.Port + "/api/";
+		ClearWalletListeners();
 		GameScene.Load();
+	}
+
+	// A new start of the program has no listeners on the wallets' static events, where the wallet counters stay registered.
+	static void ClearWalletListeners()
+	{
+		foreach (string name in new[] { "CoinWalletRefreshedEvent", "InkWalletRefreshedEvent", "ChipWalletRefreshedEvent" })
+			typeof(Spitfire.CommerceMethods).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	/// <summary>Runs frames (a 30th of a second each) until the condition holds; the server answers in real time.</summary>
@@ -53,6 +61,7 @@ public sealed class GameRun : IDisposable
 			PlayerPrefs.DeleteAll();
 			foreach (string dir in Directory.GetDirectories(m_dataDir)) Directory.Delete(dir, true);
 		}
+		ClearWalletListeners();
 		GameScene.Load();
 	}
 

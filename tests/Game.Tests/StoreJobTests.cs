@@ -14,14 +14,6 @@ public class StoreJobTests
 	readonly ITestOutputHelper m_out;
 	public StoreJobTests(ITestOutputHelper output) { m_out = output; }
 
-	// The wallet counters register for good, as the game runs once; an earlier run's stay on the static events.
-	static GameRun NewGame()
-	{
-		foreach (string name in new[] { "CoinWalletRefreshedEvent", "InkWalletRefreshedEvent", "ChipWalletRefreshedEvent" })
-			typeof(CommerceMethods).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		return new GameRun();
-	}
-
 	// A player of the server at this level with these coins, ink and chips, signed in through the login view and in the shop.
 	static JObject SignIn(GameRun game, int level, long coins, long ink = 200, long chips = 50)
 	{
@@ -58,7 +50,7 @@ public class StoreJobTests
 	[Fact]
 	public void ShopSellsAFeatureForCoinsThenOpensTheCoinShopWhenShort()
 	{
-		using (GameRun game = NewGame())
+		using (var game = new GameRun())
 		{
 			JObject user = SignIn(game, 5, 150);
 			BuyButtonController stats = ShopCell(GameFeature.StatsPack1).buyButton;
@@ -85,7 +77,7 @@ public class StoreJobTests
 	[Fact]
 	public void CoinPacksAreListedWithStorePricesAndAnUnpaidPurchaseLeavesThePopupOpen()
 	{
-		using (GameRun game = NewGame())
+		using (var game = new GameRun())
 		{
 			JObject user = SignIn(game, 1, 100);
 			BuyCoinsController.Open();
@@ -105,7 +97,7 @@ public class StoreJobTests
 	[Fact]
 	public void InkRefillIsPaidInCoinsAndTheCountersFollow()
 	{
-		using (GameRun game = NewGame())
+		using (var game = new GameRun())
 		{
 			JObject user = SignIn(game, 1, 100, 50);
 			game.RunUntil(() => GameObject.Find("Ink").GetComponent<Text>().text == "50");
@@ -125,7 +117,7 @@ public class StoreJobTests
 	[Fact]
 	public void ChipPackIsPaidInCoinsAndClosesThePopup()
 	{
-		using (GameRun game = NewGame())
+		using (var game = new GameRun())
 		{
 			JObject user = SignIn(game, 1, 100, 200, 30);
 			game.RunUntil(() => GameObject.Find("Chips").GetComponent<Text>().text == "30");
