@@ -315,13 +315,21 @@ public static class GameScene
 	// The popups that sell coins, ink and chips, with their cell prefabs.
 	static void StorePopups()
 	{
-		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(View(typeof(BuyCoinsController).Name, true).gameObject,
+		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(Popup(typeof(BuyCoinsController).Name),
 			"packPrefab", Template("CoinPack", typeof(Image), typeof(LayoutElement), typeof(CoinPackController))));
 		GameObject inkCell = Template("InkCell", typeof(Image), typeof(LayoutElement), typeof(ShopCellController));
-		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(View(typeof(BuyInkController).Name, true).gameObject,
+		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(Popup(typeof(BuyInkController).Name),
 			"inkPrefab", inkCell, "inRefillPrefab", inkCell));
-		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(View(typeof(BuyChipsController).Name, true).gameObject,
+		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(Popup(typeof(BuyChipsController).Name),
 			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
+	}
+
+	// A popup that fades in and out.
+	static GameObject Popup(string name)
+	{
+		GameObject go = View(name, true).gameObject;
+		SceneBuilder.Add<FadeInActivator>(go);
+		return go;
 	}
 
 	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.

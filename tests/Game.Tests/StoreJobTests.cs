@@ -133,4 +133,64 @@ public class StoreJobTests
 			game.RunUntil(() => GameObject.Find("Chips").GetComponent<Text>().text == "90");
 		}
 	}
+
+	// Short of ink, the booster opens the refill for the missing ink; once refilled the booster is bought.
+	[Fact]
+	public void BoosterShortOfInkRefillsTheMissingInkThenBuysTheBooster()
+	{
+		using (var game = new GameRun())
+		{
+			JObject user = SignIn(game, 7, 100, 30);
+			TournamentWelcomeController.Open();
+			game.Run(0.5f);
+			BoosterButton booster = GameRun.Top<TournamentWelcomeController>().bonusBoosterButton;
+			booster.BoosterButtonPressed();
+			game.Run(0.5f);
+			ShopCellController refill = GameRun.Top<BuyInkController>().GetComponentInChildren<ShopCellController>();
+			Assert.Equal(string.Format(LocalizationManager.Localize("YOU_NEED_MORE_INK_POPUP_TEXT"), 10), refill.titleText.text);
+			Assert.Equal("5", refill.buyButton.priceText.text);
+			Assert.False(booster.IsActivated());
+
+			refill.buyButton.BuyProduct();
+			game.RunUntil(() => GameRun.Top<TournamentWelcomeController>() != null && booster.IsActivated());
+			game.RunUntil(() => Owns(user, CommerceMethods.BonusBoostProductName));
+			Assert.Equal(0L, (long)user["_wallet"]["6"]);
+			Assert.Equal(95L, (long)user["_wallet"]["1"]);
+		}
+	}
+
+	// Restoring asks the store for the owned purchases: premium only when the store owns it.
+	[Fact]
+	public void RestoreMakesThePlayerPremiumOnlyWhenTheStoreOwnsPremium()
+	{
+		using (var game = new GameRun())
+		{
+			SignIn(game, 1, 100);
+			ShopCellController cell = ShopCell(GameFeature.RuzzleRemoveAds);
+			Assert.Equal("$0.99", cell.buyButton.priceText.text);
+			cell.OnRestoreClicked();
+			game.Run(0.5f);
+			Assert.False(UserMethods.IsPremium());
+
+			OnePF.Purchase owned = null;
+			Action<OnePF.Purchase> keep = p => owned = p;
+			OnePF.OpenIABEventManager.purchaseSucceededEvent += keep;
+			OnePF.OpenIAB.TestPurchasesSucceed = true;
+			try
+			{
+				bool? paid = null;
+				RuzzleIABManager.instance.PurchaseProduct("Premium", ok => paid = ok);
+				game.RunUntil(() => paid != null);
+				Assert.False(paid.Value);
+				cell.OnRestoreClicked();
+				Assert.True(UserMethods.IsPremium());
+			}
+			finally
+			{
+				OnePF.OpenIAB.TestPurchasesSucceed = false;
+				OnePF.OpenIABEventManager.purchaseSucceededEvent -= keep;
+				if (owned != null) OnePF.OpenIAB.consumeProduct(owned);
+			}
+		}
+	}
 }
