@@ -34,10 +34,10 @@ public static class GameScene
 		typeof(ChatController), typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
-		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
+		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsNotificationController),
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
-		typeof(TutorialViewController), typeof(WallpaperViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
+		typeof(TutorialViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
@@ -181,6 +181,8 @@ public static class GameScene
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		ShopView();
+		WallpaperView();
+		SettingsView();
 		PlayerDetailView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		StorePopups();
@@ -302,6 +304,29 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<ShopViewController>(view.gameObject,
 			"headerPrefab", Template("ShopHeaderCell", typeof(ShopHeaderCell)).GetComponent<ShopHeaderCell>(),
 			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
+	}
+
+	// The wallpapers, each a cell with its picture.
+	static void WallpaperView()
+	{
+		RuzzleViewController view = View(typeof(WallpaperViewController).Name, false, typeof(WallpaperViewController));
+		for (int i = 1; i <= 3; i++)
+		{
+			Image picture = Part("Picture", Part("Wallpaper" + i, view.transform).transform, typeof(Image)).GetComponent<Image>();
+			picture.sprite = Resources.Load<Sprite>("Wallpapers/Wallpaper" + i);
+			SceneBuilder.Add<WallpaperCellController>(picture.transform.parent.gameObject, "wallpaperImage", picture);
+		}
+	}
+
+	// The settings, with a toggle for each in-game widget.
+	static void SettingsView()
+	{
+		RuzzleViewController view = View(typeof(SettingsMobileController).Name, false);
+		GameObject widgets = SceneBuilder.Create("Widgets", view.transform);
+		foreach (Spitfire.GameFeature feature in new[] { Spitfire.GameFeature.WidgetWordCount, Spitfire.GameFeature.WidgetSpeedometer1,
+			Spitfire.GameFeature.WidgetGhostScore, Spitfire.GameFeature.WidgetEqualizerSpeedometer })
+			SceneBuilder.Add<WidgetToggle>(Part(feature.ToString(), widgets.transform, typeof(Image), typeof(LayoutElement), typeof(Toggle)), "feature", feature);
+		SceneBuilder.Share(SceneBuilder.Add<SettingsMobileController>(view.gameObject, "m_widgetsController", SceneBuilder.Add<SettingsWidgetsController>(widgets)));
 	}
 
 	// A wallet counter's label: a number from the start, animated as the wallet changes.

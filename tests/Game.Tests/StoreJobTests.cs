@@ -193,4 +193,56 @@ public class StoreJobTests
 			}
 		}
 	}
+
+	// The shop's wallpapers cell opens the wallpapers; a saved one lands in the device's pictures.
+	[Fact]
+	public void WallpapersOpenFromTheShopAndSaveToTheDevicePictures()
+	{
+		using (var game = new GameRun())
+		{
+			JObject user = SignIn(game, 12, 150);
+			BuyButtonController wallpapers = ShopCell(GameFeature.Wallpapers).buyButton;
+			wallpapers.BuyProduct();
+			wallpapers.GetButton().onClick.Invoke();
+			game.RunUntil(() => GameRun.Top<WallpaperViewController>() != null && Owns(user, "Wallpapers"));
+
+			WallpaperCellController[] cells = GameRun.Top<WallpaperViewController>().GetComponentsInChildren<WallpaperCellController>();
+			Assert.Equal(3, cells.Length);
+			cells[1].SaveWallpaper();
+			cells[2].SaveWallpaper();
+			string pictures = System.IO.Path.Combine(Application.persistentDataPath, "android", "external", "public", "Pictures");
+			Assert.Equal(new byte[] { 137, 80, 78, 71 }, System.IO.File.ReadAllBytes(System.IO.Path.Combine(pictures, "wallpaper2.png")).Take(4));
+		}
+	}
+
+	// A widget bought in the shop fills the first free slot; the settings list the owned widgets and toggle their slots.
+	[Fact]
+	public void BoughtWidgetsFillTheSlotsAndTheSettingsToggleThem()
+	{
+		using (var game = new GameRun())
+		{
+			JObject user = SignIn(game, 13, 300);
+			ShopCell(GameFeature.WidgetWordCount).buyButton.BuyProduct();
+			game.RunUntil(() => FilePersistantManager.GetWidgetSlot1() == "WidgetWordCount");
+			ShopCell(GameFeature.WidgetGhostScore).buyButton.BuyProduct();
+			game.RunUntil(() => FilePersistantManager.GetWidgetSlot2() == "WidgetGhostScore");
+			ShopCell(GameFeature.WidgetSpeedometer1).buyButton.BuyProduct();
+			game.RunUntil(() => Owns(user, "WidgetSpeedometer1"));
+			game.Run(0.5f);
+			Assert.Equal("WidgetWordCount", FilePersistantManager.GetWidgetSlot1());
+			Assert.Equal("WidgetGhostScore", FilePersistantManager.GetWidgetSlot2());
+
+			SettingsMobileController.Open();
+			game.Run(1f);
+			WidgetToggle[] toggles = GameRun.Top<SettingsMobileController>().GetComponentsInChildren<WidgetToggle>();
+			Assert.Equal(new[] { GameFeature.WidgetWordCount, GameFeature.WidgetSpeedometer1, GameFeature.WidgetGhostScore }, toggles.Select(t => t.feature));
+			Assert.Equal(new[] { true, false, true }, toggles.Select(t => t.GetComponent<Toggle>().isOn));
+
+			toggles[0].GetComponent<Toggle>().isOn = false;
+			Assert.Equal("", FilePersistantManager.GetWidgetSlot1());
+			toggles[1].GetComponent<Toggle>().isOn = true;
+			Assert.Equal("WidgetSpeedometer1", FilePersistantManager.GetWidgetSlot1());
+			Assert.Equal("WidgetGhostScore", FilePersistantManager.GetWidgetSlot2());
+		}
+	}
 }

@@ -52,6 +52,7 @@ namespace UnityEngine
             { Locale + ".getLanguage", (o, a) => "en" },
             { Locale + ".getCountry", (o, a) => "US" },
             { Utils + ".getAndroidId", (o, a) => DeviceHash("android id").Substring(0, 16) },
+            { Utils + ".SaveWallpaper", (o, a) => SaveWallpaper((byte[])a[0]) },
             { AdClient + ".getAdvertisingIdInfo", (o, a) => new AndroidJavaObject(AdClient + "$Info") },
             { AdClient + "$Info.getId", (o, a) => new Guid(DeviceHash("advertising id").Substring(0, 32)).ToString() },
             { Storage + ".getInternalStorageDirectory", (o, a) => Folder("files") },
@@ -190,6 +191,14 @@ namespace UnityEngine
             string path = Path.Combine(new[] { Application.persistentDataPath, "android" }.Concat(names.Where(n => n != null)).ToArray());
             Directory.CreateDirectory(path);
             return path;
+        }
+
+        // A saved wallpaper goes to the pictures, a new file each time.
+        static object SaveWallpaper(byte[] png)
+        {
+            string pictures = Folder("external", "public", "Pictures");
+            File.WriteAllBytes(Path.Combine(pictures, "wallpaper" + (Directory.GetFiles(pictures).Length + 1) + ".png"), png);
+            return null;
         }
 
         // The person answers Android's dialog with Allow: every asked permission is granted.
