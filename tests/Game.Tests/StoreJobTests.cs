@@ -15,9 +15,10 @@ public class StoreJobTests
 	public StoreJobTests(ITestOutputHelper output) { m_out = output; }
 
 	// A player of the server at this level with these coins, ink and chips, signed in through the login view and in the shop.
-	static JObject SignIn(GameRun game, int level, long coins, long ink = 200, long chips = 50)
+	static JObject SignIn(GameRun game, int level, long coins, long ink = 200, long chips = 50, Action<JObject> more = null)
 	{
 		JObject user = game.Server.State.NewUser("shopper", DavinciConnector.Encryption.Encode("secret12"));
+		if (more != null) more(user);
 		user["userProgress"]["userExperienceLevel"] = level;
 		user["_wallet"] = new JObject { ["1"] = coins, ["6"] = ink, ["8"] = chips };
 		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
@@ -243,6 +244,24 @@ public class StoreJobTests
 			toggles[1].GetComponent<Toggle>().isOn = true;
 			Assert.Equal("WidgetSpeedometer1", FilePersistantManager.GetWidgetSlot1());
 			Assert.Equal("WidgetGhostScore", FilePersistantManager.GetWidgetSlot2());
+		}
+	}
+
+	// Below 100 chips the refill line counts the minutes left of the hour since the last fill; at 100 or more the chips are full.
+	[Fact]
+	public void ChipRefillLineCountsDownTheHourUntilTheChipsAreFull()
+	{
+		using (var game = new GameRun())
+		{
+			JObject player = SignIn(game, 1, 200, 200, 30, p => p["_chipsRefill"] = GameServer.State.Now - 25 * 60000 - 30000);
+			Text refill = GameObject.Find("Canvas").transform.Find("TeamViewController").GetComponentInChildren<TimeUntilChipsRefill>(true).GetComponent<Text>();
+			Assert.Equal("10 chips in 35 minutes", refill.text);
+
+			BuyChipsController.Open();
+			game.Run(0.5f);
+			GameRun.Top<BuyChipsController>().GetComponentsInChildren<BuyButtonController>()[1].BuyProduct();
+			game.RunUntil(() => refill.text == LocalizationManager.Localize("TEAM_CLAIM_CHIPS_FULL"));
+			Assert.Equal(150L, (long)player["_wallet"]["8"]);
 		}
 	}
 }
