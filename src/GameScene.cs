@@ -34,10 +34,10 @@ public static class GameScene
 		typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
-		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
+		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsNotificationController),
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
-		typeof(TutorialViewController), typeof(WallpaperViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
+		typeof(TutorialViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 		typeof(PreviousOpponentsController),
 	};
 
@@ -88,6 +88,10 @@ public static class GameScene
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
+		GameObject wallet = SceneBuilder.Create("Wallet", headerObject.transform);
+		SceneBuilder.Add<CoinCounter>(wallet, "m_coinText", Counter("Coins", wallet.transform));
+		SceneBuilder.Add<InkCounter>(wallet, "m_inkText", Counter("Ink", wallet.transform));
+		SceneBuilder.Add<ChipCounter>(wallet, "m_chipText", Counter("Chips", wallet.transform));
 
 		RuzzleViewController splash = View("SplashView", false, typeof(RuzzleSplashController));
 		RuzzleViewController login = View("LoginView", false);
@@ -186,6 +190,8 @@ public static class GameScene
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		ShopView();
+		WallpaperView();
+		SettingsView();
 		PlayerDetailView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		// The level-up popup's animator and its three feature cards.
@@ -330,16 +336,55 @@ public static class GameScene
 			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
 	}
 
+	// The wallpapers, each a cell with its picture.
+	static void WallpaperView()
+	{
+		RuzzleViewController view = View(typeof(WallpaperViewController).Name, false, typeof(WallpaperViewController));
+		for (int i = 1; i <= 3; i++)
+		{
+			Image picture = Part("Picture", Part("Wallpaper" + i, view.transform).transform, typeof(Image)).GetComponent<Image>();
+			picture.sprite = Resources.Load<Sprite>("Wallpapers/Wallpaper" + i);
+			SceneBuilder.Add<WallpaperCellController>(picture.transform.parent.gameObject, "wallpaperImage", picture);
+		}
+	}
+
+	// The settings, with a toggle for each in-game widget.
+	static void SettingsView()
+	{
+		RuzzleViewController view = View(typeof(SettingsMobileController).Name, false);
+		GameObject widgets = SceneBuilder.Create("Widgets", view.transform);
+		foreach (Spitfire.GameFeature feature in new[] { Spitfire.GameFeature.WidgetWordCount, Spitfire.GameFeature.WidgetSpeedometer1,
+			Spitfire.GameFeature.WidgetGhostScore, Spitfire.GameFeature.WidgetEqualizerSpeedometer })
+			SceneBuilder.Add<WidgetToggle>(Part(feature.ToString(), widgets.transform, typeof(Image), typeof(LayoutElement), typeof(Toggle)), "feature", feature);
+		SceneBuilder.Share(SceneBuilder.Add<SettingsMobileController>(view.gameObject, "m_widgetsController", SceneBuilder.Add<SettingsWidgetsController>(widgets)));
+	}
+
+	// A wallet counter's label: a number from the start, animated as the wallet changes.
+	static Text Counter(string name, Transform parent)
+	{
+		Text label = Part(name, parent, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>();
+		label.text = "0";
+		return label;
+	}
+
 	// The popups that sell coins, ink and chips, with their cell prefabs.
 	static void StorePopups()
 	{
-		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(View(typeof(BuyCoinsController).Name, true).gameObject,
+		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(Popup(typeof(BuyCoinsController).Name),
 			"packPrefab", Template("CoinPack", typeof(Image), typeof(LayoutElement), typeof(CoinPackController))));
 		GameObject inkCell = Template("InkCell", typeof(Image), typeof(LayoutElement), typeof(ShopCellController));
-		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(View(typeof(BuyInkController).Name, true).gameObject,
+		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(Popup(typeof(BuyInkController).Name),
 			"inkPrefab", inkCell, "inRefillPrefab", inkCell));
-		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(View(typeof(BuyChipsController).Name, true).gameObject,
+		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(Popup(typeof(BuyChipsController).Name),
 			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
+	}
+
+	// A popup that fades in and out.
+	static GameObject Popup(string name)
+	{
+		GameObject go = View(name, true).gameObject;
+		SceneBuilder.Add<FadeInActivator>(go);
+		return go;
 	}
 
 	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.
