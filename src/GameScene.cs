@@ -37,7 +37,7 @@ public static class GameScene
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
 		typeof(StatsController), typeof(TeamInfoViewController),
 		typeof(TeamInviteController), typeof(TeamTutorialController),
-		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
+		typeof(TournamentRewardController),
 		typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
 		typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 	};
@@ -148,6 +148,7 @@ public static class GameScene
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		StorePopups();
 		TeamViews();
+		TournamentViews();
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
@@ -193,6 +194,22 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<TournamentWelcomeController>(welcome.gameObject,
 			"timeBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.TimeBoostProductName),
 			"bonusBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+	}
+
+	// The tournament's standings and its overview of the player's day, with their rows.
+	static void TournamentViews()
+	{
+		GameObject opponent = Template("TournamentOpponentCell", typeof(RawImage), typeof(TournamentOpponentCell));
+		Controller(typeof(TournamentTopListController), false, "cellPrefab", opponent.GetComponent<TournamentOpponentCell>());
+		RuzzleViewController overview = View("TournamentOverviewController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentOverviewController>(overview.gameObject,
+			"placeDaily", Part("PlaceDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"scoreDaily", Part("ScoreDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"placeTotal", Part("PlaceTotal", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"scoreTotal", Part("ScoreTotal", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", overview.transform), "cellPrefab", opponent),
+			"timeBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			"bonusBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
 	}
 
 	// A booster's button, selling the product of that name.

@@ -163,4 +163,41 @@ public class TeamJobTests
 			Assert.Equal((long)tournament["tournamentId"], TournamentMethods.tournament.tournamentId);
 		}
 	}
+
+	// The player's score in this week's tournament, set on the server, and the dashboard's refresh
+	// that brings the tournament to the client.
+	static void EnterTournament(GameRun game, int score)
+	{
+		lock (game.Server.State)
+			game.Server.State.Tournaments.Last()["_scores"][UserMethods.Player.userId.ToString()] = score;
+		GameMethods.GetAllGameLists();
+		game.RunUntil(() => TournamentHelper.IsTournamentActive());
+	}
+
+	// The week's standings: a header row, then every participant best first with their score;
+	// a row opens that player's page.
+	[Fact]
+	public void StandingsListParticipantsBestFirstAndOpenAPlayersPage()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Watcher", 7);
+			EnterTournament(game, 450);
+			GameRun.Top<MainViewController>().ShowTournamentView();
+			game.RunUntil(() => GameRun.Top<TournamentTopListController>() != null);
+			game.Run(1f);
+			TournamentTopListController list = GameRun.Top<TournamentTopListController>();
+			var scores = ((JObject)game.Server.State.Tournaments.Last()["_scores"]).Properties().Select(p => (int)p.Value).OrderByDescending(v => v).ToList();
+			Assert.True(scores.Count > 2);
+			Assert.Equal(scores.Count + 1, list.GetNumberOfRowsForTableView(list.tableView));
+
+			var rows = Enumerable.Range(1, scores.Count).Select(row => (TournamentOpponentCell)list.GetCellForRowInTableView(list.tableView, row)).ToList();
+			Assert.Equal(scores.Select(v => v.ToString()).ToList(), rows.Select(r => r.score.text).ToList());
+			TournamentOpponentCell me = rows.Single(r => r.user.userId == UserMethods.Player.userId);
+			Assert.Equal((scores.IndexOf(450) + 1).ToString(), me.rank.text);
+
+			rows[0].CellClicked();
+			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
+		}
+	}
 }
