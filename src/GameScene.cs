@@ -32,13 +32,13 @@ public static class GameScene
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(ChatController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
-		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
+		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
 		typeof(StatsController), typeof(TeamInfoViewController),
 		typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentRewardController),
-		typeof(TutorialController), typeof(TutorialViewController), typeof(WallpaperViewController),
+		typeof(TutorialViewController), typeof(WallpaperViewController),
 		typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 	};
 
@@ -57,6 +57,8 @@ public static class GameScene
 		SceneBuilder.Set(art, "teamAvatars", Sprites(art.defaultTeamAvatar, "teamplay_shirt_set_01_", 4));
 		SceneBuilder.Set(art, "divisionIcons", Sprites(art.defaultTeamAvatar, "division_", 3));
 		SceneBuilder.Set(art, "divisionTrophyIcons", Sprites(art.defaultTeamAvatar, "division_trophy_", 3));
+		// A flag for each board language.
+		art.flags = Array.ConvertAll(new int[Enum.GetValues(typeof(BoardConstants.Language)).Length], i => UnityEngine.Object.Instantiate(art.defaultAvatar));
 		world.SetActive(true);
 		GameObject results = SceneBuilder.Create("GameResultData");
 		results.tag = "GameResultData";
@@ -105,9 +107,39 @@ public static class GameScene
 			"m_usernamePopupPrefab", multipleChoiceAlert);
 		SceneBuilder.Add<ResetPasswordLoginView>(forgotPanel);
 
-		RuzzleViewController main = View("MainView", false, typeof(MainViewController), typeof(PullToRefreshController),
-			typeof(ToggleUserImage), typeof(DashboardEventHandler), typeof(AdsBannerController));
-		SceneBuilder.Add<MainTableViewContoller>(main.gameObject);
+		// The tutorial's two page rows, the snapper's scroll content.
+		RuzzleViewController tutorial = View(typeof(TutorialController).Name, false);
+		GameObject snapper = Part("Pages", tutorial.transform, typeof(ScrollViewSnapper));
+		SceneBuilder.Share(SceneBuilder.Add<TutorialController>(tutorial.gameObject, "m_snapper", snapper.GetComponent<ScrollViewSnapper>(),
+			"m_tutorialContainer", Pages("TutorialPages", snapper.transform, 5), "m_tutorialCoinsInkContainer", Pages("CoinsInkPages", snapper.transform, 6)));
+
+		// The dashboard: its game list is a scroll view whose content takes copies of the cell prefabs.
+		Transform prefabs = SceneBuilder.Create("DashboardPrefabs").transform;
+		prefabs.gameObject.SetActive(false);
+		GameObject gameCell = Part("GameCard", prefabs, typeof(Image), typeof(LayoutElement));
+		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
+			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
+		GameObject refreshCell = Part("PullToRefresh", prefabs, typeof(LayoutElement));
+		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
+		SceneBuilder.Add<PullToRefreshCell>(refreshCell, "refreshArrow", Part("Arrow", refreshCell.transform, typeof(Image), typeof(Shadow)).GetComponent<Image>());
+		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler), typeof(AdsBannerController));
+		PullToRefreshController pullToRefresh = SceneBuilder.Add<PullToRefreshController>(main.gameObject, "pullToRefreshCell", refreshCell.GetComponent<PullToRefreshCell>());
+		// The list and the view point at each other: both are set up before the view wakes.
+		main.gameObject.SetActive(false);
+		GameObject scroll = Part("GameList", main.transform, typeof(ScrollRect));
+		RectTransform content = SceneBuilder.Create("Content", scroll.transform).GetComponent<RectTransform>();
+		scroll.GetComponent<ScrollRect>().content = content;
+		MainTableViewContoller table = scroll.AddComponent<MainTableViewContoller>();
+		MainViewController mainController = SceneBuilder.Add<MainViewController>(main.gameObject, "m_tableView", table,
+			"m_profileImage", SceneBuilder.Add<ToggleUserImage>(main.gameObject), "m_teamPlayRibbon", Labelled("TeamPlayRibbon", main.transform).GetComponentInChildren<Text>(),
+			"m_chatNotifiationTeamPlay", Labelled("TeamChatBadge", main.transform));
+		SceneBuilder.Share(mainController);
+		object[] tableFields = { "m_parentContent", content, "m_pullToRefreshController", pullToRefresh, "m_mainViewController", mainController,
+			"m_gameCellPrefab", gameCell, "m_refreshPrefab", refreshCell, "m_headerPrefab", Part("Header", prefabs, typeof(HeaderCellController)),
+			"m_footerPrefab", Part("Footer", prefabs, typeof(FooterContoller)) };
+		for (int i = 0; i < tableFields.Length; i += 2)
+			SceneBuilder.Set(table, (string)tableFields[i], tableFields[i + 1]);
+		main.gameObject.SetActive(true);
 
 		s_tilePrefab = ActivePrefab<TileController>();
 		RuzzleViewController gameOverView = View("GameOverView", false);
@@ -145,6 +177,7 @@ public static class GameScene
 			if (type != typeof(ReplayController) && type != typeof(StatsController) && type != typeof(ClassicGameSummaryController)) View(type.Name, false, type);
 		ProfileView();
 		ShopView();
+		PlayerDetailView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		StorePopups();
 		TeamViews();
@@ -239,18 +272,20 @@ public static class GameScene
 	{
 		RuzzleViewController view = View("ProfileController", false);
 		Transform t = view.transform;
+		TopBarButtonsController topBar = TopBar();
 		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
 		foreach (string label in new[] { "Title", "Arrow", "Text" })
 			Part(label, moreLevels.transform, typeof(Text));
 		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
 			"statsContent", StatsContent("StatsContent", t),
 			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
-			"achivementsContent", Part("AchievementsContent", t, typeof(AchievementsContentController)),
-			"topListContent", Part("TopListContent", t, typeof(TopListContentController)),
+			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar, "achievementPrefab", AchievementCell()),
+			"topListContent", Content<TopListContentController>("TopListContent", t, topBar,
+				"userPrefab", Template("TopListCell", typeof(RawImage), typeof(TopListCellController)).GetComponent<TopListCellController>()),
 			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
 			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
 		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
-		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement));
+		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
 		rewards.pagingMoreLevelsPrefab = moreLevels;
 		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
 	}
@@ -276,16 +311,65 @@ public static class GameScene
 			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
 	}
 
+	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
+	static void PlayerDetailView()
+	{
+		RuzzleViewController view = View("PlayerDetailController", false);
+		Transform t = view.transform;
+		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
+		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
+		{
+			GameObject button = Part(holder, t, typeof(Image), typeof(Button));
+			Part("Label", button.transform, typeof(Text));
+			fields.AddRange(new object[] { holder, button });
+		}
+		SceneBuilder.Share(SceneBuilder.Add<PlayerDetailController>(view.gameObject, fields.ToArray()));
+	}
+
 	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.
 	static GameObject StatsContent(string name, Transform parent)
 	{
 		GameObject page = Template("StatsPage", typeof(LayoutElement));
-		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", Template("ChartCell", typeof(ChartRankingProfileView)),
+		GameObject chart = Template("ChartCell");
+		GameObject dates = Part("XAxisLabels", chart.transform);
+		for (int i = 0; i < 5; i++)
+			Part("Date" + i, dates.transform, typeof(Text));
+		SceneBuilder.Add<ChartRankingProfileView>(chart, "xAxisLabels", dates);
+		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", chart,
 			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
 			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
 		GameObject content = SceneBuilder.Create(name, parent);
 		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
 		return content;
+	}
+
+	static GameObject Content<T>(string name, Transform parent, TopBarButtonsController topBar, params object[] fields) where T : Component
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add(go, typeof(T), new object[] { "topButtonsPrefab", topBar }.Concat(fields).ToArray());
+		return go;
+	}
+
+	// An achievement's row: the icon, or the greyed icon when not completed, and a dot a level.
+	static AchievementsCellController AchievementCell()
+	{
+		GameObject cell = Template("AchievementCell", typeof(RawImage));
+		GameObject notCompleted = Part("NotCompleted", cell.transform);
+		Part("Icon", notCompleted.transform, typeof(Image));
+		GameObject dots = Part("Indicators", cell.transform);
+		return SceneBuilder.Add<AchievementsCellController>(cell, "notCompleted", notCompleted, "indicatorParent", dots,
+			"indicators", Array.ConvertAll(new int[5], i => Part("Indicator" + i, dots.transform, typeof(Image))));
+	}
+
+	// A cell of two tabs, each an image with its label (a Text with a Shadow) first.
+	static TopBarButtonsController TopBar()
+	{
+		GameObject bar = Template("TopBarButtons");
+		GameObject left = Part("LeftButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		return SceneBuilder.Add<TopBarButtonsController>(bar, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
 	}
 
 	static Toggle Tab(string name, Transform parent)
@@ -379,6 +463,14 @@ public static class GameScene
 	{
 		GameObject go = SceneBuilder.Create(name, parent);
 		SceneBuilder.Add<CanvasGroup>(go);
+		return go;
+	}
+
+	static GameObject Pages(string name, Transform parent, int count)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		for (int i = 0; i < count; i++)
+			SceneBuilder.Create("Page" + (i + 1), go.transform);
 		return go;
 	}
 
