@@ -37,7 +37,6 @@ public static class GameScene
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
 		typeof(StatsController), typeof(TeamInfoViewController),
 		typeof(TeamInviteController), typeof(TeamTutorialController),
-		typeof(TournamentRewardController),
 		typeof(TutorialViewController), typeof(WallpaperViewController),
 		typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 	};
@@ -229,7 +228,7 @@ public static class GameScene
 			"bonusBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
 	}
 
-	// The tournament's standings and its overview of the player's day, with their rows.
+	// The tournament's standings, its overview of the player's day and its prize, with their rows.
 	static void TournamentViews()
 	{
 		GameObject opponent = Template("TournamentOpponentCell", typeof(RawImage), typeof(TournamentOpponentCell));
@@ -243,6 +242,9 @@ public static class GameScene
 			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", overview.transform), "cellPrefab", opponent),
 			"timeBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.TimeBoostProductName),
 			"bonusBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+		RuzzleViewController reward = View("TournamentRewardController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentRewardController>(reward.gameObject,
+			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", reward.transform), "cellPrefab", opponent)));
 	}
 
 	// A booster's button, selling the product of that name.

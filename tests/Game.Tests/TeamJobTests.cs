@@ -200,4 +200,40 @@ public class TeamJobTests
 			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
 		}
 	}
+
+	// After the week ends the player's place is shown with its prize; claiming it pays the coins
+	// once on the server, and the tournament is no longer offered as finished.
+	[Fact]
+	public void FinishedTournamentsPrizeIsClaimedOnce()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Winner", 7);
+			lock (game.Server.State)
+			{
+				JObject week = game.Server.State.Tournaments.Last();
+				week["_scores"][UserMethods.Player.userId.ToString()] = 5000;
+				week["startDate"] = (long)week["startDate"] - (long)week["duration"];
+			}
+			GameMethods.GetAllGameLists();
+			game.RunUntil(() => TournamentHelper.IsTournamentFinished());
+			long coins = game.Server.State.Balance(ServerUser(game), 1);
+
+			GameRun.Top<MainViewController>().ShowTournamentView();
+			game.RunUntil(() => GameRun.Top<TournamentRewardController>() != null);
+			game.Run(1f);
+			TournamentRewardController reward = GameRun.Top<TournamentRewardController>();
+			Assert.Equal("500", reward.claimAmount.text);
+			Assert.True(reward.claimButton.interactable);
+			reward.ClaimTournamentPrice();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + 500);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.RunUntil(() => TournamentHelper.IsTournamentActive());
+			Assert.False(TournamentHelper.IsTournamentFinished());
+
+			reward.ClaimTournamentPrice();
+			game.Run(2f);
+			Assert.Equal(coins + 500, game.Server.State.Balance(ServerUser(game), 1));
+		}
+	}
 }
