@@ -35,7 +35,7 @@ public static class GameScene
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(StatsController), typeof(TeamInfoViewController),
+		typeof(StatsController),
 		typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TutorialViewController), typeof(WallpaperViewController),
 		typeof(TeamSettingsController), typeof(TeamMemberInfoController),
@@ -211,8 +211,11 @@ public static class GameScene
 		TopBarButtonsController topButtons = SceneBuilder.Add<TopBarButtonsController>(tabs, "leftButton", left, "rightButton", right,
 			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
 			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
-		SceneBuilder.Share(SceneBuilder.Add<TeamViewController>(team.gameObject, "myTeamContent", Part("MyTeamContent", team.transform, typeof(TeamInfoController)),
+		SceneBuilder.Share(SceneBuilder.Add<TeamViewController>(team.gameObject, "myTeamContent", TeamInfo("MyTeamContent", team.transform).gameObject,
 			"leaugeContent", league, "topButtonsController", topButtons));
+
+		RuzzleViewController info = View("TeamInfoViewController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TeamInfoViewController>(info.gameObject, "teamContent", TeamInfo("TeamContent", info.transform)));
 
 		Controller(typeof(ChooseOpponentController), false, "opponentCardPrefab", Part("OpponentCard", null, typeof(TeamMemberCardController)),
 			"spinningLoaderPrefab", SceneBuilder.Create("SpinningLoader"));
@@ -251,6 +254,16 @@ public static class GameScene
 	static BoosterButton Booster(Transform parent, string product)
 	{
 		return SceneBuilder.Add<BoosterButton>(Part(product, parent, typeof(Image), typeof(Button)), "m_boosterName", product);
+	}
+
+	// A team's details with its six member slots.
+	static TeamInfoController TeamInfo(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		TeamPlayerAvatarController[] members = new TeamPlayerAvatarController[6];
+		for (int i = 0; i < members.Length; i++)
+			members[i] = SceneBuilder.Add<TeamPlayerAvatarController>(SceneBuilder.Create("Member" + i, go.transform));
+		return SceneBuilder.Add<TeamInfoController>(go, "members", members);
 	}
 
 	static void Controller(Type type, bool modal, params object[] fields)

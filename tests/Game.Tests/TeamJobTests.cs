@@ -236,4 +236,71 @@ public class TeamJobTests
 			Assert.Equal(coins + 500, game.Server.State.Balance(ServerUser(game), 1));
 		}
 	}
+
+	// Quick-joins the first open team from the intro and waits on the team home.
+	static TeamViewController JoinFirstTeam(GameRun game)
+	{
+		GameRun.Top<MainViewController>().ShowTeamPlayView();
+		game.RunUntil(() => GameRun.Top<TeamTutorialController>() != null);
+		game.Run(1f);
+		GameRun.Top<TeamTutorialController>().JoinTeamClicked();
+		game.RunUntil(() => GameRun.Top<TeamJoinViewController>() != null);
+		TeamJoinViewController join = GameRun.Top<TeamJoinViewController>();
+		game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length > 0);
+		game.Run(1f);
+		join.OnClickQuickJoin();
+		game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayHelper.IsTeamFetched() && TeamplayMethods.teamLeague != null);
+		game.Run(1f);
+		return GameRun.Top<TeamViewController>();
+	}
+
+	static string[] SlotNames(Component view)
+	{
+		return view.GetComponentsInChildren<TeamPlayerAvatarController>(true)
+			.Select(slot => slot.GetComponentsInChildren<Text>(true).First(t => t.name == "m_username").text).ToArray();
+	}
+
+	// The team home as a member: the player first among the members, the league's teams, a member's
+	// page without the captain's actions, and leaving the team from its settings.
+	[Fact]
+	public void MemberSeesTheTeamAndLeagueOpensAMemberAndLeaves()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Member", 10);
+			TeamViewController home = JoinFirstTeam(game);
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			var names = team["_members"].Select(id => (string)game.Server.State.UserById((long)id)["username"]).ToList();
+			string[] slots = SlotNames(home);
+			Assert.Equal("Member", slots[0]);
+			Assert.Equal(names.Where(n => n != "Member").OrderBy(n => n), slots.Skip(1).Take(names.Count - 1).OrderBy(n => n));
+			Assert.All(slots.Skip(names.Count), slot => Assert.Equal("", slot));
+
+			home.LeagueToggleClicked();
+			game.RunUntil(() => home.GetComponentsInChildren<LeagueViewController>()[0].GetComponentsInChildren<TeamLeagueCellController>().Length
+				== game.Server.State.Teams.Count(t => (long)t["leagueId"] == TeamplayMethods.team.leagueId));
+			home.MyTeamToggleClicked();
+
+			TeamPlayerAvatarController other = home.GetComponentsInChildren<TeamPlayerAvatarController>(true)[1];
+			other.OnClick();
+			game.RunUntil(() => GameRun.Top<TeamMemberInfoController>() != null);
+			TeamMemberInfoController page = GameRun.Top<TeamMemberInfoController>();
+			Assert.Equal(slots[1], page.GetComponentsInChildren<Text>(true).First(t => t.name == "m_username").text);
+			Assert.False(page.GetComponentsInChildren<Button>(true).First(b => b.name == "m_kickButton").gameObject.activeSelf);
+			game.Run(1f);
+			page.OnClickClose();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
+			game.Run(1f);
+
+			home.ShowTeamInfo();
+			game.RunUntil(() => GameRun.Top<TeamSettingsController>() != null);
+			game.Run(1f);
+			GameRun.Top<TeamSettingsController>().OnClickLeave();
+			game.RunUntil(() => Object.FindObjectOfType<MessageChoiceAlertView>() != null);
+			Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			Assert.DoesNotContain(team["_members"], id => (long)id == UserMethods.Player.userId);
+			Assert.False(TeamplayHelper.IsInTeam());
+		}
+	}
 }
