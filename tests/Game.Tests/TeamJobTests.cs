@@ -303,4 +303,73 @@ public class TeamJobTests
 			Assert.False(TeamplayHelper.IsInTeam());
 		}
 	}
+
+	// The captain's team home: two of the server's players join the new team; the captain edits
+	// the team, kicks one member and hands the captaincy to the other, who then has the actions.
+	[Fact]
+	public void CaptainEditsTheTeamKicksAMemberAndHandsOverTheCaptaincy()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Boss", 10);
+			JObject created = null;
+			TeamplayMethods.CreateTeam(new Team { name = "Boss Crew", icon = 101, privacy = 1 }, (result, error) => { Assert.Null(error); created = game.Server.State.Teams.Last(); });
+			game.RunUntil(() => created != null);
+			var bots = game.Server.State.Users.Where(u => u["_bot"] != null).Take(2).ToList();
+			lock (game.Server.State)
+				foreach (JObject bot in bots)
+				{
+					foreach (JObject old in game.Server.State.Teams)
+						old["_members"].Where(id => (long)id == (long)bot["userId"]).ToList().ForEach(id => id.Remove());
+					((JArray)created["_members"]).Add(bot["userId"]);
+					created["_memberStats"][bot["userId"].ToString()] = created["_memberStats"][UserMethods.Player.userId.ToString()].DeepClone();
+				}
+
+			GameRun.Top<MainViewController>().ShowTeamPlayView();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayMethods.team.members.Count == 3);
+			game.Run(1f);
+			TeamViewController home = GameRun.Top<TeamViewController>();
+			Assert.Equal("Invite", SlotNames(home)[3]);
+
+			TeamCreateViewController.Open(true);
+			game.RunUntil(() => GameRun.Top<TeamCreateViewController>() != null);
+			game.Run(1f);
+			TeamCreateViewController edit = GameRun.Top<TeamCreateViewController>();
+			Assert.Equal("Boss Crew", edit.GetComponentsInChildren<InputField>(true).First(f => f.name == "m_teamName").text);
+			edit.GetComponentsInChildren<InputField>(true).First(f => f.name == "m_description").text = "We play at night";
+			edit.OnClickPrivacy();
+			edit.OnClickCreateTeam();
+			game.RunUntil(() => (string)created["description"] == "We play at night");
+			Assert.Equal(0, (int)created["privacy"]);
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
+			game.Run(1f);
+
+			string kicked = (string)bots[0]["username"], captain = (string)bots[1]["username"];
+			Captain(game, home, kicked).OnClickKick();
+			game.RunUntil(() => Object.FindObjectOfType<MessageChoiceAlertView>() != null);
+			Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayMethods.team.members.Count == 2);
+			Assert.DoesNotContain(created["_members"], id => (long)id == (long)bots[0]["userId"]);
+			game.Run(1f);
+
+			Captain(game, home, captain).OnClickMakeCaptain();
+			game.RunUntil(() => Object.FindObjectOfType<MessageChoiceAlertView>() != null);
+			Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayMethods.team.captainId == (long)bots[1]["userId"]);
+			Assert.Equal((long)bots[1]["userId"], (long)created["captainId"]);
+			Assert.False(TeamplayHelper.IsTeamCaptain());
+		}
+	}
+
+	// Opens the member's page from the team home, with the captain's actions shown.
+	static TeamMemberInfoController Captain(GameRun game, TeamViewController home, string name)
+	{
+		int slot = System.Array.IndexOf(SlotNames(home), name);
+		home.GetComponentsInChildren<TeamPlayerAvatarController>(true)[slot].OnClick();
+		game.RunUntil(() => GameRun.Top<TeamMemberInfoController>() != null);
+		game.Run(1f);
+		TeamMemberInfoController page = GameRun.Top<TeamMemberInfoController>();
+		Assert.True(page.GetComponentsInChildren<Button>(true).First(b => b.name == "m_kickButton").gameObject.activeSelf);
+		return page;
+	}
 }
