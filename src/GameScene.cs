@@ -217,13 +217,34 @@ public static class GameScene
 		RuzzleViewController info = View("TeamInfoViewController", false);
 		SceneBuilder.Share(SceneBuilder.Add<TeamInfoViewController>(info.gameObject, "teamContent", TeamInfo("TeamContent", info.transform)));
 
-		Controller(typeof(ChooseOpponentController), false, "opponentCardPrefab", Part("OpponentCard", null, typeof(TeamMemberCardController)),
-			"spinningLoaderPrefab", SceneBuilder.Create("SpinningLoader"));
+		RuzzleViewController opponents = View("ChooseOpponentController", false);
+		GameObject betting = SceneBuilder.Create("Betting", opponents.transform);
+		BettingButton[] bets = new BettingButton[3];
+		for (int i = 0; i < bets.Length; i++)
+			bets[i] = SceneBuilder.Add<BettingButton>(SceneBuilder.Create("Bet" + i, betting.transform));
+		SceneBuilder.Share(SceneBuilder.Add<ChooseOpponentController>(opponents.gameObject, "opponentCardPrefab", Template("OpponentCard", typeof(TeamMemberCardController)),
+			"spinningLoaderPrefab", Template("SpinningLoader", typeof(Image), typeof(SpinningLoaderController)),
+			"m_bettingGroup", SceneBuilder.Add<BettingGroup>(betting, "m_arrayOfBettingValues", new[] { 10, 20, 50 }, "m_arrayOfButtons", bets)));
+
 		RuzzleViewController summary = View("TeamGameSummaryController", false);
 		GameObject boosters = SceneBuilder.Create("TeamBoosters", summary.transform);
-		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Part("TeamHelpBooster", boosters.transform, typeof(BoosterButton)));
+		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Booster(boosters.transform, "").gameObject);
+		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
 		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>(),
-			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName)));
+			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			// No product sells the team help booster (the client names none), so it is left unnamed.
+			"teamHelpBoosterButton", Booster(summary.transform, ""),
+			"roundController1", Round("Round1", summary.transform), "roundController2", Round("Round2", summary.transform), "roundController3", Round("Round3", summary.transform),
+			"mySide", PlayerData("MySide", summary.transform), "opponentSide", PlayerData("OpponentSide", summary.transform),
+			"gameSummaryBottomController", SceneBuilder.Add<GameSummaryBottomController>(bottom.gameObject,
+				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		RuzzleViewController won = View("TeamGameWonPopup", true);
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameWonPopup>(won.gameObject,
+			"teamEarningAmount", Part("TeamEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"userEarningAmount", Part("UserEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"totalEarningAmount", Part("TotalEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
 
 		RuzzleViewController welcome = View("TournamentWelcomeController", false);
 		SceneBuilder.Share(SceneBuilder.Add<TournamentWelcomeController>(welcome.gameObject,

@@ -372,4 +372,52 @@ public class TeamJobTests
 		Assert.True(page.GetComponentsInChildren<Button>(true).First(b => b.name == "m_kickButton").gameObject.activeSelf);
 		return page;
 	}
+
+	// A team match: the offered opponents' cards, a bet of 20 chips paid on accepting, every round
+	// played from the summary with a scored word, and the result's popup with the bet's claim.
+	[Fact]
+	public void TeamMatchBetsChipsPlaysItsRoundsAndShowsTheResult()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Striker", 10);
+			PlayerPrefs.SetInt("developmentGameTime", 2);
+			TeamViewController home = JoinFirstTeam(game);
+			home.ShowChooseOpponentView();
+			game.RunUntil(() => GameRun.Top<ChooseOpponentController>() != null);
+			ChooseOpponentController choose = GameRun.Top<ChooseOpponentController>();
+			game.RunUntil(() => choose.GetComponentsInChildren<TeamMemberCardController>().Length == 3);
+			game.Run(1f);
+			long chips = game.Server.State.Balance(ServerUser(game), 8);
+			choose.GetComponentsInChildren<BettingButton>(true)[1].OnClick();
+			choose.OnPlayButtonClicked();
+			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 8) == chips - 20);
+			JObject match = game.Server.State.Games.Single(g => (int)g["type"] == 2 && (int)g["state"] != 0);
+			Assert.Equal(20, (int)match["betAmount"]);
+
+			for (int round = 0; round < 3; round++)
+			{
+				game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null && TeamplayMethods.teamGame != null && TeamplayMethods.teamGame.round == round);
+				game.Run(1f);
+				GameRun.Top<TeamGameSummaryController>().OnPlayClicked();
+				game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
+				GameController play = GameRun.Top<GameController>();
+				var words = new List<string>();
+				var moves = new List<GameRoundMove>();
+				new Solver().FindAllWords(play.board, words, moves);
+				Swipe(game, play.boardController, moves.OrderByDescending(m => m.Sequence.Count).First().Sequence);
+				game.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
+				int done = round;
+				game.RunUntil(() => (bool)match["rounds"][done]["player1Done"]);
+				Assert.Equal(GameResultData.Instance.totalScore, (int)match["rounds"][round]["player1Score"]);
+				game.Run(1f);
+				GameRun.Top<GameOverController>().Close();
+				game.RunUntil(() => GameRun.Top<StatsController>() != null);
+				game.Run(1f);
+				GameRun.Top<StatsController>().OnBackPressed();
+			}
+			game.RunUntil(() => GameRun.Top<TeamGameWonPopup>() != null);
+		}
+	}
 }
