@@ -31,20 +31,21 @@ public static class GameScene
 	static readonly Type[] s_views =
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
-		typeof(ChatController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
+		typeof(ChatController), typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
-		typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
+		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(StatsController),
 		typeof(TeamInviteController), typeof(TeamTutorialController),
-		typeof(TutorialViewController), typeof(WallpaperViewController),
-		typeof(TeamSettingsController), typeof(TeamMemberInfoController),
+		typeof(TutorialViewController), typeof(WallpaperViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
 	public static void Load()
 	{
 		SceneBuilder.Add<EventSystem>(SceneBuilder.Create("EventSystem"));
+		// Prefabs wait under an inactive holder outside the canvas.
+		s_prefabs = SceneBuilder.Create("Prefabs").transform;
+		s_prefabs.gameObject.SetActive(false);
 		GameObject camera = SceneBuilder.Create("Main Camera");
 		camera.tag = "MainCamera";
 		SceneBuilder.Add<Camera>(camera);
@@ -113,15 +114,14 @@ public static class GameScene
 			"m_tutorialContainer", Pages("TutorialPages", snapper.transform, 5), "m_tutorialCoinsInkContainer", Pages("CoinsInkPages", snapper.transform, 6)));
 
 		// The dashboard: its game list is a scroll view whose content takes copies of the cell prefabs.
-		Transform prefabs = SceneBuilder.Create("DashboardPrefabs").transform;
-		prefabs.gameObject.SetActive(false);
-		GameObject gameCell = Part("GameCard", prefabs, typeof(Image), typeof(LayoutElement));
+		GameObject gameCell = Part("GameCard", s_prefabs, typeof(Image), typeof(LayoutElement));
 		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
 			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
-		GameObject refreshCell = Part("PullToRefresh", prefabs, typeof(LayoutElement));
+		GameObject refreshCell = Part("PullToRefresh", s_prefabs, typeof(LayoutElement));
 		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
 		SceneBuilder.Add<PullToRefreshCell>(refreshCell, "refreshArrow", Part("Arrow", refreshCell.transform, typeof(Image), typeof(Shadow)).GetComponent<Image>());
-		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler), typeof(AdsBannerController));
+		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler));
+		SceneBuilder.Add<AdsBannerController>(main.gameObject, "m_bannerPlacement", "dashboard");
 		PullToRefreshController pullToRefresh = SceneBuilder.Add<PullToRefreshController>(main.gameObject, "pullToRefreshCell", refreshCell.GetComponent<PullToRefreshCell>());
 		// The list and the view point at each other: both are set up before the view wakes.
 		main.gameObject.SetActive(false);
@@ -134,8 +134,8 @@ public static class GameScene
 			"m_chatNotifiationTeamPlay", Labelled("TeamChatBadge", main.transform));
 		SceneBuilder.Share(mainController);
 		object[] tableFields = { "m_parentContent", content, "m_pullToRefreshController", pullToRefresh, "m_mainViewController", mainController,
-			"m_gameCellPrefab", gameCell, "m_refreshPrefab", refreshCell, "m_headerPrefab", Part("Header", prefabs, typeof(HeaderCellController)),
-			"m_footerPrefab", Part("Footer", prefabs, typeof(FooterContoller)) };
+			"m_gameCellPrefab", gameCell, "m_refreshPrefab", refreshCell, "m_headerPrefab", Part("Header", s_prefabs, typeof(HeaderCellController)),
+			"m_footerPrefab", Part("Footer", s_prefabs, typeof(FooterContoller)) };
 		for (int i = 0; i < tableFields.Length; i += 2)
 			SceneBuilder.Set(table, (string)tableFields[i], tableFields[i + 1]);
 		main.gameObject.SetActive(true);
@@ -153,7 +153,8 @@ public static class GameScene
 		SceneBuilder.Set(board, "wordController", word);
 		SceneBuilder.Set(word.commentController, "wordController", word);
 		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<GameController>(gameView.gameObject,
-			"boardController", board, "wordController", word, "wordControllerPosition", word.transform));
+			"boardController", board, "wordController", word, "wordControllerPosition", word.transform,
+			"gamePauseView", Panel("GamePauseView", gameView.transform)));
 		RuzzleViewController replay = View("ReplayController", false);
 		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
 			"opponentBoardController", Board("OpponentBoard", replay.transform)));
@@ -172,8 +173,7 @@ public static class GameScene
 				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
-		foreach (Type type in s_views)
-			if (type != typeof(ReplayController) && type != typeof(StatsController) && type != typeof(ClassicGameSummaryController)) View(type.Name, false, type);
+		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		ShopView();
 		PlayerDetailView();
@@ -181,6 +181,9 @@ public static class GameScene
 		StorePopups();
 		TeamViews();
 		TournamentViews();
+		// Leaving a round's summary shows an interstitial.
+		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
+		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
@@ -326,6 +329,21 @@ public static class GameScene
 		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
 	}
 
+	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
+	static void PlayerDetailView()
+	{
+		RuzzleViewController view = View("PlayerDetailController", false);
+		Transform t = view.transform;
+		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
+		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
+		{
+			GameObject button = Part(holder, t, typeof(Image), typeof(Button));
+			Part("Label", button.transform, typeof(Text));
+			fields.AddRange(new object[] { holder, button });
+		}
+		SceneBuilder.Share(SceneBuilder.Add<PlayerDetailController>(view.gameObject, fields.ToArray()));
+	}
+
 	// The shop: its table's section header and feature cell prefabs.
 	static void ShopView()
 	{
@@ -345,21 +363,6 @@ public static class GameScene
 			"inkPrefab", inkCell, "inRefillPrefab", inkCell));
 		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(View(typeof(BuyChipsController).Name, true).gameObject,
 			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
-	}
-
-	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
-	static void PlayerDetailView()
-	{
-		RuzzleViewController view = View("PlayerDetailController", false);
-		Transform t = view.transform;
-		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
-		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
-		{
-			GameObject button = Part(holder, t, typeof(Image), typeof(Button));
-			Part("Label", button.transform, typeof(Text));
-			fields.AddRange(new object[] { holder, button });
-		}
-		SceneBuilder.Share(SceneBuilder.Add<PlayerDetailController>(view.gameObject, fields.ToArray()));
 	}
 
 	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.
