@@ -24,14 +24,14 @@ public static class GameScene
 	// Views pushed over the screen beneath them.
 	static readonly Type[] s_modalViews =
 	{
-		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
+		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController),
 		typeof(TeamPromoteDemotePopup),
 	};
 
 	static readonly Type[] s_views =
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
-		typeof(ChatController), typeof(FacebookInvitesController),
+		typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
@@ -83,8 +83,6 @@ public static class GameScene
 		s_singleAlert = Prefab<SingleButtonAlertView>();
 		MultipleChoiceAlertView multipleChoiceAlert = Prefab<MultipleChoiceAlertView>();
 		s_canvas = SceneBuilder.Create("Canvas").transform;
-		s_prefabs = SceneBuilder.Create("Prefabs").transform;
-		s_prefabs.gameObject.SetActive(false);
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
@@ -142,8 +140,12 @@ public static class GameScene
 
 		s_tilePrefab = ActivePrefab<TileController>();
 		RuzzleViewController gameOverView = View("GameOverView", false);
+		var meters = new System.Collections.Generic.List<object>();
+		foreach (string meter in new[] { "experienceMeter", "accuracyMeter", "longestWordMeter", "inkGanedMeter", "swipeDistanceMeter", "bestWordMeter" })
+			meters.AddRange(new object[] { meter, Meter(meter, gameOverView.transform) });
 		GameOverController gameOver = SceneBuilder.Add<GameOverController>(gameOverView.gameObject,
-			"m_boardController", Board("Board", gameOverView.transform));
+			"m_boardController", Board("Board", gameOverView.transform),
+			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
 		RuzzleViewController gameView = View("GameView", false);
 		gameView.gameObject.AddComponent<AdsInterstitialController>();
@@ -157,13 +159,16 @@ public static class GameScene
 			"gamePauseView", Panel("GamePauseView", gameView.transform)));
 		RuzzleViewController replay = View("ReplayController", false);
 		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
-			"opponentBoardController", Board("OpponentBoard", replay.transform)));
+			"opponentBoardController", Board("OpponentBoard", replay.transform),
+			"playerPortrait", PlayerData("PlayerPortrait", replay.transform), "opponentPortrait", PlayerData("OpponentPortrait", replay.transform)));
 		RuzzleViewController stats = View("StatsController", false);
 		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
 		((RectTransform)mini.transform).sizeDelta = new Vector2(400f, 400f);
 		BoardMiniController miniBoard = SceneBuilder.Add<BoardMiniController>(mini, "tilePrefab", ActivePrefab<TileMiniController>(), "parentContent", mini);
 		SceneBuilder.Share(SceneBuilder.Add<StatsController>(stats.gameObject, "m_boardMiniController", miniBoard,
-			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(SceneBuilder.Create("TableView", stats.transform), "boardMiniController", miniBoard)));
+			"m_foundWordsText", Part("FoundWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"m_allWordsText", Part("AllWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(Part("TableView", stats.transform, typeof(LayoutElement)), "boardMiniController", miniBoard)));
 		RuzzleViewController summary = View("ClassicGameSummaryController", false);
 		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
 		SceneBuilder.Share(SceneBuilder.Add<ClassicGameSummaryController>(summary.gameObject, "roundController1", Round("Round1", summary.transform),
@@ -173,11 +178,20 @@ public static class GameScene
 				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		RuzzleViewController chat = View("ChatController", false);
+		SceneBuilder.Share(SceneBuilder.Add<ChatController>(chat.gameObject, "cellPrefabLeft", ChatCell("ChatCellLeft", ChatController.CellKind.LeftCell),
+			"cellPrefabRight", ChatCell("ChatCellRight", ChatController.CellKind.RightCell), "cellPrefabDayStamp", ChatCell("ChatCellDayStamp", ChatController.CellKind.DayStampCell)));
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		ShopView();
 		PlayerDetailView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		// The level-up popup's animator and its three feature cards.
+		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, true, typeof(Animator));
+		var cards = new System.Collections.Generic.List<LevelUpFeatureCardController>();
+		for (int i = 1; i <= 3; i++)
+			cards.Add(SceneBuilder.Add<LevelUpFeatureCardController>(SceneBuilder.Create("FeatureCard" + i, levelUp.transform)));
+		SceneBuilder.Share(SceneBuilder.Add<LevelUpController>(levelUp.gameObject, "featureCards", cards));
 		StorePopups();
 		TeamViews();
 		TournamentViews();
@@ -496,6 +510,22 @@ public static class GameScene
 		GameObject go = SceneBuilder.Create(typeof(T).Name, s_prefabs);
 		SceneBuilder.Add<T>(go);
 		return go;
+	}
+
+	// A bar of the round's results: its slider with the fill that pops.
+	static GameOverStatController Meter(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		Slider slider = Part("Slider", go.transform, typeof(Slider)).GetComponent<Slider>();
+		slider.fillRect = (RectTransform)SceneBuilder.Create("Fill", slider.transform).transform;
+		return SceneBuilder.Add<GameOverStatController>(go, "slider", slider);
+	}
+
+	// A chat bubble prefab, with the event its height changes are reported through.
+	static ChatCellController ChatCell(string name, ChatController.CellKind kind)
+	{
+		return SceneBuilder.Add<ChatCellController>(SceneBuilder.Create(name, s_prefabs), "cellKind", kind,
+			"onCellHeightChanged", new ChatCellController.CellHeightChangedEvent());
 	}
 
 	static GameObject Panel(string name, Transform parent)
