@@ -163,4 +163,261 @@ public class TeamJobTests
 			Assert.Equal((long)tournament["tournamentId"], TournamentMethods.tournament.tournamentId);
 		}
 	}
+
+	// The player's score in this week's tournament, set on the server, and the dashboard's refresh
+	// that brings the tournament to the client.
+	static void EnterTournament(GameRun game, int score)
+	{
+		lock (game.Server.State)
+			game.Server.State.Tournaments.Last()["_scores"][UserMethods.Player.userId.ToString()] = score;
+		GameMethods.GetAllGameLists();
+		game.RunUntil(() => TournamentHelper.IsTournamentActive());
+	}
+
+	// The week's standings: a header row, then every participant best first with their score;
+	// a row opens that player's page.
+	[Fact]
+	public void StandingsListParticipantsBestFirstAndOpenAPlayersPage()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Watcher", 7);
+			EnterTournament(game, 450);
+			GameRun.Top<MainViewController>().ShowTournamentView();
+			game.RunUntil(() => GameRun.Top<TournamentTopListController>() != null);
+			game.Run(1f);
+			TournamentTopListController list = GameRun.Top<TournamentTopListController>();
+			var scores = ((JObject)game.Server.State.Tournaments.Last()["_scores"]).Properties().Select(p => (int)p.Value).OrderByDescending(v => v).ToList();
+			Assert.True(scores.Count > 2);
+			Assert.Equal(scores.Count + 1, list.GetNumberOfRowsForTableView(list.tableView));
+
+			var rows = Enumerable.Range(1, scores.Count).Select(row => (TournamentOpponentCell)list.GetCellForRowInTableView(list.tableView, row)).ToList();
+			Assert.Equal(scores.Select(v => v.ToString()).ToList(), rows.Select(r => r.score.text).ToList());
+			TournamentOpponentCell me = rows.Single(r => r.user.userId == UserMethods.Player.userId);
+			Assert.Equal((scores.IndexOf(450) + 1).ToString(), me.rank.text);
+
+			rows[0].CellClicked();
+			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
+		}
+	}
+
+	// After the week ends the player's place is shown with its prize; claiming it pays the coins
+	// once on the server, and the tournament is no longer offered as finished.
+	[Fact]
+	public void FinishedTournamentsPrizeIsClaimedOnce()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Winner", 7);
+			lock (game.Server.State)
+			{
+				JObject week = game.Server.State.Tournaments.Last();
+				week["_scores"][UserMethods.Player.userId.ToString()] = 5000;
+				week["startDate"] = (long)week["startDate"] - (long)week["duration"];
+			}
+			GameMethods.GetAllGameLists();
+			game.RunUntil(() => TournamentHelper.IsTournamentFinished());
+			long coins = game.Server.State.Balance(ServerUser(game), 1);
+
+			GameRun.Top<MainViewController>().ShowTournamentView();
+			game.RunUntil(() => GameRun.Top<TournamentRewardController>() != null);
+			game.Run(1f);
+			TournamentRewardController reward = GameRun.Top<TournamentRewardController>();
+			Assert.Equal("500", reward.claimAmount.text);
+			Assert.True(reward.claimButton.interactable);
+			reward.ClaimTournamentPrice();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + 500);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.RunUntil(() => TournamentHelper.IsTournamentActive());
+			Assert.False(TournamentHelper.IsTournamentFinished());
+
+			reward.ClaimTournamentPrice();
+			game.Run(2f);
+			Assert.Equal(coins + 500, game.Server.State.Balance(ServerUser(game), 1));
+		}
+	}
+
+	// Quick-joins the first open team from the intro and waits on the team home.
+	static TeamViewController JoinFirstTeam(GameRun game)
+	{
+		GameRun.Top<MainViewController>().ShowTeamPlayView();
+		game.RunUntil(() => GameRun.Top<TeamTutorialController>() != null);
+		game.Run(1f);
+		GameRun.Top<TeamTutorialController>().JoinTeamClicked();
+		game.RunUntil(() => GameRun.Top<TeamJoinViewController>() != null);
+		TeamJoinViewController join = GameRun.Top<TeamJoinViewController>();
+		game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length > 0);
+		game.Run(1f);
+		join.OnClickQuickJoin();
+		game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayHelper.IsTeamFetched() && TeamplayMethods.teamLeague != null);
+		game.Run(1f);
+		return GameRun.Top<TeamViewController>();
+	}
+
+	static string[] SlotNames(Component view)
+	{
+		return view.GetComponentsInChildren<TeamPlayerAvatarController>(true)
+			.Select(slot => slot.GetComponentsInChildren<Text>(true).First(t => t.name == "m_username").text).ToArray();
+	}
+
+	// The team home as a member: the player first among the members, the league's teams, a member's
+	// page without the captain's actions, and leaving the team from its settings.
+	[Fact]
+	public void MemberSeesTheTeamAndLeagueOpensAMemberAndLeaves()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Member", 10);
+			TeamViewController home = JoinFirstTeam(game);
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			var names = team["_members"].Select(id => (string)game.Server.State.UserById((long)id)["username"]).ToList();
+			string[] slots = SlotNames(home);
+			Assert.Equal("Member", slots[0]);
+			Assert.Equal(names.Where(n => n != "Member").OrderBy(n => n), slots.Skip(1).Take(names.Count - 1).OrderBy(n => n));
+			Assert.All(slots.Skip(names.Count), slot => Assert.Equal("", slot));
+
+			home.LeagueToggleClicked();
+			game.RunUntil(() => home.GetComponentsInChildren<LeagueViewController>()[0].GetComponentsInChildren<TeamLeagueCellController>().Length
+				== game.Server.State.Teams.Count(t => (long)t["leagueId"] == TeamplayMethods.team.leagueId));
+			home.MyTeamToggleClicked();
+
+			TeamPlayerAvatarController other = home.GetComponentsInChildren<TeamPlayerAvatarController>(true)[1];
+			other.OnClick();
+			game.RunUntil(() => GameRun.Top<TeamMemberInfoController>() != null);
+			TeamMemberInfoController page = GameRun.Top<TeamMemberInfoController>();
+			Assert.Equal(slots[1], page.GetComponentsInChildren<Text>(true).First(t => t.name == "m_username").text);
+			Assert.False(page.GetComponentsInChildren<Button>(true).First(b => b.name == "m_kickButton").gameObject.activeSelf);
+			game.Run(1f);
+			page.OnClickClose();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
+			game.Run(1f);
+
+			home.ShowTeamInfo();
+			game.RunUntil(() => GameRun.Top<TeamSettingsController>() != null);
+			game.Run(1f);
+			GameRun.Top<TeamSettingsController>().OnClickLeave();
+			game.RunUntil(() => Object.FindObjectOfType<MessageChoiceAlertView>() != null);
+			Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			Assert.DoesNotContain(team["_members"], id => (long)id == UserMethods.Player.userId);
+			Assert.False(TeamplayHelper.IsInTeam());
+		}
+	}
+
+	// The captain's team home: two of the server's players join the new team; the captain edits
+	// the team, kicks one member and hands the captaincy to the other, who then has the actions.
+	[Fact]
+	public void CaptainEditsTheTeamKicksAMemberAndHandsOverTheCaptaincy()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Boss", 10);
+			JObject created = null;
+			TeamplayMethods.CreateTeam(new Team { name = "Boss Crew", icon = 101, privacy = 1 }, (result, error) => { Assert.Null(error); created = game.Server.State.Teams.Last(); });
+			game.RunUntil(() => created != null);
+			var bots = game.Server.State.Users.Where(u => u["_bot"] != null).Take(2).ToList();
+			lock (game.Server.State)
+				foreach (JObject bot in bots)
+				{
+					foreach (JObject old in game.Server.State.Teams)
+						old["_members"].Where(id => (long)id == (long)bot["userId"]).ToList().ForEach(id => id.Remove());
+					((JArray)created["_members"]).Add(bot["userId"]);
+					created["_memberStats"][bot["userId"].ToString()] = created["_memberStats"][UserMethods.Player.userId.ToString()].DeepClone();
+				}
+
+			GameRun.Top<MainViewController>().ShowTeamPlayView();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayMethods.team.members.Count == 3);
+			game.Run(1f);
+			TeamViewController home = GameRun.Top<TeamViewController>();
+			Assert.Equal("Invite", SlotNames(home)[3]);
+
+			TeamCreateViewController.Open(true);
+			game.RunUntil(() => GameRun.Top<TeamCreateViewController>() != null);
+			game.Run(1f);
+			TeamCreateViewController edit = GameRun.Top<TeamCreateViewController>();
+			Assert.Equal("Boss Crew", edit.GetComponentsInChildren<InputField>(true).First(f => f.name == "m_teamName").text);
+			edit.GetComponentsInChildren<InputField>(true).First(f => f.name == "m_description").text = "We play at night";
+			edit.OnClickPrivacy();
+			edit.OnClickCreateTeam();
+			game.RunUntil(() => (string)created["description"] == "We play at night");
+			Assert.Equal(0, (int)created["privacy"]);
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
+			game.Run(1f);
+
+			string kicked = (string)bots[0]["username"], captain = (string)bots[1]["username"];
+			Captain(game, home, kicked).OnClickKick();
+			game.RunUntil(() => Object.FindObjectOfType<MessageChoiceAlertView>() != null);
+			Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayMethods.team.members.Count == 2);
+			Assert.DoesNotContain(created["_members"], id => (long)id == (long)bots[0]["userId"]);
+			game.Run(1f);
+
+			Captain(game, home, captain).OnClickMakeCaptain();
+			game.RunUntil(() => Object.FindObjectOfType<MessageChoiceAlertView>() != null);
+			Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayMethods.team.captainId == (long)bots[1]["userId"]);
+			Assert.Equal((long)bots[1]["userId"], (long)created["captainId"]);
+			Assert.False(TeamplayHelper.IsTeamCaptain());
+		}
+	}
+
+	// Opens the member's page from the team home, with the captain's actions shown.
+	static TeamMemberInfoController Captain(GameRun game, TeamViewController home, string name)
+	{
+		int slot = System.Array.IndexOf(SlotNames(home), name);
+		home.GetComponentsInChildren<TeamPlayerAvatarController>(true)[slot].OnClick();
+		game.RunUntil(() => GameRun.Top<TeamMemberInfoController>() != null);
+		game.Run(1f);
+		TeamMemberInfoController page = GameRun.Top<TeamMemberInfoController>();
+		Assert.True(page.GetComponentsInChildren<Button>(true).First(b => b.name == "m_kickButton").gameObject.activeSelf);
+		return page;
+	}
+
+	// A team match: the offered opponents' cards, a bet of 20 chips paid on accepting, every round
+	// played from the summary with a scored word, and the result's popup with the bet's claim.
+	[Fact]
+	public void TeamMatchBetsChipsPlaysItsRoundsAndShowsTheResult()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Striker", 10);
+			PlayerPrefs.SetInt("developmentGameTime", 2);
+			TeamViewController home = JoinFirstTeam(game);
+			home.ShowChooseOpponentView();
+			game.RunUntil(() => GameRun.Top<ChooseOpponentController>() != null);
+			ChooseOpponentController choose = GameRun.Top<ChooseOpponentController>();
+			game.RunUntil(() => choose.GetComponentsInChildren<TeamMemberCardController>().Length == 3);
+			game.Run(1f);
+			long chips = game.Server.State.Balance(ServerUser(game), 8);
+			choose.GetComponentsInChildren<BettingButton>(true)[1].OnClick();
+			choose.OnPlayButtonClicked();
+			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 8) == chips - 20);
+			JObject match = game.Server.State.Games.Single(g => (int)g["type"] == 2 && (int)g["state"] != 0);
+			Assert.Equal(20, (int)match["betAmount"]);
+
+			for (int round = 0; round < 3; round++)
+			{
+				game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null && TeamplayMethods.teamGame != null && TeamplayMethods.teamGame.round == round);
+				game.Run(1f);
+				GameRun.Top<TeamGameSummaryController>().OnPlayClicked();
+				game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
+				GameController play = GameRun.Top<GameController>();
+				var words = new List<string>();
+				var moves = new List<GameRoundMove>();
+				new Solver().FindAllWords(play.board, words, moves);
+				Swipe(game, play.boardController, moves.OrderByDescending(m => m.Sequence.Count).First().Sequence);
+				game.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
+				int done = round;
+				game.RunUntil(() => (bool)match["rounds"][done]["player1Done"]);
+				Assert.Equal(GameResultData.Instance.totalScore, (int)match["rounds"][round]["player1Score"]);
+				game.Run(1f);
+				GameRun.Top<GameOverController>().Close();
+				game.RunUntil(() => GameRun.Top<StatsController>() != null);
+				game.Run(1f);
+				GameRun.Top<StatsController>().OnBackPressed();
+			}
+			game.RunUntil(() => GameRun.Top<TeamGameWonPopup>() != null);
+		}
+	}
 }
