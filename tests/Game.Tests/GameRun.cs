@@ -18,6 +18,8 @@ public sealed class GameRun : IDisposable
 	public GameRun()
 	{
 		EngineLoop.Reset();
+		// A new process: the emoji catalogue loads again (it loads once a process).
+		typeof(EmojiDB).GetField("initializing", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
 		m_dataDir = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
 		Server = new GameServer.Server(GameServer.Server.FreePort());

@@ -1,63 +1,147 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Fenlera;
+using Newtonsoft.Json.Linq;
 using Spitfire;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
+/// <summary>Issue 18: another player's page, my profile, achievements and rankings, from the dashboard.</summary>
 [Collection("Engine")]
 public class ProfileJobTests
 {
-	// A new player signed in through the game's registration call, on the dashboard.
-	internal static GameRun SignedIn(string name, List<string> errors)
+	// A new player signed up through the game's registration call, on the dashboard; "bob" and the
+	// server's robots are there to be found.
+	internal static GameRun SignedIn(string name)
 	{
 		var game = new GameRun();
-		UnityEngine.Debug.Logged += (m, s, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + "\n" + s); };
+		lock (game.Server.State) game.Server.State.NewUser("bob", "x");
 		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
 		game.Run(2f);
 		bool done = false;
 		UserMethods.RegisterUser(name, "secret1", name + "@example.com", (u, e) => { Assert.Null(e); MainViewController.Open(); done = true; });
 		game.RunUntil(() => done && GameRun.Top<MainViewController>() != null);
-		game.Run(2f);
+		game.Run(1f);
 		return game;
 	}
 
-	[Fact]
-	public void Explore()
+	internal static JObject OnServer(GameRun game, string name)
 	{
-		var errors = new List<string>();
-		using (var game = SignedIn("alice", errors))
+		lock (game.Server.State) return (JObject)game.Server.State.UserByName(name).DeepClone();
+	}
+
+	static string[] Texts(Component root)
+	{
+		return root.GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
+	}
+
+	static ProfileController OpenProfile(GameRun game)
+	{
+		ProfileController.Open();
+		game.RunUntil(() => GameRun.Top<ProfileController>() != null);
+		game.Run(1f);
+		return GameRun.Top<ProfileController>();
+	}
+
+	static TopListContentController OpenTopList(GameRun game, ProfileController profile)
+	{
+		profile.topListButton.isOn = true;
+		profile.ShowTopListContent();
+		game.Run(1f);
+		return profile.topListContent.GetComponent<TopListContentController>();
+	}
+
+	static PlayerDetailController OpenBobFromGlobalList(GameRun game)
+	{
+		TopListContentController top = OpenTopList(game, OpenProfile(game));
+		top.GlobalRankingClicked();
+		top.tableView.GetComponentsInChildren<TopListCellController>().First(c => c.playerName.text == "BOB").CellClicked();
+		game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
+		game.Run(1f);
+		return GameRun.Top<PlayerDetailController>();
+	}
+
+	[Fact]
+	public void PlayerPageAddsBlocksAndInvites()
+	{
+		using (var game = SignedIn("alice"))
 		{
-			lock (game.Server.State) game.Server.State.NewUser("bob", "x");
-			ProfileController.Open();
-			game.Run(3f);
-			var profile = GameRun.Top<ProfileController>();
-			profile.rewardButton.isOn = true; profile.ShowRewardsContent(); game.Run(1f);
-			profile.achivementsButton.isOn = true; profile.ShowAchievementsContent(); game.Run(1f);
-			var ach = profile.achivementsContent.GetComponent<AchievementsContentController>();
-			ach.CompletedAchievementsClicked(); game.Run(1f);
-			ach.AllAchievementsClicked(); game.Run(1f);
-			profile.topListButton.isOn = true; profile.ShowTopListContent(); game.Run(2f);
-			var top = profile.topListContent.GetComponent<TopListContentController>();
-			top.GlobalRankingClicked(); game.Run(2f);
-			top.FriendsRankingClicked(); game.Run(2f);
-			profile.GameCenterClicked(); game.Run(1f);
-			top.GlobalRankingClicked(); game.Run(2f);
-			errors.Add(string.Join(",", top.tableView.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
-			top.tableView.GetComponentsInChildren<TopListCellController>().First(c => c.playerName.text == "BOB").CellClicked(); game.Run(2f);
-			var detail = GameRun.Top<PlayerDetailController>();
-			detail.AddClicked(); game.Run(1f);
-			detail.BlockClicked(); game.Run(1f);
-			detail.BlockClicked(); game.Run(1f);
-			detail.PlayClicked(); game.Run(1f);
-			errors.Add(string.Join(",", detail.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
-			Singleton<AlertViewManagerNew>.Instance.GetComponentInChildren<MessageChoiceAlertView>().Confirm(); game.Run(2f);
-			errors.Add(GameRun.Top<RuzzleViewController>().name);
-			errors.Add(game.Server.State.Users.First(u => (string)u["username"] == "alice").ToString());
-			errors.Add(string.Join(",", top.tableView.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
-			errors.Add(string.Join(",", ach.tableView.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text)));
-			Assert.True(false, string.Join("\n----\n", errors.Where(e => !e.Contains("PullToRefreshCell") && !e.Contains("PathParticle") && !e.Contains("MainTableViewContoller")).Distinct().Take(8)));
+			PlayerDetailController page = OpenBobFromGlobalList(game);
+			Assert.Contains("BOB", Texts(page));
+			Assert.Contains("Best ranking", Texts(page.statsContent));
+			long bob = OnServer(game, "bob").Value<long>("userId");
+
+			page.AddClicked();
+			game.Run(1f);
+			Assert.Contains(bob, OnServer(game, "alice")["_friends"].Values<long>());
+			Assert.Equal("Remove friend", page.addHolder.GetComponentInChildren<Text>().text);
+			page.AddClicked();
+			game.Run(1f);
+			Assert.DoesNotContain(bob, OnServer(game, "alice")["_friends"].Values<long>());
+
+			page.BlockClicked();
+			game.Run(1f);
+			Assert.Contains(bob, OnServer(game, "alice")["blockedUsers"].Values<long>());
+			Assert.False(page.playHolder.GetComponent<Button>().interactable);
+			page.BlockClicked();
+			game.Run(1f);
+			Assert.Empty(OnServer(game, "alice")["blockedUsers"]);
+			Assert.True(page.playHolder.GetComponent<Button>().interactable);
+
+			page.PlayClicked();
+			game.Run(1f);
+			Singleton<AlertViewManagerNew>.Instance.GetComponentInChildren<MessageChoiceAlertView>().Confirm();
+			game.RunUntil(() => GameRun.Top<ProfileController>() != null);
+			game.Run(1f);
+			lock (game.Server.State)
+				Assert.Contains(game.Server.State.Games, g => (long?)g["_p2"] == bob);
+		}
+	}
+
+	[Fact]
+	public void ProfileShowsStatsPagesAndRewardsByLevel()
+	{
+		using (var game = SignedIn("alice"))
+		{
+			ProfileController profile = OpenProfile(game);
+			Assert.Equal("ALICE", profile.username.text);
+			var stats = profile.statsContent.GetComponent<StatContentController>();
+			Assert.Equal("English", stats.languageText.text);
+			Assert.Contains("1500", Texts(stats));
+			Assert.Single(stats.parentPagingContent.GetComponentsInChildren<ProfileStatsView>());
+
+			profile.rewardButton.isOn = true;
+			profile.ShowRewardsContent();
+			game.Run(1f);
+			var tiles = profile.rewardContent.GetComponentsInChildren<RewardTileController>();
+			Assert.NotEmpty(tiles);
+			Assert.False(profile.statsContent.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void TopListsShowFriendsAndEveryoneByRanking()
+	{
+		using (var game = SignedIn("alice"))
+		{
+			PlayerDetailController page = OpenBobFromGlobalList(game);
+			page.AddClicked();
+			game.Run(1f);
+			NavigationManager.Instance.Pop();
+			game.RunUntil(() => GameRun.Top<ProfileController>() != null);
+			game.Run(1f);
+			TopListContentController top = OpenTopList(game, GameRun.Top<ProfileController>());
+			top.FriendsRankingClicked();
+			game.Run(1f);
+			string[] friends = top.tableView.GetComponentsInChildren<TopListCellController>().Select(c => c.playerName.text).ToArray();
+			Assert.Equal(new[] { "ALICE", "BOB" }, friends.OrderBy(n => n));
+
+			top.GlobalRankingClicked();
+			game.Run(1f);
+			int[] rankings = top.tableView.GetComponentsInChildren<TopListCellController>().Select(c => int.Parse(c.playerRanking.text)).ToArray();
+			Assert.True(rankings.Length > 2);
+			Assert.Equal(rankings.OrderByDescending(r => r), rankings);
 		}
 	}
 }
