@@ -29,7 +29,7 @@ public static class GameScene
 
 	static readonly Type[] s_views =
 	{
-		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
+		typeof(AboutController), typeof(GameStatisticsController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(ChatController), typeof(ChooseOpponentController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerStatsController), typeof(ReplayController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
@@ -128,6 +128,11 @@ public static class GameScene
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		PlayerDetailView();
+		GameObject achievementPage = Template("AchievementPage", typeof(LayoutElement));
+		Part("Icon", Part("IconFrame", achievementPage.transform).transform, typeof(Image));
+		Part("Title", achievementPage.transform, typeof(Text));
+		Part("Description", achievementPage.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<AchievementDetailsController>(View("AchievementDetailsController", false).gameObject, "pagePrefab", achievementPage));
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));

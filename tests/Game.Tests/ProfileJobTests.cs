@@ -56,6 +56,7 @@ public class ProfileJobTests
 	{
 		TopListContentController top = OpenTopList(game, OpenProfile(game));
 		top.GlobalRankingClicked();
+		game.RunUntil(() => top.tableView.GetComponentsInChildren<TopListCellController>().Any(c => c.playerName.text == "BOB"));
 		top.tableView.GetComponentsInChildren<TopListCellController>().First(c => c.playerName.text == "BOB").CellClicked();
 		game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
 		game.Run(1f);
@@ -100,6 +101,86 @@ public class ProfileJobTests
 	}
 
 	[Fact]
+	public void AchievementCompletedShowsPopupReportsAndListsIt()
+	{
+		using (var game = SignedIn("alice"))
+		{
+			ProfileController profile = OpenProfile(game);
+			Noob.UpdateNoobAchievement();
+			game.Run(1f);
+			Assert.Equal(true, (bool)OnServer(game, "alice")["_achievements"]["NOOB:1"]["completed"]);
+
+			AchievementHelper.ShowAchievementDetailPopup();
+			game.RunUntil(() => GameRun.Top<AchievementDetailsController>() != null);
+			game.Run(1f);
+			var details = GameRun.Top<AchievementDetailsController>();
+			Assert.Equal("NOOB I", details.title.text);
+			details.ShareOnFacebook();
+			details.CloseAchievementsDetails();
+			game.RunUntil(() => GameRun.Top<ProfileController>() != null);
+			game.Run(1f);
+			Assert.Empty(AchievementMethods.newlyCompletedAchievements);
+
+			profile.achivementsButton.isOn = true;
+			profile.ShowAchievementsContent();
+			game.Run(1f);
+			var list = profile.achivementsContent.GetComponent<AchievementsContentController>();
+			var cells = list.tableView.GetComponentsInChildren<AchievementsCellController>();
+			Assert.True(cells.Length > 10);
+			list.CompletedAchievementsClicked();
+			Assert.Empty(list.tableView.GetComponentsInChildren<AchievementsCellController>());
+			for (int i = 0; i < 50; i++)
+				Noob.UpdateNoobAchievement();
+			list.SetupAchievementView();
+			Assert.Equal(new[] { "NOOB" }, list.tableView.GetComponentsInChildren<AchievementsCellController>().Select(c => c.title.text));
+
+			list.tableView.GetComponentInChildren<AchievementsCellController>().CellClicked();
+			game.RunUntil(() => GameRun.Top<AchievementDetailsController>() != null);
+			game.Run(1f);
+			Assert.Equal(2, details.scrollContent.GetComponentsInChildren<LayoutElement>().Length);
+		}
+	}
+
+	[Fact]
+	public void ProfileGameStatisticsOpenForTheLanguage()
+	{
+		using (var game = SignedIn("alice"))
+		{
+			ProfileController profile = OpenProfile(game);
+			profile.statsContent.GetComponentInChildren<ProfileStatsView>().GameStatisticsClicked();
+			game.RunUntil(() => GameRun.Top<GameStatisticsController>() != null);
+			Assert.Equal(0, GameRun.Top<GameStatisticsController>().language);
+		}
+	}
+
+	[Fact]
+	public void FriendsTopListOffersFacebookLoginUntilSignedIn()
+	{
+		try
+		{
+			using (var game = SignedIn("alice"))
+			{
+				ProfileController profile = OpenProfile(game);
+				TopListContentController top = OpenTopList(game, profile);
+				game.RunUntil(() => top.tableView.GetComponentInChildren<LoginFacebookCellContoller>() != null);
+				System.Environment.SetEnvironmentVariable("FB_USER_ID", "1001");
+				System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Alice Fb");
+				top.FacebookLoginClicked();
+				game.Run(2f);
+				Assert.True(Facebook.Unity.FB.IsLoggedIn);
+				top.SetupTopListView();
+				Assert.Null(top.tableView.GetComponentInChildren<LoginFacebookCellContoller>());
+			}
+		}
+		finally
+		{
+			Facebook.Unity.FB.LogOut();
+			System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
+			System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+		}
+	}
+
+	[Fact]
 	public void ProfileShowsStatsPagesAndRewardsByLevel()
 	{
 		using (var game = SignedIn("alice"))
@@ -133,7 +214,7 @@ public class ProfileJobTests
 			game.Run(1f);
 			TopListContentController top = OpenTopList(game, GameRun.Top<ProfileController>());
 			top.FriendsRankingClicked();
-			game.Run(1f);
+			game.RunUntil(() => top.tableView.GetComponentsInChildren<TopListCellController>().Length == 2);
 			string[] friends = top.tableView.GetComponentsInChildren<TopListCellController>().Select(c => c.playerName.text).ToArray();
 			Assert.Equal(new[] { "ALICE", "BOB" }, friends.OrderBy(n => n));
 
