@@ -128,6 +128,8 @@ public static class GameScene
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		PlayerDetailView();
+		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
+			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
 		GameObject achievementPage = Template("AchievementPage", typeof(LayoutElement));
 		Part("Icon", Part("IconFrame", achievementPage.transform).transform, typeof(Image));
 		Part("Title", achievementPage.transform, typeof(Text));
