@@ -130,6 +130,13 @@ public static class GameScene
 		PlayerDetailView();
 		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
 			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		// A language's row: its toggle first, then its name; the toggles share the list's group.
+		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
+		picker.languagePrefab = Template("LanguageCell", typeof(Button));
+		Part("Toggle", picker.languagePrefab.transform, typeof(Toggle));
+		Part("Name", picker.languagePrefab.transform, typeof(Text));
+		SceneBuilder.Add<ToggleGroup>(picker.scrollViewContent);
+		SceneBuilder.Add<ScrollRect>(picker.scrollView);
 		GameObject achievementPage = Template("AchievementPage", typeof(LayoutElement));
 		Part("Icon", Part("IconFrame", achievementPage.transform).transform, typeof(Image));
 		Part("Title", achievementPage.transform, typeof(Text));
