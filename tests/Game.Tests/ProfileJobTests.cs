@@ -108,7 +108,7 @@ public class ProfileJobTests
 			ProfileController profile = OpenProfile(game);
 			Noob.UpdateNoobAchievement();
 			game.Run(1f);
-			Assert.Equal(true, (bool)OnServer(game, "alice")["_achievements"]["NOOB:1"]["completed"]);
+			Assert.True((bool)OnServer(game, "alice")["_achievements"]["NOOB:1"]["completed"]);
 
 			AchievementHelper.ShowAchievementDetailPopup();
 			game.RunUntil(() => GameRun.Top<AchievementDetailsController>() != null);

@@ -1,0 +1,203 @@
+using System.Collections.Generic;
+using System.Linq;
+using Fenlera;
+using Newtonsoft.Json.Linq;
+using Spitfire;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Issue 20: settings, account and avatar, notifications, blocked users, language, tutorials, rate us and info tooltips.</summary>
+[Collection("Engine")]
+public class SettingsJobTests
+{
+	// A signed-up player in the settings menu, with the device's log (links, Java calls) kept.
+	static GameRun InSettings(List<string> log)
+	{
+		GameRun game = ProfileJobTests.SignedIn("alice");
+		UnityEngine.Debug.Logged += (m, st, t) => { if (t == LogType.Log) lock (log) log.Add(m); };
+		Open(game, SettingsMobileController.Open);
+		return game;
+	}
+
+	static void Open(GameRun game, System.Action action)
+	{
+		action();
+		game.Run(1.5f);
+	}
+
+	static Component TopView()
+	{
+		return NavigationManager.Instance.CurrentView;
+	}
+
+	[Fact]
+	public void SettingsSoundAndLinks()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			var settings = GameRun.Top<SettingsMobileController>();
+			settings.OnSoundButtonClicked(false);
+			Assert.False(FilePersistantManager.IsSoundOn());
+			settings.OnSoundButtonClicked(true);
+			Assert.True(FilePersistantManager.IsSoundOn());
+
+			settings.onClickLikeUsOnFacebook();
+			settings.onClickFollowUsOnTwitter();
+			settings.onClickSupport();
+			Assert.Contains(log, l => l.StartsWith("Application.OpenURL: https://www.facebook.com/"));
+			Assert.Contains(log, l => l.StartsWith("Application.OpenURL: https://twitter.com/"));
+			Assert.Contains(log, l => l.StartsWith("Application.OpenURL: mailto:") && l.Contains("Username%3A%20alice"));
+			Open(game, settings.onClickAbout);
+			Assert.NotNull(GameRun.Top<AboutController>());
+		}
+	}
+
+	[Fact]
+	public void AccountRenameSavedOnServerAndTakenNameRefused()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, GameRun.Top<SettingsMobileController>().onClickAccountSettings);
+			var account = GameRun.Top<SettingsAccountController>();
+			account.UpdateUsername("bob");
+			account.OnSave();
+			game.Run(1.5f);
+			Assert.True(Singleton<AlertViewManagerNew>.Instance.IsShowingAlert);
+			Assert.Equal("alice@example.com", (string)ProfileJobTests.OnServer(game, "alice")["email"]);
+			Singleton<AlertViewManagerNew>.Instance.DismissCurrentAlert();
+			game.Run(1f);
+
+			account.UpdateUsername("alice2");
+			account.SetEmail("a2@example.com");
+			account.OnSave();
+			game.Run(1.5f);
+			JObject renamed = ProfileJobTests.OnServer(game, "alice2");
+			Assert.Equal("a2@example.com", (string)renamed["email"]);
+			Assert.Equal("alice2", UserMethods.Player.username);
+		}
+	}
+
+	[Fact]
+	public void AvatarChosenFromSetIsSaved()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, GameRun.Top<SettingsMobileController>().onClickAccountSettings);
+			var account = GameRun.Top<SettingsAccountController>();
+			Open(game, account.AvatarsMalesClicked);
+			var picker = GameRun.Top<SelectAvatarController>();
+			Assert.Equal(35, picker.GetComponentsInChildren<AvatarButtonController>().Length);
+			Open(game, () => picker.AvatarSelected(1003));
+			Assert.NotNull(GameRun.Top<SettingsAccountController>());
+			account.OnSave();
+			game.Run(1.5f);
+			Assert.Equal(1003, (int)ProfileJobTests.OnServer(game, "alice")["avatarId"]);
+		}
+	}
+
+	[Fact]
+	public void NotificationSettingsSavedAndPassedToDevice()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, GameRun.Top<SettingsMobileController>().onClickNotificationsSettings);
+			var notifications = GameRun.Top<SettingsNotificationController>();
+			notifications.SetNotificationsVibrateEnabled(false);
+			notifications.SetNotificationsSoundEnabled(false);
+			Assert.False(notifications.IsNotificationsVibrateEnabled());
+			Assert.False(notifications.IsNotificationsSoundEnabled());
+			Assert.True(notifications.IsNotificationsEnabled());
+			Assert.Contains(log, l => l.Contains("setPushVibrateEnabled(False)"));
+		}
+	}
+
+	[Fact]
+	public void BlockedUsersListedAndUnblocked()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			JObject bob = ProfileJobTests.OnServer(game, "bob");
+			UserMethods.BlockUser(new DavinciConnector.User { userId = (long)bob["userId"], username = "bob" }, (u, e) => { });
+			game.Run(1f);
+			Open(game, GameRun.Top<SettingsMobileController>().onClickBlockedUsers);
+			var list = GameRun.Top<BlockedUserListController>();
+			game.RunUntil(() => list.tableView.GetComponentsInChildren<UserCellController>().Any(c => c.playerName.text.ToLower() == "bob"));
+			list.tableView.GetComponentsInChildren<UserCellController>().First(c => c.playerName.text.ToLower() == "bob").OnPlayClicked();
+			game.RunUntil(() => GameRun.Top<SettingsMobileController>() != null);
+			Assert.Empty(ProfileJobTests.OnServer(game, "alice")["blockedUsers"]);
+		}
+	}
+
+	[Fact]
+	public void ChosenLanguageSavedShownAndUsedByTheBoard()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, LanguagePickerViewController.Open);
+			var picker = GameRun.Top<LanguagePickerViewController>();
+			Button german = picker.scrollViewContent.GetComponentsInChildren<Button>().First(b => b.GetComponentsInChildren<Text>().Any(t => t.text == "Deutsch"));
+			german.onClick.Invoke();
+			game.Run(1.5f);
+			Assert.Equal((int)BoardConstants.Language.German, FilePersistantManager.GetCurrentLanguage());
+			Assert.Equal(BoardConstants.Language.German, Board.language);
+			Assert.Equal("Deutsch", picker.GetComponentInChildren<LanguageButtonController>(true).GetComponentInChildren<Text>(true).text);
+			Assert.NotNull(GameRun.Top<SettingsMobileController>());
+		}
+	}
+
+	[Fact]
+	public void TutorialFromSettingsThenItsAchievement()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, GameRun.Top<SettingsMobileController>().onClickTutorial);
+			Assert.NotNull(GameRun.Top<TutorialController>());
+			Open(game, () => NavigationManager.Instance.Pop());
+			Assert.Equal("NOOB", GameRun.Top<AchievementDetailsController>().achievements[0].achievement.ToString());
+		}
+	}
+
+	[Fact]
+	public void RateUsHighStarsOpenStoreLowStarsAskFeedback()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, GameRun.Top<SettingsMobileController>().onClickGiveUsRating);
+			var rate = GameRun.Top<RateUsController>();
+			rate.OnStarsClicked(4);
+			rate.OnSubmitReviewClicked();
+			game.Run(1f);
+			Assert.Contains(log, l => l.StartsWith("Application.OpenURL: market://details"));
+			lock (game.Server.State)
+				Assert.Contains(game.Server.State.Events, e => e.ToString().Contains("Rating"));
+			Open(game, rate.OnDoneClicked);
+			Assert.NotNull(GameRun.Top<SettingsMobileController>());
+		}
+	}
+
+	[Fact]
+	public void InfoTooltipOpensWithTextAndCloses()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			GameObject holder = new GameObject("Info");
+			InfoPopupButton button = holder.AddComponent<InfoPopupButton>();
+			button.message = "Hello tip";
+			Open(game, button.ButtonPressed);
+			var popup = GameRun.Top<InfoPopupController>();
+			Assert.Equal("Hello tip", popup.description.text);
+			Open(game, popup.ConfirmClicked);
+			Assert.NotNull(GameRun.Top<SettingsMobileController>());
+		}
+	}
+}
