@@ -30,7 +30,7 @@ public static class GameScene
 
 	static readonly Type[] s_views =
 	{
-		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
+		typeof(AboutController), typeof(GameStatisticsController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
@@ -191,6 +191,20 @@ public static class GameScene
 		WallpaperView();
 		SettingsView();
 		PlayerDetailView();
+		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
+			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		// A language's row: its toggle first, then its name; the toggles share the list's group.
+		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
+		picker.languagePrefab = Template("LanguageCell", typeof(Button));
+		Part("Toggle", picker.languagePrefab.transform, typeof(Toggle));
+		Part("Name", picker.languagePrefab.transform, typeof(Text));
+		SceneBuilder.Add<ToggleGroup>(picker.scrollViewContent);
+		SceneBuilder.Add<ScrollRect>(picker.scrollView);
+		GameObject achievementPage = Template("AchievementPage", typeof(LayoutElement));
+		Part("Icon", Part("IconFrame", achievementPage.transform).transform, typeof(Image));
+		Part("Title", achievementPage.transform, typeof(Text));
+		Part("Description", achievementPage.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<AchievementDetailsController>(View("AchievementDetailsController", false).gameObject, "pagePrefab", achievementPage));
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		// The level-up popup's animator and its three feature cards.
 		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, true, typeof(Animator));
