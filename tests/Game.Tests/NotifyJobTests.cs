@@ -65,7 +65,7 @@ public class NotifyJobTests
 	}
 
 	[Fact]
-	public void BannerOnTheDashboard()
+	public void BannerOnTheDashboardUntilAdsAreRemoved()
 	{
 		int banners = 0;
 		System.Action<float> bannerCounter = h => banners++;
@@ -76,6 +76,15 @@ public class NotifyJobTests
 			{
 				SignUp(game, "rut");
 				game.RunUntil(() => banners == 1);
+				UserMethods.AddLocallyToInventory(new DavinciConnector.CommerceProduct { name = GameFeature.RuzzleRemoveAds.ToString() });
+				game.Run(1f);
+				NewGameController.Open();
+				game.RunUntil(() => GameRun.Top<NewGameController>() != null);
+				game.Run(1f);
+				NavigationManager.Instance.Pop();
+				game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+				game.Run(1f);
+				Assert.Equal(1, banners);
 			}
 		}
 		finally
@@ -96,6 +105,81 @@ public class NotifyJobTests
 		game.Run(1f);
 		GameRun.Top<ClassicGameSummaryController>().OnPlayClicked();
 		game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
+	}
+
+	[Fact]
+	public void InterstitialsKeepToTheDailyCap()
+	{
+		using (var game = new GameRun())
+		{
+			game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
+			AdSupport.Initialize("{\"interstitial\":{\"placements\":[{\"name\":\"gamesummaryA\",\"adUnitId\":\"unit\",\"intervalId\":\"daily\"}],"
+				+ "\"intervals\":[{\"id\":\"daily\",\"tickDelay\":1,\"maxImpressions\":2}]},\"banner\":{\"placements\":[]},\"rewardedVideo\":{\"placements\":[]}}");
+			var shown = new System.Collections.Generic.List<bool>();
+			for (int round = 0; round < 6; round++)
+			{
+				AdSupport.Interstitial.LoadPlacement("gamesummaryA");
+				bool due = AdSupport.Interstitial.IsTimeForInterstitial("gamesummaryA");
+				if (due)
+					AdSupport.Interstitial.ShowPlacement("gamesummaryA");
+				shown.Add(due);
+			}
+			// One round between two ads, and no more than two a day.
+			Assert.Equal(new[] { false, true, false, true, false, false }, shown);
+			AdSupport.Clear();
+		}
+	}
+
+	static void ReadyForPausePopup(GameRun game, string name)
+	{
+		SignUp(game, name);
+		game.RunUntil(() => CommonMethods.GetSettings() != null);
+		UserMethods.Player.userProgress.userExperienceLevel = 3;
+		PlayerPrefs.SetInt("userRoundsForThisVersion:" + TrackedBundleVersion.CurrentAndroidBundleVersionCode, 3);
+	}
+
+	[Fact]
+	public void PausePermissionPopupAndItsAnswers()
+	{
+		using (var game = new GameRun())
+		{
+			ReadyForPausePopup(game, "tove");
+			Assert.True(GamePausePermissionManager.TryShowGamePausePopup());
+			game.RunUntil(() => GameRun.Top<GamePausePopupController>() != null);
+			game.Run(1f);
+			GameRun.Top<GamePausePopupController>().OnLaterClicked();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			// Asked again only a week later, unless the game comes back from a suspension.
+			Assert.False(GamePausePermissionManager.TryShowGamePausePopup());
+			Assert.True(GamePausePermissionManager.TryShowGamePausePopup(true));
+			game.RunUntil(() => GameRun.Top<GamePausePopupController>() != null);
+			game.Run(1f);
+			GameRun.Top<GamePausePopupController>().OnCancelClicked();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			Assert.False(GamePausePermissionManager.TryShowGamePausePopup());
+			game.Run(1f);
+			Assert.True(GamePausePermissionManager.TryShowGamePausePopup(true));
+			game.RunUntil(() => GameRun.Top<GamePausePopupController>() != null);
+			game.Run(1f);
+			GameRun.Top<GamePausePopupController>().OnAcceptClicked();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			Assert.True(AndroidPermissions.Instance.HasPermission(AndroidPermissions.Permission.READ_PHONE_STATE));
+			Assert.False(GamePausePermissionManager.TryShowGamePausePopup(true));
+		}
+	}
+
+	[Fact]
+	public void PausePopupWaitsForLevelAndRounds()
+	{
+		using (var game = new GameRun())
+		{
+			ReadyForPausePopup(game, "uno");
+			UserMethods.Player.userProgress.userExperienceLevel = 2;
+			Assert.False(GamePausePermissionManager.TryShowGamePausePopup());
+			UserMethods.Player.userProgress.userExperienceLevel = 3;
+			PlayerPrefs.SetInt("userRoundsForThisVersion:" + TrackedBundleVersion.CurrentAndroidBundleVersionCode, 2);
+			Assert.False(GamePausePermissionManager.TryShowGamePausePopup());
+		}
 	}
 
 	[Fact]
