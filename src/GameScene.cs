@@ -25,33 +25,42 @@ public static class GameScene
 	static readonly Type[] s_modalViews =
 	{
 		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
-		typeof(BuyCoinsController), typeof(BuyInkController), typeof(BuyChipsController), typeof(TeamPromoteDemotePopup), typeof(TeamRewardPopup),
+		typeof(TeamPromoteDemotePopup),
 	};
 
 	static readonly Type[] s_views =
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
-		typeof(ChatController), typeof(ChooseOpponentController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
-		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
-		typeof(PlayerStatsController), typeof(ProfileController), typeof(ReplayController), typeof(RuzzleFriendsController),
+		typeof(ChatController), typeof(FacebookInvitesController),
+		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
+		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(ShopViewController), typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
-		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
+		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
-		typeof(TournamentWelcomeController), typeof(TutorialViewController), typeof(WallpaperViewController),
-		typeof(TeamJoinViewController), typeof(TeamSelectShirtController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
-		typeof(TeamInviteFriendsController),
+		typeof(TutorialViewController), typeof(WallpaperViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
 	public static void Load()
 	{
 		SceneBuilder.Add<EventSystem>(SceneBuilder.Create("EventSystem"));
+		// Prefabs wait under an inactive holder outside the canvas.
+		s_prefabs = SceneBuilder.Create("Prefabs").transform;
+		s_prefabs.gameObject.SetActive(false);
 		GameObject camera = SceneBuilder.Create("Main Camera");
 		camera.tag = "MainCamera";
 		SceneBuilder.Add<Camera>(camera);
 		GameObject world = SceneBuilder.Create("WorldScripts");
-		SceneBuilder.Add<AvatarFlagResources>(world);
+		world.SetActive(false);
+		AvatarFlagResources art = SceneBuilder.Add<AvatarFlagResources>(world,
+			"teamplayGradientTopColors", new[] { Color.white, Color.white, Color.white }, "teamplayGradientBotColors", new[] { Color.black, Color.black, Color.black });
+		// Blank art under the names and in the numbers that the team views read.
+		SceneBuilder.Set(art, "teamAvatars", Sprites(art.defaultTeamAvatar, "teamplay_shirt_set_01_", 4));
+		SceneBuilder.Set(art, "divisionIcons", Sprites(art.defaultTeamAvatar, "division_", 3));
+		SceneBuilder.Set(art, "divisionTrophyIcons", Sprites(art.defaultTeamAvatar, "division_trophy_", 3));
+		// A flag for each board language.
+		art.flags = Array.ConvertAll(new int[Enum.GetValues(typeof(BoardConstants.Language)).Length], i => UnityEngine.Object.Instantiate(art.defaultAvatar));
+		world.SetActive(true);
 		GameObject results = SceneBuilder.Create("GameResultData");
 		results.tag = "GameResultData";
 		SceneBuilder.Share(SceneBuilder.Add<GameResultData>(results));
@@ -75,6 +84,8 @@ public static class GameScene
 		s_singleAlert = Prefab<SingleButtonAlertView>();
 		MultipleChoiceAlertView multipleChoiceAlert = Prefab<MultipleChoiceAlertView>();
 		s_canvas = SceneBuilder.Create("Canvas").transform;
+		s_prefabs = SceneBuilder.Create("Prefabs").transform;
+		s_prefabs.gameObject.SetActive(false);
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
@@ -103,14 +114,33 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<TutorialController>(tutorial.gameObject, "m_snapper", snapper.GetComponent<ScrollViewSnapper>(),
 			"m_tutorialContainer", Pages("TutorialPages", snapper.transform, 5), "m_tutorialCoinsInkContainer", Pages("CoinsInkPages", snapper.transform, 6)));
 
-		RuzzleViewController main = View("MainView", false, typeof(MainViewController), typeof(PullToRefreshController),
-			typeof(ToggleUserImage), typeof(DashboardEventHandler));
-		SceneBuilder.Add<MainTableViewContoller>(main.gameObject);
+		// The dashboard: its game list is a scroll view whose content takes copies of the cell prefabs.
+		GameObject gameCell = Part("GameCard", s_prefabs, typeof(Image), typeof(LayoutElement));
+		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
+			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
+		GameObject refreshCell = Part("PullToRefresh", s_prefabs, typeof(LayoutElement));
+		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
+		SceneBuilder.Add<PullToRefreshCell>(refreshCell, "refreshArrow", Part("Arrow", refreshCell.transform, typeof(Image), typeof(Shadow)).GetComponent<Image>());
+		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler));
 		SceneBuilder.Add<AdsBannerController>(main.gameObject, "m_bannerPlacement", "dashboard");
+		PullToRefreshController pullToRefresh = SceneBuilder.Add<PullToRefreshController>(main.gameObject, "pullToRefreshCell", refreshCell.GetComponent<PullToRefreshCell>());
+		// The list and the view point at each other: both are set up before the view wakes.
+		main.gameObject.SetActive(false);
+		GameObject scroll = Part("GameList", main.transform, typeof(ScrollRect));
+		RectTransform content = SceneBuilder.Create("Content", scroll.transform).GetComponent<RectTransform>();
+		scroll.GetComponent<ScrollRect>().content = content;
+		MainTableViewContoller table = scroll.AddComponent<MainTableViewContoller>();
+		MainViewController mainController = SceneBuilder.Add<MainViewController>(main.gameObject, "m_tableView", table,
+			"m_profileImage", SceneBuilder.Add<ToggleUserImage>(main.gameObject), "m_teamPlayRibbon", Labelled("TeamPlayRibbon", main.transform).GetComponentInChildren<Text>(),
+			"m_chatNotifiationTeamPlay", Labelled("TeamChatBadge", main.transform));
+		SceneBuilder.Share(mainController);
+		object[] tableFields = { "m_parentContent", content, "m_pullToRefreshController", pullToRefresh, "m_mainViewController", mainController,
+			"m_gameCellPrefab", gameCell, "m_refreshPrefab", refreshCell, "m_headerPrefab", Part("Header", s_prefabs, typeof(HeaderCellController)),
+			"m_footerPrefab", Part("Footer", s_prefabs, typeof(FooterContoller)) };
+		for (int i = 0; i < tableFields.Length; i += 2)
+			SceneBuilder.Set(table, (string)tableFields[i], tableFields[i + 1]);
+		main.gameObject.SetActive(true);
 
-		GameObject prefabs = SceneBuilder.Create("Prefabs");
-		prefabs.SetActive(false);
-		s_prefabs = prefabs.transform;
 		s_tilePrefab = ActivePrefab<TileController>();
 		RuzzleViewController gameOverView = View("GameOverView", false);
 		GameOverController gameOver = SceneBuilder.Add<GameOverController>(gameOverView.gameObject,
@@ -144,18 +174,202 @@ public static class GameScene
 				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
-		foreach (Type type in s_views)
-			if (type != typeof(ReplayController) && type != typeof(StatsController) && type != typeof(ClassicGameSummaryController)) View(type.Name, false, type);
+		foreach (Type type in s_views) View(type.Name, false, type);
+		ProfileView();
+		ShopView();
+		PlayerDetailView();
+		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		StorePopups();
+		TeamViews();
 		// Leaving a round's summary shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
 		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
-		foreach (Type type in s_modalViews) View(type.Name, true, type);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
 			"rootViewController", splash, "m_headerController", header);
 		// Starts after the splash view has set up the server client that it listens to.
 		Singleton(typeof(NotificationManager));
+	}
+
+	// The team and tournament views with the prefabs of their rows and cards, and their boosters.
+	static void TeamViews()
+	{
+		GameObject teamCell = Part("TeamCell", null, typeof(Image), typeof(TeamLeagueCellController));
+		Controller(typeof(TeamJoinViewController), false, "m_cellPrefab", teamCell);
+		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Part("ShirtButton", null, typeof(AvatarButtonController)));
+		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image), typeof(Button)));
+		Controller(typeof(TeamRewardPopup), true, "cellPrefab", teamCell);
+
+		GameObject friend = Part("FriendCell", null, typeof(Image), typeof(UserCellController));
+		Part("Label", friend.GetComponent<UserCellController>().playButton.transform, typeof(Text));
+		Controller(typeof(TeamInviteFriendsController), false, "friendPrefab", friend.GetComponent<UserCellController>());
+
+		RuzzleViewController team = View("TeamViewController", false);
+		GameObject league = SceneBuilder.Create("LeagueContent", team.transform);
+		SceneBuilder.Add<LeagueViewController>(league, "m_cellPrefab", teamCell);
+		GameObject tabs = SceneBuilder.Create("TopButtons", team.transform);
+		GameObject left = Part("LeftButton", tabs.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", tabs.transform, typeof(Image), typeof(LayoutElement));
+		TopBarButtonsController topButtons = SceneBuilder.Add<TopBarButtonsController>(tabs, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
+		SceneBuilder.Share(SceneBuilder.Add<TeamViewController>(team.gameObject, "myTeamContent", Part("MyTeamContent", team.transform, typeof(TeamInfoController)),
+			"leaugeContent", league, "topButtonsController", topButtons));
+
+		Controller(typeof(ChooseOpponentController), false, "opponentCardPrefab", Part("OpponentCard", null, typeof(TeamMemberCardController)),
+			"spinningLoaderPrefab", SceneBuilder.Create("SpinningLoader"));
+		RuzzleViewController summary = View("TeamGameSummaryController", false);
+		GameObject boosters = SceneBuilder.Create("TeamBoosters", summary.transform);
+		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Part("TeamHelpBooster", boosters.transform, typeof(BoosterButton)));
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>(),
+			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName)));
+
+		RuzzleViewController welcome = View("TournamentWelcomeController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentWelcomeController>(welcome.gameObject,
+			"timeBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			"bonusBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+	}
+
+	// A booster's button, selling the product of that name.
+	static BoosterButton Booster(Transform parent, string product)
+	{
+		return SceneBuilder.Add<BoosterButton>(Part(product, parent, typeof(Image), typeof(Button)), "m_boosterName", product);
+	}
+
+	static void Controller(Type type, bool modal, params object[] fields)
+	{
+		SceneBuilder.Share(SceneBuilder.Add(View(type.Name, modal).gameObject, type, fields));
+	}
+
+	static Sprite[] Sprites(Sprite blank, string prefix, int count)
+	{
+		Sprite[] sprites = new Sprite[count];
+		for (int i = 0; i < count; i++)
+		{
+			sprites[i] = UnityEngine.Object.Instantiate(blank);
+			sprites[i].name = prefix + i;
+		}
+		return sprites;
+	}
+
+	// My profile: four tabs, each a toggle (its second child the label) and a content.
+	static void ProfileView()
+	{
+		RuzzleViewController view = View("ProfileController", false);
+		Transform t = view.transform;
+		TopBarButtonsController topBar = TopBar();
+		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
+		foreach (string label in new[] { "Title", "Arrow", "Text" })
+			Part(label, moreLevels.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
+			"statsContent", StatsContent("StatsContent", t),
+			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
+			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar, "achievementPrefab", AchievementCell()),
+			"topListContent", Content<TopListContentController>("TopListContent", t, topBar,
+				"userPrefab", Template("TopListCell", typeof(RawImage), typeof(TopListCellController)).GetComponent<TopListCellController>()),
+			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
+			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
+		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
+		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
+		rewards.pagingMoreLevelsPrefab = moreLevels;
+		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+	}
+
+	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
+	static void PlayerDetailView()
+	{
+		RuzzleViewController view = View("PlayerDetailController", false);
+		Transform t = view.transform;
+		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
+		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
+		{
+			GameObject button = Part(holder, t, typeof(Image), typeof(Button));
+			Part("Label", button.transform, typeof(Text));
+			fields.AddRange(new object[] { holder, button });
+		}
+		SceneBuilder.Share(SceneBuilder.Add<PlayerDetailController>(view.gameObject, fields.ToArray()));
+	}
+
+	// The shop: its table's section header and feature cell prefabs.
+	static void ShopView()
+	{
+		RuzzleViewController view = View(typeof(ShopViewController).Name, false);
+		SceneBuilder.Share(SceneBuilder.Add<ShopViewController>(view.gameObject,
+			"headerPrefab", Template("ShopHeaderCell", typeof(ShopHeaderCell)).GetComponent<ShopHeaderCell>(),
+			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
+	}
+
+	// The popups that sell coins, ink and chips, with their cell prefabs.
+	static void StorePopups()
+	{
+		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(View(typeof(BuyCoinsController).Name, true).gameObject,
+			"packPrefab", Template("CoinPack", typeof(Image), typeof(LayoutElement), typeof(CoinPackController))));
+		GameObject inkCell = Template("InkCell", typeof(Image), typeof(LayoutElement), typeof(ShopCellController));
+		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(View(typeof(BuyInkController).Name, true).gameObject,
+			"inkPrefab", inkCell, "inRefillPrefab", inkCell));
+		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(View(typeof(BuyChipsController).Name, true).gameObject,
+			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
+	}
+
+	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.
+	static GameObject StatsContent(string name, Transform parent)
+	{
+		GameObject page = Template("StatsPage", typeof(LayoutElement));
+		GameObject chart = Template("ChartCell");
+		GameObject dates = Part("XAxisLabels", chart.transform);
+		for (int i = 0; i < 5; i++)
+			Part("Date" + i, dates.transform, typeof(Text));
+		SceneBuilder.Add<ChartRankingProfileView>(chart, "xAxisLabels", dates);
+		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", chart,
+			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
+			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
+		GameObject content = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
+		return content;
+	}
+
+	static GameObject Content<T>(string name, Transform parent, TopBarButtonsController topBar, params object[] fields) where T : Component
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add(go, typeof(T), new object[] { "topButtonsPrefab", topBar }.Concat(fields).ToArray());
+		return go;
+	}
+
+	// An achievement's row: the icon, or the greyed icon when not completed, and a dot a level.
+	static AchievementsCellController AchievementCell()
+	{
+		GameObject cell = Template("AchievementCell", typeof(RawImage));
+		GameObject notCompleted = Part("NotCompleted", cell.transform);
+		Part("Icon", notCompleted.transform, typeof(Image));
+		GameObject dots = Part("Indicators", cell.transform);
+		return SceneBuilder.Add<AchievementsCellController>(cell, "notCompleted", notCompleted, "indicatorParent", dots,
+			"indicators", Array.ConvertAll(new int[5], i => Part("Indicator" + i, dots.transform, typeof(Image))));
+	}
+
+	// A cell of two tabs, each an image with its label (a Text with a Shadow) first.
+	static TopBarButtonsController TopBar()
+	{
+		GameObject bar = Template("TopBarButtons");
+		GameObject left = Part("LeftButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		return SceneBuilder.Add<TopBarButtonsController>(bar, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
+	}
+
+	static Toggle Tab(string name, Transform parent)
+	{
+		GameObject go = Part(name, parent, typeof(Toggle));
+		Part("Background", go.transform, typeof(Image));
+		Part("Label", go.transform, typeof(Text));
+		return go.GetComponent<Toggle>();
+	}
+
+	// A prefab of the scene: active, under an inactive holder, so that its copies start.
+	static GameObject Template(string name, params Type[] components)
+	{
+		return Part(name, s_prefabs, components);
 	}
 
 	static Component Singleton(Type type)
