@@ -38,6 +38,7 @@ public static class GameScene
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
 		typeof(TutorialViewController), typeof(WallpaperViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
+		typeof(PreviousOpponentsController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
@@ -114,7 +115,7 @@ public static class GameScene
 
 		// The dashboard: its game list is a scroll view whose content takes copies of the cell prefabs.
 		GameObject gameCell = Part("GameCard", s_prefabs, typeof(Image), typeof(LayoutElement));
-		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
+		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform, typeof(Image)).GetComponent<Image>(),
 			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
 		GameObject refreshCell = Part("PullToRefresh", s_prefabs, typeof(LayoutElement));
 		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
@@ -198,6 +199,21 @@ public static class GameScene
 		// Leaving a round's summary shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
 		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
+
+		// The cells of the lists of players to invite: a row's button has its label as first child.
+		GameObject genericCell = Part("GenericUserCell", s_prefabs, typeof(Image));
+		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
+		GameObject userCell = Part("UserCell", s_prefabs, typeof(Image));
+		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<InvitedListController>(), UnityEngine.Object.FindObjectOfType<PreviousOpponentsController>() })
+			SceneBuilder.Set(list, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), UnityEngine.Object.FindObjectOfType<FacebookInvitesController>() })
+		{
+			SceneBuilder.Set(list, "friendPrefab", userCell.GetComponent<UserCellController>());
+			SceneBuilder.Set(list, "headerPrefab", Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>());
+		}
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), "searchPrefab", Part("SearchCell", s_prefabs, typeof(Image), typeof(SearchFieldCellController)).GetComponent<SearchFieldCellController>());
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<FacebookInvitesController>(), "loadingPrefab", Part("LoadingCell", s_prefabs, typeof(EmptyCellController)).GetComponent<EmptyCellController>());
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
