@@ -7,6 +7,7 @@
  * engine fills the rest.
  */
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -17,47 +18,66 @@ public static class GameScene
 	static Transform s_canvas;
 	static AlertViewNew s_choiceAlert;
 	static AlertViewNew s_singleAlert;
+	static GameObject s_tilePrefab;
+	static Transform s_prefabs;
 
 	// Views pushed over the screen beneath them.
 	static readonly Type[] s_modalViews =
 	{
-		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
-		typeof(BuyCoinsController), typeof(BuyInkController), typeof(BuyChipsController), typeof(TeamPromoteDemotePopup), typeof(TeamRewardPopup),
+		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController),
+		typeof(TeamPromoteDemotePopup),
 	};
 
 	static readonly Type[] s_views =
 	{
-		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
-		typeof(ChatController), typeof(ChooseOpponentController), typeof(ClassicGameSummaryController), typeof(FacebookInvitesController),
-		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController), typeof(PlayerDetailController),
-		typeof(PlayerStatsController), typeof(ProfileController), typeof(ReplayController), typeof(RuzzleFriendsController),
-		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(ShopViewController), typeof(StatsController), typeof(TeamCreateViewController), typeof(TeamGameSummaryController),
-		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TeamViewController),
-		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
-		typeof(TournamentWelcomeController), typeof(TutorialViewController), typeof(WallpaperViewController),
-		typeof(TeamJoinViewController), typeof(TeamSelectShirtController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
-		typeof(TeamInviteFriendsController),
+		typeof(AboutController), typeof(GameStatisticsController), typeof(BeatFriendController), typeof(BlockedUserListController),
+		typeof(FacebookInvitesController),
+		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
+		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
+		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsNotificationController),
+		typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TutorialViewController), typeof(TeamSettingsController),
+		typeof(TeamMemberInfoController), typeof(PreviousOpponentsController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
 	public static void Load()
 	{
 		SceneBuilder.Add<EventSystem>(SceneBuilder.Create("EventSystem"));
+		// Prefabs wait under an inactive holder outside the canvas.
+		s_prefabs = SceneBuilder.Create("Prefabs").transform;
+		s_prefabs.gameObject.SetActive(false);
+		GameObject camera = SceneBuilder.Create("Main Camera");
+		camera.tag = "MainCamera";
+		SceneBuilder.Add<Camera>(camera);
 		GameObject world = SceneBuilder.Create("WorldScripts");
-		AvatarFlagResources avatarsAndFlags = SceneBuilder.Add<AvatarFlagResources>(world);
+		world.SetActive(false);
+		AvatarFlagResources art = SceneBuilder.Add<AvatarFlagResources>(world,
+			"teamplayGradientTopColors", new[] { Color.white, Color.white, Color.white }, "teamplayGradientBotColors", new[] { Color.black, Color.black, Color.black });
+		// Blank art under the names and in the numbers that the team views read.
+		SceneBuilder.Set(art, "teamAvatars", Sprites(art.defaultTeamAvatar, "teamplay_shirt_set_01_", 4));
+		SceneBuilder.Set(art, "divisionIcons", Sprites(art.defaultTeamAvatar, "division_", 3));
+		SceneBuilder.Set(art, "divisionTrophyIcons", Sprites(art.defaultTeamAvatar, "division_trophy_", 3));
 		// A flag for each board language.
-		avatarsAndFlags.flags = Array.ConvertAll(new int[Enum.GetValues(typeof(BoardConstants.Language)).Length], i => UnityEngine.Object.Instantiate(avatarsAndFlags.defaultAvatar));
+		art.flags = Array.ConvertAll(new int[Enum.GetValues(typeof(BoardConstants.Language)).Length], i => UnityEngine.Object.Instantiate(art.defaultAvatar));
+		world.SetActive(true);
 		GameObject results = SceneBuilder.Create("GameResultData");
 		results.tag = "GameResultData";
 		SceneBuilder.Share(SceneBuilder.Add<GameResultData>(results));
 		GameObject facebook = SceneBuilder.Create("Facebook");
 		facebook.tag = "Facebook";
 		SceneBuilder.Add<FacebookIntegration>(facebook);
-		foreach (Type type in new[] { typeof(SpitfireGameObject), typeof(LocalizationManager), typeof(SoundPlayer), typeof(AdTracker),
+		foreach (Type type in new[] { typeof(SpitfireGameObject), typeof(LocalizationManager), typeof(AdTracker),
 			typeof(AndroidPermissions), typeof(AndroidFileStorageResolver), typeof(RuzzleIABManager),
 			typeof(RuzzleSocial), typeof(ExceptionHandler), typeof(AdjustMultiplatform), typeof(IncomingCallManager), typeof(DashboardController) })
 			Singleton(type);
+
+		// The sound clips, each named after the field that plays it.
+		var sounds = new System.Collections.Generic.List<object>();
+		foreach (string sound in new[] { "startSound", "endSound", "errorSound", "repeatSound", "correctSound1", "correctSound2", "correctSound3",
+			"clickSound1", "clickSound2", "clickSound3", "clickSound4", "clickSound5", "clickSound6", "clickSound7", "tickSound1", "tickSound2", "tileHit", "levelUp" })
+			sounds.AddRange(new object[] { sound, sound });
+		sounds.AddRange(new object[] { "audioClips", sounds.Where((o, i) => i % 2 == 0).Cast<string>().ToArray() });
+		SceneBuilder.Add<SoundPlayer>(SceneBuilder.Create("SoundPlayer"), sounds.ToArray());
 
 		s_choiceAlert = Prefab<MessageChoiceAlertView>();
 		s_singleAlert = Prefab<SingleButtonAlertView>();
@@ -66,6 +86,10 @@ public static class GameScene
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
+		GameObject wallet = SceneBuilder.Create("Wallet", headerObject.transform);
+		SceneBuilder.Add<CoinCounter>(wallet, "m_coinText", Counter("Coins", wallet.transform));
+		SceneBuilder.Add<InkCounter>(wallet, "m_inkText", Counter("Ink", wallet.transform));
+		SceneBuilder.Add<ChipCounter>(wallet, "m_chipText", Counter("Chips", wallet.transform));
 
 		RuzzleViewController splash = View("SplashView", false, typeof(RuzzleSplashController));
 		RuzzleViewController login = View("LoginView", false);
@@ -92,15 +116,14 @@ public static class GameScene
 			"m_tutorialContainer", Pages("TutorialPages", snapper.transform, 5), "m_tutorialCoinsInkContainer", Pages("CoinsInkPages", snapper.transform, 6)));
 
 		// The dashboard: its game list is a scroll view whose content takes copies of the cell prefabs.
-		Transform prefabs = SceneBuilder.Create("DashboardPrefabs").transform;
-		prefabs.gameObject.SetActive(false);
-		GameObject gameCell = Part("GameCard", prefabs, typeof(Image), typeof(LayoutElement));
-		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
+		GameObject gameCell = Part("GameCard", s_prefabs, typeof(Image), typeof(LayoutElement));
+		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform, typeof(Image)).GetComponent<Image>(),
 			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
-		GameObject refreshCell = Part("PullToRefresh", prefabs, typeof(LayoutElement));
+		GameObject refreshCell = Part("PullToRefresh", s_prefabs, typeof(LayoutElement));
 		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
 		SceneBuilder.Add<PullToRefreshCell>(refreshCell, "refreshArrow", Part("Arrow", refreshCell.transform, typeof(Image), typeof(Shadow)).GetComponent<Image>());
-		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler), typeof(AdsBannerController));
+		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler));
+		SceneBuilder.Add<AdsBannerController>(main.gameObject, "m_bannerPlacement", "dashboard");
 		PullToRefreshController pullToRefresh = SceneBuilder.Add<PullToRefreshController>(main.gameObject, "pullToRefreshCell", refreshCell.GetComponent<PullToRefreshCell>());
 		// The list and the view point at each other: both are set up before the view wakes.
 		main.gameObject.SetActive(false);
@@ -113,23 +136,381 @@ public static class GameScene
 			"m_chatNotifiationTeamPlay", Labelled("TeamChatBadge", main.transform));
 		SceneBuilder.Share(mainController);
 		object[] tableFields = { "m_parentContent", content, "m_pullToRefreshController", pullToRefresh, "m_mainViewController", mainController,
-			"m_gameCellPrefab", gameCell, "m_refreshPrefab", refreshCell, "m_headerPrefab", Part("Header", prefabs, typeof(HeaderCellController)),
-			"m_footerPrefab", Part("Footer", prefabs, typeof(FooterContoller)) };
+			"m_gameCellPrefab", gameCell, "m_refreshPrefab", refreshCell, "m_headerPrefab", Part("Header", s_prefabs, typeof(HeaderCellController)),
+			"m_footerPrefab", Part("Footer", s_prefabs, typeof(FooterContoller)) };
 		for (int i = 0; i < tableFields.Length; i += 2)
 			SceneBuilder.Set(table, (string)tableFields[i], tableFields[i + 1]);
 		main.gameObject.SetActive(true);
 
-		GameOverController gameOver = View("GameOverView", false, typeof(GameOverController)).GetComponent<GameOverController>();
-		View("GameView", false).gameObject.AddComponent<AdsInterstitialController>();
-		SceneBuilder.Add<GameController>(GameObject.Find("GameView"));
+		s_tilePrefab = ActivePrefab<TileController>();
+		RuzzleViewController gameOverView = View("GameOverView", false);
+		var meters = new System.Collections.Generic.List<object>();
+		foreach (string meter in new[] { "experienceMeter", "accuracyMeter", "longestWordMeter", "inkGanedMeter", "swipeDistanceMeter", "bestWordMeter" })
+			meters.AddRange(new object[] { meter, Meter(meter, gameOverView.transform) });
+		GameOverController gameOver = SceneBuilder.Add<GameOverController>(gameOverView.gameObject,
+			"m_boardController", Board("Board", gameOverView.transform),
+			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
+		SceneBuilder.Share(gameOver);
+		RuzzleViewController gameView = View("GameView", false);
+		gameView.gameObject.AddComponent<AdsInterstitialController>();
+		BoardController board = Board("Board", gameView.transform);
+		SceneBuilder.Add<BoardInputController>(board.gameObject);
+		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", gameView.transform));
+		SceneBuilder.Set(board, "wordController", word);
+		SceneBuilder.Set(word.commentController, "wordController", word);
+		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<GameController>(gameView.gameObject,
+			"boardController", board, "wordController", word, "wordControllerPosition", word.transform,
+			"gamePauseView", Panel("GamePauseView", gameView.transform)));
+		RuzzleViewController replay = View("ReplayController", false);
+		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
+			"opponentBoardController", Board("OpponentBoard", replay.transform),
+			"playerPortrait", PlayerData("PlayerPortrait", replay.transform), "opponentPortrait", PlayerData("OpponentPortrait", replay.transform)));
+		RuzzleViewController stats = View("StatsController", false);
+		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
+		((RectTransform)mini.transform).sizeDelta = new Vector2(400f, 400f);
+		BoardMiniController miniBoard = SceneBuilder.Add<BoardMiniController>(mini, "tilePrefab", ActivePrefab<TileMiniController>(), "parentContent", mini);
+		SceneBuilder.Share(SceneBuilder.Add<StatsController>(stats.gameObject, "m_boardMiniController", miniBoard,
+			"m_foundWordsText", Part("FoundWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"m_allWordsText", Part("AllWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(Part("TableView", stats.transform, typeof(LayoutElement)), "boardMiniController", miniBoard)));
+		RuzzleViewController summary = View("ClassicGameSummaryController", false);
+		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
+		SceneBuilder.Share(SceneBuilder.Add<ClassicGameSummaryController>(summary.gameObject, "roundController1", Round("Round1", summary.transform),
+			"roundController2", Round("Round2", summary.transform), "roundController3", Round("Round3", summary.transform),
+			"mySide", PlayerData("MySide", summary.transform), "opponentSide", PlayerData("OpponentSide", summary.transform),
+			"gameSummaryBottomController", SceneBuilder.Add<GameSummaryBottomController>(bottom.gameObject,
+				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		RuzzleViewController chat = View("ChatController", false);
+		SceneBuilder.Share(SceneBuilder.Add<ChatController>(chat.gameObject, "cellPrefabLeft", ChatCell("ChatCellLeft", ChatController.CellKind.LeftCell),
+			"cellPrefabRight", ChatCell("ChatCellRight", ChatController.CellKind.RightCell), "cellPrefabDayStamp", ChatCell("ChatCellDayStamp", ChatController.CellKind.DayStampCell)));
 		foreach (Type type in s_views) View(type.Name, false, type);
+		ProfileView();
+		ShopView();
+		WallpaperView();
+		SettingsView();
+		PlayerDetailView();
+		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
+			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		// A language's row: its toggle first, then its name; the toggles share the list's group.
+		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
+		picker.languagePrefab = Template("LanguageCell", typeof(Button));
+		Part("Toggle", picker.languagePrefab.transform, typeof(Toggle));
+		Part("Name", picker.languagePrefab.transform, typeof(Text));
+		SceneBuilder.Add<ToggleGroup>(picker.scrollViewContent);
+		SceneBuilder.Add<ScrollRect>(picker.scrollView);
+		GameObject achievementPage = Template("AchievementPage", typeof(LayoutElement));
+		Part("Icon", Part("IconFrame", achievementPage.transform).transform, typeof(Image));
+		Part("Title", achievementPage.transform, typeof(Text));
+		Part("Description", achievementPage.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<AchievementDetailsController>(View("AchievementDetailsController", false).gameObject, "pagePrefab", achievementPage));
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		// The level-up popup's animator and its three feature cards.
+		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, true, typeof(Animator));
+		var cards = new System.Collections.Generic.List<LevelUpFeatureCardController>();
+		for (int i = 1; i <= 3; i++)
+			cards.Add(SceneBuilder.Add<LevelUpFeatureCardController>(SceneBuilder.Create("FeatureCard" + i, levelUp.transform)));
+		SceneBuilder.Share(SceneBuilder.Add<LevelUpController>(levelUp.gameObject, "featureCards", cards));
+		StorePopups();
+		TeamViews();
+		TournamentViews();
+		// Leaving a round's summary shows an interstitial.
+		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
+		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
+
+		// The cells of the lists of players to invite: a row's button has its label as first child.
+		GameObject genericCell = Part("GenericUserCell", s_prefabs, typeof(Image));
+		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
+		GameObject userCell = Part("UserCell", s_prefabs, typeof(Image));
+		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<InvitedListController>(), UnityEngine.Object.FindObjectOfType<PreviousOpponentsController>() })
+			SceneBuilder.Set(list, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), UnityEngine.Object.FindObjectOfType<FacebookInvitesController>() })
+		{
+			SceneBuilder.Set(list, "friendPrefab", userCell.GetComponent<UserCellController>());
+			SceneBuilder.Set(list, "headerPrefab", Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>());
+		}
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), "searchPrefab", Part("SearchCell", s_prefabs, typeof(Image), typeof(SearchFieldCellController)).GetComponent<SearchFieldCellController>());
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<FacebookInvitesController>(), "loadingPrefab", Part("LoadingCell", s_prefabs, typeof(EmptyCellController)).GetComponent<EmptyCellController>());
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
 			"rootViewController", splash, "m_headerController", header);
 		// Starts after the splash view has set up the server client that it listens to.
 		Singleton(typeof(NotificationManager));
+	}
+
+	// The team and tournament views with the prefabs of their rows and cards, and their boosters.
+	static void TeamViews()
+	{
+		GameObject teamCell = Part("TeamCell", null, typeof(Image), typeof(TeamLeagueCellController));
+		Controller(typeof(TeamJoinViewController), false, "m_cellPrefab", teamCell);
+		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Part("ShirtButton", null, typeof(AvatarButtonController)));
+		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image), typeof(Button)));
+		Controller(typeof(TeamRewardPopup), true, "cellPrefab", teamCell);
+
+		GameObject friend = Part("FriendCell", null, typeof(Image), typeof(UserCellController));
+		Part("Label", friend.GetComponent<UserCellController>().playButton.transform, typeof(Text));
+		Controller(typeof(TeamInviteFriendsController), false, "friendPrefab", friend.GetComponent<UserCellController>());
+
+		RuzzleViewController team = View("TeamViewController", false);
+		GameObject league = SceneBuilder.Create("LeagueContent", team.transform);
+		SceneBuilder.Add<LeagueViewController>(league, "m_cellPrefab", teamCell);
+		GameObject tabs = SceneBuilder.Create("TopButtons", team.transform);
+		GameObject left = Part("LeftButton", tabs.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", tabs.transform, typeof(Image), typeof(LayoutElement));
+		TopBarButtonsController topButtons = SceneBuilder.Add<TopBarButtonsController>(tabs, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
+		SceneBuilder.Share(SceneBuilder.Add<TeamViewController>(team.gameObject, "myTeamContent", TeamInfo("MyTeamContent", team.transform).gameObject,
+			"leaugeContent", league, "topButtonsController", topButtons));
+
+		RuzzleViewController info = View("TeamInfoViewController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TeamInfoViewController>(info.gameObject, "teamContent", TeamInfo("TeamContent", info.transform)));
+
+		RuzzleViewController opponents = View("ChooseOpponentController", false);
+		GameObject betting = SceneBuilder.Create("Betting", opponents.transform);
+		BettingButton[] bets = new BettingButton[3];
+		for (int i = 0; i < bets.Length; i++)
+			bets[i] = SceneBuilder.Add<BettingButton>(SceneBuilder.Create("Bet" + i, betting.transform));
+		SceneBuilder.Share(SceneBuilder.Add<ChooseOpponentController>(opponents.gameObject, "opponentCardPrefab", Template("OpponentCard", typeof(TeamMemberCardController)),
+			"spinningLoaderPrefab", Template("SpinningLoader", typeof(Image), typeof(SpinningLoaderController)),
+			"m_bettingGroup", SceneBuilder.Add<BettingGroup>(betting, "m_arrayOfBettingValues", new[] { 10, 20, 50 }, "m_arrayOfButtons", bets)));
+
+		RuzzleViewController summary = View("TeamGameSummaryController", false);
+		GameObject boosters = SceneBuilder.Create("TeamBoosters", summary.transform);
+		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Booster(boosters.transform, "").gameObject);
+		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>(),
+			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			// No product sells the team help booster (the client names none), so it is left unnamed.
+			"teamHelpBoosterButton", Booster(summary.transform, ""),
+			"roundController1", Round("Round1", summary.transform), "roundController2", Round("Round2", summary.transform), "roundController3", Round("Round3", summary.transform),
+			"mySide", PlayerData("MySide", summary.transform), "opponentSide", PlayerData("OpponentSide", summary.transform),
+			"gameSummaryBottomController", SceneBuilder.Add<GameSummaryBottomController>(bottom.gameObject,
+				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		RuzzleViewController won = View("TeamGameWonPopup", true);
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameWonPopup>(won.gameObject,
+			"teamEarningAmount", Part("TeamEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"userEarningAmount", Part("UserEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"totalEarningAmount", Part("TotalEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
+
+		RuzzleViewController welcome = View("TournamentWelcomeController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentWelcomeController>(welcome.gameObject,
+			"timeBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			"bonusBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+	}
+
+	// The tournament's standings, its overview of the player's day and its prize, with their rows.
+	static void TournamentViews()
+	{
+		GameObject opponent = Template("TournamentOpponentCell", typeof(RawImage), typeof(TournamentOpponentCell));
+		Controller(typeof(TournamentTopListController), false, "cellPrefab", opponent.GetComponent<TournamentOpponentCell>());
+		RuzzleViewController overview = View("TournamentOverviewController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentOverviewController>(overview.gameObject,
+			"placeDaily", Part("PlaceDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"scoreDaily", Part("ScoreDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"placeTotal", Part("PlaceTotal", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"scoreTotal", Part("ScoreTotal", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", overview.transform), "cellPrefab", opponent),
+			"timeBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			"bonusBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+		RuzzleViewController reward = View("TournamentRewardController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentRewardController>(reward.gameObject,
+			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", reward.transform), "cellPrefab", opponent)));
+	}
+
+	// A booster's button, selling the product of that name.
+	static BoosterButton Booster(Transform parent, string product)
+	{
+		return SceneBuilder.Add<BoosterButton>(Part(product, parent, typeof(Image), typeof(Button)), "m_boosterName", product);
+	}
+
+	// A team's details with its six member slots.
+	static TeamInfoController TeamInfo(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		TeamPlayerAvatarController[] members = new TeamPlayerAvatarController[6];
+		for (int i = 0; i < members.Length; i++)
+			members[i] = SceneBuilder.Add<TeamPlayerAvatarController>(SceneBuilder.Create("Member" + i, go.transform));
+		return SceneBuilder.Add<TeamInfoController>(go, "members", members);
+	}
+
+	static void Controller(Type type, bool modal, params object[] fields)
+	{
+		SceneBuilder.Share(SceneBuilder.Add(View(type.Name, modal).gameObject, type, fields));
+	}
+
+	static Sprite[] Sprites(Sprite blank, string prefix, int count)
+	{
+		Sprite[] sprites = new Sprite[count];
+		for (int i = 0; i < count; i++)
+		{
+			sprites[i] = UnityEngine.Object.Instantiate(blank);
+			sprites[i].name = prefix + i;
+		}
+		return sprites;
+	}
+
+	// My profile: four tabs, each a toggle (its second child the label) and a content.
+	static void ProfileView()
+	{
+		RuzzleViewController view = View("ProfileController", false);
+		Transform t = view.transform;
+		TopBarButtonsController topBar = TopBar();
+		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
+		foreach (string label in new[] { "Title", "Arrow", "Text" })
+			Part(label, moreLevels.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
+			"statsContent", StatsContent("StatsContent", t),
+			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
+			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar, "achievementPrefab", AchievementCell()),
+			"topListContent", Content<TopListContentController>("TopListContent", t, topBar,
+				"userPrefab", Template("TopListCell", typeof(RawImage), typeof(TopListCellController)).GetComponent<TopListCellController>()),
+			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
+			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
+		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
+		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
+		rewards.pagingMoreLevelsPrefab = moreLevels;
+		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+	}
+
+	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
+	static void PlayerDetailView()
+	{
+		RuzzleViewController view = View("PlayerDetailController", false);
+		Transform t = view.transform;
+		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
+		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
+		{
+			GameObject button = Part(holder, t, typeof(Image), typeof(Button));
+			Part("Label", button.transform, typeof(Text));
+			fields.AddRange(new object[] { holder, button });
+		}
+		SceneBuilder.Share(SceneBuilder.Add<PlayerDetailController>(view.gameObject, fields.ToArray()));
+	}
+
+	// The shop: its table's section header and feature cell prefabs.
+	static void ShopView()
+	{
+		RuzzleViewController view = View(typeof(ShopViewController).Name, false);
+		SceneBuilder.Share(SceneBuilder.Add<ShopViewController>(view.gameObject,
+			"headerPrefab", Template("ShopHeaderCell", typeof(ShopHeaderCell)).GetComponent<ShopHeaderCell>(),
+			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
+	}
+
+	// The wallpapers, each a cell with its picture.
+	static void WallpaperView()
+	{
+		RuzzleViewController view = View(typeof(WallpaperViewController).Name, false, typeof(WallpaperViewController));
+		for (int i = 1; i <= 3; i++)
+		{
+			Image picture = Part("Picture", Part("Wallpaper" + i, view.transform).transform, typeof(Image)).GetComponent<Image>();
+			picture.sprite = Resources.Load<Sprite>("Wallpapers/Wallpaper" + i);
+			SceneBuilder.Add<WallpaperCellController>(picture.transform.parent.gameObject, "wallpaperImage", picture);
+		}
+	}
+
+	// The settings, with a toggle for each in-game widget.
+	static void SettingsView()
+	{
+		RuzzleViewController view = View(typeof(SettingsMobileController).Name, false);
+		GameObject widgets = SceneBuilder.Create("Widgets", view.transform);
+		foreach (Spitfire.GameFeature feature in new[] { Spitfire.GameFeature.WidgetWordCount, Spitfire.GameFeature.WidgetSpeedometer1,
+			Spitfire.GameFeature.WidgetGhostScore, Spitfire.GameFeature.WidgetEqualizerSpeedometer })
+			SceneBuilder.Add<WidgetToggle>(Part(feature.ToString(), widgets.transform, typeof(Image), typeof(LayoutElement), typeof(Toggle)), "feature", feature);
+		SceneBuilder.Share(SceneBuilder.Add<SettingsMobileController>(view.gameObject, "m_widgetsController", SceneBuilder.Add<SettingsWidgetsController>(widgets)));
+	}
+
+	// A wallet counter's label: a number from the start, animated as the wallet changes.
+	static Text Counter(string name, Transform parent)
+	{
+		Text label = Part(name, parent, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>();
+		label.text = "0";
+		return label;
+	}
+
+	// The popups that sell coins, ink and chips, with their cell prefabs.
+	static void StorePopups()
+	{
+		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(Popup(typeof(BuyCoinsController).Name),
+			"packPrefab", Template("CoinPack", typeof(Image), typeof(LayoutElement), typeof(CoinPackController))));
+		GameObject inkCell = Template("InkCell", typeof(Image), typeof(LayoutElement), typeof(ShopCellController));
+		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(Popup(typeof(BuyInkController).Name),
+			"inkPrefab", inkCell, "inRefillPrefab", inkCell));
+		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(Popup(typeof(BuyChipsController).Name),
+			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
+	}
+
+	// A popup that fades in and out.
+	static GameObject Popup(string name)
+	{
+		GameObject go = View(name, true).gameObject;
+		SceneBuilder.Add<FadeInActivator>(go);
+		return go;
+	}
+
+	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.
+	static GameObject StatsContent(string name, Transform parent)
+	{
+		GameObject page = Template("StatsPage", typeof(LayoutElement));
+		GameObject chart = Template("ChartCell");
+		GameObject dates = Part("XAxisLabels", chart.transform);
+		for (int i = 0; i < 5; i++)
+			Part("Date" + i, dates.transform, typeof(Text));
+		SceneBuilder.Add<ChartRankingProfileView>(chart, "xAxisLabels", dates);
+		SceneBuilder.Add<ProfileStatsView>(page, "chartPrefab", chart,
+			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
+			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
+		GameObject content = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
+		return content;
+	}
+
+	static GameObject Content<T>(string name, Transform parent, TopBarButtonsController topBar, params object[] fields) where T : Component
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		SceneBuilder.Add(go, typeof(T), new object[] { "topButtonsPrefab", topBar }.Concat(fields).ToArray());
+		return go;
+	}
+
+	// An achievement's row: the icon, or the greyed icon when not completed, and a dot a level.
+	static AchievementsCellController AchievementCell()
+	{
+		GameObject cell = Template("AchievementCell", typeof(RawImage));
+		GameObject notCompleted = Part("NotCompleted", cell.transform);
+		Part("Icon", notCompleted.transform, typeof(Image));
+		GameObject dots = Part("Indicators", cell.transform);
+		return SceneBuilder.Add<AchievementsCellController>(cell, "notCompleted", notCompleted, "indicatorParent", dots,
+			"indicators", Array.ConvertAll(new int[5], i => Part("Indicator" + i, dots.transform, typeof(Image))));
+	}
+
+	// A cell of two tabs, each an image with its label (a Text with a Shadow) first.
+	static TopBarButtonsController TopBar()
+	{
+		GameObject bar = Template("TopBarButtons");
+		GameObject left = Part("LeftButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		GameObject right = Part("RightButton", bar.transform, typeof(Image), typeof(LayoutElement));
+		return SceneBuilder.Add<TopBarButtonsController>(bar, "leftButton", left, "rightButton", right,
+			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
+	}
+
+	static Toggle Tab(string name, Transform parent)
+	{
+		GameObject go = Part(name, parent, typeof(Toggle));
+		Part("Background", go.transform, typeof(Image));
+		Part("Label", go.transform, typeof(Text));
+		return go.GetComponent<Toggle>();
+	}
+
+	// A prefab of the scene: active, under an inactive holder, so that its copies start.
+	static GameObject Template(string name, params Type[] components)
+	{
+		return Part(name, s_prefabs, components);
 	}
 
 	static Component Singleton(Type type)
@@ -158,12 +539,67 @@ public static class GameScene
 		return go;
 	}
 
-	// An object with a child Text, as the cells' badges and labels have.
-	static GameObject Labelled(string name, Transform parent)
+	// A 4x4 board: its tiles laid out by its grid, their lines under the line holder.
+	static BoardController Board(string name, Transform parent)
 	{
-		GameObject go = SceneBuilder.Create(name, parent);
+		GameObject go = Part(name, parent, typeof(GridLayoutGroup));
+		((RectTransform)go.transform).sizeDelta = new Vector2(400f, 400f);
+		return SceneBuilder.Add<BoardController>(go, "tilePrefab", s_tilePrefab, "parentContent", go, "lineHolder", SceneBuilder.Create("Lines", parent));
+	}
+
+	// An object whose first child is its label.
+	static GameObject Labelled(string name, Transform parent, params Type[] components)
+	{
+		GameObject go = Part(name, parent, components);
 		Part("Text", go.transform, typeof(Text));
 		return go;
+	}
+
+	// A player's name, picture, score and level star (with its number as the star's first child).
+	static PlayerDataController PlayerData(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		return SceneBuilder.Add<PlayerDataController>(go, "levelStar", Labelled("LevelStar", go.transform, typeof(Image)).GetComponent<Image>());
+	}
+
+	// A round of the summary: its score bar (the left bar first), the two lines shown before it
+	// is played, and the scores and word counts found by name.
+	static RoundController Round(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		GameObject slider = Part("Slider", go.transform, typeof(Slider));
+		Part("LeftBar", slider.transform, typeof(Image));
+		GameObject notYetPlayed = Part("NotYetPlayed", go.transform);
+		Part("Current", notYetPlayed.transform, typeof(Text));
+		Part("Other", notYetPlayed.transform, typeof(Text));
+		GameObject scores = Part("Scores", go.transform);
+		foreach (string label in new[] { "LeftScore", "LeftNumberOfWords", "RightScore", "RightNumberOfWords" })
+			Part(label, scores.transform, typeof(Text));
+		return SceneBuilder.Add<RoundController>(go, "slidergameObject", slider, "notYetPlayed", notYetPlayed, "hideForResignGame", scores);
+	}
+
+	// A prefab whose copies start active: active itself, under an inactive holder outside the canvas.
+	static GameObject ActivePrefab<T>() where T : Component
+	{
+		GameObject go = SceneBuilder.Create(typeof(T).Name, s_prefabs);
+		SceneBuilder.Add<T>(go);
+		return go;
+	}
+
+	// A bar of the round's results: its slider with the fill that pops.
+	static GameOverStatController Meter(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		Slider slider = Part("Slider", go.transform, typeof(Slider)).GetComponent<Slider>();
+		slider.fillRect = (RectTransform)SceneBuilder.Create("Fill", slider.transform).transform;
+		return SceneBuilder.Add<GameOverStatController>(go, "slider", slider);
+	}
+
+	// A chat bubble prefab, with the event its height changes are reported through.
+	static ChatCellController ChatCell(string name, ChatController.CellKind kind)
+	{
+		return SceneBuilder.Add<ChatCellController>(SceneBuilder.Create(name, s_prefabs), "cellKind", kind,
+			"onCellHeightChanged", new ChatCellController.CellHeightChangedEvent());
 	}
 
 	static GameObject Panel(string name, Transform parent)
