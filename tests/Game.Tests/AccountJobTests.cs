@@ -14,7 +14,7 @@ public class AccountJobTests
 
 	static LoginViewController Login(GameRun game)
 	{
-		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
+		game.RunUntil(() => GameRun.Top<LoginViewController>() != null, 60f);
 		// The view slides in; a push meanwhile is refused, as a tap would be.
 		game.Run(1f);
 		return GameRun.Top<LoginViewController>();
@@ -30,7 +30,7 @@ public class AccountJobTests
 
 	static void WaitForAlert(GameRun game, string text)
 	{
-		game.RunUntil(() => Alert() != null && Alert().Contains(text));
+		game.RunUntil(() => Alert() != null && Alert().Contains(text), 60f);
 	}
 
 	static void Register(GameRun game, string username, string password, string email)
@@ -48,11 +48,11 @@ public class AccountJobTests
 	static void RegisterToDashboard(GameRun game, string username, string password)
 	{
 		Register(game, username, password, username + "@example.com");
-		game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+		game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
 		game.Run(1f);
 		for (int page = 0; page < 5; page++)
 			UnityEngine.Object.FindObjectOfType<NextButtonController>().OnNextClicked();
-		game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+		game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
 		game.Run(1f);
 	}
 
@@ -81,8 +81,8 @@ public class AccountJobTests
 	{
 		using (var game = new GameRun())
 		{
-			game.RunUntil(() => GameRun.Top<RuzzleSplashController>() != null && NavigationManager.Instance.CurrentView.gameObject.activeInHierarchy);
-			game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
+			game.RunUntil(() => GameRun.Top<RuzzleSplashController>() != null && NavigationManager.Instance.CurrentView.gameObject.activeInHierarchy, 60f);
+			game.RunUntil(() => GameRun.Top<LoginViewController>() != null, 60f);
 		}
 	}
 
@@ -92,11 +92,11 @@ public class AccountJobTests
 		using (var game = new GameRun())
 		{
 			RegisterToDashboard(game, "alice", "secret1");
-			game.RunUntil(() => AchievementMethods.GetAchievementListFromCache() != null);
+			// The warm-up's answers arrive one by one after the dashboard shows.
+			game.RunUntil(() => AchievementMethods.GetAchievementListFromCache() != null && GameMethods.GetAllGameListsFromCache() != null
+				&& StatisticMethods.GetAllPlayerStatisticFromCache() != null && CommerceMethods.GetCachedCommerceDetails() != null
+				&& CommerceMethods.GetCachedCommerceWalletCoins() != null, 60f);
 			Assert.Equal("alice", UserMethods.Player.username);
-			Assert.NotNull(GameMethods.GetAllGameListsFromCache());
-			Assert.NotNull(StatisticMethods.GetAllPlayerStatisticFromCache());
-			Assert.NotNull(CommerceMethods.GetCachedCommerceDetails());
 			Assert.True(CommerceMethods.GetCachedCommerceWalletCoins().amount > 0);
 		}
 	}
@@ -108,7 +108,7 @@ public class AccountJobTests
 		{
 			RegisterToDashboard(game, "alice", "secret1");
 			game.Relaunch(true);
-			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
 			Assert.Equal("alice", UserMethods.Player.username);
 		}
 	}
@@ -122,7 +122,7 @@ public class AccountJobTests
 			game.Relaunch(false);
 			WaitForAlert(game, "'alice'");
 			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
-			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
 			Assert.Equal("alice", UserMethods.Player.username);
 		}
 	}
@@ -138,7 +138,7 @@ public class AccountJobTests
 			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
 			Login(game);
 			UsernameLogin(game, "alice", "secret1");
-			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
 			Assert.Equal("alice", UserMethods.Player.username);
 		}
 	}
@@ -171,11 +171,11 @@ public class AccountJobTests
 			using (var game = new GameRun())
 			{
 				Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
-				game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+				game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
 				Assert.Equal("Ann", UserMethods.Player.username);
 				game.Relaunch(false);
 				Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
-				game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+				game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
 				Assert.Equal("Ann", UserMethods.Player.username);
 			}
 		}
@@ -209,7 +209,7 @@ public class AccountJobTests
 			SettingsMobileController.Open();
 			game.Run(1f);
 			GameRun.Top<SettingsMobileController>().onClickAccountSettings();
-			game.RunUntil(() => GameRun.Top<SettingsAccountController>() != null);
+			game.RunUntil(() => GameRun.Top<SettingsAccountController>() != null, 60f);
 			game.Run(1f);
 			GameRun.Top<SettingsAccountController>().LogoutClicked();
 			Login(game);
@@ -250,7 +250,7 @@ public class AccountJobTests
 			UsernameLogin(game, "bob", "secret1");
 			WaitForAlert(game, "Unknown username");
 			UnityEngine.Object.FindObjectOfType<SingleButtonAlertView>().Confirm();
-			game.RunUntil(() => Alert() == null);
+			game.RunUntil(() => Alert() == null, 60f);
 
 			UsernameLogin(game, "alice", "wrong11");
 			WaitForAlert(game, "Incorrect password");
@@ -266,7 +266,7 @@ public class AccountJobTests
 			RegisterToDashboard(game, "alice", "secret1");
 			game.Relaunch(true);
 			PlayerPrefs.SetString("password", PlayerPrefs.GetString("username"));
-			game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
+			game.RunUntil(() => GameRun.Top<LoginViewController>() != null, 60f);
 		}
 	}
 
@@ -278,17 +278,17 @@ public class AccountJobTests
 			Register(game, "alice", "abcd", "");
 			WaitForAlert(game, "Password must contain at least 5 characters");
 			UnityEngine.Object.FindObjectOfType<SingleButtonAlertView>().Confirm();
-			game.RunUntil(() => Alert() == null);
+			game.RunUntil(() => Alert() == null, 60f);
 
 			var form = UnityEngine.Object.FindObjectOfType<RegisterUserViewController>();
 			form.passwordInputField.text = "abcde";
 			form.RegisterAction();
 			WaitForAlert(game, "Without an email address");
 			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
-			game.RunUntil(() => Alert() == null);
+			game.RunUntil(() => Alert() == null, 60f);
 
 			form.RegisterAction();
-			game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+			game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
 			Assert.Equal("alice", UserMethods.Player.username);
 		}
 	}
@@ -303,11 +303,11 @@ public class AccountJobTests
 			WaitForAlert(game, "'alice'");
 			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
 			Register(game, "alice", "other11", "other@example.com");
-			game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultipleChoiceAlertView>() != null);
+			game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultipleChoiceAlertView>() != null, 60f);
 			string choice = Alert().Split('|')[2];
 			Assert.StartsWith("alice", choice);
 			UnityEngine.Object.FindObjectOfType<MultipleChoiceAlertView>().ConfirmChoice1();
-			game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+			game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
 			Assert.Equal(choice, UserMethods.Player.username);
 		}
 	}
@@ -323,7 +323,7 @@ public class AccountJobTests
 			panel.OnSubmit();
 			WaitForAlert(game, "Enter your email address to reset your password.");
 			UnityEngine.Object.FindObjectOfType<SingleButtonAlertView>().Confirm();
-			game.RunUntil(() => Alert() == null);
+			game.RunUntil(() => Alert() == null, 60f);
 
 			panel.emailInputField.text = "nobody@example.com";
 			panel.OnSubmit();
@@ -347,7 +347,7 @@ public class AccountJobTests
 			try
 			{
 				facebook.LoginWithFacebookClicked();
-				game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+				game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
 				Assert.Equal("Bo", UserMethods.Player.username);
 			}
 			finally
@@ -373,7 +373,7 @@ public class AccountJobTests
 			try
 			{
 				Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
-				game.RunUntil(() => GameRun.Top<TutorialController>() != null);
+				game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
 				Assert.NotEqual("Ann", UserMethods.Player.username);
 				Assert.StartsWith("Ann", UserMethods.Player.username);
 			}
