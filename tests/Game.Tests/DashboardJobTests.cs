@@ -10,14 +10,26 @@ using Xunit;
 // The dashboard and the ways to start a game, as a new player reaches them: the game's scene
 // (GameRun) against the server stand-in, the player registered through the game's own UserMethods.
 [Collection("Engine")]
-public class DashboardJobTests
+public class DashboardJobTests : System.IDisposable
 {
+	// A new process starts with no listeners and no achievements waiting to be shown: the
+	// dashboards of other tests leave theirs behind.
+	static void DropGameListListeners()
+	{
+		typeof(GameMethods).GetField("GameListRefreshedEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		AchievementMethods.newlyCompletedAchievements.Clear();
+	}
+
+	public void Dispose()
+	{
+		DropGameListListeners();
+	}
+
 	// Registers a new player through the game's client and opens the dashboard, as the end of the
 	// tutorial does; other players (others) are registered on the server.
 	static JObject LogIn(GameRun game, string name, params string[] others)
 	{
-		// A new process starts with no listeners: drop those of the dashboards of earlier tests.
-		typeof(GameMethods).GetField("GameListRefreshedEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		DropGameListListeners();
 		foreach (string other in others)
 			game.Server.State.NewUser(other, "pw");
 		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
@@ -247,9 +259,11 @@ public class DashboardJobTests
 			game.RunUntil(() => Popup() != null);
 			Popup().Confirm();
 			game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 1);
+			// Back to the dashboard once the popup has gone.
+			game.RunUntil(() => !AlertViewManagerNew.Instance.IsShowingAlert);
 			game.Run(1f);
 			MainViewController.PopTo();
-			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null && GameRun.Top<MainViewController>().gameObject.activeInHierarchy);
 			game.RunUntil(() => HasCell("Waiting for 1 friend to accept game"));
 		}
 	}
