@@ -148,6 +148,8 @@ public static class GameScene
 			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
 		RuzzleViewController gameView = View("GameView", false);
+		// A round and its game-over screen stay out of the history: back from the statistics leads to the screen before the round.
+		gameOverView.shouldKeepInHistory = gameView.shouldKeepInHistory = false;
 		gameView.gameObject.AddComponent<AdsInterstitialController>();
 		BoardController board = Board("Board", gameView.transform);
 		SceneBuilder.Add<BoardInputController>(board.gameObject);

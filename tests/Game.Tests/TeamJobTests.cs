@@ -271,8 +271,8 @@ public class TeamJobTests
 			TeamViewController home = JoinFirstTeam(game);
 			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
 			var names = team["_members"].Select(id => (string)game.Server.State.UserById((long)id)["username"]).ToList();
+			game.RunUntil(() => SlotNames(home)[0] == "Member");
 			string[] slots = SlotNames(home);
-			Assert.Equal("Member", slots[0]);
 			Assert.Equal(names.Where(n => n != "Member").OrderBy(n => n), slots.Skip(1).Take(names.Count - 1).OrderBy(n => n));
 			Assert.All(slots.Skip(names.Count), slot => Assert.Equal("", slot));
 
@@ -415,9 +415,20 @@ public class TeamJobTests
 				GameRun.Top<GameOverController>().Close();
 				game.RunUntil(() => GameRun.Top<StatsController>() != null);
 				game.Run(1f);
-				GameRun.Top<StatsController>().OnBackPressed();
+				Input.PressKey(KeyCode.Escape);
 			}
 			game.RunUntil(() => GameRun.Top<TeamGameWonPopup>() != null);
+			int mine = match["rounds"].Sum(r => (int)r["player1Score"]), theirs = match["rounds"].Sum(r => (int)r["player2Score"]);
+			long won = mine > theirs ? (long)(20 * (double)match["odds"]) : 0;
+			Assert.Equal(chips - 20 + won, game.Server.State.Balance(ServerUser(game), 8));
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			Assert.Equal(1, (int)team["stats"]["played"]);
+			Assert.Equal(mine > theirs ? 3 : mine == theirs ? 1 : 0, (int)team["stats"]["score"]);
+			game.Run(6f);
+			TeamGameWonPopup popup = GameRun.Top<TeamGameWonPopup>();
+			popup.ClaimPressed();
+			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
+			Assert.False(TeamplayHelper.HasActiveTeamGame());
 		}
 	}
 }
