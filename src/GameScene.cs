@@ -215,7 +215,13 @@ public static class GameScene
 		Controller(typeof(TeamJoinViewController), false, "m_cellPrefab", teamCell);
 		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Part("ShirtButton", null, typeof(AvatarButtonController)));
 		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image), typeof(Button)));
-		Controller(typeof(TeamRewardPopup), true, "cellPrefab", teamCell);
+		RuzzleViewController reward = View("TeamRewardPopup", true);
+		TeamPodiumCell[] podium = new TeamPodiumCell[3];
+		for (int i = 0; i < podium.Length; i++)
+			podium[i] = SceneBuilder.Add<TeamPodiumCell>(SceneBuilder.Create("Podium" + i, reward.transform));
+		SceneBuilder.Share(SceneBuilder.Add<TeamRewardPopup>(reward.gameObject, "cellPrefab", teamCell, "podiumCells", podium,
+			"memberCellPrefab", Template("TeamMemberCell", typeof(Image), typeof(TeamMemberCellController)),
+			"earningAmount", Part("EarningAmount", reward.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
 
 		GameObject friend = Part("FriendCell", null, typeof(Image), typeof(UserCellController));
 		Part("Label", friend.GetComponent<UserCellController>().playButton.transform, typeof(Text));

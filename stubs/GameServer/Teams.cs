@@ -163,7 +163,10 @@ namespace GameServer
             }
             if (State.Now >= (long)league["startDate"] + Week)
             {
+                // The members' rewards go by the places of the season just ended.
                 JObject archived = LeagueOut(state, league);
+                foreach (JObject team in TeamsOf(state, league)) team["_archived"] = archived;
+                archived = LeagueOut(state, league);
                 foreach (JObject team in TeamsOf(state, league))
                 {
                     team["_archived"] = archived.DeepClone();

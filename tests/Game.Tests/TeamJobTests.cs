@@ -431,4 +431,41 @@ public class TeamJobTests
 			Assert.False(TeamplayHelper.HasActiveTeamGame());
 		}
 	}
+
+	// When the league's season ends, the dashboard's reward cell opens the season's table and the
+	// player's share; claiming pays it once on the server and brings the team home back.
+	[Fact]
+	public void SeasonsLeagueRewardIsClaimedOnce()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Seasoned", 10);
+			JoinFirstTeam(game);
+			lock (game.Server.State)
+				foreach (JObject league in game.Server.State.Leagues)
+					league["startDate"] = (long)league["startDate"] - (long)league["duration"];
+			TeamplayMethods.ReadMyTeam();
+			game.RunUntil(() => TeamplayHelper.CanClaimReward());
+			long coins = game.Server.State.Balance(ServerUser(game), 1);
+			int reward = TeamplayHelper.GetRewardAmount();
+			Assert.True(reward > 0);
+
+			MainViewController.PopTo();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.Run(1f);
+			GameRun.Top<MainViewController>().GetComponentInChildren<MainTableViewContoller>(true).OnCellClick(MainTableViewContoller.CellKind.TeamPlayClaimReward, null);
+			game.RunUntil(() => GameRun.Top<TeamRewardPopup>() != null);
+			game.Run(1f);
+			TeamRewardPopup popup = GameRun.Top<TeamRewardPopup>();
+			Assert.Equal(TeamplayMethods.team.name, popup.GetComponentsInChildren<Text>(true).First(t => t.name == "teamNameText").text);
+			popup.ClaimPressed();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + reward);
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
+			Assert.False(TeamplayHelper.CanClaimReward());
+
+			TeamplayMethods.ClaimLeaguePrice();
+			game.Run(2f);
+			Assert.Equal(coins + reward, game.Server.State.Balance(ServerUser(game), 1));
+		}
+	}
 }
