@@ -468,4 +468,51 @@ public class TeamJobTests
 			Assert.Equal(coins + reward, game.Server.State.Balance(ServerUser(game), 1));
 		}
 	}
+
+	// The captain's free slot opens the invites; a friend in the list gets the team's invite on the
+	// server and shows as invited.
+	[Fact]
+	public void CaptainInvitesAFriendFromAFreeSlot()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Inviter", 10);
+			JObject friend = game.Server.State.Users.First(u => u["_bot"] != null);
+			bool ready = false;
+			UserMethods.AddFriend((long)friend["userId"], (user, error) =>
+				TeamplayMethods.CreateTeam(new Team { name = "Inviters", icon = 101, privacy = 1 }, (result, error2) => { Assert.Null(error2); ready = true; }));
+			game.RunUntil(() => ready);
+			lock (game.Server.State)
+			{
+				// The friend has no team (the server's players all have one at first).
+				foreach (JObject team in game.Server.State.Teams)
+					team["_members"].Where(id => (long)id == (long)friend["userId"]).ToList().ForEach(id => id.Remove());
+				friend["teamDetails"] = null;
+			}
+			UserMethods.GetMyRuzzleFriends(FilePersistantManager.GetCurrentLanguage(), (list, error) => ready = false);
+			game.RunUntil(() => !ready);
+			GameRun.Top<MainViewController>().ShowTeamPlayView();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayHelper.IsTeamFetched());
+			game.Run(1f);
+			TeamViewController home = GameRun.Top<TeamViewController>();
+			game.RunUntil(() => SlotNames(home)[1] == "Invite");
+
+			home.GetComponentsInChildren<TeamPlayerAvatarController>(true)[1].OnClick();
+			game.RunUntil(() => GameRun.Top<TeamInviteController>() != null);
+			game.Run(1f);
+			GameRun.Top<TeamInviteController>().OnClickInviteRuzzleFriends();
+			game.RunUntil(() => GameRun.Top<TeamInviteFriendsController>() != null);
+			TeamInviteFriendsController invite = GameRun.Top<TeamInviteFriendsController>();
+			game.RunUntil(() => invite.GetNumberOfRowsForTableView(invite.tableView) == 1);
+			UserCellController cell = (UserCellController)invite.GetCellForRowInTableView(invite.tableView, 0);
+			Assert.Equal((string)friend["username"], cell.playerName.text);
+			Assert.True(cell.playButton.interactable);
+
+			invite.OnUserCellClicked(0);
+			game.RunUntil(() => game.Server.State.Games.Any(g => (int)g["type"] == 3 && (long)g["_p2"] == (long)friend["userId"]));
+			game.Run(1f);
+			cell = (UserCellController)invite.GetCellForRowInTableView(invite.tableView, 0);
+			Assert.False(cell.playButton.interactable);
+		}
+	}
 }
