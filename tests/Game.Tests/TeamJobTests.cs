@@ -515,4 +515,49 @@ public class TeamJobTests
 			Assert.False(cell.playButton.interactable);
 		}
 	}
+
+	// Who can join: only open teams with room are offered; a full team found by name counts as
+	// full and its join is refused by the server, leaving the player team-less.
+	[Fact]
+	public void OnlyOpenTeamsWithRoomAreOfferedAndAFullTeamRefusesToJoin()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Picky", 10);
+			TeamResult offered = null;
+			TeamplayMethods.RequestAvailableTeams(FilePersistantManager.GetCurrentLanguage(), 1500, (result, error) => offered = result);
+			game.RunUntil(() => offered != null);
+			var teams = game.Server.State.Teams;
+			JObject full = teams[0], closed = teams[1];
+			lock (game.Server.State)
+			{
+				foreach (JObject bot in game.Server.State.Users.Where(u => u["_bot"] != null).Take(9))
+					if (full["_members"].Count() < 6 && !full["_members"].Any(id => (long)id == (long)bot["userId"]))
+					{
+						foreach (JObject team in teams)
+							team["_members"].Where(id => (long)id == (long)bot["userId"]).ToList().ForEach(id => id.Remove());
+						((JArray)full["_members"]).Add(bot["userId"]);
+					}
+				closed["privacy"] = 0;
+			}
+			Assert.Equal(6, full["_members"].Count());
+
+			offered = null;
+			TeamplayMethods.RequestAvailableTeams(FilePersistantManager.GetCurrentLanguage(), 1500, (result, error) => offered = result);
+			game.RunUntil(() => offered != null);
+			Assert.DoesNotContain(offered.teams, t => t.teamId == (long)full["teamId"] || t.teamId == (long)closed["teamId"]);
+
+			TeamResult found = null;
+			TeamplayMethods.FindTeam((string)full["name"], (result, error) => found = result);
+			game.RunUntil(() => found != null);
+			Team listed = found.teams.Single(t => t.teamId == (long)full["teamId"]);
+			Assert.True(TeamplayHelper.IsTeamFull(listed));
+
+			DavinciConnector.Error refused = null;
+			TeamplayMethods.JoinTeam(listed.teamId, (result, error) => refused = error);
+			game.RunUntil(() => refused != null);
+			Assert.False(TeamplayHelper.IsInTeam());
+			Assert.Equal(6, full["_members"].Count());
+		}
+	}
 }
