@@ -30,13 +30,13 @@ public static class GameScene
 
 	static readonly Type[] s_views =
 	{
-		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
+		typeof(AboutController), typeof(GameStatisticsController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
-		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsMobileController), typeof(SettingsNotificationController),
-		typeof(TeamInviteController), typeof(TeamTutorialController),
-		typeof(TutorialViewController), typeof(WallpaperViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
+		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsNotificationController),
+		typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TutorialViewController), typeof(TeamSettingsController),
+		typeof(TeamMemberInfoController), typeof(PreviousOpponentsController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
@@ -86,6 +86,10 @@ public static class GameScene
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
+		GameObject wallet = SceneBuilder.Create("Wallet", headerObject.transform);
+		SceneBuilder.Add<CoinCounter>(wallet, "m_coinText", Counter("Coins", wallet.transform));
+		SceneBuilder.Add<InkCounter>(wallet, "m_inkText", Counter("Ink", wallet.transform));
+		SceneBuilder.Add<ChipCounter>(wallet, "m_chipText", Counter("Chips", wallet.transform));
 
 		RuzzleViewController splash = View("SplashView", false, typeof(RuzzleSplashController));
 		RuzzleViewController login = View("LoginView", false);
@@ -113,7 +117,7 @@ public static class GameScene
 
 		// The dashboard: its game list is a scroll view whose content takes copies of the cell prefabs.
 		GameObject gameCell = Part("GameCard", s_prefabs, typeof(Image), typeof(LayoutElement));
-		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
+		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform, typeof(Image)).GetComponent<Image>(),
 			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
 		GameObject refreshCell = Part("PullToRefresh", s_prefabs, typeof(LayoutElement));
 		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
@@ -186,7 +190,23 @@ public static class GameScene
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		ShopView();
+		WallpaperView();
+		SettingsView();
 		PlayerDetailView();
+		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
+			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		// A language's row: its toggle first, then its name; the toggles share the list's group.
+		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
+		picker.languagePrefab = Template("LanguageCell", typeof(Button));
+		Part("Toggle", picker.languagePrefab.transform, typeof(Toggle));
+		Part("Name", picker.languagePrefab.transform, typeof(Text));
+		SceneBuilder.Add<ToggleGroup>(picker.scrollViewContent);
+		SceneBuilder.Add<ScrollRect>(picker.scrollView);
+		GameObject achievementPage = Template("AchievementPage", typeof(LayoutElement));
+		Part("Icon", Part("IconFrame", achievementPage.transform).transform, typeof(Image));
+		Part("Title", achievementPage.transform, typeof(Text));
+		Part("Description", achievementPage.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<AchievementDetailsController>(View("AchievementDetailsController", false).gameObject, "pagePrefab", achievementPage));
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		// The level-up popup's animator and its three feature cards.
 		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, true, typeof(Animator));
@@ -200,6 +220,21 @@ public static class GameScene
 		// Leaving a round's summary shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
 		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
+
+		// The cells of the lists of players to invite: a row's button has its label as first child.
+		GameObject genericCell = Part("GenericUserCell", s_prefabs, typeof(Image));
+		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
+		GameObject userCell = Part("UserCell", s_prefabs, typeof(Image));
+		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<InvitedListController>(), UnityEngine.Object.FindObjectOfType<PreviousOpponentsController>() })
+			SceneBuilder.Set(list, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), UnityEngine.Object.FindObjectOfType<FacebookInvitesController>() })
+		{
+			SceneBuilder.Set(list, "friendPrefab", userCell.GetComponent<UserCellController>());
+			SceneBuilder.Set(list, "headerPrefab", Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>());
+		}
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), "searchPrefab", Part("SearchCell", s_prefabs, typeof(Image), typeof(SearchFieldCellController)).GetComponent<SearchFieldCellController>());
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<FacebookInvitesController>(), "loadingPrefab", Part("LoadingCell", s_prefabs, typeof(EmptyCellController)).GetComponent<EmptyCellController>());
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
@@ -375,16 +410,55 @@ public static class GameScene
 			"cellPrefab", Template("ShopCell", typeof(Image), typeof(ShopCellController)).GetComponent<ShopCellController>()));
 	}
 
+	// The wallpapers, each a cell with its picture.
+	static void WallpaperView()
+	{
+		RuzzleViewController view = View(typeof(WallpaperViewController).Name, false, typeof(WallpaperViewController));
+		for (int i = 1; i <= 3; i++)
+		{
+			Image picture = Part("Picture", Part("Wallpaper" + i, view.transform).transform, typeof(Image)).GetComponent<Image>();
+			picture.sprite = Resources.Load<Sprite>("Wallpapers/Wallpaper" + i);
+			SceneBuilder.Add<WallpaperCellController>(picture.transform.parent.gameObject, "wallpaperImage", picture);
+		}
+	}
+
+	// The settings, with a toggle for each in-game widget.
+	static void SettingsView()
+	{
+		RuzzleViewController view = View(typeof(SettingsMobileController).Name, false);
+		GameObject widgets = SceneBuilder.Create("Widgets", view.transform);
+		foreach (Spitfire.GameFeature feature in new[] { Spitfire.GameFeature.WidgetWordCount, Spitfire.GameFeature.WidgetSpeedometer1,
+			Spitfire.GameFeature.WidgetGhostScore, Spitfire.GameFeature.WidgetEqualizerSpeedometer })
+			SceneBuilder.Add<WidgetToggle>(Part(feature.ToString(), widgets.transform, typeof(Image), typeof(LayoutElement), typeof(Toggle)), "feature", feature);
+		SceneBuilder.Share(SceneBuilder.Add<SettingsMobileController>(view.gameObject, "m_widgetsController", SceneBuilder.Add<SettingsWidgetsController>(widgets)));
+	}
+
+	// A wallet counter's label: a number from the start, animated as the wallet changes.
+	static Text Counter(string name, Transform parent)
+	{
+		Text label = Part(name, parent, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>();
+		label.text = "0";
+		return label;
+	}
+
 	// The popups that sell coins, ink and chips, with their cell prefabs.
 	static void StorePopups()
 	{
-		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(View(typeof(BuyCoinsController).Name, true).gameObject,
+		SceneBuilder.Share(SceneBuilder.Add<BuyCoinsController>(Popup(typeof(BuyCoinsController).Name),
 			"packPrefab", Template("CoinPack", typeof(Image), typeof(LayoutElement), typeof(CoinPackController))));
 		GameObject inkCell = Template("InkCell", typeof(Image), typeof(LayoutElement), typeof(ShopCellController));
-		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(View(typeof(BuyInkController).Name, true).gameObject,
+		SceneBuilder.Share(SceneBuilder.Add<BuyInkController>(Popup(typeof(BuyInkController).Name),
 			"inkPrefab", inkCell, "inRefillPrefab", inkCell));
-		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(View(typeof(BuyChipsController).Name, true).gameObject,
+		SceneBuilder.Share(SceneBuilder.Add<BuyChipsController>(Popup(typeof(BuyChipsController).Name),
 			"packPrefab", Template("ChipPack", typeof(Image), typeof(LayoutElement), typeof(ChipPackController))));
+	}
+
+	// A popup that fades in and out.
+	static GameObject Popup(string name)
+	{
+		GameObject go = View(name, true).gameObject;
+		SceneBuilder.Add<FadeInActivator>(go);
+		return go;
 	}
 
 	// Statistics pages, one a language: each a ProfileStatsView with its chart, data and game statistics cells.
