@@ -16,6 +16,14 @@ public class TeamJobTests
 	// (the game's development level override).
 	static void SignUp(GameRun game, string name, int level)
 	{
+		// The team data and its listeners are static: a new process would start without those of
+		// the tests before.
+		foreach (var field in typeof(TeamplayMethods).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+			if (typeof(System.Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
+		TeamplayMethods.team = null;
+		TeamplayMethods.teamLeague = null;
+		TeamplayMethods.teamGame = null;
+		TeamplayMethods.archivedLeague = null;
 		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
 		game.Run(1f);
 		bool signedUp = false;
