@@ -152,6 +152,8 @@ public static class GameScene
 			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
 		RuzzleViewController gameView = View("GameView", false);
+		// A round and its game-over screen stay out of the history: back from the statistics leads to the screen before the round.
+		gameOverView.shouldKeepInHistory = gameView.shouldKeepInHistory = false;
 		gameView.gameObject.AddComponent<AdsInterstitialController>();
 		BoardController board = Board("Board", gameView.transform);
 		SceneBuilder.Add<BoardInputController>(board.gameObject);
@@ -248,7 +250,13 @@ public static class GameScene
 		Controller(typeof(TeamJoinViewController), false, "m_cellPrefab", teamCell);
 		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Part("ShirtButton", null, typeof(AvatarButtonController)));
 		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image), typeof(Button)));
-		Controller(typeof(TeamRewardPopup), true, "cellPrefab", teamCell);
+		RuzzleViewController reward = View("TeamRewardPopup", true);
+		TeamPodiumCell[] podium = new TeamPodiumCell[3];
+		for (int i = 0; i < podium.Length; i++)
+			podium[i] = SceneBuilder.Add<TeamPodiumCell>(SceneBuilder.Create("Podium" + i, reward.transform));
+		SceneBuilder.Share(SceneBuilder.Add<TeamRewardPopup>(reward.gameObject, "cellPrefab", teamCell, "podiumCells", podium,
+			"memberCellPrefab", Template("TeamMemberCell", typeof(Image), typeof(TeamMemberCellController)),
+			"earningAmount", Part("EarningAmount", reward.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
 
 		GameObject friend = Part("FriendCell", null, typeof(Image), typeof(UserCellController));
 		Part("Label", friend.GetComponent<UserCellController>().playButton.transform, typeof(Text));

@@ -16,6 +16,14 @@ public class TeamJobTests
 	// (the game's development level override).
 	static void SignUp(GameRun game, string name, int level)
 	{
+		// The team data and its listeners are static: a new process would start without those of
+		// the tests before.
+		foreach (var field in typeof(TeamplayMethods).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+			if (typeof(System.Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
+		TeamplayMethods.team = null;
+		TeamplayMethods.teamLeague = null;
+		TeamplayMethods.teamGame = null;
+		TeamplayMethods.archivedLeague = null;
 		game.RunUntil(() => GameRun.Top<LoginViewController>() != null);
 		game.Run(1f);
 		bool signedUp = false;
@@ -271,8 +279,8 @@ public class TeamJobTests
 			TeamViewController home = JoinFirstTeam(game);
 			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
 			var names = team["_members"].Select(id => (string)game.Server.State.UserById((long)id)["username"]).ToList();
+			game.RunUntil(() => SlotNames(home)[0] == "Member");
 			string[] slots = SlotNames(home);
-			Assert.Equal("Member", slots[0]);
 			Assert.Equal(names.Where(n => n != "Member").OrderBy(n => n), slots.Skip(1).Take(names.Count - 1).OrderBy(n => n));
 			Assert.All(slots.Skip(names.Count), slot => Assert.Equal("", slot));
 
@@ -415,9 +423,149 @@ public class TeamJobTests
 				GameRun.Top<GameOverController>().Close();
 				game.RunUntil(() => GameRun.Top<StatsController>() != null);
 				game.Run(1f);
-				GameRun.Top<StatsController>().OnBackPressed();
+				Input.PressKey(KeyCode.Escape);
 			}
 			game.RunUntil(() => GameRun.Top<TeamGameWonPopup>() != null);
+			int mine = match["rounds"].Sum(r => (int)r["player1Score"]), theirs = match["rounds"].Sum(r => (int)r["player2Score"]);
+			long won = mine > theirs ? (long)(20 * (double)match["odds"]) : 0;
+			Assert.Equal(chips - 20 + won, game.Server.State.Balance(ServerUser(game), 8));
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			Assert.Equal(1, (int)team["stats"]["played"]);
+			Assert.Equal(mine > theirs ? 3 : mine == theirs ? 1 : 0, (int)team["stats"]["score"]);
+			game.Run(6f);
+			TeamGameWonPopup popup = GameRun.Top<TeamGameWonPopup>();
+			popup.ClaimPressed();
+			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
+			Assert.False(TeamplayHelper.HasActiveTeamGame());
+		}
+	}
+
+	// When the league's season ends, the dashboard's reward cell opens the season's table and the
+	// player's share; claiming pays it once on the server and brings the team home back.
+	[Fact]
+	public void SeasonsLeagueRewardIsClaimedOnce()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Seasoned", 10);
+			JoinFirstTeam(game);
+			lock (game.Server.State)
+				foreach (JObject league in game.Server.State.Leagues)
+					league["startDate"] = (long)league["startDate"] - (long)league["duration"];
+			TeamplayMethods.ReadMyTeam();
+			game.RunUntil(() => TeamplayHelper.CanClaimReward());
+			long coins = game.Server.State.Balance(ServerUser(game), 1);
+			int reward = TeamplayHelper.GetRewardAmount();
+			Assert.True(reward > 0);
+
+			MainViewController.PopTo();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.Run(1f);
+			GameRun.Top<MainViewController>().GetComponentInChildren<MainTableViewContoller>(true).OnCellClick(MainTableViewContoller.CellKind.TeamPlayClaimReward, null);
+			game.RunUntil(() => GameRun.Top<TeamRewardPopup>() != null);
+			game.Run(1f);
+			TeamRewardPopup popup = GameRun.Top<TeamRewardPopup>();
+			Assert.Equal(TeamplayMethods.team.name, popup.GetComponentsInChildren<Text>(true).First(t => t.name == "teamNameText").text);
+			popup.ClaimPressed();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + reward);
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
+			Assert.False(TeamplayHelper.CanClaimReward());
+
+			TeamplayMethods.ClaimLeaguePrice();
+			game.Run(2f);
+			Assert.Equal(coins + reward, game.Server.State.Balance(ServerUser(game), 1));
+		}
+	}
+
+	// The captain's free slot opens the invites; a friend in the list gets the team's invite on the
+	// server and shows as invited.
+	[Fact]
+	public void CaptainInvitesAFriendFromAFreeSlot()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Inviter", 10);
+			JObject friend = game.Server.State.Users.First(u => u["_bot"] != null);
+			bool ready = false;
+			UserMethods.AddFriend((long)friend["userId"], (user, error) =>
+				TeamplayMethods.CreateTeam(new Team { name = "Inviters", icon = 101, privacy = 1 }, (result, error2) => { Assert.Null(error2); ready = true; }));
+			game.RunUntil(() => ready);
+			lock (game.Server.State)
+			{
+				// The friend has no team (the server's players all have one at first).
+				foreach (JObject team in game.Server.State.Teams)
+					team["_members"].Where(id => (long)id == (long)friend["userId"]).ToList().ForEach(id => id.Remove());
+				friend["teamDetails"] = null;
+			}
+			UserMethods.GetMyRuzzleFriends(FilePersistantManager.GetCurrentLanguage(), (list, error) => ready = false);
+			game.RunUntil(() => !ready);
+			GameRun.Top<MainViewController>().ShowTeamPlayView();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayHelper.IsTeamFetched());
+			game.Run(1f);
+			TeamViewController home = GameRun.Top<TeamViewController>();
+			game.RunUntil(() => SlotNames(home)[1] == "Invite");
+
+			home.GetComponentsInChildren<TeamPlayerAvatarController>(true)[1].OnClick();
+			game.RunUntil(() => GameRun.Top<TeamInviteController>() != null);
+			game.Run(1f);
+			GameRun.Top<TeamInviteController>().OnClickInviteRuzzleFriends();
+			game.RunUntil(() => GameRun.Top<TeamInviteFriendsController>() != null);
+			TeamInviteFriendsController invite = GameRun.Top<TeamInviteFriendsController>();
+			game.RunUntil(() => invite.GetNumberOfRowsForTableView(invite.tableView) == 1);
+			UserCellController cell = (UserCellController)invite.GetCellForRowInTableView(invite.tableView, 0);
+			Assert.Equal((string)friend["username"], cell.playerName.text);
+			Assert.True(cell.playButton.interactable);
+
+			invite.OnUserCellClicked(0);
+			game.RunUntil(() => game.Server.State.Games.Any(g => (int)g["type"] == 3 && (long)g["_p2"] == (long)friend["userId"]));
+			game.Run(1f);
+			cell = (UserCellController)invite.GetCellForRowInTableView(invite.tableView, 0);
+			Assert.False(cell.playButton.interactable);
+		}
+	}
+
+	// Who can join: only open teams with room are offered; a full team found by name counts as
+	// full and its join is refused by the server, leaving the player team-less.
+	[Fact]
+	public void OnlyOpenTeamsWithRoomAreOfferedAndAFullTeamRefusesToJoin()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Picky", 10);
+			TeamResult offered = null;
+			TeamplayMethods.RequestAvailableTeams(FilePersistantManager.GetCurrentLanguage(), 1500, (result, error) => offered = result);
+			game.RunUntil(() => offered != null);
+			var teams = game.Server.State.Teams;
+			JObject full = teams[0], closed = teams[1];
+			lock (game.Server.State)
+			{
+				foreach (JObject bot in game.Server.State.Users.Where(u => u["_bot"] != null).Take(9))
+					if (full["_members"].Count() < 6 && !full["_members"].Any(id => (long)id == (long)bot["userId"]))
+					{
+						foreach (JObject team in teams)
+							team["_members"].Where(id => (long)id == (long)bot["userId"]).ToList().ForEach(id => id.Remove());
+						((JArray)full["_members"]).Add(bot["userId"]);
+					}
+				closed["privacy"] = 0;
+			}
+			Assert.Equal(6, full["_members"].Count());
+
+			offered = null;
+			TeamplayMethods.RequestAvailableTeams(FilePersistantManager.GetCurrentLanguage(), 1500, (result, error) => offered = result);
+			game.RunUntil(() => offered != null);
+			Assert.DoesNotContain(offered.teams, t => t.teamId == (long)full["teamId"] || t.teamId == (long)closed["teamId"]);
+
+			TeamResult found = null;
+			TeamplayMethods.FindTeam((string)full["name"], (result, error) => found = result);
+			game.RunUntil(() => found != null);
+			Team listed = found.teams.Single(t => t.teamId == (long)full["teamId"]);
+			Assert.True(TeamplayHelper.IsTeamFull(listed));
+
+			DavinciConnector.Error refused = null;
+			TeamplayMethods.JoinTeam(listed.teamId, (result, error) => refused = error);
+			game.RunUntil(() => refused != null);
+			Assert.False(TeamplayHelper.IsInTeam());
+			Assert.Equal(6, full["_members"].Count());
 		}
 	}
 }
