@@ -152,7 +152,8 @@ public static class GameScene
 			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
 		RuzzleViewController gameView = View("GameView", false);
-		gameView.gameObject.AddComponent<AdsInterstitialController>();
+		// Leaving the round's view after the round shows an interstitial.
+		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);
 		BoardController board = Board("Board", gameView.transform);
 		SceneBuilder.Add<BoardInputController>(board.gameObject);
 		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", gameView.transform));
@@ -215,9 +216,6 @@ public static class GameScene
 		StorePopups();
 		TeamViews();
 		TournamentViews();
-		// Leaving a round's summary shows an interstitial.
-		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
-		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
 
 		// The cells of the lists of players to invite: a row's button has its label as first child.
 		GameObject genericCell = Part("GenericUserCell", s_prefabs, typeof(Image));

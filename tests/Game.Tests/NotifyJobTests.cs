@@ -42,6 +42,26 @@ public class NotifyJobTests
 	}
 
 	[Fact]
+	public void NotificationRefreshesTheDashboard()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "olle");
+			game.Run(2f);
+			GameServer.State state = game.Server.State;
+			lock (state)
+				GameServer.Games.Invite(state, state.Users.First(u => u["_bot"] != null), UserMethods.Player.userId, 0, GameServer.Games.HeadToHead);
+			NotificationManager notifications = Object.FindObjectOfType<NotificationManager>();
+			// Not a group number: nothing is refreshed.
+			notifications.NotificationEvent("invite");
+			game.Run(3f);
+			Assert.Empty(GameMethods.GetAllGameListsFromCache().Invites);
+			notifications.NotificationEvent("2");
+			game.RunUntil(() => GameMethods.GetAllGameListsFromCache().Invites.Count == 1, 5f);
+		}
+	}
+
+	[Fact]
 	public void RemindersOnlyWhenEnabled()
 	{
 		using (var game = new GameRun())
@@ -105,6 +125,36 @@ public class NotifyJobTests
 		game.Run(1f);
 		GameRun.Top<ClassicGameSummaryController>().OnPlayClicked();
 		game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
+	}
+
+	[Fact]
+	public void InterstitialAfterARound()
+	{
+		int interstitials = 0;
+		System.Action<string> counter = p => interstitials++;
+		AdSupport.Interstitial.OnInterstitialShown += counter;
+		try
+		{
+			using (var game = new GameRun())
+			{
+				SignUp(game, "vera");
+				StartRound(game);
+				GameRun.Top<GameController>().OnDoneButton();
+				game.RunUntil(() => GameRun.Top<StatsController>() != null);
+				game.Run(1f);
+				Input.PressKey(KeyCode.Escape);
+				game.RunUntil(() => GameRun.Top<GameController>() != null);
+				game.Run(1f);
+				Assert.Equal(0, interstitials);
+				Input.PressKey(KeyCode.Escape);
+				game.RunUntil(() => interstitials == 1);
+				game.RunUntil(() => GameRun.Top<ClassicGameSummaryController>() != null);
+			}
+		}
+		finally
+		{
+			AdSupport.Interstitial.OnInterstitialShown -= counter;
+		}
 	}
 
 	[Fact]
