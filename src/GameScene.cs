@@ -154,7 +154,8 @@ public static class GameScene
 		RuzzleViewController gameView = View("GameView", false);
 		// A round and its game-over screen stay out of the history: back from the statistics leads to the screen before the round.
 		gameOverView.shouldKeepInHistory = gameView.shouldKeepInHistory = false;
-		gameView.gameObject.AddComponent<AdsInterstitialController>();
+		// Leaving the round's view after the round shows an interstitial.
+		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);
 		BoardController board = Board("Board", gameView.transform);
 		SceneBuilder.Add<BoardInputController>(board.gameObject);
 		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", gameView.transform));
@@ -217,9 +218,6 @@ public static class GameScene
 		StorePopups();
 		TeamViews();
 		TournamentViews();
-		// Leaving a round's summary shows an interstitial.
-		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
-		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
 
 		// The cells of the lists of players to invite: a row's button has its label as first child.
 		GameObject genericCell = Part("GenericUserCell", s_prefabs, typeof(Image));
