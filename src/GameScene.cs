@@ -130,6 +130,8 @@ public static class GameScene
 		PlayerDetailView();
 		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
 			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		SceneBuilder.Set(GameObject.Find("BlockedUserListController").GetComponent<BlockedUserListController>(), "friendPrefab",
+			Template("UserCell", typeof(Image), typeof(UserCellController)).GetComponent<UserCellController>());
 		// A language's row: its toggle first, then its name; the toggles share the list's group.
 		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
 		picker.languagePrefab = Template("LanguageCell", typeof(Button));

@@ -129,8 +129,9 @@ public class SettingsJobTests
 			var list = GameRun.Top<BlockedUserListController>();
 			game.RunUntil(() => list.tableView.GetComponentsInChildren<UserCellController>().Any(c => c.playerName.text.ToLower() == "bob"));
 			list.tableView.GetComponentsInChildren<UserCellController>().First(c => c.playerName.text.ToLower() == "bob").OnPlayClicked();
-			game.RunUntil(() => GameRun.Top<SettingsMobileController>() != null);
+			game.Run(1.5f);
 			Assert.Empty(ProfileJobTests.OnServer(game, "alice")["blockedUsers"]);
+			Assert.True(GameRun.Top<SettingsMobileController>() != null, TopView().name);
 		}
 	}
 
@@ -148,7 +149,7 @@ public class SettingsJobTests
 			Assert.Equal((int)BoardConstants.Language.German, FilePersistantManager.GetCurrentLanguage());
 			Assert.Equal(BoardConstants.Language.German, Board.language);
 			Assert.Equal("Deutsch", picker.GetComponentInChildren<LanguageButtonController>(true).GetComponentInChildren<Text>(true).text);
-			Assert.NotNull(GameRun.Top<SettingsMobileController>());
+			Assert.True(GameRun.Top<SettingsMobileController>() != null, TopView().name);
 		}
 	}
 
