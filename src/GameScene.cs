@@ -130,8 +130,12 @@ public static class GameScene
 		PlayerDetailView();
 		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
 			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		// A user's row: its button's label first.
+		GameObject userCell = Template("UserCell", typeof(Image));
+		GameObject userButton = Part("PlayButton", userCell.transform, typeof(Image), typeof(Button));
+		Part("Label", userButton.transform, typeof(Text));
 		SceneBuilder.Set(GameObject.Find("BlockedUserListController").GetComponent<BlockedUserListController>(), "friendPrefab",
-			Template("UserCell", typeof(Image), typeof(UserCellController)).GetComponent<UserCellController>());
+			SceneBuilder.Add<UserCellController>(userCell, "playButton", userButton.GetComponent<Button>()));
 		// A language's row: its toggle first, then its name; the toggles share the list's group.
 		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
 		picker.languagePrefab = Template("LanguageCell", typeof(Button));
