@@ -21,6 +21,7 @@ public sealed class GameRun : IDisposable
 		// A new process: the emoji catalogue loads again (it loads once a process).
 		typeof(EmojiDB).GetField("initializing", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
 		Spitfire.AchievementMethods.newlyCompletedAchievements.Clear();
+		Spitfire.AchievementMethods.achievementList = null;
 		m_dataDir = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
 		Server = new GameServer.Server(GameServer.Server.FreePort());

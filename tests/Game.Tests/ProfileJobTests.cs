@@ -21,7 +21,7 @@ public class ProfileJobTests
 		game.Run(2f);
 		bool done = false;
 		UserMethods.RegisterUser(name, "secret1", name + "@example.com", (u, e) => { Assert.Null(e); MainViewController.Open(); done = true; });
-		game.RunUntil(() => done && GameRun.Top<MainViewController>() != null);
+		game.RunUntil(() => done && GameRun.Top<MainViewController>() != null && AchievementMethods.achievementList != null);
 		game.Run(1f);
 		return game;
 	}
