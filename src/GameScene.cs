@@ -193,12 +193,6 @@ public static class GameScene
 		PlayerDetailView();
 		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
 			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
-		// A user's row: its button's label first.
-		GameObject userCell = Template("UserCell", typeof(Image));
-		GameObject userButton = Part("PlayButton", userCell.transform, typeof(Image), typeof(Button));
-		Part("Label", userButton.transform, typeof(Text));
-		SceneBuilder.Set(GameObject.Find("BlockedUserListController").GetComponent<BlockedUserListController>(), "friendPrefab",
-			SceneBuilder.Add<UserCellController>(userCell, "playButton", userButton.GetComponent<Button>()));
 		// A language's row: its toggle first, then its name; the toggles share the list's group.
 		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
 		picker.languagePrefab = Template("LanguageCell", typeof(Button));
@@ -230,6 +224,7 @@ public static class GameScene
 		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
 		GameObject userCell = Part("UserCell", s_prefabs, typeof(Image));
 		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<BlockedUserListController>(), "friendPrefab", userCell.GetComponent<UserCellController>());
 		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<InvitedListController>(), UnityEngine.Object.FindObjectOfType<PreviousOpponentsController>() })
 			SceneBuilder.Set(list, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
 		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), UnityEngine.Object.FindObjectOfType<FacebookInvitesController>() })
