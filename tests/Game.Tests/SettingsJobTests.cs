@@ -186,6 +186,27 @@ public class SettingsJobTests
 	}
 
 	[Fact]
+	public void RateUsLowStarsSendFeedbackToTheServer()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, GameRun.Top<SettingsMobileController>().onClickGiveUsRating);
+			var rate = GameRun.Top<RateUsController>();
+			rate.OnStarsClicked(2);
+			rate.OnGiveFeedbackClicked();
+			rate.GetComponentsInChildren<InputField>().Single().text = "Too hard";
+			rate.OnSubmitClicked();
+			game.Run(1f);
+			lock (game.Server.State)
+				Assert.Contains(game.Server.State.Events, e => e.ToString().Contains("Too hard"));
+			Assert.DoesNotContain(log, l => l.StartsWith("Application.OpenURL: market://"));
+			Open(game, rate.OnCloseClicked);
+			Assert.NotNull(GameRun.Top<SettingsMobileController>());
+		}
+	}
+
+	[Fact]
 	public void InfoTooltipOpensWithTextAndCloses()
 	{
 		var log = new List<string>();
