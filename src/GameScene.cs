@@ -224,6 +224,7 @@ public static class GameScene
 		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
 		GameObject userCell = Part("UserCell", s_prefabs, typeof(Image));
 		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<BlockedUserListController>(), "friendPrefab", userCell.GetComponent<UserCellController>());
 		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<InvitedListController>(), UnityEngine.Object.FindObjectOfType<PreviousOpponentsController>() })
 			SceneBuilder.Set(list, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
 		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), UnityEngine.Object.FindObjectOfType<FacebookInvitesController>() })
