@@ -264,4 +264,41 @@ public class StoreJobTests
 			Assert.Equal(150L, (long)player["_wallet"]["8"]);
 		}
 	}
+
+	// Paid by the store (as only a test may make it), a coin pack is credited at once but verified by the game server,
+	// which has no store to check the receipt against: the purchase fails there and the popup stays open.
+	[Fact]
+	public void StorePaidCoinPackWhoseReceiptTheServerRefusesLeavesThePopupOpen()
+	{
+		using (var game = new GameRun())
+		{
+			JObject user = SignIn(game, 1, 100);
+			BuyCoinsController.Open();
+			game.Run(0.5f);
+			OnePF.Purchase owned = null;
+			Action<OnePF.Purchase> keep = p => owned = p;
+			bool refused = false;
+			Action<string, string, LogType> watch = (m, t, type) => refused |= m == "Purchase: Server Verification failed!";
+			OnePF.OpenIABEventManager.purchaseSucceededEvent += keep;
+			UnityEngine.Debug.Logged += watch;
+			OnePF.OpenIAB.TestPurchasesSucceed = true;
+			try
+			{
+				GameRun.Top<BuyCoinsController>().GetComponentsInChildren<CoinPackController>()[0].BuyCoinPack();
+				Assert.Equal(300L, CommerceMethods.AvailableCoins);
+				game.RunUntil(() => refused);
+				game.Run(0.5f);
+				Assert.NotNull(GameRun.Top<BuyCoinsController>());
+				Assert.Equal(100L, (long)user["_wallet"]["1"]);
+				Assert.Equal("RuzzleCoinStack1", owned.Sku);
+			}
+			finally
+			{
+				OnePF.OpenIAB.TestPurchasesSucceed = false;
+				OnePF.OpenIABEventManager.purchaseSucceededEvent -= keep;
+				UnityEngine.Debug.Logged -= watch;
+				if (owned != null) OnePF.OpenIAB.consumeProduct(owned);
+			}
+		}
+	}
 }
