@@ -24,20 +24,21 @@ public static class GameScene
 	// Views pushed over the screen beneath them.
 	static readonly Type[] s_modalViews =
 	{
-		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController), typeof(LevelUpController),
+		typeof(GamePausePopupController), typeof(InfoPopupController), typeof(RateUsController),
 		typeof(TeamPromoteDemotePopup),
 	};
 
 	static readonly Type[] s_views =
 	{
 		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
-		typeof(ChatController), typeof(FacebookInvitesController),
+		typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsNotificationController),
 		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController),
 		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
 		typeof(TutorialViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
+		typeof(PreviousOpponentsController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
@@ -84,8 +85,6 @@ public static class GameScene
 		s_singleAlert = Prefab<SingleButtonAlertView>();
 		MultipleChoiceAlertView multipleChoiceAlert = Prefab<MultipleChoiceAlertView>();
 		s_canvas = SceneBuilder.Create("Canvas").transform;
-		s_prefabs = SceneBuilder.Create("Prefabs").transform;
-		s_prefabs.gameObject.SetActive(false);
 		GameObject headerObject = SceneBuilder.Create("Header", s_canvas);
 		HeaderController header = SceneBuilder.Add<HeaderController>(headerObject, "m_title", Part("Title", headerObject.transform, typeof(Text)));
 		SceneBuilder.Share(header);
@@ -120,7 +119,7 @@ public static class GameScene
 
 		// The dashboard: its game list is a scroll view whose content takes copies of the cell prefabs.
 		GameObject gameCell = Part("GameCard", s_prefabs, typeof(Image), typeof(LayoutElement));
-		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform).AddComponent<Image>(),
+		SceneBuilder.Add<GameCardCellController>(gameCell, "levelStar", Labelled("LevelStar", gameCell.transform, typeof(Image)).GetComponent<Image>(),
 			"lastUpdated", Labelled("LastUpdated", gameCell.transform), "chatNotification", Labelled("ChatNotification", gameCell.transform));
 		GameObject refreshCell = Part("PullToRefresh", s_prefabs, typeof(LayoutElement));
 		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
@@ -147,8 +146,12 @@ public static class GameScene
 
 		s_tilePrefab = ActivePrefab<TileController>();
 		RuzzleViewController gameOverView = View("GameOverView", false);
+		var meters = new System.Collections.Generic.List<object>();
+		foreach (string meter in new[] { "experienceMeter", "accuracyMeter", "longestWordMeter", "inkGanedMeter", "swipeDistanceMeter", "bestWordMeter" })
+			meters.AddRange(new object[] { meter, Meter(meter, gameOverView.transform) });
 		GameOverController gameOver = SceneBuilder.Add<GameOverController>(gameOverView.gameObject,
-			"m_boardController", Board("Board", gameOverView.transform));
+			"m_boardController", Board("Board", gameOverView.transform),
+			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
 		RuzzleViewController gameView = View("GameView", false);
 		gameView.gameObject.AddComponent<AdsInterstitialController>();
@@ -162,13 +165,16 @@ public static class GameScene
 			"gamePauseView", Panel("GamePauseView", gameView.transform)));
 		RuzzleViewController replay = View("ReplayController", false);
 		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
-			"opponentBoardController", Board("OpponentBoard", replay.transform)));
+			"opponentBoardController", Board("OpponentBoard", replay.transform),
+			"playerPortrait", PlayerData("PlayerPortrait", replay.transform), "opponentPortrait", PlayerData("OpponentPortrait", replay.transform)));
 		RuzzleViewController stats = View("StatsController", false);
 		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
 		((RectTransform)mini.transform).sizeDelta = new Vector2(400f, 400f);
 		BoardMiniController miniBoard = SceneBuilder.Add<BoardMiniController>(mini, "tilePrefab", ActivePrefab<TileMiniController>(), "parentContent", mini);
 		SceneBuilder.Share(SceneBuilder.Add<StatsController>(stats.gameObject, "m_boardMiniController", miniBoard,
-			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(SceneBuilder.Create("TableView", stats.transform), "boardMiniController", miniBoard)));
+			"m_foundWordsText", Part("FoundWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"m_allWordsText", Part("AllWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
+			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(Part("TableView", stats.transform, typeof(LayoutElement)), "boardMiniController", miniBoard)));
 		RuzzleViewController summary = View("ClassicGameSummaryController", false);
 		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
 		SceneBuilder.Share(SceneBuilder.Add<ClassicGameSummaryController>(summary.gameObject, "roundController1", Round("Round1", summary.transform),
@@ -178,6 +184,9 @@ public static class GameScene
 				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		RuzzleViewController chat = View("ChatController", false);
+		SceneBuilder.Share(SceneBuilder.Add<ChatController>(chat.gameObject, "cellPrefabLeft", ChatCell("ChatCellLeft", ChatController.CellKind.LeftCell),
+			"cellPrefabRight", ChatCell("ChatCellRight", ChatController.CellKind.RightCell), "cellPrefabDayStamp", ChatCell("ChatCellDayStamp", ChatController.CellKind.DayStampCell)));
 		foreach (Type type in s_views) View(type.Name, false, type);
 		ProfileView();
 		ShopView();
@@ -185,11 +194,32 @@ public static class GameScene
 		SettingsView();
 		PlayerDetailView();
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
+		// The level-up popup's animator and its three feature cards.
+		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, true, typeof(Animator));
+		var cards = new System.Collections.Generic.List<LevelUpFeatureCardController>();
+		for (int i = 1; i <= 3; i++)
+			cards.Add(SceneBuilder.Add<LevelUpFeatureCardController>(SceneBuilder.Create("FeatureCard" + i, levelUp.transform)));
+		SceneBuilder.Share(SceneBuilder.Add<LevelUpController>(levelUp.gameObject, "featureCards", cards));
 		StorePopups();
 		TeamViews();
 		// Leaving a round's summary shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
 		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
+
+		// The cells of the lists of players to invite: a row's button has its label as first child.
+		GameObject genericCell = Part("GenericUserCell", s_prefabs, typeof(Image));
+		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
+		GameObject userCell = Part("UserCell", s_prefabs, typeof(Image));
+		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<InvitedListController>(), UnityEngine.Object.FindObjectOfType<PreviousOpponentsController>() })
+			SceneBuilder.Set(list, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
+		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), UnityEngine.Object.FindObjectOfType<FacebookInvitesController>() })
+		{
+			SceneBuilder.Set(list, "friendPrefab", userCell.GetComponent<UserCellController>());
+			SceneBuilder.Set(list, "headerPrefab", Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>());
+		}
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), "searchPrefab", Part("SearchCell", s_prefabs, typeof(Image), typeof(SearchFieldCellController)).GetComponent<SearchFieldCellController>());
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<FacebookInvitesController>(), "loadingPrefab", Part("LoadingCell", s_prefabs, typeof(EmptyCellController)).GetComponent<EmptyCellController>());
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
@@ -488,6 +518,22 @@ public static class GameScene
 		GameObject go = SceneBuilder.Create(typeof(T).Name, s_prefabs);
 		SceneBuilder.Add<T>(go);
 		return go;
+	}
+
+	// A bar of the round's results: its slider with the fill that pops.
+	static GameOverStatController Meter(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		Slider slider = Part("Slider", go.transform, typeof(Slider)).GetComponent<Slider>();
+		slider.fillRect = (RectTransform)SceneBuilder.Create("Fill", slider.transform).transform;
+		return SceneBuilder.Add<GameOverStatController>(go, "slider", slider);
+	}
+
+	// A chat bubble prefab, with the event its height changes are reported through.
+	static ChatCellController ChatCell(string name, ChatController.CellKind kind)
+	{
+		return SceneBuilder.Add<ChatCellController>(SceneBuilder.Create(name, s_prefabs), "cellKind", kind,
+			"onCellHeightChanged", new ChatCellController.CellHeightChangedEvent());
 	}
 
 	static GameObject Panel(string name, Transform parent)
