@@ -30,15 +30,13 @@ public static class GameScene
 
 	static readonly Type[] s_views =
 	{
-		typeof(AboutController), typeof(AchievementDetailsController), typeof(BeatFriendController), typeof(BlockedUserListController),
+		typeof(AboutController), typeof(GameStatisticsController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsNotificationController),
-		typeof(TeamInfoViewController), typeof(TeamInviteController), typeof(TeamTutorialController),
-		typeof(TournamentOverviewController), typeof(TournamentRewardController), typeof(TournamentTopListController),
-		typeof(TutorialViewController), typeof(TeamSettingsController), typeof(TeamMemberInfoController),
-		typeof(PreviousOpponentsController),
+		typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TutorialViewController), typeof(TeamSettingsController),
+		typeof(TeamMemberInfoController), typeof(PreviousOpponentsController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
@@ -193,6 +191,20 @@ public static class GameScene
 		WallpaperView();
 		SettingsView();
 		PlayerDetailView();
+		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
+			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		// A language's row: its toggle first, then its name; the toggles share the list's group.
+		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
+		picker.languagePrefab = Template("LanguageCell", typeof(Button));
+		Part("Toggle", picker.languagePrefab.transform, typeof(Toggle));
+		Part("Name", picker.languagePrefab.transform, typeof(Text));
+		SceneBuilder.Add<ToggleGroup>(picker.scrollViewContent);
+		SceneBuilder.Add<ScrollRect>(picker.scrollView);
+		GameObject achievementPage = Template("AchievementPage", typeof(LayoutElement));
+		Part("Icon", Part("IconFrame", achievementPage.transform).transform, typeof(Image));
+		Part("Title", achievementPage.transform, typeof(Text));
+		Part("Description", achievementPage.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<AchievementDetailsController>(View("AchievementDetailsController", false).gameObject, "pagePrefab", achievementPage));
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		// The level-up popup's animator and its three feature cards.
 		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, true, typeof(Animator));
@@ -202,6 +214,7 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<LevelUpController>(levelUp.gameObject, "featureCards", cards));
 		StorePopups();
 		TeamViews();
+		TournamentViews();
 		// Leaving a round's summary shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
 		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
@@ -250,16 +263,40 @@ public static class GameScene
 		TopBarButtonsController topButtons = SceneBuilder.Add<TopBarButtonsController>(tabs, "leftButton", left, "rightButton", right,
 			"leftButtonText", Part("Text", left.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
 			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
-		SceneBuilder.Share(SceneBuilder.Add<TeamViewController>(team.gameObject, "myTeamContent", Part("MyTeamContent", team.transform, typeof(TeamInfoController)),
+		SceneBuilder.Share(SceneBuilder.Add<TeamViewController>(team.gameObject, "myTeamContent", TeamInfo("MyTeamContent", team.transform).gameObject,
 			"leaugeContent", league, "topButtonsController", topButtons));
 
-		Controller(typeof(ChooseOpponentController), false, "opponentCardPrefab", Part("OpponentCard", null, typeof(TeamMemberCardController)),
-			"spinningLoaderPrefab", SceneBuilder.Create("SpinningLoader"));
+		RuzzleViewController info = View("TeamInfoViewController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TeamInfoViewController>(info.gameObject, "teamContent", TeamInfo("TeamContent", info.transform)));
+
+		RuzzleViewController opponents = View("ChooseOpponentController", false);
+		GameObject betting = SceneBuilder.Create("Betting", opponents.transform);
+		BettingButton[] bets = new BettingButton[3];
+		for (int i = 0; i < bets.Length; i++)
+			bets[i] = SceneBuilder.Add<BettingButton>(SceneBuilder.Create("Bet" + i, betting.transform));
+		SceneBuilder.Share(SceneBuilder.Add<ChooseOpponentController>(opponents.gameObject, "opponentCardPrefab", Template("OpponentCard", typeof(TeamMemberCardController)),
+			"spinningLoaderPrefab", Template("SpinningLoader", typeof(Image), typeof(SpinningLoaderController)),
+			"m_bettingGroup", SceneBuilder.Add<BettingGroup>(betting, "m_arrayOfBettingValues", new[] { 10, 20, 50 }, "m_arrayOfButtons", bets)));
+
 		RuzzleViewController summary = View("TeamGameSummaryController", false);
 		GameObject boosters = SceneBuilder.Create("TeamBoosters", summary.transform);
-		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Part("TeamHelpBooster", boosters.transform, typeof(BoosterButton)));
+		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Booster(boosters.transform, "").gameObject);
+		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
 		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>(),
-			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName)));
+			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			// No product sells the team help booster (the client names none), so it is left unnamed.
+			"teamHelpBoosterButton", Booster(summary.transform, ""),
+			"roundController1", Round("Round1", summary.transform), "roundController2", Round("Round2", summary.transform), "roundController3", Round("Round3", summary.transform),
+			"mySide", PlayerData("MySide", summary.transform), "opponentSide", PlayerData("OpponentSide", summary.transform),
+			"gameSummaryBottomController", SceneBuilder.Add<GameSummaryBottomController>(bottom.gameObject,
+				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
+				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		RuzzleViewController won = View("TeamGameWonPopup", true);
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameWonPopup>(won.gameObject,
+			"teamEarningAmount", Part("TeamEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"userEarningAmount", Part("UserEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"totalEarningAmount", Part("TotalEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
 
 		RuzzleViewController welcome = View("TournamentWelcomeController", false);
 		SceneBuilder.Share(SceneBuilder.Add<TournamentWelcomeController>(welcome.gameObject,
@@ -267,10 +304,39 @@ public static class GameScene
 			"bonusBoosterButton", Booster(welcome.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
 	}
 
+	// The tournament's standings, its overview of the player's day and its prize, with their rows.
+	static void TournamentViews()
+	{
+		GameObject opponent = Template("TournamentOpponentCell", typeof(RawImage), typeof(TournamentOpponentCell));
+		Controller(typeof(TournamentTopListController), false, "cellPrefab", opponent.GetComponent<TournamentOpponentCell>());
+		RuzzleViewController overview = View("TournamentOverviewController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentOverviewController>(overview.gameObject,
+			"placeDaily", Part("PlaceDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"scoreDaily", Part("ScoreDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"placeTotal", Part("PlaceTotal", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"scoreTotal", Part("ScoreTotal", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", overview.transform), "cellPrefab", opponent),
+			"timeBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.TimeBoostProductName),
+			"bonusBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+		RuzzleViewController reward = View("TournamentRewardController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TournamentRewardController>(reward.gameObject,
+			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", reward.transform), "cellPrefab", opponent)));
+	}
+
 	// A booster's button, selling the product of that name.
 	static BoosterButton Booster(Transform parent, string product)
 	{
 		return SceneBuilder.Add<BoosterButton>(Part(product, parent, typeof(Image), typeof(Button)), "m_boosterName", product);
+	}
+
+	// A team's details with its six member slots.
+	static TeamInfoController TeamInfo(string name, Transform parent)
+	{
+		GameObject go = SceneBuilder.Create(name, parent);
+		TeamPlayerAvatarController[] members = new TeamPlayerAvatarController[6];
+		for (int i = 0; i < members.Length; i++)
+			members[i] = SceneBuilder.Add<TeamPlayerAvatarController>(SceneBuilder.Create("Member" + i, go.transform));
+		return SceneBuilder.Add<TeamInfoController>(go, "members", members);
 	}
 
 	static void Controller(Type type, bool modal, params object[] fields)
