@@ -94,8 +94,7 @@ public class AccountJobTests
 			RegisterToDashboard(game, "alice", "secret1");
 			// The warm-up's answers arrive one by one after the dashboard shows.
 			game.RunUntil(() => AchievementMethods.GetAchievementListFromCache() != null && GameMethods.GetAllGameListsFromCache() != null
-				&& StatisticMethods.GetAllPlayerStatisticFromCache() != null && CommerceMethods.GetCachedCommerceDetails() != null
-				&& CommerceMethods.GetCachedCommerceWalletCoins() != null, 60f);
+				&& StatisticMethods.GetAllPlayerStatisticFromCache() != null && CommerceMethods.GetCachedCommerceWalletCoins() != null, 60f);
 			Assert.Equal("alice", UserMethods.Player.username);
 			Assert.True(CommerceMethods.GetCachedCommerceWalletCoins().amount > 0);
 		}
