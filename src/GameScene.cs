@@ -246,10 +246,11 @@ public static class GameScene
 	// The team and tournament views with the prefabs of their rows and cards, and their boosters.
 	static void TeamViews()
 	{
-		GameObject teamCell = Part("TeamCell", null, typeof(Image), typeof(TeamLeagueCellController));
+		GameObject teamCell = Template("TeamCell", typeof(Image), typeof(TeamLeagueCellController));
 		Controller(typeof(TeamJoinViewController), false, "m_cellPrefab", teamCell);
-		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Part("ShirtButton", null, typeof(AvatarButtonController)));
-		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image), typeof(Button)));
+		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Template("ShirtButton", typeof(AvatarButtonController)));
+		RuzzleViewController create = View("TeamCreateViewController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TeamCreateViewController>(create.gameObject, "m_saveButton", Part("SaveButton", create.transform, typeof(Image), typeof(Button))));
 		RuzzleViewController reward = View("TeamRewardPopup", true);
 		TeamPodiumCell[] podium = new TeamPodiumCell[3];
 		for (int i = 0; i < podium.Length; i++)
@@ -258,7 +259,7 @@ public static class GameScene
 			"memberCellPrefab", Template("TeamMemberCell", typeof(Image), typeof(TeamMemberCellController)),
 			"earningAmount", Part("EarningAmount", reward.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
 
-		GameObject friend = Part("FriendCell", null, typeof(Image), typeof(UserCellController));
+		GameObject friend = Template("FriendCell", typeof(Image), typeof(UserCellController));
 		Part("Label", friend.GetComponent<UserCellController>().playButton.transform, typeof(Text));
 		Controller(typeof(TeamInviteFriendsController), false, "friendPrefab", friend.GetComponent<UserCellController>());
 
