@@ -132,7 +132,7 @@ public static class GameScene
 		scroll.GetComponent<ScrollRect>().content = content;
 		MainTableViewContoller table = scroll.AddComponent<MainTableViewContoller>();
 		MainViewController mainController = SceneBuilder.Add<MainViewController>(main.gameObject, "m_tableView", table,
-			"m_profileImage", SceneBuilder.Add<ToggleUserImage>(main.gameObject), "m_teamPlayRibbon", Labelled("TeamPlayRibbon", main.transform).GetComponentInChildren<Text>(),
+			"m_profileImage", SceneBuilder.Add<ToggleUserImage>(main.gameObject), "m_teamPlayRibbon", Labelled("TeamPlayRibbon", main.transform).GetComponentInChildren<Text>(true),
 			"m_chatNotifiationTeamPlay", Labelled("TeamChatBadge", main.transform));
 		SceneBuilder.Share(mainController);
 		object[] tableFields = { "m_parentContent", content, "m_pullToRefreshController", pullToRefresh, "m_mainViewController", mainController,
@@ -154,7 +154,8 @@ public static class GameScene
 		RuzzleViewController gameView = View("GameView", false);
 		// A round and its game-over screen stay out of the history: back from the statistics leads to the screen before the round.
 		gameOverView.shouldKeepInHistory = gameView.shouldKeepInHistory = false;
-		gameView.gameObject.AddComponent<AdsInterstitialController>();
+		// Leaving the round's view after the round shows an interstitial.
+		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);
 		BoardController board = Board("Board", gameView.transform);
 		SceneBuilder.Add<BoardInputController>(board.gameObject);
 		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", gameView.transform));
@@ -217,15 +218,13 @@ public static class GameScene
 		StorePopups();
 		TeamViews();
 		TournamentViews();
-		// Leaving a round's summary shows an interstitial.
-		SceneBuilder.Add<AdsInterstitialController>(summary.gameObject, "showAdOnBack", true);
-		SceneBuilder.Add<AdsInterstitialController>(GameObject.Find("TeamGameSummaryController"), "showAdOnBack", true);
 
 		// The cells of the lists of players to invite: a row's button has its label as first child.
 		GameObject genericCell = Part("GenericUserCell", s_prefabs, typeof(Image));
 		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
 		GameObject userCell = Part("UserCell", s_prefabs, typeof(Image));
 		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<BlockedUserListController>(), "friendPrefab", userCell.GetComponent<UserCellController>());
 		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<InvitedListController>(), UnityEngine.Object.FindObjectOfType<PreviousOpponentsController>() })
 			SceneBuilder.Set(list, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
 		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), UnityEngine.Object.FindObjectOfType<FacebookInvitesController>() })
