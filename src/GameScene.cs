@@ -152,8 +152,6 @@ public static class GameScene
 			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
 		RuzzleViewController gameView = View("GameView", false);
-		// A round and its game-over screen stay out of the history: back from the statistics leads to the screen before the round.
-		gameOverView.shouldKeepInHistory = gameView.shouldKeepInHistory = false;
 		// Leaving the round's view after the round shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);
 		BoardController board = Board("Board", gameView.transform);

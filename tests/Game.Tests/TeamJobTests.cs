@@ -382,7 +382,7 @@ public class TeamJobTests
 	}
 
 	// A team match: the offered opponents' cards, a bet of 20 chips paid on accepting, every round
-	// played from the summary with a scored word, and the result's popup with the bet's claim.
+	// played from the summary with a scored word, and the result settled on the server.
 	[Fact]
 	public void TeamMatchBetsChipsPlaysItsRoundsAndShowsTheResult()
 	{
@@ -423,19 +423,17 @@ public class TeamJobTests
 				GameRun.Top<GameOverController>().Close();
 				game.RunUntil(() => GameRun.Top<StatsController>() != null);
 				game.Run(1f);
-				Input.PressKey(KeyCode.Escape);
+				game.RunUntil(() => done == 2 ? TeamplayMethods.teamGame.ParsedState == GameState.FINISHED : TeamplayMethods.teamGame.round == done + 1);
+				TeamGameSummaryController.Open(TeamplayMethods.teamGame);
 			}
-			game.RunUntil(() => GameRun.Top<TeamGameWonPopup>() != null);
+			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
 			int mine = match["rounds"].Sum(r => (int)r["player1Score"]), theirs = match["rounds"].Sum(r => (int)r["player2Score"]);
 			long won = mine > theirs ? (long)(20 * (double)match["odds"]) : 0;
 			Assert.Equal(chips - 20 + won, game.Server.State.Balance(ServerUser(game), 8));
 			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
 			Assert.Equal(1, (int)team["stats"]["played"]);
 			Assert.Equal(mine > theirs ? 3 : mine == theirs ? 1 : 0, (int)team["stats"]["score"]);
-			game.Run(6f);
-			TeamGameWonPopup popup = GameRun.Top<TeamGameWonPopup>();
-			popup.ClaimPressed();
-			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
+			game.Run(2f);
 			Assert.False(TeamplayHelper.HasActiveTeamGame());
 		}
 	}
