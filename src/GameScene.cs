@@ -152,8 +152,6 @@ public static class GameScene
 			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
 		RuzzleViewController gameView = View("GameView", false);
-		// A round and its game-over screen stay out of the history: back from the statistics leads to the screen before the round.
-		gameOverView.shouldKeepInHistory = gameView.shouldKeepInHistory = false;
 		// Leaving the round's view after the round shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);
 		BoardController board = Board("Board", gameView.transform);
@@ -245,10 +243,11 @@ public static class GameScene
 	// The team and tournament views with the prefabs of their rows and cards, and their boosters.
 	static void TeamViews()
 	{
-		GameObject teamCell = Part("TeamCell", null, typeof(Image), typeof(TeamLeagueCellController));
+		GameObject teamCell = Template("TeamCell", typeof(Image), typeof(TeamLeagueCellController));
 		Controller(typeof(TeamJoinViewController), false, "m_cellPrefab", teamCell);
-		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Part("ShirtButton", null, typeof(AvatarButtonController)));
-		Controller(typeof(TeamCreateViewController), false, "m_saveButton", Part("SaveButton", null, typeof(Image), typeof(Button)));
+		Controller(typeof(TeamSelectShirtController), false, "m_prefab", Template("ShirtButton", typeof(AvatarButtonController)));
+		RuzzleViewController create = View("TeamCreateViewController", false);
+		SceneBuilder.Share(SceneBuilder.Add<TeamCreateViewController>(create.gameObject, "m_saveButton", Part("SaveButton", create.transform, typeof(Image), typeof(Button))));
 		RuzzleViewController reward = View("TeamRewardPopup", true);
 		TeamPodiumCell[] podium = new TeamPodiumCell[3];
 		for (int i = 0; i < podium.Length; i++)
@@ -257,7 +256,7 @@ public static class GameScene
 			"memberCellPrefab", Template("TeamMemberCell", typeof(Image), typeof(TeamMemberCellController)),
 			"earningAmount", Part("EarningAmount", reward.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
 
-		GameObject friend = Part("FriendCell", null, typeof(Image), typeof(UserCellController));
+		GameObject friend = Template("FriendCell", typeof(Image), typeof(UserCellController));
 		Part("Label", friend.GetComponent<UserCellController>().playButton.transform, typeof(Text));
 		Controller(typeof(TeamInviteFriendsController), false, "friendPrefab", friend.GetComponent<UserCellController>());
 
