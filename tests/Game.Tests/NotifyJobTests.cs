@@ -46,8 +46,14 @@ public class NotifyJobTests
 	{
 		using (var game = new GameRun())
 		{
+			int refreshes = 0;
+			System.Action counter = () => refreshes++;
+			GameMethods.GameListRefreshedEvent += counter;
 			SignUp(game, "olle");
-			game.Run(2f);
+			// The lists read at login and again when the dashboard shows.
+			game.RunUntil(() => refreshes >= 2);
+			GameMethods.GameListRefreshedEvent -= counter;
+			game.Run(1f);
 			GameServer.State state = game.Server.State;
 			lock (state)
 				GameServer.Games.Invite(state, state.Users.First(u => u["_bot"] != null), UserMethods.Player.userId, 0, GameServer.Games.HeadToHead);
