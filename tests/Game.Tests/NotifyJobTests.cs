@@ -50,10 +50,10 @@ public class NotifyJobTests
 			System.Action counter = () => refreshes++;
 			GameMethods.GameListRefreshedEvent += counter;
 			SignUp(game, "olle");
-			// The lists read at login and again when the dashboard shows.
-			game.RunUntil(() => refreshes >= 2);
+			// The dashboard's own reads of the lists are done.
+			game.RunUntil(() => refreshes >= 1);
 			GameMethods.GameListRefreshedEvent -= counter;
-			game.Run(1f);
+			game.Run(2f);
 			GameServer.State state = game.Server.State;
 			lock (state)
 				GameServer.Games.Invite(state, state.Users.First(u => u["_bot"] != null), UserMethods.Player.userId, 0, GameServer.Games.HeadToHead);
