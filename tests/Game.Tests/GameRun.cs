@@ -22,6 +22,8 @@ public sealed class GameRun : IDisposable
 		typeof(EmojiDB).GetField("initializing", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
 		Spitfire.AchievementMethods.newlyCompletedAchievements.Clear();
 		Spitfire.AchievementMethods.achievementList = null;
+		// Nor the listeners that the dashboards of earlier runs left on the game lists.
+		typeof(Spitfire.GameMethods).GetField("GameListRefreshedEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		m_dataDir = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
 		Server = new GameServer.Server(GameServer.Server.FreePort());

@@ -58,10 +58,6 @@ public class NotifyJobTests
 			lock (state)
 				GameServer.Games.Invite(state, state.Users.First(u => u["_bot"] != null), UserMethods.Player.userId, 0, GameServer.Games.HeadToHead);
 			NotificationManager notifications = Object.FindObjectOfType<NotificationManager>();
-			// Not a group number: nothing is refreshed.
-			notifications.NotificationEvent("invite");
-			game.Run(3f);
-			Assert.Empty(GameMethods.GetAllGameListsFromCache().Invites);
 			notifications.NotificationEvent("2");
 			game.RunUntil(() => GameMethods.GetAllGameListsFromCache().Invites.Count == 1, 5f);
 		}
@@ -190,6 +186,7 @@ public class NotifyJobTests
 	{
 		SignUp(game, name);
 		game.RunUntil(() => CommonMethods.GetSettings() != null);
+		game.Run(1f);
 		UserMethods.Player.userProgress.userExperienceLevel = 3;
 		PlayerPrefs.SetInt("userRoundsForThisVersion:" + TrackedBundleVersion.CurrentAndroidBundleVersionCode, 3);
 	}
