@@ -20,6 +20,7 @@ public static class GameScene
 	static AlertViewNew s_singleAlert;
 	static GameObject s_tilePrefab;
 	static Transform s_prefabs;
+	static DashboardController s_dashboard;
 
 	// Views pushed over the screen beneath them.
 	static readonly Type[] s_modalViews =
@@ -70,6 +71,8 @@ public static class GameScene
 			typeof(AndroidPermissions), typeof(AndroidFileStorageResolver), typeof(RuzzleIABManager),
 			typeof(RuzzleSocial), typeof(ExceptionHandler), typeof(AdjustMultiplatform), typeof(IncomingCallManager), typeof(DashboardController) })
 			Singleton(type);
+		s_dashboard = UnityEngine.Object.FindObjectOfType<DashboardController>();
+		SceneBuilder.Share(s_dashboard);
 
 		// The sound clips, each named after the field that plays it.
 		var sounds = new System.Collections.Generic.List<object>();
@@ -122,7 +125,8 @@ public static class GameScene
 		GameObject refreshCell = Part("PullToRefresh", s_prefabs, typeof(LayoutElement));
 		refreshCell.GetComponent<LayoutElement>().preferredHeight = 100f;
 		SceneBuilder.Add<PullToRefreshCell>(refreshCell, "refreshArrow", Part("Arrow", refreshCell.transform, typeof(Image), typeof(Shadow)).GetComponent<Image>());
-		RuzzleViewController main = View("MainView", false, typeof(DashboardEventHandler));
+		RuzzleViewController main = View("MainView", false);
+		DashboardMode(main, DashboardController.DashboardMode.Default);
 		SceneBuilder.Add<AdsBannerController>(main.gameObject, "m_bannerPlacement", "dashboard");
 		PullToRefreshController pullToRefresh = SceneBuilder.Add<PullToRefreshController>(main.gameObject, "pullToRefreshCell", refreshCell.GetComponent<PullToRefreshCell>());
 		// The list and the view point at each other: both are set up before the view wakes.
@@ -151,7 +155,9 @@ public static class GameScene
 			"m_boardController", Board("Board", gameOverView.transform),
 			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
+		DashboardMode(gameOverView, DashboardController.DashboardMode.Hidden);
 		RuzzleViewController gameView = View("GameView", false);
+		DashboardMode(gameView, DashboardController.DashboardMode.Game);
 		// Leaving the round's view after the round shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);
 		BoardController board = Board("Board", gameView.transform);
@@ -161,12 +167,14 @@ public static class GameScene
 		SceneBuilder.Set(word.commentController, "wordController", word);
 		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<GameController>(gameView.gameObject,
 			"boardController", board, "wordController", word, "wordControllerPosition", word.transform,
-			"gamePauseView", Panel("GamePauseView", gameView.transform)));
+			"gamePauseView", Panel("GamePauseView", gameView.transform),
+			"m_widgetController", SceneBuilder.Add<WidgetController>(SceneBuilder.Create("WidgetController", gameView.transform), "widgets", GameWidgets())));
 		RuzzleViewController replay = View("ReplayController", false);
 		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
 			"opponentBoardController", Board("OpponentBoard", replay.transform),
 			"playerPortrait", PlayerData("PlayerPortrait", replay.transform), "opponentPortrait", PlayerData("OpponentPortrait", replay.transform)));
 		RuzzleViewController stats = View("StatsController", false);
+		DashboardMode(stats, DashboardController.DashboardMode.Hidden);
 		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
 		((RectTransform)mini.transform).sizeDelta = new Vector2(400f, 400f);
 		BoardMiniController miniBoard = SceneBuilder.Add<BoardMiniController>(mini, "tilePrefab", ActivePrefab<TileMiniController>(), "parentContent", mini);
@@ -327,6 +335,43 @@ public static class GameScene
 		RuzzleViewController reward = View("TournamentRewardController", false);
 		SceneBuilder.Share(SceneBuilder.Add<TournamentRewardController>(reward.gameObject,
 			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", reward.transform), "cellPrefab", opponent)));
+	}
+
+	// The dashboard's mode for a view, set each time the view shows.
+	static void DashboardMode(RuzzleViewController view, DashboardController.DashboardMode mode)
+	{
+		var setMode = new DashboardEventHandler.DashboardModeEvent();
+		setMode.AddListener(s_dashboard.SetMode);
+		SceneBuilder.Add<DashboardEventHandler>(view.gameObject, "m_mode", mode, "m_setModeEvent", setMode);
+	}
+
+	// The round's widgets, hidden under the dashboard: its Game mode lists them (each shown when
+	// its feature fills a widget slot), its Default and Hidden modes list none.
+	static BaseWidgetController[] GameWidgets()
+	{
+		Transform parent = SceneBuilder.Create("Widgets", s_dashboard.transform).transform;
+		GameObject[] items = Array.ConvertAll(new[] { "WordcountWidget", "SpeedometerWidget", "PeepingtomWidget", "FunkySpeedometerWidget" }, name =>
+		{
+			GameObject go = SceneBuilder.Create(name, parent);
+			go.SetActive(false);
+			return go;
+		});
+		BaseWidgetController[] widgets = { SceneBuilder.Add<WordcountWidgetController>(items[0]), SceneBuilder.Add<SpeedometerWidgetController>(items[1]),
+			SceneBuilder.Add<PeepingtomWidgetController>(items[2], "leadingColor", Color.green, "losingColor", Color.red),
+			SceneBuilder.Add<FunkySpeedometerWidgetController>(items[3], "bars", Enumerable.Range(0, 10).Select(i => Part("Bar" + i, items[3].transform, typeof(RawImage)).GetComponent<RawImage>()).ToList()) };
+		Type option = typeof(DashboardController).GetNestedType("DashboardModeOption", System.Reflection.BindingFlags.NonPublic);
+		DashboardController.DashboardMode[] modeList = { DashboardController.DashboardMode.Default, DashboardController.DashboardMode.Game, DashboardController.DashboardMode.Hidden };
+		Array modes = Array.CreateInstance(option, modeList.Length);
+		for (int i = 0; i < modeList.Length; i++)
+		{
+			object config = Activator.CreateInstance(option);
+			SceneBuilder.Set(config, "mode", modeList[i]);
+			SceneBuilder.Set(config, "items", modeList[i] == DashboardController.DashboardMode.Game ? items : new GameObject[0]);
+			modes.SetValue(config, i);
+		}
+		SceneBuilder.Set(s_dashboard, "m_dashboardConfigurations", modes);
+		SceneBuilder.Set(s_dashboard, "m_widgetParent", parent);
+		return widgets;
 	}
 
 	// A booster's button, selling the product of that name.

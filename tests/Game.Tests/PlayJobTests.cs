@@ -256,4 +256,42 @@ public class PlayJobTests
 			Assert.Equal(2, UserMethods.GetCurrentLevelNumber());
 		}
 	}
+
+	// The widgets whose features fill the two slots (as the shop and the settings leave them) show in the next round and follow
+	// it: the word count counts the words found, the ghost score the opponent's moves as the clock passes them; the others stay hidden.
+	[Fact]
+	public void WidgetsInTheSlotsAreShownInTheNextRoundAndFollowIt()
+	{
+		using (var run = new GameRun())
+		{
+			Spitfire.Game game = StartRandomGame(run);
+			PlayerPrefs.SetInt("developmentGameTime", 20);
+			FilePersistantManager.SetWidgetSlot1(GameFeature.WidgetWordCount.ToString());
+			FilePersistantManager.SetWidgetSlot2(GameFeature.WidgetGhostScore.ToString());
+			BaseWidgetController[] widgets = Object.FindObjectOfType<DashboardController>().GetComponentsInChildren<BaseWidgetController>(true);
+			Assert.DoesNotContain(widgets, w => w.gameObject.activeInHierarchy);
+			var wordCount = widgets.OfType<WordcountWidgetController>().Single();
+			var ghost = widgets.OfType<PeepingtomWidgetController>().Single();
+
+			GameController play = PlayFromSummary(run, game);
+			Assert.Equal(new[] { "WordcountWidgetController", "PeepingtomWidgetController" }, widgets.Where(w => w.gameObject.activeInHierarchy).Select(w => w.GetType().Name));
+			foreach (GameRoundMove move in BoardMoves(play.board).Take(2))
+				Swipe(run, play.boardController, move.Sequence);
+			Assert.Equal("2", wordCount.wordcountText.text);
+			run.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
+			// The opponent's moves within the 20 seconds, give or take a tick.
+			Spitfire.GameRound round = GameResultData.Instance.currentGameRound;
+			var scores = new[] { 19950, 20050 }.Select(ms => round.OpponentMoves.Where(m => m.TimeOffset <= ms).Sum(m => play.board.TotalScoreForSequence(m.Sequence)).ToString());
+			Assert.Contains(ghost.wordcountText.text, scores);
+			Assert.NotEqual("0", ghost.wordcountText.text);
+			Assert.DoesNotContain(widgets, w => w.gameObject.activeInHierarchy);
+
+			// The settings swap the ghost score for the speedometer.
+			FilePersistantManager.SetWidgetSlot2(GameFeature.WidgetSpeedometer1.ToString());
+			run.Run(1f);
+			play = PlayFromSummary(run, GameMethods.GetGameFromCache(game.id));
+			Assert.Equal(new[] { "WordcountWidgetController", "SpeedometerWidgetController" }, widgets.Where(w => w.gameObject.activeInHierarchy).Select(w => w.GetType().Name));
+			Assert.Equal("0", wordCount.wordcountText.text);
+		}
+	}
 }
