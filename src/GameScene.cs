@@ -172,7 +172,8 @@ public static class GameScene
 		RuzzleViewController replay = View("ReplayController", false);
 		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
 			"opponentBoardController", Board("OpponentBoard", replay.transform),
-			"playerPortrait", PlayerData("PlayerPortrait", replay.transform), "opponentPortrait", PlayerData("OpponentPortrait", replay.transform)));
+			"playerPortrait", PlayerData("PlayerPortrait", replay.transform), "opponentPortrait", PlayerData("OpponentPortrait", replay.transform),
+			"storeCellToggler", StoreCell(replay.transform, Spitfire.GameFeature.Replay)));
 		RuzzleViewController stats = View("StatsController", false);
 		DashboardMode(stats, DashboardController.DashboardMode.Hidden);
 		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
@@ -181,7 +182,8 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<StatsController>(stats.gameObject, "m_boardMiniController", miniBoard,
 			"m_foundWordsText", Part("FoundWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
 			"m_allWordsText", Part("AllWordsText", stats.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>(),
-			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(Part("TableView", stats.transform, typeof(LayoutElement)), "boardMiniController", miniBoard)));
+			"m_tableViewController", SceneBuilder.Add<StatsTableViewController>(Part("TableView", stats.transform, typeof(LayoutElement)), "boardMiniController", miniBoard,
+				"storeCellToggler", StoreCell(stats.transform, Spitfire.GameFeature.AllWords))));
 		RuzzleViewController summary = View("ClassicGameSummaryController", false);
 		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
 		SceneBuilder.Share(SceneBuilder.Add<ClassicGameSummaryController>(summary.gameObject, "roundController1", Round("Round1", summary.transform),
@@ -372,6 +374,16 @@ public static class GameScene
 		SceneBuilder.Set(s_dashboard, "m_dashboardConfigurations", modes);
 		SceneBuilder.Set(s_dashboard, "m_widgetParent", parent);
 		return widgets;
+	}
+
+	// The shop cell floating over what a feature unlocks while it is locked.
+	static FloatingStoreCellToggler StoreCell(Transform parent, Spitfire.GameFeature feature)
+	{
+		FloatingStoreCellToggler toggler = SceneBuilder.Add<FloatingStoreCellToggler>(SceneBuilder.Create("StoreCell", parent), "feature", feature,
+			"shopCellPrefab", Template("FloatingShopCell", typeof(Image), typeof(LayoutElement), typeof(ShopCellController)));
+		// The scene sets no cell: the toggler makes its own from the prefab.
+		UnityEngine.Object.DestroyImmediate(toggler.cellController.gameObject);
+		return toggler;
 	}
 
 	// A booster's button, selling the product of that name.

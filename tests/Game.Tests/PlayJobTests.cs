@@ -5,6 +5,7 @@ using Fenlera;
 using Newtonsoft.Json.Linq;
 using Spitfire;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -49,27 +50,56 @@ public class PlayJobTests
 		return GameRun.Top<GameController>();
 	}
 
+	// The floating shop cell of a locked feature bought with coins: it hides once the feature is owned.
+	static void Unlock(GameRun run, Component view)
+	{
+		ShopCellController cell = view.GetComponentInChildren<FloatingStoreCellToggler>().cellController;
+		Assert.True(cell.gameObject.activeSelf);
+		cell.buyButton.BuyProduct();
+		run.RunUntil(() => !cell.gameObject.activeSelf);
+	}
+
+	// The sums of the moves' scores reached by a clock somewhere in this window of milliseconds.
+	static IEnumerable<string> ScoresBy(IEnumerable<GameRoundMove> moves, Board board, int from, int to)
+	{
+		return Enumerable.Range(from, to - from + 1).Select(ms => moves.Where(m => m.TimeOffset <= ms).Sum(m => board.TotalScoreForSequence(m.Sequence)).ToString()).Distinct();
+	}
+
+	// A round of 40 seconds on the server's board: the best words at once, one more after 20 seconds. The server takes the score;
+	// the statistics list the words on the mini board and report the best word's achievement; with the level reached and coins,
+	// all the board's words and the replay are bought, and the replay plays both players' moves as their clocks reach them.
 	[Fact]
 	public void RandomGameRoundIsScoredSentAndShownInStatsAndReplay()
 	{
 		using (var run = new GameRun())
 		{
 			Spitfire.Game game = StartRandomGame(run);
+			PlayerPrefs.SetInt("developmentGameTime", 40);
+			JObject user = run.Server.State.UserById(UserMethods.Player.userId);
+			user["userProgress"]["userExperience"] = 700;
+			run.Server.State.Credit(user, 1, 200);
+			CommerceMethods.UpdateAvailableCoins();
+			run.RunUntil(() => CommerceMethods.AvailableCoins == 300);
 			GameController play = PlayFromSummary(run, game);
 			var words = new List<string>();
 			var moves = new List<GameRoundMove>();
 			new Solver().FindAllWords(play.board, words, moves);
-			GameRoundMove move = moves.OrderByDescending(m => m.Sequence.Count).First();
-
-			Swipe(run, play.boardController, move.Sequence);
-			Assert.Equal(1, GameResultData.Instance.numberOfRightWords);
-			int score = play.board.TotalScoreForSequence(move.Sequence);
+			int best = moves.Max(m => play.board.TotalScoreForSequence(m.Sequence));
+			List<GameRoundMove> bestMoves = moves.Where(m => play.board.TotalScoreForSequence(m.Sequence) == best).ToList();
+			GameRoundMove later = moves.First(m => !bestMoves.Any(b => b.Word == m.Word));
+			foreach (GameRoundMove move in bestMoves)
+				Swipe(run, play.boardController, move.Sequence);
+			int early = GameResultData.Instance.totalScore;
+			Assert.Equal(best * bestMoves.Count, early);
+			run.Run(20f);
+			Swipe(run, play.boardController, later.Sequence);
+			int score = early + play.board.TotalScoreForSequence(later.Sequence);
 			Assert.Equal(score, GameResultData.Instance.totalScore);
 
-			run.RunUntil(() => GameRun.Top<GameOverController>() != null, 200f);
+			run.RunUntil(() => GameRun.Top<GameOverController>() != null, 60f);
 			JObject serverGame = run.Server.State.GameById(game.id);
 			run.RunUntil(() => (bool)serverGame["rounds"][0][game.IsPlayer1 ? "player1Done" : "player2Done"]);
-			Assert.Equal(GameResultData.Instance.totalScore, (int)serverGame["rounds"][0][game.IsPlayer1 ? "player1Score" : "player2Score"]);
+			Assert.Equal(score, (int)serverGame["rounds"][0][game.IsPlayer1 ? "player1Score" : "player2Score"]);
 
 			run.Run(1f);
 			GameRun.Top<GameOverController>().Close();
@@ -80,17 +110,34 @@ public class PlayJobTests
 				GameRun.Top<LevelUpController>().OnContinuePressed();
 				run.RunUntil(() => GameRun.Top<StatsController>() != null);
 			}
-			StatsTableViewController table = GameRun.Top<StatsController>().GetComponentInChildren<StatsTableViewController>();
-			Assert.Contains(move.Word, table.allFoundMoves.Select(m => m.Word));
+			StatsController stats = GameRun.Top<StatsController>();
+			StatsTableViewController table = stats.GetComponentInChildren<StatsTableViewController>();
+			Assert.Contains(later.Word, table.allFoundMoves.Select(m => m.Word));
 			Assert.Equal(words.Count, GameResultData.Instance.allWords.Count);
 			Assert.Equal(play.board.tiles.Select(c => play.board.TileLetterAt(c)), BoardMiniController.tileArray.Select(t => t.label_Letter.text));
+			// The best word found: its achievement is reported.
+			run.RunUntil(() => run.Server.State.UserById(UserMethods.Player.userId)["_achievements"]?["ULTIMATE:1"]?["completed"]?.Value<bool>() == true);
 			run.Run(1f);
-			GameRun.Top<StatsController>().OnReplayPressed();
+
+			stats.SelectAllWords();
+			Unlock(run, stats);
+			Assert.True(UserMethods.HasInventory(GameFeature.AllWords));
+			stats.OnReplayPressed();
 			run.RunUntil(() => GameRun.Top<ReplayController>() != null);
+			run.Run(1f);
 			ReplayController replay = GameRun.Top<ReplayController>();
-			run.Run(125f);
+			Assert.False(replay.timeController.isTimeRunning);
+			Unlock(run, replay);
+			Assert.True(replay.timeController.isTimeRunning);
+			run.Run(10f);
+			Assert.Equal(early.ToString(), replay.playerScoreText.text);
+			Assert.Contains(replay.opponentScoreText.text, ScoresBy(replay.round.OpponentMoves, play.board, 9800, 10200));
+			run.RunUntil(() => !replay.timeController.isTimeRunning, 120f);
 			Assert.Equal(score.ToString(), replay.playerScoreText.text);
 			Assert.Equal(replay.round.OpponentScore.ToString(), replay.opponentScoreText.text);
+			// Back on the statistics the achievement is shown (on the way in, the view was still moving).
+			run.RunUntil(() => GameRun.Top<AchievementDetailsController>() != null);
+			Assert.Equal(GameAchievement.ULTIMATE, GameRun.Top<AchievementDetailsController>().achievements[0].achievement);
 		}
 	}
 
@@ -136,26 +183,6 @@ public class PlayJobTests
 			OpenSummary(run, game).OnRematchClicked();
 			Confirm(run);
 			run.RunUntil(() => run.Server.State.Games.Count(g => run.Server.State.IsIn(g, run.Server.State.UserById(game.Opponent.userId))) == 2);
-		}
-	}
-
-	[Fact]
-	public void ChatFromSummarySendsMessageAndShowsIt()
-	{
-		using (var run = new GameRun())
-		{
-			Spitfire.Game game = StartRandomGame(run);
-			OpenSummary(run, game).OnChatClicked();
-			run.RunUntil(() => GameRun.Top<ChatController>() != null);
-			run.Run(1f);
-			ChatController chat = GameRun.Top<ChatController>();
-			chat.ShowKeyboard();
-			TouchScreenKeyboard.Submit("good luck");
-			run.Run(0.5f);
-			JObject serverGame = run.Server.State.GameById(game.id);
-			run.RunUntil(() => serverGame["chatConversation"]["messages"].Any(m => (string)m["message"] == "good luck"));
-			Assert.Equal("good luck", chat.chatConversation.messages.Last().message);
-			Assert.Contains(chat.tableView.GetComponentsInChildren<ChatCellController>(), c => c.text.GetComponent<EmojiText>().SourceText == "good luck");
 		}
 	}
 
@@ -292,6 +319,49 @@ public class PlayJobTests
 			play = PlayFromSummary(run, GameMethods.GetGameFromCache(game.id));
 			Assert.Equal(new[] { "WordcountWidgetController", "SpeedometerWidgetController" }, widgets.Where(w => w.gameObject.activeInHierarchy).Select(w => w.GetType().Name));
 			Assert.Equal("0", wordCount.wordcountText.text);
+		}
+	}
+
+	// The opponent's messages of two days ago wait unread behind the summary's chat badge; the chat shows them on the left
+	// under their day's stamp, the player's new message on the right under today's, and reading them clears the count.
+	[Fact]
+	public void ChatShowsBothSidesUnderDayStampsAndReadingClearsTheUnreadCount()
+	{
+		using (var run = new GameRun())
+		{
+			Spitfire.Game game = StartRandomGame(run);
+			JObject serverGame = run.Server.State.GameById(game.id);
+			long sent = GameServer.State.Now - 2 * 86400000L;
+			foreach (string text in new[] { "hi", "ready?" })
+				((JArray)serverGame["chatConversation"]["messages"]).Add(new JObject { ["message"] = text, ["sender"] = game.Opponent.userId, ["timeSent"] = sent += 60000, ["read"] = false });
+			GameMethods.GetGame(game.id, (g, e) => game = g);
+			run.RunUntil(() => game.chatConversation.messages.Count == 2);
+			ClassicGameSummaryController summary = OpenSummary(run, game);
+			ChatButtonController chatButton = summary.GetComponentInChildren<ChatButtonController>(true);
+			GameObject badge = chatButton.transform.Find("m_notificationObject").gameObject;
+			Assert.True(badge.activeSelf);
+			Assert.Equal("2", chatButton.transform.Find("m_messageNumber").GetComponent<Text>().text);
+
+			summary.OnChatClicked();
+			run.RunUntil(() => GameRun.Top<ChatController>() != null);
+			run.Run(1f);
+			ChatController chat = GameRun.Top<ChatController>();
+			chat.ShowKeyboard();
+			TouchScreenKeyboard.Submit("good luck");
+			run.Run(1f);
+			ChatCellController[] cells = chat.tableView.GetComponentsInChildren<ChatCellController>();
+			var english = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
+			Assert.Equal(new[] { ChatController.CellKind.DayStampCell, ChatController.CellKind.LeftCell, ChatController.CellKind.LeftCell, ChatController.CellKind.DayStampCell, ChatController.CellKind.RightCell },
+				cells.Select(c => c.cellKind));
+			Assert.Equal(new[] { CommonHelper.TimestampInMilliSecondsToDateTime(sent).ToString("ddd d MMM", english), "hi", "ready?", System.DateTime.Now.ToString("ddd d MMM", english), "good luck" },
+				cells.Select(c => c.text.text));
+			Assert.Equal(CommonHelper.TimestampInMilliSecondsToDateTime(sent).ToString("HH:mm"), cells[2].time.text);
+			run.RunUntil(() => serverGame["chatConversation"]["messages"].Any(m => (string)m["message"] == "good luck"));
+			run.RunUntil(() => serverGame["chatConversation"]["messages"].All(m => (bool)m["read"] || (long)m["sender"] != game.Opponent.userId));
+			NavigationManager.Instance.Pop();
+			run.Run(1f);
+			Assert.Same(summary, GameRun.Top<ClassicGameSummaryController>());
+			Assert.False(badge.activeSelf);
 		}
 	}
 }
