@@ -147,7 +147,7 @@ public static class GameScene
 		main.gameObject.SetActive(true);
 
 		s_tilePrefab = ActivePrefab<TileController>();
-		RuzzleViewController gameOverView = View("GameOverView", false);
+		RuzzleViewController gameOverView = View("GameOverView", true);
 		var meters = new System.Collections.Generic.List<object>();
 		foreach (string meter in new[] { "experienceMeter", "accuracyMeter", "longestWordMeter", "inkGanedMeter", "swipeDistanceMeter", "bestWordMeter" })
 			meters.AddRange(new object[] { meter, Meter(meter, gameOverView.transform) });

@@ -15,13 +15,18 @@ using Xunit;
 [Collection("Engine")]
 public class PlayJobTests
 {
-	// Signs a new user up and asks for a random opponent; the server's player has played its round.
-	static Spitfire.Game StartRandomGame(GameRun run)
+	static void SignUp(GameRun run)
 	{
 		run.RunUntil(() => GameRun.Top<LoginViewController>() != null);
 		bool signedUp = false;
 		UserMethods.RegisterUser("alice", "secret1", "alice@example.com", (SessionUser user, Error error) => signedUp = error == null);
 		run.RunUntil(() => signedUp);
+	}
+
+	// Signs a new user up and asks for a random opponent; the server's player has played its round.
+	static Spitfire.Game StartRandomGame(GameRun run)
+	{
+		SignUp(run);
 		GameMethods.RequestRandomOpponent(FilePersistantManager.GetCurrentLanguage());
 		Spitfire.Game game = null;
 		run.RunUntil(() => (game = GameMethods.GetAllGameListsFromCache().Games.FirstOrDefault(g => g.id > 0)) != null);
@@ -224,23 +229,56 @@ public class PlayJobTests
 		}
 	}
 
+	static Spitfire.Game ReadGame(GameRun run, long id)
+	{
+		Spitfire.Game game = null;
+		GameMethods.GetGame(id, (g, e) => game = g);
+		run.RunUntil(() => game != null);
+		return game;
+	}
+
+	// Three rounds against another person, who accepts and plays each round after the player. After each round the meters show
+	// the XP and ink gained and badge the best word when it beats the record (the first round's); then the summary waits for the
+	// opponent's turn; after the last round the game is finished with its winner.
 	[Fact]
-	public void ThreeRoundsFinishTheGameWithItsWinner()
+	public void RoundOverShowsGainsAndRecordsThenTheOpponentsTurnAndAtLastTheWinner()
 	{
 		using (var run = new GameRun())
 		{
-			Spitfire.Game game = StartRandomGame(run);
-			// The development build's round length.
-			PlayerPrefs.SetInt("developmentGameTime", 3);
-			JObject serverGame = run.Server.State.GameById(game.id);
+			SignUp(run);
+			GameServer.State state = run.Server.State;
+			JObject bob = state.NewUser("bob", "secret2");
+			GameMethods.SendGameInvite((long)bob["userId"], FilePersistantManager.GetCurrentLanguage());
+			JObject serverGame = null;
+			run.RunUntil(() => (serverGame = state.Games.FirstOrDefault(g => state.IsIn(g, bob))) != null);
+			serverGame["state"] = GameServer.State.Running;
+			PlayerPrefs.SetInt("developmentGameTime", 5);
 			for (int round = 0; round < 3; round++)
 			{
-				PlayRound(run, GameMethods.GetGameFromCache(game.id), new GameRoundMove[0]);
-				run.RunUntil(() => (bool)serverGame["rounds"][round][game.IsPlayer1 ? "player1Done" : "player2Done"]);
+				Spitfire.Game game = ReadGame(run, (long)serverGame["id"]);
+				GameController play = PlayFromSummary(run, game);
+				List<GameRoundMove> moves = BoardMoves(play.board).OrderByDescending(m => play.board.TotalScoreForSequence(m.Sequence)).ToList();
+				Swipe(run, play.boardController, (round == 0 ? moves.First() : moves.Last()).Sequence);
+				run.RunUntil(() => GameRun.Top<GameOverController>() != null, 20f);
+				GameOverStats meters = GameRun.Top<GameOverController>().GetComponentInChildren<GameOverStats>();
+				run.Run(7f);
+				Assert.Equal("+" + GameResultData.Instance.GetXPGained() + " XP", meters.experienceMeter.currentValueText.text);
+				Assert.Equal("+" + GameResultData.Instance.GetInkGained(), meters.inkGanedMeter.currentValueText.text);
+				Assert.Equal(round == 0, meters.bestWordMeter.levelUpBadge.activeSelf);
+				string side = game.IsPlayer1 ? "player1" : "player2", other = game.IsPlayer1 ? "player2" : "player1";
+				run.RunUntil(() => (bool)serverGame["rounds"][round][side + "Done"]);
+
+				ClassicGameSummaryController summary = OpenSummary(run, GameMethods.GetGameFromCache(game.id));
+				Button playButton = summary.GetComponentInChildren<GameSummaryBottomController>().GetComponentsInChildren<Button>().First(b => b.name == "PlayButton");
+				Assert.False(playButton.interactable);
+				Assert.Equal("WAITING", playButton.GetComponentInChildren<Text>().text);
+				state.Words.PlayRound(game.language, (JObject)serverGame["rounds"][round], other, 0.3);
+				GameServer.Games.Advance(state, serverGame);
 			}
-			Assert.Equal(2, (int)serverGame["state"]);
-			Assert.Equal(game.Opponent.userId, (long)serverGame["winner"]);
-			run.RunUntil(() => GameMethods.GetAllGameListsFromCache().FinishedGames.Any(g => g.id == game.id && g.DidPlayerLose()));
+			Assert.Equal(GameServer.State.Finished, (int)serverGame["state"]);
+			bool won = (long)serverGame["winner"] == UserMethods.Player.userId;
+			OpenSummary(run, ReadGame(run, (long)serverGame["id"]));
+			Assert.Equal(won ? "YOU WON!" : "YOU LOST!", NavigationManager.Instance.CurrentView.GetComponent<RuzzleViewController>().HeaderTitle);
 		}
 	}
 
