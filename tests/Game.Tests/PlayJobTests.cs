@@ -402,4 +402,32 @@ public class PlayJobTests
 			Assert.False(badge.activeSelf);
 		}
 	}
+
+	// Boosters added before a round take part in it: the time booster lengthens it, the bonus booster turns a plain tile into
+	// a word tripler that scores; the round uses them up.
+	[Fact]
+	public void BoostersLengthenTheNextRoundAndTripleTheWordsOnTheirTile()
+	{
+		using (var run = new GameRun())
+		{
+			Spitfire.Game game = StartRandomGame(run);
+			PlayerPrefs.SetInt("developmentGameTime", 3);
+			GameController.AddBooster(new TimeBooster(20));
+			GameController.AddBooster(new BonusBooster());
+			GameController play = PlayFromSummary(run, game);
+			Assert.InRange(play.TimeController.GetTime(), 22f, 23f);
+			var plain = new Board();
+			plain.GenerateBoard(game.language, game.CurrentRound.board.bonus, game.CurrentRound.board.board, game.CurrentRound.board.words);
+			int[] changed = Enumerable.Range(0, 16).Where(i => plain.bonus[i] != play.board.bonus[i]).ToArray();
+			Assert.Single(changed);
+			Assert.Equal('W', play.board.bonus[changed[0]]);
+			Assert.DoesNotContain(plain.bonus[changed[0]], "DTVW");
+			GameRoundMove move = BoardMoves(play.board).First(m => m.Sequence.Contains(changed[0]));
+			Swipe(run, play.boardController, move.Sequence);
+			int length = plain.LengthScoreForSequence(move.Sequence);
+			Assert.Equal(3 * (plain.TotalScoreForSequence(move.Sequence) - length) + length, GameResultData.Instance.totalScore);
+			run.RunUntil(() => GameRun.Top<GameOverController>() != null, 30f);
+			Assert.Empty(play.boosters);
+		}
+	}
 }
