@@ -191,14 +191,18 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Experience, and the level it reaches.
+        /// Experience, and the level it reaches with the rewards of each level passed.
         /// </summary>
         public static void Gain(State state, JObject user, int xp)
         {
             var progress = (JObject)user["userProgress"];
             int experience = (int)progress["userExperience"] + xp;
             progress["userExperience"] = experience;
-            progress["userExperienceLevel"] = Math.Max((int)progress["userExperienceLevel"], state.Levels.Count(min => min <= experience));
+            int level = (int)progress["userExperienceLevel"], reached = Math.Max(level, state.Levels.Count(min => min <= experience));
+            progress["userExperienceLevel"] = reached;
+            for (int passed = level + 1; passed <= reached; passed++)
+                foreach (JToken reward in state.LevelRewards[passed - 1])
+                    state.Credit(user, (int)reward["price"]["currency"], (long)reward["price"]["amount"]);
         }
 
         static void RoundStats(State state, JObject user, int language, JObject round, string side)

@@ -21,8 +21,9 @@ namespace GameServer
         public readonly List<JObject> Leagues = new List<JObject>();
         public readonly List<JObject> Tournaments = new List<JObject>();
         public readonly List<JObject> Events = new List<JObject>();
-        // The experience each level starts at (the client's GameConfiguration).
+        // The experience each level starts at and the rewards it brings (the client's GameConfiguration).
         public int[] Levels = { 0 };
+        public JArray[] LevelRewards = { new JArray() };
         long m_nextId = 100;
 
         public State(Words words)

@@ -73,7 +73,12 @@ namespace GameServer
             m_key = ReadSharedKey(Path.Combine(resources, "Environment.json"));
             State = new State(new Words(Path.Combine(resources, "Dictionaries")));
             string levels = Path.Combine(resources, "GameConfiguration.json");
-            if (File.Exists(levels)) State.Levels = JObject.Parse(File.ReadAllText(levels))["levels"].Select(l => (int)l["minimumExperience"]).ToArray();
+            if (File.Exists(levels))
+            {
+                var config = (JArray)JObject.Parse(File.ReadAllText(levels))["levels"];
+                State.Levels = config.Select(l => (int)l["minimumExperience"]).ToArray();
+                State.LevelRewards = config.Select(l => l["rewards"] as JArray ?? new JArray()).ToArray();
+            }
             Users.Register(m_routes);
             Games.Register(m_routes);
             Shop.Register(m_routes);

@@ -282,6 +282,7 @@ public class PlayJobTests
 		}
 	}
 
+	// The level-up popup shows the level's feature and reward; the server credits the reward.
 	[Fact]
 	public void LevelUpFollowsRoundWhoseXpPassesTheLevel()
 	{
@@ -301,9 +302,14 @@ public class PlayJobTests
 			run.Run(2f);
 			GameRun.Top<GameOverController>().Close();
 			run.RunUntil(() => GameRun.Top<LevelUpController>() != null);
-			Assert.Equal(2, GameRun.Top<LevelUpController>().level);
+			LevelUpController levelUp = GameRun.Top<LevelUpController>();
+			Assert.Equal(2, levelUp.level);
+			// The level's feature and its reward of 20 coins, which the server credits.
+			Assert.Equal(LocalizationManager.Localize(GameConfigurationMethods.GetFeatureInfoForFeature(GameFeature.StatsPack1).title), levelUp.featureCards[0].title.text);
+			Assert.Equal("+20", levelUp.featureCards[1].title.text);
+			Assert.Equal(120, run.Server.State.Balance(run.Server.State.UserById(UserMethods.Player.userId), 1));
 			run.Run(1f);
-			GameRun.Top<LevelUpController>().OnContinuePressed();
+			levelUp.OnContinuePressed();
 			run.RunUntil(() => GameRun.Top<StatsController>() != null);
 		}
 	}
