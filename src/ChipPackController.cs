@@ -38,7 +38,7 @@ public class ChipPackController : MonoBehaviour
         descriptionText.text = description;
         iconImage.sprite = icon;
 
-        buyButton.SetToProduct(product, true);
+        buyButton.SetToProduct(product, true, false, true);
 
         // Adds the handlers subscribed so far; handlers added to productPurchased after this call
         // do not reach the buy button.

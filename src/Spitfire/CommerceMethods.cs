@@ -65,8 +65,8 @@ namespace Spitfire
 					UpdateAvailableChips();
 				};
 			}
-			// Any answered purchase, success or error, triggers a refetch of all three balances,
-			// so optimistic local edits get replaced by the server's values.
+			// Each successful purchase triggers a refetch of all three balances (the queue tells
+			// listeners of successes only), so optimistic local edits get replaced by the server's values.
 			QueueExecutor.ListenToRequests(ResponsePurchaseListener, typeof(DavinciConnector.RequestPurchase));
 			QueueExecutor.ListenToRequests(OnWalletUpdated, typeof(DavinciConnector.RequestGetBalance));
 

@@ -37,8 +37,9 @@ namespace GameServer
 
         /// <summary>
         /// Coin stacks and removing ads cost real money; chips, upgrades and features cost coins
-        /// (features also ink); tournament boosts cost ink. RefillInk and AddInk are priced per ink
-        /// (config: coins per ink).
+        /// (features also ink); the later widgets and tournament boosts cost ink, the widgets more
+        /// than the first bottle holds. RefillInk and AddInk are priced per ink (config: coins per
+        /// ink). Wallpapers are free: no product sells them.
         /// </summary>
         static JArray Products()
         {
@@ -61,9 +62,13 @@ namespace GameServer
             add("AddInk", new JArray(Price(State.Coins, 0)), Price(State.Ink, 0), "0.5");
             add("TournamentBoostExtraTime", new JArray(Price(State.Ink, 40)), null, null);
             add("TournamentBoostExtraBonus", new JArray(Price(State.Ink, 40)), null, null);
-            foreach (string feature in new[] { "AllWords", "AvatarPack1", "StatsPack1", "Replay", "Wallpapers", "WidgetSpeedometer1", "WidgetEqualizerSpeedometer", "WidgetGhostScore", "WidgetWordCount" })
+            foreach (string feature in new[] { "AllWords", "AvatarPack1", "StatsPack1", "Replay", "WidgetSpeedometer1", "WidgetWordCount" })
             {
                 add(feature, new JArray(Price(State.Coins, 100), Price(State.Ink, 150)), null, null);
+            }
+            foreach (string feature in new[] { "WidgetEqualizerSpeedometer", "WidgetGhostScore" })
+            {
+                add(feature, new JArray(Price(State.Ink, 300)), null, null);
             }
             return products;
         }

@@ -48,6 +48,16 @@ public class StoreJobTests
 		return user["inventory"].Any(i => (string)i["name"] == name);
 	}
 
+	static void OwnsFirstBottle(JObject user)
+	{
+		((JArray)user["inventory"]).Add(new JObject { ["name"] = "InkBottleUpgrade1", ["count"] = 1 });
+	}
+
+	static string L(string key)
+	{
+		return LocalizationManager.Localize(key);
+	}
+
 	[Fact]
 	public void ShopSellsAFeatureForCoinsThenOpensTheCoinShopWhenShort()
 	{
@@ -57,7 +67,7 @@ public class StoreJobTests
 			BuyButtonController stats = ShopCell(GameFeature.StatsPack1).buyButton;
 			Assert.Equal("100", stats.priceText.text);
 			Assert.True(stats.GetButton().interactable);
-			Assert.False(ShopCell(GameFeature.Wallpapers).buyButton.GetButton().interactable);
+			Assert.False(ShopCell(GameFeature.WidgetWordCount).buyButton.GetButton().interactable);
 
 			stats.BuyProduct();
 			game.RunUntil(() => Owns(user, "StatsPack1"));
@@ -115,35 +125,54 @@ public class StoreJobTests
 		}
 	}
 
+	// A chip pack can be bought again and again; short of coins, it opens the coin shop.
 	[Fact]
-	public void ChipPackIsPaidInCoinsAndClosesThePopup()
+	public void ChipPacksArePaidInCoinsEachTimeAndCloseThePopup()
 	{
 		using (var game = new GameRun())
 		{
 			JObject user = SignIn(game, 1, 100, 200, 30);
 			game.RunUntil(() => GameObject.Find("Chips").GetComponent<Text>().text == "30");
+			for (int bought = 1; bought <= 2; bought++)
+			{
+				BuyChipsController.Open();
+				game.Run(0.5f);
+				BuyButtonController[] packs = GameRun.Top<BuyChipsController>().GetComponentsInChildren<BuyButtonController>();
+				Assert.Equal(new[] { "50", "100", "150", "200", "250" }, packs.Select(p => p.priceText.text));
+				Assert.True(packs[0].GetButton().interactable);
+
+				packs[0].BuyProduct();
+				game.RunUntil(() => GameRun.Top<ShopViewController>() != null);
+				Assert.Equal(30L + 60 * bought, (long)user["_wallet"]["8"]);
+				Assert.Equal(100L - 50 * bought, (long)user["_wallet"]["1"]);
+				game.RunUntil(() => GameObject.Find("Chips").GetComponent<Text>().text == (30 + 60 * bought).ToString());
+			}
+
 			BuyChipsController.Open();
 			game.Run(0.5f);
-			BuyButtonController[] packs = GameRun.Top<BuyChipsController>().GetComponentsInChildren<BuyButtonController>();
-			Assert.Equal(new[] { "50", "100", "150", "200", "250" }, packs.Select(p => p.priceText.text));
-
-			packs[0].BuyProduct();
-			game.RunUntil(() => GameRun.Top<ShopViewController>() != null);
-			Assert.Equal(90L, (long)user["_wallet"]["8"]);
-			Assert.Equal(50L, (long)user["_wallet"]["1"]);
-			game.RunUntil(() => GameObject.Find("Chips").GetComponent<Text>().text == "90");
+			GameRun.Top<BuyChipsController>().GetComponentsInChildren<BuyButtonController>()[0].BuyProduct();
+			game.Run(0.5f);
+			Assert.NotNull(GameRun.Top<BuyCoinsController>());
+			Assert.Equal(150L, (long)user["_wallet"]["8"]);
 		}
 	}
 
-	// Short of ink, the booster opens the refill for the missing ink; once refilled the booster is bought.
+	// A booster is bought with ink at once; short of ink, it opens the refill for the missing ink and is bought once refilled.
 	[Fact]
-	public void BoosterShortOfInkRefillsTheMissingInkThenBuysTheBooster()
+	public void BoosterIsBoughtWithInkOrRefillsTheMissingInkFirst()
 	{
 		using (var game = new GameRun())
 		{
-			JObject user = SignIn(game, 7, 100, 30);
+			JObject user = SignIn(game, 7, 100, 70);
 			TournamentWelcomeController.Open();
 			game.Run(0.5f);
+			BoosterButton time = GameRun.Top<TournamentWelcomeController>().timeBoosterButton;
+			Assert.False(time.IsActivated());
+			time.BoosterButtonPressed();
+			Assert.True(time.IsActivated());
+			game.RunUntil(() => Owns(user, CommerceMethods.TimeBoostProductName));
+			Assert.Equal(30L, (long)user["_wallet"]["6"]);
+
 			BoosterButton booster = GameRun.Top<TournamentWelcomeController>().bonusBoosterButton;
 			booster.BoosterButtonPressed();
 			game.Run(0.5f);
@@ -195,17 +224,27 @@ public class StoreJobTests
 		}
 	}
 
-	// The shop's wallpapers cell opens the wallpapers; a saved one lands in the device's pictures.
+	// The wallpapers are free: the shop's cell opens them on every visit; a saved one lands in the device's pictures.
 	[Fact]
-	public void WallpapersOpenFromTheShopAndSaveToTheDevicePictures()
+	public void WallpapersAreFreeInTheShopAndSaveToTheDevicePictures()
 	{
 		using (var game = new GameRun())
 		{
 			JObject user = SignIn(game, 12, 150);
-			BuyButtonController wallpapers = ShopCell(GameFeature.Wallpapers).buyButton;
-			wallpapers.BuyProduct();
-			wallpapers.GetButton().onClick.Invoke();
-			game.RunUntil(() => GameRun.Top<WallpaperViewController>() != null && Owns(user, "Wallpapers"));
+			for (int visit = 0; visit < 2; visit++)
+			{
+				BuyButtonController wallpapers = ShopCell(GameFeature.Wallpapers).buyButton;
+				Assert.Equal(L("WALLPAPER_BUTTON_FREE"), wallpapers.purchasedText.text);
+				Assert.True(wallpapers.GetButton().interactable);
+				wallpapers.BuyProduct();
+				wallpapers.GetButton().onClick.Invoke();
+				game.RunUntil(() => GameRun.Top<WallpaperViewController>() != null);
+				game.Run(0.5f);
+				if (visit == 0)
+					NavigationManager.Instance.Pop();
+				game.Run(0.5f);
+			}
+			Assert.Equal(150L, (long)user["_wallet"]["1"]);
 
 			WallpaperCellController[] cells = GameRun.Top<WallpaperViewController>().GetComponentsInChildren<WallpaperCellController>();
 			Assert.Equal(3, cells.Length);
@@ -216,34 +255,104 @@ public class StoreJobTests
 		}
 	}
 
-	// A widget bought in the shop fills the first free slot; the settings list the owned widgets and toggle their slots.
+	// Bought widgets fill the free slots, with coins or ink; the settings list the owned widgets and toggle their slots,
+	// a widget switched on with both slots taken replacing the second.
 	[Fact]
 	public void BoughtWidgetsFillTheSlotsAndTheSettingsToggleThem()
 	{
 		using (var game = new GameRun())
 		{
-			JObject user = SignIn(game, 13, 300);
+			JObject user = SignIn(game, 13, 200, 300, more: OwnsFirstBottle);
 			ShopCell(GameFeature.WidgetWordCount).buyButton.BuyProduct();
 			game.RunUntil(() => FilePersistantManager.GetWidgetSlot1() == "WidgetWordCount");
-			ShopCell(GameFeature.WidgetGhostScore).buyButton.BuyProduct();
-			game.RunUntil(() => FilePersistantManager.GetWidgetSlot2() == "WidgetGhostScore");
 			ShopCell(GameFeature.WidgetSpeedometer1).buyButton.BuyProduct();
-			game.RunUntil(() => Owns(user, "WidgetSpeedometer1"));
+			game.RunUntil(() => FilePersistantManager.GetWidgetSlot2() == "WidgetSpeedometer1");
+			ShopCell(GameFeature.WidgetGhostScore).buyButton.BuyProduct();
+			game.RunUntil(() => Owns(user, "WidgetGhostScore"));
 			game.Run(0.5f);
+			Assert.Equal(0L, (long)user["_wallet"]["6"]);
+			Assert.Equal(0L, (long)user["_wallet"]["1"]);
 			Assert.Equal("WidgetWordCount", FilePersistantManager.GetWidgetSlot1());
-			Assert.Equal("WidgetGhostScore", FilePersistantManager.GetWidgetSlot2());
+			Assert.Equal("WidgetSpeedometer1", FilePersistantManager.GetWidgetSlot2());
 
 			SettingsMobileController.Open();
 			game.Run(1f);
-			WidgetToggle[] toggles = GameRun.Top<SettingsMobileController>().GetComponentsInChildren<WidgetToggle>();
-			Assert.Equal(new[] { GameFeature.WidgetWordCount, GameFeature.WidgetSpeedometer1, GameFeature.WidgetGhostScore }, toggles.Select(t => t.feature));
-			Assert.Equal(new[] { true, false, true }, toggles.Select(t => t.GetComponent<Toggle>().isOn));
+			WidgetToggle[] widgets = GameRun.Top<SettingsMobileController>().GetComponentsInChildren<WidgetToggle>();
+			Toggle[] toggles = widgets.Select(t => t.GetComponent<Toggle>()).ToArray();
+			Assert.Equal(new[] { GameFeature.WidgetWordCount, GameFeature.WidgetSpeedometer1, GameFeature.WidgetGhostScore }, widgets.Select(t => t.feature));
+			Assert.Equal(new[] { true, true, false }, toggles.Select(t => t.isOn));
 
-			toggles[0].GetComponent<Toggle>().isOn = false;
+			toggles[0].isOn = false;
 			Assert.Equal("", FilePersistantManager.GetWidgetSlot1());
-			toggles[1].GetComponent<Toggle>().isOn = true;
-			Assert.Equal("WidgetSpeedometer1", FilePersistantManager.GetWidgetSlot1());
-			Assert.Equal("WidgetGhostScore", FilePersistantManager.GetWidgetSlot2());
+			toggles[2].isOn = true;
+			Assert.Equal("WidgetGhostScore", FilePersistantManager.GetWidgetSlot1());
+			toggles[0].isOn = true;
+			Assert.Equal("WidgetGhostScore", FilePersistantManager.GetWidgetSlot1());
+			Assert.Equal("WidgetWordCount", FilePersistantManager.GetWidgetSlot2());
+			Assert.Equal(new[] { true, false, true }, toggles.Select(t => t.isOn));
+		}
+	}
+
+	// Ink upgrades are paid in coins and offer the next tier: a bigger bottle, which the refill, the ink counter's scale
+	// and a widget priced beyond the first bottle follow; better tiles.
+	[Fact]
+	public void InkUpgradesArePaidInCoinsAndOfferTheNextTier()
+	{
+		using (var game = new GameRun())
+		{
+			JObject user = SignIn(game, 16, 1000, 250);
+			ShopCellController ghost = ShopCell(GameFeature.WidgetGhostScore);
+			Assert.Equal("300", ghost.buyButton.priceText.text);
+			Assert.False(ghost.buyButton.GetButton().interactable);
+			Assert.Equal(string.Format(L("FEATURE_REQUIRES"), L("FEATURE_INK_BOTTLE_UPGRADE_1_TITLE")), ghost.unlockRibbonText.text);
+
+			BuyInkController.Open();
+			game.Run(0.5f);
+			Func<ShopCellController[]> cells = () => GameRun.Top<BuyInkController>().GetComponentsInChildren<ShopCellController>();
+			Assert.Equal(L("STORE_BUTTON_FULL"), cells()[0].buyButton.purchasedText.text);
+			Assert.Equal(new[] { "200", "150" }, cells().Skip(1).Select(c => c.buyButton.priceText.text));
+
+			cells()[1].buyButton.BuyProduct();
+			game.RunUntil(() => Owns(user, "InkBottleUpgrade1"));
+			game.Run(0.5f);
+			Assert.Equal("25", cells()[0].buyButton.priceText.text);
+			Assert.Equal(L("FEATURE_INK_BOTTLE_UPGRADE_2_TITLE"), cells()[1].titleText.text);
+			Assert.Equal("400", cells()[1].buyButton.priceText.text);
+			Assert.Equal(300f, GameObject.Find("Wallet").GetComponentInChildren<Slider>().maxValue);
+
+			cells()[2].buyButton.BuyProduct();
+			game.RunUntil(() => Owns(user, "TileUpgrade1"));
+			game.Run(0.5f);
+			Assert.Equal(L("FEATURE_TILE_UPGRADE_2_TITLE"), cells()[2].titleText.text);
+			Assert.Equal("300", cells()[2].buyButton.priceText.text);
+			Assert.Equal(650L, (long)user["_wallet"]["1"]);
+
+			GameRun.Top<BuyInkController>().ClosePopup();
+			game.Run(0.5f);
+			Assert.True(ShopCell(GameFeature.WidgetGhostScore).buyButton.GetButton().interactable);
+		}
+	}
+
+	// A feature priced in ink, short of ink: the refill for the missing ink opens, and once refilled the feature is bought with ink.
+	[Fact]
+	public void InkFeatureShortOfInkRefillsTheMissingInkThenIsBought()
+	{
+		using (var game = new GameRun())
+		{
+			JObject user = SignIn(game, 13, 100, 250, more: OwnsFirstBottle);
+			BuyButtonController ghost = ShopCell(GameFeature.WidgetGhostScore).buyButton;
+			Assert.True(ghost.GetButton().interactable);
+			ghost.BuyProduct();
+			game.Run(0.5f);
+			ShopCellController refill = GameRun.Top<BuyInkController>().GetComponentInChildren<ShopCellController>();
+			Assert.Equal(string.Format(L("YOU_NEED_MORE_INK_POPUP_TEXT"), 50), refill.titleText.text);
+			Assert.Equal("25", refill.buyButton.priceText.text);
+
+			refill.buyButton.BuyProduct();
+			game.RunUntil(() => Owns(user, "WidgetGhostScore"));
+			Assert.Equal(0L, (long)user["_wallet"]["6"]);
+			Assert.Equal(75L, (long)user["_wallet"]["1"]);
+			game.RunUntil(() => GameRun.Top<ShopViewController>() != null && ShopCell(GameFeature.WidgetGhostScore).buyButton.purchasedText.gameObject.activeSelf);
 		}
 	}
 
