@@ -189,15 +189,22 @@ public class StoreJobTests
 		}
 	}
 
+	// Removing ads is asked of the store, which answers unpaid: the button is free again and ads stay.
 	// Restoring asks the store for the owned purchases: premium only when the store owns it.
 	[Fact]
-	public void RestoreMakesThePlayerPremiumOnlyWhenTheStoreOwnsPremium()
+	public void RemoveAdsIsUnpaidAndRestoreMakesThePlayerPremiumOnlyWhenTheStoreOwnsPremium()
 	{
 		using (var game = new GameRun())
 		{
-			SignIn(game, 1, 100);
+			JObject user = SignIn(game, 1, 100);
 			ShopCellController cell = ShopCell(GameFeature.RuzzleRemoveAds);
 			Assert.Equal("$0.99", cell.buyButton.priceText.text);
+			cell.buyButton.BuyProduct();
+			game.Run(0.5f);
+			Assert.True(cell.buyButton.GetButton().interactable);
+			Assert.True(UserMethods.AllowAds());
+			Assert.False(Owns(user, "RuzzleRemoveAds"));
+
 			cell.OnRestoreClicked();
 			game.Run(0.5f);
 			Assert.False(UserMethods.IsPremium());
