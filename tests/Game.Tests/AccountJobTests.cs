@@ -163,26 +163,16 @@ public class AccountJobTests
 	[Fact]
 	public void FacebookSignUpTakesTheFirstNameThenLaterSignsIn()
 	{
-		System.Environment.SetEnvironmentVariable("FB_USER_ID", "1001");
-		System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Ann Lee");
-		try
+		using (var game = new GameRun())
 		{
-			using (var game = new GameRun())
-			{
-				Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
-				game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
-				Assert.Equal("Ann", UserMethods.Player.username);
-				game.Relaunch(false);
-				Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
-				game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
-				Assert.Equal("Ann", UserMethods.Player.username);
-			}
-		}
-		finally
-		{
-			System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
-			System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
-			Facebook.Unity.FB.LogOut();
+			GameRun.FacebookUser("1001", "Ann Lee");
+			Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
+			game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
+			Assert.Equal("Ann", UserMethods.Player.username);
+			game.Relaunch(false);
+			Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
+			Assert.Equal("Ann", UserMethods.Player.username);
 		}
 	}
 
@@ -341,20 +331,10 @@ public class AccountJobTests
 			Assert.NotNull(GameRun.Top<LoginViewController>());
 			Assert.False(UserMethods.IsLoggedIn);
 
-			System.Environment.SetEnvironmentVariable("FB_USER_ID", "1002");
-			System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Bo Ek");
-			try
-			{
-				facebook.LoginWithFacebookClicked();
-				game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
-				Assert.Equal("Bo", UserMethods.Player.username);
-			}
-			finally
-			{
-				System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
-				System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
-				Facebook.Unity.FB.LogOut();
-			}
+			GameRun.FacebookUser("1002", "Bo Ek");
+			facebook.LoginWithFacebookClicked();
+			game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
+			Assert.Equal("Bo", UserMethods.Player.username);
 		}
 	}
 
@@ -367,21 +347,11 @@ public class AccountJobTests
 			game.Relaunch(false);
 			WaitForAlert(game, "'Ann'");
 			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
-			System.Environment.SetEnvironmentVariable("FB_USER_ID", "1003");
-			System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Ann Lee");
-			try
-			{
-				Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
-				game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
-				Assert.NotEqual("Ann", UserMethods.Player.username);
-				Assert.StartsWith("Ann", UserMethods.Player.username);
-			}
-			finally
-			{
-				System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
-				System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
-				Facebook.Unity.FB.LogOut();
-			}
+			GameRun.FacebookUser("1003", "Ann Lee");
+			Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
+			game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);
+			Assert.NotEqual("Ann", UserMethods.Player.username);
+			Assert.StartsWith("Ann", UserMethods.Player.username);
 		}
 	}
 

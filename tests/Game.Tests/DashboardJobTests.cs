@@ -336,29 +336,19 @@ public class DashboardJobTests : System.IDisposable
 	[Fact]
 	public void AFacebookFriendWhoPlaysIsInvitedAfterTheFacebookSignIn()
 	{
-		System.Environment.SetEnvironmentVariable("FB_USER_ID", "1000123");
-		System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Ann Example");
-		System.Environment.SetEnvironmentVariable("FB_FRIENDS", "2000456:Dora Example");
-		try
+		using (var game = new GameRun())
 		{
-			using (var game = new GameRun())
-			{
-				JObject me = LogIn(game, "ann", "Dora");
-				game.Server.State.UserByName("Dora")["facebookId"] = "2000456";
-				OpenNewGameMenu(game);
-				GameRun.Top<NewGameController>().FacebookButtonClicked();
-				game.RunUntil(() => GameRun.Top<FacebookInvitesController>() != null);
-				game.RunUntil(() => Rows<UserCellController>("Friend_").Any(c => Shown(c.playerName) == "Dora"));
-				Rows<UserCellController>("Friend_").First(c => Shown(c.playerName) == "Dora").OnPlayClicked();
-				game.RunUntil(() => Popup() != null);
-				Popup().Confirm();
-				game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 1);
-			}
-		}
-		finally
-		{
-			foreach (string setting in new[] { "FB_USER_ID", "FB_USER_NAME", "FB_FRIENDS" })
-				System.Environment.SetEnvironmentVariable(setting, null);
+			GameRun.FacebookUser("1000123", "Ann Example", "2000456:Dora Example");
+			JObject me = LogIn(game, "ann", "Dora");
+			game.Server.State.UserByName("Dora")["facebookId"] = "2000456";
+			OpenNewGameMenu(game);
+			GameRun.Top<NewGameController>().FacebookButtonClicked();
+			game.RunUntil(() => GameRun.Top<FacebookInvitesController>() != null);
+			game.RunUntil(() => Rows<UserCellController>("Friend_").Any(c => Shown(c.playerName) == "Dora"));
+			Rows<UserCellController>("Friend_").First(c => Shown(c.playerName) == "Dora").OnPlayClicked();
+			game.RunUntil(() => Popup() != null);
+			Popup().Confirm();
+			game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 1);
 		}
 	}
 }

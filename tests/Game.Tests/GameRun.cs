@@ -77,8 +77,18 @@ public sealed class GameRun : IDisposable
 		return Fenlera.NavigationManager.Instance.CurrentView.GetComponent<T>();
 	}
 
+	/// <summary>The Facebook stand-in's user (null: nobody) and friends ("id:name,..."); a run's end signs out and clears them.</summary>
+	public static void FacebookUser(string id, string name, string friends = null)
+	{
+		System.Environment.SetEnvironmentVariable("FB_USER_ID", id);
+		System.Environment.SetEnvironmentVariable("FB_USER_NAME", name);
+		System.Environment.SetEnvironmentVariable("FB_FRIENDS", friends);
+	}
+
 	public void Dispose()
 	{
+		FacebookUser(null, null);
+		Facebook.Unity.FB.LogOut();
 		EngineLoop.Reset();
 		Server.Dispose();
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);

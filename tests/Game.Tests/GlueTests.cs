@@ -17,7 +17,7 @@ public class GlueTests : EngineTest
 
 	public GlueTests()
 	{
-		SetFacebookIdentity(null, null);
+		GameRun.FacebookUser(null, null);
 		m_server = new GameServer.Server(GameServer.Server.FreePort());
 		m_server.Start();
 		m_apiUrl = SetParameter("apiURL", "http://127.0.0.1:" + m_server.Port + "/api/");
@@ -29,7 +29,7 @@ public class GlueTests : EngineTest
 	public override void Dispose()
 	{
 		Facebook.Unity.FB.LogOut();
-		SetFacebookIdentity(null, null);
+		GameRun.FacebookUser(null, null);
 		SetParameter("apiURL", m_apiUrl);
 		m_server.Dispose();
 		base.Dispose();
@@ -53,7 +53,7 @@ public class GlueTests : EngineTest
 		Assert.False(allData);
 
 		// The cancelled login left the button usable: the same tap now signs in.
-		SetFacebookIdentity("1000123", "Ann Lee");
+		GameRun.FacebookUser("1000123", "Ann Lee");
 		login.LoginWithFacebookClicked();
 		Assert.Equal("Ann Lee", FacebookIntegration.profile["name"]);
 		Assert.True(allData);
@@ -108,12 +108,6 @@ public class GlueTests : EngineTest
 		new GameObject("AndroidPermissions").AddComponent<AndroidPermissions>();
 		new GameObject("AndroidFileStorageResolver").AddComponent<AndroidFileStorageResolver>();
 		new GameObject("Spitfire").AddComponent<SpitfireGameObject>().InitSpitfire("en_US");
-	}
-
-	static void SetFacebookIdentity(string id, string name)
-	{
-		System.Environment.SetEnvironmentVariable("FB_USER_ID", id);
-		System.Environment.SetEnvironmentVariable("FB_USER_NAME", name);
 	}
 
 	/// <summary>

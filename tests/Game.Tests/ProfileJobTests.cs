@@ -156,27 +156,17 @@ public class ProfileJobTests
 	[Fact]
 	public void FriendsTopListOffersFacebookLoginUntilSignedIn()
 	{
-		try
+		using (var game = SignedIn("alice"))
 		{
-			using (var game = SignedIn("alice"))
-			{
-				ProfileController profile = OpenProfile(game);
-				TopListContentController top = OpenTopList(game, profile);
-				game.RunUntil(() => top.tableView.GetComponentInChildren<LoginFacebookCellContoller>() != null);
-				System.Environment.SetEnvironmentVariable("FB_USER_ID", "1001");
-				System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Alice Fb");
-				top.FacebookLoginClicked();
-				game.Run(2f);
-				Assert.True(Facebook.Unity.FB.IsLoggedIn);
-				top.SetupTopListView();
-				Assert.Null(top.tableView.GetComponentInChildren<LoginFacebookCellContoller>());
-			}
-		}
-		finally
-		{
-			Facebook.Unity.FB.LogOut();
-			System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
-			System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+			ProfileController profile = OpenProfile(game);
+			TopListContentController top = OpenTopList(game, profile);
+			game.RunUntil(() => top.tableView.GetComponentInChildren<LoginFacebookCellContoller>() != null);
+			GameRun.FacebookUser("1001", "Alice Fb");
+			top.FacebookLoginClicked();
+			game.Run(2f);
+			Assert.True(Facebook.Unity.FB.IsLoggedIn);
+			top.SetupTopListView();
+			Assert.Null(top.tableView.GetComponentInChildren<LoginFacebookCellContoller>());
 		}
 	}
 
