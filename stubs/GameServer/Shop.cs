@@ -37,9 +37,8 @@ namespace GameServer
 
         /// <summary>
         /// Coin stacks and removing ads cost real money; chips, upgrades and features cost coins
-        /// (features also ink); the later widgets and tournament boosts cost ink, the widgets more
-        /// than the first bottle holds. RefillInk and AddInk are priced per ink (config: coins per
-        /// ink). Wallpapers are free: no product sells them.
+        /// (features also ink); tournament boosts cost ink. RefillInk and AddInk are priced per ink
+        /// (config: coins per ink).
         /// </summary>
         static JArray Products()
         {
@@ -66,6 +65,7 @@ namespace GameServer
             {
                 add(feature, new JArray(Price(State.Coins, 100), Price(State.Ink, 150)), null, null);
             }
+            // The later widgets cost ink alone, more than the first bottle holds. Wallpapers are free: no product sells them.
             foreach (string feature in new[] { "WidgetEqualizerSpeedometer", "WidgetGhostScore" })
             {
                 add(feature, new JArray(Price(State.Ink, 300)), null, null);
