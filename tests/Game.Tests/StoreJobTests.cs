@@ -74,6 +74,8 @@ public class StoreJobTests
 			game.Run(0.5f);
 			Assert.Equal(50L, (long)user["_wallet"]["1"]);
 			Assert.Equal(50L, CommerceMethods.AvailableCoins);
+			Assert.True(GameConfigurationMethods.IsFeatureUnlocked(GameFeature.StatsPack1));
+			Assert.False(GameConfigurationMethods.IsFeatureUnlocked(GameFeature.AllWords));
 			stats = ShopCell(GameFeature.StatsPack1).buyButton;
 			Assert.True(stats.purchasedText.gameObject.activeSelf);
 			Assert.False(stats.GetButton().interactable);
