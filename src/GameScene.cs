@@ -147,7 +147,9 @@ public static class GameScene
 		main.gameObject.SetActive(true);
 
 		s_tilePrefab = ActivePrefab<TileController>();
+		// The round's result over the round, and the level up after it: back from the statistics skips them.
 		RuzzleViewController gameOverView = View("GameOverView", true);
+		gameOverView.shouldKeepInHistory = false;
 		var meters = new System.Collections.Generic.List<object>();
 		foreach (string meter in new[] { "experienceMeter", "accuracyMeter", "longestWordMeter", "inkGanedMeter", "swipeDistanceMeter", "bestWordMeter" })
 			meters.AddRange(new object[] { meter, Meter(meter, gameOverView.transform) });
@@ -217,8 +219,9 @@ public static class GameScene
 		Part("Description", achievementPage.transform, typeof(Text));
 		SceneBuilder.Share(SceneBuilder.Add<AchievementDetailsController>(View("AchievementDetailsController", false).gameObject, "pagePrefab", achievementPage));
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
-		// The level-up popup's animator and its three feature cards.
-		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, true, typeof(Animator));
+		// The level-up view's animator and its three feature cards.
+		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, false, typeof(Animator));
+		levelUp.shouldKeepInHistory = false;
 		var cards = new System.Collections.Generic.List<LevelUpFeatureCardController>();
 		for (int i = 1; i <= 3; i++)
 			cards.Add(SceneBuilder.Add<LevelUpFeatureCardController>(SceneBuilder.Create("FeatureCard" + i, levelUp.transform)));

@@ -282,7 +282,8 @@ public class PlayJobTests
 		}
 	}
 
-	// The level-up popup shows the level's feature and reward; the server credits the reward.
+	// The level-up view shows the level's feature and reward, which the server credits; back from the statistics that follow
+	// skips it.
 	[Fact]
 	public void LevelUpFollowsRoundWhoseXpPassesTheLevel()
 	{
@@ -311,6 +312,12 @@ public class PlayJobTests
 			run.Run(1f);
 			levelUp.OnContinuePressed();
 			run.RunUntil(() => GameRun.Top<StatsController>() != null);
+			run.Run(1f);
+			// Back from the statistics: the round's view, past the level up and the result (which would send the round again).
+			NavigationManager.Instance.Pop();
+			run.RunUntil(() => GameRun.Top<GameController>() != null);
+			Assert.False(levelUp.gameObject.activeSelf);
+			Assert.False(Object.FindObjectOfType<GameOverController>());
 		}
 	}
 
