@@ -159,6 +159,8 @@ public static class GameScene
 		SceneBuilder.Share(gameOver);
 		DashboardMode(gameOverView, DashboardController.DashboardMode.Hidden);
 		RuzzleViewController gameView = View("GameView", false);
+		// The header shows the round's score, from 0.
+		gameView.HeaderTitle = "0";
 		DashboardMode(gameView, DashboardController.DashboardMode.Game);
 		// Leaving the round's view after the round shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);

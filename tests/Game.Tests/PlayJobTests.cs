@@ -226,6 +226,10 @@ public class PlayJobTests
 			Assert.Equal(1, GameResultData.Instance.numberOfWrongWords);
 			Assert.Equal(1, GameResultData.Instance.numberOfRightWords);
 			Assert.Equal(play.board.TotalScoreForSequence(move.Sequence), GameResultData.Instance.totalScore);
+			// The header shows the score.
+			Text title = Object.FindObjectOfType<HeaderController>().transform.Find("Title").GetComponent<Text>();
+			Assert.True(title.gameObject.activeInHierarchy);
+			Assert.Equal(GameResultData.Instance.totalScore.ToString(), title.text);
 		}
 	}
 
