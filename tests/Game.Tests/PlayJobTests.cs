@@ -243,7 +243,7 @@ public class PlayJobTests
 
 	// Three rounds against another person, who accepts and plays each round after the player. After each round the meters show
 	// the XP and ink gained and badge the best word when it beats the record (the first round's); then the summary waits for the
-	// opponent's turn; after the last round the game is finished with its winner.
+	// opponent's turn; after the last round the game is finished with its winner and the summary shows every round's scores.
 	[Fact]
 	public void RoundOverShowsGainsAndRecordsThenTheOpponentsTurnAndAtLastTheWinner()
 	{
@@ -281,8 +281,19 @@ public class PlayJobTests
 			}
 			Assert.Equal(GameServer.State.Finished, (int)serverGame["state"]);
 			bool won = (long)serverGame["winner"] == UserMethods.Player.userId;
-			OpenSummary(run, ReadGame(run, (long)serverGame["id"]));
+			Spitfire.Game finished = ReadGame(run, (long)serverGame["id"]);
+			ClassicGameSummaryController end = OpenSummary(run, finished);
 			Assert.Equal(won ? "YOU WON!" : "YOU LOST!", NavigationManager.Instance.CurrentView.GetComponent<RuzzleViewController>().HeaderTitle);
+			// Each round's scores of both players, and the totals.
+			string mine = finished.IsPlayer1 ? "player1" : "player2", theirs = finished.IsPlayer1 ? "player2" : "player1";
+			for (int round = 0; round < 3; round++)
+			{
+				Transform scores = end.transform.Find("Round" + (round + 1) + "/Scores");
+				Assert.Equal((string)serverGame["rounds"][round][mine + "Score"], scores.Find("LeftScore").GetComponent<Text>().text);
+				Assert.Equal((string)serverGame["rounds"][round][theirs + "Score"], scores.Find("RightScore").GetComponent<Text>().text);
+			}
+			Assert.Equal((string)serverGame[mine + "Score"], end.transform.Find("MySide").GetComponent<PlayerDataController>().score.text);
+			Assert.Equal((string)serverGame[theirs + "Score"], end.transform.Find("OpponentSide").GetComponent<PlayerDataController>().score.text);
 		}
 	}
 
