@@ -159,8 +159,9 @@ public static class GameScene
 		SceneBuilder.Share(gameOver);
 		DashboardMode(gameOverView, DashboardController.DashboardMode.Hidden);
 		RuzzleViewController gameView = View("GameView", false);
-		// The header shows the round's score, from 0.
+		// The header shows the round's score, from 0. Back from the statistics skips the round: showing it again would restart it.
 		gameView.HeaderTitle = "0";
+		gameView.shouldKeepInHistory = false;
 		DashboardMode(gameView, DashboardController.DashboardMode.Game);
 		// Leaving the round's view after the round shows an interstitial.
 		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);

@@ -140,10 +140,11 @@ public class NotifyJobTests
 			using (var game = new GameRun())
 			{
 				SignUp(game, "vera");
+				PlayerPrefs.SetInt("developmentGameTime", 2);
 				StartRound(game);
-				GameRun.Top<GameController>().OnDoneButton();
-				game.RunUntil(() => GameRun.Top<StatsController>() != null);
+				game.RunUntil(() => GameRun.Top<GameOverController>() != null, 10f);
 				game.Run(1f);
+				// Back from the result over the round: the round's view.
 				Input.PressKey(KeyCode.Escape);
 				game.RunUntil(() => GameRun.Top<GameController>() != null);
 				game.Run(1f);

@@ -298,7 +298,7 @@ public class PlayJobTests
 	}
 
 	// The level-up view shows the level's feature and reward, which the server credits; back from the statistics that follow
-	// skips it.
+	// is the summary.
 	[Fact]
 	public void LevelUpFollowsRoundWhoseXpPassesTheLevel()
 	{
@@ -328,11 +328,12 @@ public class PlayJobTests
 			levelUp.OnContinuePressed();
 			run.RunUntil(() => GameRun.Top<StatsController>() != null);
 			run.Run(1f);
-			// Back from the statistics: the round's view, past the level up and the result (which would send the round again).
+			// Back from the statistics: the summary, past the level up, the result (which would send the round again) and the round.
 			NavigationManager.Instance.Pop();
-			run.RunUntil(() => GameRun.Top<GameController>() != null);
+			run.RunUntil(() => GameRun.Top<ClassicGameSummaryController>() != null);
 			Assert.False(levelUp.gameObject.activeSelf);
 			Assert.False(Object.FindObjectOfType<GameOverController>());
+			Assert.False(play.gameObject.activeSelf);
 		}
 	}
 
