@@ -30,7 +30,7 @@ public static class GameScene
 
 	static readonly Type[] s_views =
 	{
-		typeof(AboutController), typeof(GameStatisticsController), typeof(BeatFriendController), typeof(BlockedUserListController),
+		typeof(AboutController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
@@ -382,14 +382,20 @@ public static class GameScene
 		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
 		rewards.pagingMoreLevelsPrefab = moreLevels;
 		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+		// The statistics against each opponent: a header row, then a row an opponent on its own background.
+		Controller(typeof(GameStatisticsController), false, "headerPrefab", Template("StatisticsHeaderCell", typeof(HeaderCellController)).GetComponent<HeaderCellController>(),
+			"userPrefab", Template("UserStatisticsCell", typeof(RawImage), typeof(UserStatisticsCell)).GetComponent<UserStatisticsCell>());
 	}
 
-	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
+	// Another player's page: their statistics (without the player's own game statistics cell) and the play,
+	// add and block buttons, each with its label first.
 	static void PlayerDetailView()
 	{
 		RuzzleViewController view = View("PlayerDetailController", false);
 		Transform t = view.transform;
-		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
+		StatContentController stats = StatsContent("StatsContent", t).GetComponent<StatContentController>();
+		stats.addGameStatisticsCell = false;
+		var fields = new object[] { "statsContent", stats }.ToList();
 		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
 		{
 			GameObject button = Part(holder, t, typeof(Image), typeof(Button));

@@ -286,8 +286,8 @@ namespace GameServer
             user["ranking"] = ranking;
             var opponents = (JObject)stats["_opponents"];
             string key = opponent["userId"].ToString();
-            var against = opponents[key] as JObject ?? new JObject { ["matchesPlayed"] = 0, ["won"] = 0, ["lost"] = 0, ["draw"] = 0, ["language"] = stats["language"], ["type"] = 0 };
-            opponents[key] = against;
+            var against = opponents[key] as JObject;
+            if (against == null) opponents[key] = against = new JObject { ["matchesPlayed"] = 0, ["won"] = 0, ["lost"] = 0, ["draw"] = 0, ["language"] = stats["language"], ["type"] = 0 };
             against["matchesPlayed"] = (int)against["matchesPlayed"] + 1;
             against[outcome] = (int)against[outcome] + 1;
             stats["mostGamesWonAgainstOpponent"] = opponents.Properties().Max(p => (int)p.Value["won"]);

@@ -100,6 +100,49 @@ public class ProfileJobTests
 		}
 	}
 
+	// From a row of the friends list and from a game's summary; a second invite to a player with
+	// one pending is not sent. Their page has no game statistics cell: that list is the player's own.
+	[Fact]
+	public void PlayerPageOpensFromFriendsListAndGameSummary()
+	{
+		using (var game = SignedIn("alice"))
+		{
+			long bob = OnServer(game, "bob").Value<long>("userId");
+			lock (game.Server.State) ((JArray)game.Server.State.UserByName("alice")["_friends"]).Add(bob);
+			RuzzleFriendsController.Open();
+			game.RunUntil(() => GameRun.Top<RuzzleFriendsController>() != null);
+			game.RunUntil(() => GameRun.Top<RuzzleFriendsController>().tableView.GetComponentsInChildren<UserCellController>().Any(c => c.playerName.text == "bob"));
+			game.Run(1f);
+			GameRun.Top<RuzzleFriendsController>().tableView.GetComponentsInChildren<UserCellController>().First(c => c.playerName.text == "bob").CellClicked();
+			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
+			game.Run(1f);
+			PlayerDetailController page = GameRun.Top<PlayerDetailController>();
+			Assert.Equal("BOB", page.username.text);
+			Assert.Equal("Remove friend", page.addHolder.GetComponentInChildren<Text>().text);
+			Assert.Contains("Number of games", Texts(page.statsContent));
+			Assert.Null(page.statsContent.GetComponentInChildren<GameStatisticsCellController>());
+
+			page.PlayClicked();
+			game.Run(1f);
+			Singleton<AlertViewManagerNew>.Instance.GetComponentInChildren<MessageChoiceAlertView>().Confirm();
+			Spitfire.Game invite = null;
+			game.RunUntil(() => (invite = GameMethods.GetAllGameListsFromCache().Requests.FirstOrDefault()) != null);
+			game.Run(1f);
+			ClassicGameSummaryController.Open(invite);
+			game.RunUntil(() => GameRun.Top<ClassicGameSummaryController>() != null);
+			game.Run(1f);
+			GameRun.Top<ClassicGameSummaryController>().opponentSide.ShowOpponentStats();
+			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
+			game.Run(1f);
+			Assert.Equal("BOB", page.username.text);
+			page.PlayClicked();
+			game.Run(1f);
+			Assert.False(Singleton<AlertViewManagerNew>.Instance.IsShowingAlert);
+			lock (game.Server.State)
+				Assert.Single(game.Server.State.Games, g => (long?)g["_p2"] == bob);
+		}
+	}
+
 	[Fact]
 	public void AchievementCompletedShowsPopupReportsAndListsIt()
 	{
@@ -115,6 +158,9 @@ public class ProfileJobTests
 			game.Run(1f);
 			var details = GameRun.Top<AchievementDetailsController>();
 			Assert.Equal("NOOB I", details.title.text);
+			var log = new List<string>();
+			System.Action<string, string, LogType> listen = (m, st, t) => log.Add(m);
+			UnityEngine.Debug.Logged += listen;
 			details.ShareOnFacebook();
 			details.CloseAchievementsDetails();
 			game.RunUntil(() => GameRun.Top<ProfileController>() != null);
@@ -138,21 +184,141 @@ public class ProfileJobTests
 			game.RunUntil(() => GameRun.Top<AchievementDetailsController>() != null);
 			game.Run(1f);
 			Assert.Equal(2, details.scrollContent.GetComponentsInChildren<LayoutElement>().Length);
+			// The page in view, the last level reached, is the one shared.
+			details.ShareOnFacebook();
+			UnityEngine.Debug.Logged -= listen;
+			Assert.Equal(new[] { "I UNLOCKED THE ACHIEVEMENT NOOB I!", "I UNLOCKED THE ACHIEVEMENT NOOB III!" },
+				log.Where(m => m.StartsWith("[FB] ShareLink")).Select(m => m.Split('"')[1]));
+			Assert.EndsWith("achievement_icon_noob.png", log.Last(m => m.StartsWith("[FB] ShareLink")));
 		}
 	}
 
+	// The platform's button signs in to its achievement service once; then it shows that service's
+	// achievements, and completed achievements are reported there.
 	[Fact]
-	public void ProfileGameStatisticsOpenForTheLanguage()
+	public void GameCenterButtonSignsInThenShowsAchievements()
 	{
 		using (var game = SignedIn("alice"))
 		{
 			ProfileController profile = OpenProfile(game);
-			profile.statsContent.GetComponentInChildren<ProfileStatsView>().GameStatisticsClicked();
-			game.RunUntil(() => GameRun.Top<GameStatisticsController>() != null);
-			Assert.Equal(0, GameRun.Top<GameStatisticsController>().language);
+			var log = new List<string>();
+			System.Action<string, string, LogType> listen = (m, st, t) => log.Add(m);
+			UnityEngine.Debug.Logged += listen;
+			try
+			{
+				Assert.False(FilePersistantManager.IsGameCenterActive());
+				profile.GameCenterClicked();
+				Assert.True(FilePersistantManager.IsGameCenterActive());
+				Assert.DoesNotContain("Social.ShowAchievementsUI", log);
+				profile.GameCenterClicked();
+				Assert.Contains("Social.ShowAchievementsUI", log);
+				Noob.UpdateNoobAchievement();
+				Assert.Contains("Social.ReportProgress: NOOB 100%", log);
+			}
+			finally
+			{
+				UnityEngine.Debug.Logged -= listen;
+			}
 		}
 	}
 
+	// A game the server finishes with both players' scores, as when the last round is in.
+	static void Finished(GameRun game, string opponent, int language, int myScore, int theirScore)
+	{
+		lock (game.Server.State)
+		{
+			GameServer.State s = game.Server.State;
+			JObject played = s.NewGame(s.UserByName("alice"), s.UserByName(opponent), language, 0, GameServer.State.Running);
+			played["player1Score"] = myScore;
+			played["player2Score"] = theirScore;
+			GameServer.Games.Finish(s, played);
+		}
+	}
+
+	// The number shown under a title on a statistics page.
+	static string Value(Component page, string title)
+	{
+		return page.GetComponentsInChildren<DataCellController>().Single(c => c.title.text == title).data.text;
+	}
+
+	static string[] Row(UserStatisticsCell row)
+	{
+		return new[] { row.username.text, row.wins.text, row.draws.text, row.losses.text };
+	}
+
+	// A page a language, most played first, with the ranking chart and the numbers; each page's
+	// game statistics list the player's wins, draws and losses against each opponent in that
+	// language, and a row opens the opponent's page.
+	[Fact]
+	public void ProfileStatsChartAndGameStatisticsPerLanguageAndOpponent()
+	{
+		using (var game = SignedIn("alice"))
+		{
+			long alfie;
+			lock (game.Server.State)
+			{
+				JObject bot = game.Server.State.UserByName("Alfie");
+				game.Server.State.Stats(bot, 0)["ranking"] = 1500;
+				alfie = (long)bot["userId"];
+			}
+			Finished(game, "bob", 0, 200, 100);
+			Finished(game, "bob", 0, 150, 150);
+			Finished(game, "Bea", 1, 100, 200);
+			GameMethods.SendGameInvite(alfie, 0);
+			Spitfire.Game invite = null;
+			game.RunUntil(() => (invite = GameMethods.GetAllGameListsFromCache().Requests.FirstOrDefault()) != null);
+			GameMethods.ResignGame(invite.id);
+			game.RunUntil(() => (int)game.Server.State.GameById(invite.id)["state"] == GameServer.State.Finished);
+
+			// The profile shows the statistics it has and reads them again for its next opening.
+			OpenProfile(game);
+			NavigationManager.Instance.Pop();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.Run(1f);
+			ProfileController profile = OpenProfile(game);
+			var stats = profile.statsContent.GetComponent<StatContentController>();
+			ProfileStatsView[] pages = stats.parentPagingContent.GetComponentsInChildren<ProfileStatsView>();
+			Assert.Equal(2, pages.Length);
+			Assert.Equal("English", stats.languageText.text);
+			Assert.Equal(new[] { "1516", "200 points", "3", "1", "1", "1" }, new[] { "Best ranking", "Highest game score", "Number of games",
+				"Number of wins", "Number of losses", "Number of draws" }.Select(title => Value(pages[0], title)));
+			// 1500, +16 against bob, -1 for the draw, -17 against Alfie: the chart's axis spans 1498 to 1516.
+			ChartRankingProfileView chart = pages[0].GetComponentInChildren<ChartRankingProfileView>();
+			Assert.Equal(new[] { "1525", "1505", "1490" }, new[] { chart.yAxisTop.text, chart.yAxisMiddle.text, chart.yAxisBottom.text });
+			Assert.Equal(System.DateTime.Now.Day + "/" + System.DateTime.Now.Month, chart.xAxisLabels.transform.GetChild(4).GetComponent<Text>().text);
+			Assert.Equal("1498", profile.rank.text);
+			Assert.Equal("-17", profile.rankChangeIndicator.text);
+			Assert.Equal("1", Value(pages[1], "Number of losses"));
+
+			pages[0].GameStatisticsClicked();
+			game.RunUntil(() => GameRun.Top<GameStatisticsController>() != null);
+			var list = GameRun.Top<GameStatisticsController>();
+			game.RunUntil(() => list.tableView.GetComponentsInChildren<UserStatisticsCell>().Length == 2);
+			UserStatisticsCell[] rows = list.tableView.GetComponentsInChildren<UserStatisticsCell>();
+			Assert.Equal(new[] { "bob", "1", "1", "0" }, Row(rows[0]));
+			Assert.Equal(new[] { "Alfie", "0", "0", "1" }, Row(rows[1]));
+			game.Run(1f);
+			rows[1].OnClick();
+			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
+			Assert.Equal("ALFIE", GameRun.Top<PlayerDetailController>().username.text);
+
+			game.Run(1f);
+			NavigationManager.Instance.Pop();
+			game.RunUntil(() => GameRun.Top<GameStatisticsController>() != null);
+			game.Run(1f);
+			NavigationManager.Instance.Pop();
+			game.RunUntil(() => GameRun.Top<ProfileController>() != null);
+			game.Run(1f);
+			pages[1].GameStatisticsClicked();
+			game.RunUntil(() => GameRun.Top<GameStatisticsController>() != null);
+			Assert.Equal(1, list.language);
+			game.RunUntil(() => list.tableView.GetComponentsInChildren<UserStatisticsCell>().Length == 1);
+			Assert.Equal(new[] { "Bea", "0", "0", "1" }, Row(list.tableView.GetComponentInChildren<UserStatisticsCell>()));
+		}
+	}
+
+	// The friends' list offers a Facebook login until it is done (a cancelled one offers it again);
+	// the Facebook friends who play then join the list in place of the login cell.
 	[Fact]
 	public void FriendsTopListOffersFacebookLoginUntilSignedIn()
 	{
@@ -160,16 +326,24 @@ public class ProfileJobTests
 		{
 			using (var game = SignedIn("alice"))
 			{
+				lock (game.Server.State) game.Server.State.UserByName("bob")["facebookId"] = "2002";
 				ProfileController profile = OpenProfile(game);
 				TopListContentController top = OpenTopList(game, profile);
 				game.RunUntil(() => top.tableView.GetComponentInChildren<LoginFacebookCellContoller>() != null);
+				top.tableView.GetComponentInChildren<LoginFacebookCellContoller>().FacebookLoginClicked();
+				game.Run(1f);
+				Assert.False(Facebook.Unity.FB.IsLoggedIn);
+				top.SetupTopListView();
+				Assert.NotNull(top.tableView.GetComponentInChildren<LoginFacebookCellContoller>());
+
 				System.Environment.SetEnvironmentVariable("FB_USER_ID", "1001");
 				System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Alice Fb");
-				top.FacebookLoginClicked();
-				game.Run(2f);
+				System.Environment.SetEnvironmentVariable("FB_FRIENDS", "2002:Bob Fb");
+				top.tableView.GetComponentInChildren<LoginFacebookCellContoller>().FacebookLoginClicked();
+				game.RunUntil(() => top.tableView.GetComponentsInChildren<TopListCellController>().Length == 2);
 				Assert.True(Facebook.Unity.FB.IsLoggedIn);
-				top.SetupTopListView();
 				Assert.Null(top.tableView.GetComponentInChildren<LoginFacebookCellContoller>());
+				Assert.Equal(new[] { "ALICE", "BOB" }, top.tableView.GetComponentsInChildren<TopListCellController>().Select(c => c.playerName.text).OrderBy(n => n));
 			}
 		}
 		finally
@@ -177,7 +351,21 @@ public class ProfileJobTests
 			Facebook.Unity.FB.LogOut();
 			System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
 			System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+			System.Environment.SetEnvironmentVariable("FB_FRIENDS", null);
 		}
+	}
+
+	// The levels whose rewards are shown unlocked (with their icon), and whether every later level's are locked.
+	static int[] Unlocked(GameRun game, ProfileController profile)
+	{
+		profile.rewardButton.isOn = true;
+		profile.ShowRewardsContent();
+		game.Run(1f);
+		Assert.False(profile.statsContent.activeSelf);
+		RewardTileController[] tiles = profile.rewardContent.GetComponentsInChildren<RewardTileController>();
+		int[] unlocked = tiles.Where(t => t.icon.gameObject.activeSelf).Select(t => int.Parse(t.level.text)).ToArray();
+		Assert.All(tiles.Where(t => !t.icon.gameObject.activeSelf), t => Assert.True(int.Parse(t.level.text) > unlocked.Max()));
+		return unlocked;
 	}
 
 	[Fact]
@@ -191,13 +379,14 @@ public class ProfileJobTests
 			Assert.Equal("English", stats.languageText.text);
 			Assert.Contains("1500", Texts(stats));
 			Assert.Single(stats.parentPagingContent.GetComponentsInChildren<ProfileStatsView>());
+			Assert.Equal(new[] { 1, 1 }, Unlocked(game, profile));
 
-			profile.rewardButton.isOn = true;
-			profile.ShowRewardsContent();
+			// At level 4 its rewards and the ones before are unlocked, with the coin stack that level 4 adds.
+			lock (game.Server.State) game.Server.State.UserByName("alice")["userProgress"]["userExperienceLevel"] = 4;
+			game.Relaunch(true);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
 			game.Run(1f);
-			var tiles = profile.rewardContent.GetComponentsInChildren<RewardTileController>();
-			Assert.NotEmpty(tiles);
-			Assert.False(profile.statsContent.activeSelf);
+			Assert.Equal(new[] { 1, 1, 2, 3, 4, 4 }, Unlocked(game, OpenProfile(game)));
 		}
 	}
 
