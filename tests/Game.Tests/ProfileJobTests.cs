@@ -322,36 +322,24 @@ public class ProfileJobTests
 	[Fact]
 	public void FriendsTopListOffersFacebookLoginUntilSignedIn()
 	{
-		try
+		using (var game = SignedIn("alice"))
 		{
-			using (var game = SignedIn("alice"))
-			{
-				lock (game.Server.State) game.Server.State.UserByName("bob")["facebookId"] = "2002";
-				ProfileController profile = OpenProfile(game);
-				TopListContentController top = OpenTopList(game, profile);
-				game.RunUntil(() => top.tableView.GetComponentInChildren<LoginFacebookCellContoller>() != null);
-				top.tableView.GetComponentInChildren<LoginFacebookCellContoller>().FacebookLoginClicked();
-				game.Run(1f);
-				Assert.False(Facebook.Unity.FB.IsLoggedIn);
-				top.SetupTopListView();
-				Assert.NotNull(top.tableView.GetComponentInChildren<LoginFacebookCellContoller>());
+			lock (game.Server.State) game.Server.State.UserByName("bob")["facebookId"] = "2002";
+			ProfileController profile = OpenProfile(game);
+			TopListContentController top = OpenTopList(game, profile);
+			game.RunUntil(() => top.tableView.GetComponentInChildren<LoginFacebookCellContoller>() != null);
+			top.tableView.GetComponentInChildren<LoginFacebookCellContoller>().FacebookLoginClicked();
+			game.Run(1f);
+			Assert.False(Facebook.Unity.FB.IsLoggedIn);
+			top.SetupTopListView();
+			Assert.NotNull(top.tableView.GetComponentInChildren<LoginFacebookCellContoller>());
 
-				System.Environment.SetEnvironmentVariable("FB_USER_ID", "1001");
-				System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Alice Fb");
-				System.Environment.SetEnvironmentVariable("FB_FRIENDS", "2002:Bob Fb");
-				top.tableView.GetComponentInChildren<LoginFacebookCellContoller>().FacebookLoginClicked();
-				game.RunUntil(() => top.tableView.GetComponentsInChildren<TopListCellController>().Length == 2);
-				Assert.True(Facebook.Unity.FB.IsLoggedIn);
-				Assert.Null(top.tableView.GetComponentInChildren<LoginFacebookCellContoller>());
-				Assert.Equal(new[] { "ALICE", "BOB" }, top.tableView.GetComponentsInChildren<TopListCellController>().Select(c => c.playerName.text).OrderBy(n => n));
-			}
-		}
-		finally
-		{
-			Facebook.Unity.FB.LogOut();
-			System.Environment.SetEnvironmentVariable("FB_USER_ID", null);
-			System.Environment.SetEnvironmentVariable("FB_USER_NAME", null);
-			System.Environment.SetEnvironmentVariable("FB_FRIENDS", null);
+			GameRun.FacebookUser("1001", "Alice Fb", "2002:Bob Fb");
+			top.tableView.GetComponentInChildren<LoginFacebookCellContoller>().FacebookLoginClicked();
+			game.RunUntil(() => top.tableView.GetComponentsInChildren<TopListCellController>().Length == 2);
+			Assert.True(Facebook.Unity.FB.IsLoggedIn);
+			Assert.Null(top.tableView.GetComponentInChildren<LoginFacebookCellContoller>());
+			Assert.Equal(new[] { "ALICE", "BOB" }, top.tableView.GetComponentsInChildren<TopListCellController>().Select(c => c.playerName.text).OrderBy(n => n));
 		}
 	}
 
