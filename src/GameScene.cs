@@ -361,11 +361,12 @@ public static class GameScene
 		return sprites;
 	}
 
-	// My profile: four tabs, each a toggle (its second child the label) and a content.
+	// My profile: four tabs, each a toggle of the view's group (its second child the label) and a content.
 	static void ProfileView()
 	{
 		RuzzleViewController view = View("ProfileController", false);
 		Transform t = view.transform;
+		SceneBuilder.Add<ToggleGroup>(view.gameObject);
 		TopBarButtonsController topBar = TopBar();
 		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
 		foreach (string label in new[] { "Title", "Arrow", "Text" })
@@ -516,6 +517,7 @@ public static class GameScene
 		GameObject go = Part(name, parent, typeof(Toggle));
 		Part("Background", go.transform, typeof(Image));
 		Part("Label", go.transform, typeof(Text));
+		go.GetComponent<Toggle>().group = parent.GetComponent<ToggleGroup>();
 		return go.GetComponent<Toggle>();
 	}
 

@@ -35,7 +35,8 @@ namespace GameServer
                 bot["_skill"] = 0.1 + Random.NextDouble() * 0.25;
                 bot["avatarId"] = Random.Next(1, 20);
                 bot["userProgress"]["userExperienceLevel"] = Random.Next(1, 30);
-                Stats(bot, 0)["ranking"] = 1300 + Random.Next(400);
+                JObject stats = Stats(bot, 0);
+                stats["ranking"] = stats["bestRanking"] = stats["rankingOverTime"][0]["ranking"] = 1300 + Random.Next(400);
             }
         }
 
