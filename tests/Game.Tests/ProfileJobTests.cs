@@ -153,7 +153,8 @@ public class ProfileJobTests
 			game.Run(1f);
 			Assert.True((bool)OnServer(game, "alice")["_achievements"]["NOOB:1"]["completed"]);
 
-			AchievementHelper.ShowAchievementDetailPopup();
+			// Back on the dashboard, the newly completed achievement pops up.
+			NavigationManager.Instance.Pop();
 			game.RunUntil(() => GameRun.Top<AchievementDetailsController>() != null);
 			game.Run(1f);
 			var details = GameRun.Top<AchievementDetailsController>();
@@ -163,16 +164,21 @@ public class ProfileJobTests
 			UnityEngine.Debug.Logged += listen;
 			details.ShareOnFacebook();
 			details.CloseAchievementsDetails();
-			game.RunUntil(() => GameRun.Top<ProfileController>() != null);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
 			game.Run(1f);
 			Assert.Empty(AchievementMethods.newlyCompletedAchievements);
 
+			OpenProfile(game);
 			profile.achivementsButton.isOn = true;
 			profile.ShowAchievementsContent();
 			game.Run(1f);
 			var list = profile.achivementsContent.GetComponent<AchievementsContentController>();
 			var cells = list.tableView.GetComponentsInChildren<AchievementsCellController>();
 			Assert.True(cells.Length > 10);
+			// One not reached at all has no details to open.
+			cells.First(c => c.title.text == "BOOKWORM").CellClicked();
+			game.Run(1f);
+			Assert.NotNull(GameRun.Top<ProfileController>());
 			list.CompletedAchievementsClicked();
 			Assert.Empty(list.tableView.GetComponentsInChildren<AchievementsCellController>());
 			for (int i = 0; i < 50; i++)
@@ -394,6 +400,10 @@ public class ProfileJobTests
 			game.RunUntil(() => top.tableView.GetComponentsInChildren<TopListCellController>().Length == 2);
 			string[] friends = top.tableView.GetComponentsInChildren<TopListCellController>().Select(c => c.playerName.text).ToArray();
 			Assert.Equal(new[] { "ALICE", "BOB" }, friends.OrderBy(n => n));
+			// The player's own row opens no page.
+			top.tableView.GetComponentsInChildren<TopListCellController>().First(c => c.playerName.text == "ALICE").CellClicked();
+			game.Run(1f);
+			Assert.NotNull(GameRun.Top<ProfileController>());
 
 			top.GlobalRankingClicked();
 			game.Run(1f);
