@@ -295,6 +295,12 @@ public class ProfileJobTests
 			Assert.Equal("1498", profile.rank.text);
 			Assert.Equal("-17", profile.rankChangeIndicator.text);
 			Assert.Equal("1", Value(pages[1], "Number of losses"));
+			Assert.Equal(2, stats.indicators.transform.childCount);
+			// Swiping to the second page shows its language and the ranking there.
+			stats.SnapFinished(1);
+			profile.SnapFinished(1);
+			Assert.Equal(BoardConstants.GetLanguageStringForIndex(1), stats.languageText.text);
+			Assert.Equal("1484", profile.rank.text);
 
 			pages[0].GameStatisticsClicked();
 			game.RunUntil(() => GameRun.Top<GameStatisticsController>() != null);
