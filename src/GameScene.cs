@@ -35,7 +35,7 @@ public static class GameScene
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsNotificationController),
-		typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TutorialViewController), typeof(TeamSettingsController),
+		typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TutorialIntroViewController), typeof(TeamSettingsController),
 		typeof(TeamMemberInfoController), typeof(PreviousOpponentsController),
 	};
 
@@ -187,6 +187,7 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<ChatController>(chat.gameObject, "cellPrefabLeft", ChatCell("ChatCellLeft", ChatController.CellKind.LeftCell),
 			"cellPrefabRight", ChatCell("ChatCellRight", ChatController.CellKind.RightCell), "cellPrefabDayStamp", ChatCell("ChatCellDayStamp", ChatController.CellKind.DayStampCell)));
 		foreach (Type type in s_views) View(type.Name, false, type);
+		TutorialView();
 		ProfileView();
 		ShopView();
 		WallpaperView();
@@ -359,6 +360,23 @@ public static class GameScene
 			sprites[i].name = prefix + i;
 		}
 		return sprites;
+	}
+
+	// The interactive tutorial: a board and word label as in the round's view, the instruction on a
+	// background that fades, the hint's cursor and the score.
+	static void TutorialView()
+	{
+		RuzzleViewController view = View(typeof(TutorialViewController).Name, false);
+		BoardController board = Board("Board", view.transform);
+		SceneBuilder.Add<BoardInputController>(board.gameObject);
+		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", view.transform));
+		SceneBuilder.Set(board, "wordController", word);
+		SceneBuilder.Set(word.commentController, "wordController", word);
+		Part("Score", view.transform, typeof(Text), typeof(ScoreController));
+		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<TutorialViewController>(view.gameObject,
+			"boardController", board, "wordController", word, "wordControllerPosition", word.transform, "tileAimationDelay", 0.4f,
+			"instructionText", Part("Instruction", Panel("InstructionBackground", view.transform).transform, typeof(Text)).GetComponent<Text>(),
+			"cursor", Part("Cursor", view.transform, typeof(Image)).GetComponent<Image>()));
 	}
 
 	// My profile: four tabs, each a toggle (its second child the label) and a content.

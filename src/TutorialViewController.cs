@@ -488,7 +488,7 @@ public class TutorialViewController : AbstractGameController {
     protected override void Awake() {
         base.Awake();
         s_viewController = GetComponent<RuzzleViewController>();   
-        s_viewController.OnWillShow += OnWillShow;
+        s_viewController.OnShown += OnWillShow;
 		s_viewController.OnWillHide += OnWillHide;
     }
 	
@@ -620,7 +620,7 @@ public class TutorialViewController : AbstractGameController {
 			}
 			
 			// Sized to the current word's tile count. AnimateTiles walks this array.
-			currentWordTiles = new TileController[currentWordIDs.Length];
+			currentWordTiles = System.Array.ConvertAll(currentWordIDs, boardController.GetTileFromId);
 		}
 		
 		StartCoroutine("PopupFadeIn");

@@ -160,6 +160,10 @@ namespace GameServer
         /// </summary>
         static JToken PlayRound(Call c)
         {
+            // The tutorial's round names no game and no board: it comes back as the player's own game, and nothing is kept.
+            JObject sent = c.Obj("round");
+            if (((long?)sent["gameId"] ?? 0) == 0 && !(sent["board"] is JObject))
+                return new JObject { ["game"] = new JObject { ["id"] = 0, ["state"] = State.Running, ["rounds"] = new JArray(sent) }, ["userProgress"] = c.Me["userProgress"].DeepClone() };
             JObject game = ApplyRound(c);
             return new JObject { ["game"] = c.State.GameOut(game), ["userProgress"] = c.Me["userProgress"].DeepClone() };
         }

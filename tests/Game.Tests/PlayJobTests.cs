@@ -28,7 +28,7 @@ public class PlayJobTests
 	}
 
 	// A finger down on the first tile, over each, up on the last, one frame a step, as the Player's swipe.
-	static void Swipe(GameRun run, BoardController board, IList<int> ids)
+	internal static void Swipe(GameRun run, BoardController board, IList<int> ids)
 	{
 		foreach (int id in ids)
 		{

@@ -222,4 +222,76 @@ public class SettingsJobTests
 			Assert.NotNull(GameRun.Top<SettingsMobileController>());
 		}
 	}
+
+	// The tutorial's board once its instruction has faded and input is back.
+	static BoardController TutorialBoard(GameRun game)
+	{
+		BoardController board = GameRun.Top<TutorialViewController>().boardController;
+		game.Run(0.5f);
+		game.RunUntil(() => !board.inputDisabled);
+		return board;
+	}
+
+	// The guided words first (a wrong one is not taken), then free play: a word of the dictionary
+	// counts once, a string that is none counts as wrong; the time runs out into the round's end and its stats.
+	[Fact]
+	public void InteractiveTutorialGuidedWordsThenFreePlayEndInStats()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, TutorialIntroViewController.Open);
+			Open(game, GameRun.Top<TutorialIntroViewController>().OnPlayPressed);
+			var tutorial = GameRun.Top<TutorialViewController>();
+			Assert.Equal("WORDCASEMGIZTEBP", string.Concat(tutorial.boardController.tileArray.Select(t => t.letterLabel.text)));
+			// The hint traces the first word with the cursor.
+			game.RunUntil(() => tutorial.cursor.enabled && tutorial.boardController.GetTileFromId(3).connectionLine.gameObject.activeSelf);
+
+			PlayJobTests.Swipe(game, TutorialBoard(game), new[] { 0, 1, 2 });
+			Assert.Equal(0, GameResultData.Instance.numberOfRightWords);
+			PlayJobTests.Swipe(game, TutorialBoard(game), new[] { 0, 1, 2, 3 });
+			PlayJobTests.Swipe(game, TutorialBoard(game), new[] { 9, 5, 8, 13 });
+			Assert.Equal(2, GameResultData.Instance.numberOfRightWords);
+			var words = new List<string>();
+			var moves = new List<GameRoundMove>();
+			tutorial.solver.FindAllWords(tutorial.board, words, moves);
+			GameRoundMove free = moves.First(m => m.Word != "WORD" && m.Word != "GAME");
+			PlayJobTests.Swipe(game, TutorialBoard(game), free.Sequence);
+			PlayJobTests.Swipe(game, tutorial.boardController, free.Sequence);
+			PlayJobTests.Swipe(game, tutorial.boardController, new[] { 15, 14, 13 });
+			Assert.Equal(3, GameResultData.Instance.numberOfRightWords);
+			Assert.Equal(1, GameResultData.Instance.numberOfWrongWords);
+
+			game.RunUntil(() => GameRun.Top<GameOverController>() != null, 80f);
+			game.Run(2f);
+			GameRun.Top<GameOverController>().Close();
+			game.RunUntil(() => GameRun.Top<StatsController>() != null);
+			game.Run(1f);
+			Assert.Contains(free.Word, GameRun.Top<StatsController>().GetComponentInChildren<StatsTableViewController>().allFoundMoves.Select(m => m.Word));
+			Assert.Equal(words.Count, GameResultData.Instance.allWords.Count);
+			Assert.True(FilePersistantManager.IsTutorialPlayed());
+		}
+	}
+
+	// Skipped from the intro or from the board, the tutorial counts as played and leads to the new-game menu.
+	[Fact]
+	public void InteractiveTutorialSkippedLeadsToNewGameMenu()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, TutorialIntroViewController.Open);
+			Open(game, GameRun.Top<TutorialIntroViewController>().OnSkipPressed);
+			Assert.NotNull(GameRun.Top<NewGameController>());
+			Assert.True(FilePersistantManager.IsTutorialPlayed());
+
+			FilePersistantManager.SetTutorialNotPlayed();
+			Open(game, TutorialIntroViewController.Open);
+			Open(game, GameRun.Top<TutorialIntroViewController>().OnPlayPressed);
+			GameRun.Top<TutorialViewController>().SkipTutorial();
+			game.Run(3f);
+			Assert.NotNull(GameRun.Top<NewGameController>());
+			Assert.True(FilePersistantManager.IsTutorialPlayed());
+		}
+	}
 }
