@@ -195,6 +195,7 @@ public static class GameScene
 		PlayerDetailView();
 		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
 			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		SceneBuilder.Set(GameObject.Find("SettingsAccountController").GetComponent<SettingsAccountController>(), "m_usernamePopupPrefab", multipleChoiceAlert);
 		// A language's row: its toggle first, then its name; the toggles share the list's group.
 		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
 		picker.languagePrefab = Template("LanguageCell", typeof(Button));
@@ -447,6 +448,11 @@ public static class GameScene
 			Spitfire.GameFeature.WidgetGhostScore, Spitfire.GameFeature.WidgetEqualizerSpeedometer })
 			SceneBuilder.Add<WidgetToggle>(Part(feature.ToString(), widgets.transform, typeof(Image), typeof(LayoutElement), typeof(Toggle)), "feature", feature);
 		SceneBuilder.Share(SceneBuilder.Add<SettingsMobileController>(view.gameObject, "m_widgetsController", SceneBuilder.Add<SettingsWidgetsController>(widgets)));
+		// The frame-rate meter that the developer tools hide: the first child of the object tagged fps.
+		GameObject fps = SceneBuilder.Create("FPS", s_canvas);
+		fps.tag = Tags.fpsCounter;
+		GameObject meter = Part("Meter", fps.transform, typeof(Text));
+		SceneBuilder.Add<FPSDisplay>(meter, "text", meter.GetComponent<Text>());
 	}
 
 	// A wallet counter's label: a number from the start, animated as the wallet changes.

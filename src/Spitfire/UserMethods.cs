@@ -681,7 +681,7 @@ namespace Spitfire
 					}
 					else
 					{
-						OnLogin(user);
+						OnLogin(response);
 						UpdateAutoLogin(response);
 						receiver.Invoke(user, null);
 						Cache.DoCache((RuzzleSessionUser)user);

@@ -217,7 +217,7 @@ namespace GameServer
             var properties = new Dictionary<string, string>
             {
                 ["unityTeamPlayEnabled"] = "true", ["BackButtonDialogEnabled"] = "1", ["unityPermissionPopupRoundsPlayed"] = "3",
-                ["unityRateUsPopupEnabled"] = "false", ["unityRateUsPopupDayInterval"] = "3",
+                ["unityRateUsPopupEnabled"] = "true", ["unityRateUsPopupDayInterval"] = "3",
                 ["unityRateUsPopupNewUserRoundInterval"] = "10", ["unityRateUsPopupReturningUserRoundInterval"] = "20",
                 ["doNotDisturbStartHours"] = "22", ["doNotDisturbStartMinutes"] = "0", ["doNotDisturbEndHours"] = "8", ["doNotDisturbEndMinutes"] = "0",
             };

@@ -21,7 +21,7 @@ public class AccountJobTests
 	}
 
 	// The texts of the open alert, joined by "|".
-	static string Alert()
+	internal static string Alert()
 	{
 		return AlertViewManagerNew.Instance.IsShowingAlert
 			? string.Join("|", AlertViewManagerNew.Instance.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t.Length > 0))

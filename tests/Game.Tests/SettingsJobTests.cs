@@ -54,40 +54,172 @@ public class SettingsJobTests
 		}
 	}
 
+	static void SetFacebookIdentity(string id, string name)
+	{
+		System.Environment.SetEnvironmentVariable("FB_USER_ID", id);
+		System.Environment.SetEnvironmentVariable("FB_USER_NAME", name);
+	}
+
+	// The toggle as its scene wiring moves it: on logs in through the Facebook stand-in (a
+	// cancelled login turns it back off), off logs out.
+	static void FlipFacebookToggle(GameRun game, SettingsMobileController settings, bool isOn)
+	{
+		settings.facebookToggle.isOn = isOn;
+		settings.onFacebookToggleChanged(isOn);
+		game.Run(1f);
+	}
+
+	[Fact]
+	public void FacebookToggleLogsInAndOut()
+	{
+		var log = new List<string>();
+		try
+		{
+			using (var game = InSettings(log))
+			{
+				var settings = GameRun.Top<SettingsMobileController>();
+				FlipFacebookToggle(game, settings, true);
+				Assert.False(Facebook.Unity.FB.IsLoggedIn);
+				Assert.False(settings.facebookToggle.isOn);
+
+				SetFacebookIdentity("1001", "Alice Fb");
+				FlipFacebookToggle(game, settings, true);
+				Assert.True(Facebook.Unity.FB.IsLoggedIn);
+				Open(game, settings.onClickAbout);
+				Open(game, () => NavigationManager.Instance.Pop());
+				Assert.True(settings.facebookToggle.isOn);
+				FlipFacebookToggle(game, settings, false);
+				Assert.False(Facebook.Unity.FB.IsLoggedIn);
+			}
+		}
+		finally
+		{
+			Facebook.Unity.FB.LogOut();
+			SetFacebookIdentity(null, null);
+		}
+	}
+
+	[Fact]
+	public void DeveloperToolsOnlyInDevelopment()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			var settings = GameRun.Top<SettingsMobileController>();
+			GameObject tools = (GameObject)typeof(SettingsMobileController).GetField("developerHolder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(settings);
+			Assert.True(tools.activeSelf);
+			GameObject meter = GameObject.FindGameObjectWithTag("fps").transform.GetChild(0).gameObject;
+			settings.onClickHideFpsMeter();
+			Assert.False(meter.activeSelf);
+			settings.onClickHideFpsMeter();
+			Assert.True(meter.activeSelf);
+			int width = Screen.width;
+			settings.HalfResolutionDeveloperTool();
+			Assert.Equal(width / 2, Screen.width);
+			settings.HalfResolutionDeveloperTool();
+			Assert.Equal(width, Screen.width);
+			// The level-up view, from the player's level on: continue shows the next level's.
+			Open(game, settings.onClickShowLevelupView);
+			var levelUp = GameRun.Top<LevelUpController>();
+			Assert.Equal("1", levelUp.levelText.text);
+			levelUp.OnContinuePressed();
+			Assert.Equal("2", levelUp.levelText.text);
+			Open(game, () => NavigationManager.Instance.Pop());
+			Assert.NotNull(GameRun.Top<SettingsMobileController>());
+
+			Ruzzle.Environment.Instance.type = Ruzzle.EnvironmentType.Production;
+			try
+			{
+				Open(game, settings.onClickAbout);
+				Open(game, () => NavigationManager.Instance.Pop());
+				Assert.False(tools.activeSelf);
+			}
+			finally
+			{
+				Ruzzle.Environment.Instance.type = Ruzzle.EnvironmentType.Development;
+			}
+		}
+	}
+
+	static SettingsAccountController OpenAccount(GameRun game)
+	{
+		Open(game, GameRun.Top<SettingsMobileController>().onClickAccountSettings);
+		return GameRun.Top<SettingsAccountController>();
+	}
+
+	// A taken name brings the server's suggestions; picking one renames. A rename alone leaves the
+	// rest of the player as it is.
 	[Fact]
 	public void AccountRenameSavedOnServerAndTakenNameRefused()
 	{
 		var log = new List<string>();
 		using (var game = InSettings(log))
 		{
-			Open(game, GameRun.Top<SettingsMobileController>().onClickAccountSettings);
-			var account = GameRun.Top<SettingsAccountController>();
+			var account = OpenAccount(game);
 			account.UpdateUsername("bob");
 			account.OnSave();
+			game.RunUntil(() => Object.FindObjectOfType<MultipleChoiceAlertView>() != null);
+			string choice = AccountJobTests.Alert().Split('|')[2];
+			Assert.StartsWith("bob", choice);
+			Object.FindObjectOfType<MultipleChoiceAlertView>().ConfirmChoice1();
 			game.Run(1.5f);
-			Assert.True(Singleton<AlertViewManagerNew>.Instance.IsShowingAlert);
-			Assert.Equal("alice@example.com", (string)ProfileJobTests.OnServer(game, "alice")["email"]);
-			Singleton<AlertViewManagerNew>.Instance.DismissCurrentAlert();
-			game.Run(1f);
+			Assert.Equal("alice@example.com", (string)ProfileJobTests.OnServer(game, choice)["email"]);
+			Assert.Equal(choice, account.usernameText.text);
 
 			account.UpdateUsername("alice2");
-			account.SetEmail("a2@example.com");
 			account.OnSave();
 			game.Run(1.5f);
-			JObject renamed = ProfileJobTests.OnServer(game, "alice2");
-			Assert.Equal("a2@example.com", (string)renamed["email"]);
+			Assert.NotNull(ProfileJobTests.OnServer(game, "alice2"));
 			Assert.Equal("alice2", UserMethods.Player.username);
+			Assert.Equal("alice@example.com", UserMethods.Player.email);
+			Assert.Equal(1, UserMethods.Player.userProgress.userExperienceLevel);
 		}
 	}
 
+	// A password is changed only when both boxes agree and are long enough; the e-mail goes with it.
 	[Fact]
-	public void AvatarChosenFromSetIsSaved()
+	public void PasswordAndEmailChangeSavedAndMistakesRefused()
 	{
 		var log = new List<string>();
 		using (var game = InSettings(log))
 		{
-			Open(game, GameRun.Top<SettingsMobileController>().onClickAccountSettings);
-			var account = GameRun.Top<SettingsAccountController>();
+			var account = OpenAccount(game);
+			string before = (string)ProfileJobTests.OnServer(game, "alice")["password"];
+			foreach (string[] mistake in new[] { new[] { "abcd", "abcd", "Password must contain at least 5 characters" }, new[] { "secret2", "secret3", "Passwords does not match" } })
+			{
+				account.passwordField.text = mistake[0];
+				account.retypePasswordField.text = mistake[1];
+				account.SetPassword(mistake[0]);
+				account.OnSave();
+				game.Run(1f);
+				Assert.Contains(mistake[2], AccountJobTests.Alert());
+				Singleton<AlertViewManagerNew>.Instance.DismissCurrentAlert();
+				game.Run(1f);
+			}
+			Assert.Equal(before, (string)ProfileJobTests.OnServer(game, "alice")["password"]);
+
+			account.passwordField.text = account.retypePasswordField.text = "secret2";
+			account.SetPassword("secret2");
+			account.SetEmail("a2@example.com");
+			account.OnSave();
+			game.Run(1.5f);
+			Assert.Equal("a2@example.com", (string)ProfileJobTests.OnServer(game, "alice")["email"]);
+			DavinciConnector.Error error = new DavinciConnector.Error("not answered");
+			UserMethods.LoginWithUsername("alice", "secret2", (u, e) => error = e);
+			game.Run(1.5f);
+			Assert.Null(error);
+		}
+	}
+
+	[Fact]
+	public void AvatarChosenFromSetOrFacebookPictureIsSaved()
+	{
+		var log = new List<string>();
+		try
+		{
+		using (var game = InSettings(log))
+		{
+			var account = OpenAccount(game);
 			Open(game, account.AvatarsMalesClicked);
 			var picker = GameRun.Top<SelectAvatarController>();
 			Assert.Equal(35, picker.GetComponentsInChildren<AvatarButtonController>().Length);
@@ -96,6 +228,24 @@ public class SettingsJobTests
 			account.OnSave();
 			game.Run(1.5f);
 			Assert.Equal(1003, (int)ProfileJobTests.OnServer(game, "alice")["avatarId"]);
+
+			SetFacebookIdentity("1001", "Alice Fb");
+			account.FacebookAvatarSelected(true);
+			game.Run(1f);
+			Assert.True(Facebook.Unity.FB.IsLoggedIn);
+			account.OnSave();
+			game.Run(1.5f);
+			Assert.True((bool)ProfileJobTests.OnServer(game, "alice")["useFacebookImage"]);
+			account.FacebookAvatarSelected(false);
+			account.OnSave();
+			game.Run(1.5f);
+			Assert.False((bool)ProfileJobTests.OnServer(game, "alice")["useFacebookImage"]);
+		}
+		}
+		finally
+		{
+			Facebook.Unity.FB.LogOut();
+			SetFacebookIdentity(null, null);
 		}
 	}
 
@@ -203,6 +353,34 @@ public class SettingsJobTests
 			Assert.DoesNotContain(log, l => l.StartsWith("Application.OpenURL: market://"));
 			Open(game, rate.OnCloseClicked);
 			Assert.NotNull(GameRun.Top<SettingsMobileController>());
+		}
+	}
+
+	// The dashboard asks once a version, when the server's settings turn it on and enough rounds are
+	// played (20 for a player who registered in another version, as here: the sign-up skipped the form).
+	[Fact]
+	public void RateUsOnTheDashboardAfterEnoughRoundsOnceAVersion()
+	{
+		var log = new List<string>();
+		using (var game = InSettings(log))
+		{
+			Open(game, () => NavigationManager.Instance.Pop());
+			Assert.NotNull(GameRun.Top<MainViewController>());
+			PlayerPrefs.SetInt("userRoundsForThisVersion:" + TrackedBundleVersion.CurrentAndroidBundleVersionCode, 19);
+			Open(game, SettingsMobileController.Open);
+			Open(game, () => NavigationManager.Instance.Pop());
+			Assert.NotNull(GameRun.Top<MainViewController>());
+			PlayerPrefs.SetInt("userRoundsForThisVersion:" + TrackedBundleVersion.CurrentAndroidBundleVersionCode, 20);
+			for (int i = 0; i < 2; i++)
+			{
+				Open(game, SettingsMobileController.Open);
+				Open(game, () => NavigationManager.Instance.Pop());
+				if (i == 0)
+					Open(game, GameRun.Top<RateUsController>().OnLaterClicked);
+				Assert.NotNull(GameRun.Top<MainViewController>());
+			}
+			lock (game.Server.State)
+				Assert.Single(game.Server.State.Events, e => e.ToString().Contains("RateUsLater"));
 		}
 	}
 
