@@ -229,6 +229,12 @@ public class SettingsJobTests
 			game.Run(1.5f);
 			Assert.Equal(1003, (int)ProfileJobTests.OnServer(game, "alice")["avatarId"]);
 
+			// The Facebook picture: a cancelled login leaves the avatar as it is.
+			account.FacebookAvatarSelected(true);
+			game.Run(1f);
+			account.OnSave();
+			game.Run(1.5f);
+			Assert.False((bool)ProfileJobTests.OnServer(game, "alice")["useFacebookImage"]);
 			SetFacebookIdentity("1001", "Alice Fb");
 			account.FacebookAvatarSelected(true);
 			game.Run(1f);
@@ -263,6 +269,16 @@ public class SettingsJobTests
 			Assert.False(notifications.IsNotificationsSoundEnabled());
 			Assert.True(notifications.IsNotificationsEnabled());
 			Assert.Contains(log, l => l.Contains("setPushVibrateEnabled(False)"));
+
+			// Switched off, the view shows it off when opened again, and no reminder waits while away.
+			notifications.SetNotificationsEnabled(false);
+			Open(game, () => NavigationManager.Instance.Pop());
+			Open(game, GameRun.Top<SettingsMobileController>().onClickNotificationsSettings);
+			Assert.False(notifications.notificationsToggle.isOn);
+			Assert.False(notifications.notificationsVibrateToggle.isOn);
+			EngineLoop.SendApplicationFocus(false);
+			Assert.Empty(AndroidJavaObject.ScheduledReminders);
+			EngineLoop.SendApplicationFocus(true);
 		}
 	}
 
@@ -303,16 +319,33 @@ public class SettingsJobTests
 		}
 	}
 
+	// From settings, Next pages through to Close, which returns to settings (the tutorial's
+	// achievement then shows); the coins and ink tutorial has six pages.
 	[Fact]
-	public void TutorialFromSettingsThenItsAchievement()
+	public void TutorialPagesFromSettingsToTheEnd()
 	{
 		var log = new List<string>();
 		using (var game = InSettings(log))
 		{
-			Open(game, GameRun.Top<SettingsMobileController>().onClickTutorial);
-			Assert.NotNull(GameRun.Top<TutorialController>());
-			Open(game, () => NavigationManager.Instance.Pop());
-			Assert.Equal("NOOB", GameRun.Top<AchievementDetailsController>().achievements[0].achievement.ToString());
+			var settings = GameRun.Top<SettingsMobileController>();
+			foreach (var entry in new[] { new { open = (System.Action)settings.onClickTutorial, pages = 5 }, new { open = (System.Action)settings.onClickLevelCoinsAndInk, pages = 6 } })
+			{
+				Open(game, entry.open);
+				NextButtonController next = GameRun.Top<TutorialController>().GetComponentInChildren<NextButtonController>();
+				for (int page = 1; page < entry.pages; page++)
+				{
+					Assert.Equal("Next", next.GetComponentInChildren<Text>().text);
+					Open(game, next.OnNextClicked);
+				}
+				Assert.Equal("Close", next.GetComponentInChildren<Text>().text);
+				Open(game, next.OnNextClicked);
+				if (entry.pages == 5)
+				{
+					Assert.Equal("NOOB", GameRun.Top<AchievementDetailsController>().achievements[0].achievement.ToString());
+					Open(game, () => NavigationManager.Instance.Pop());
+				}
+				Assert.NotNull(GameRun.Top<SettingsMobileController>());
+			}
 		}
 	}
 
