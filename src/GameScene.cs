@@ -254,7 +254,8 @@ public static class GameScene
 			podium[i] = SceneBuilder.Add<TeamPodiumCell>(SceneBuilder.Create("Podium" + i, reward.transform));
 		SceneBuilder.Share(SceneBuilder.Add<TeamRewardPopup>(reward.gameObject, "cellPrefab", teamCell, "podiumCells", podium,
 			"memberCellPrefab", Template("TeamMemberCell", typeof(Image), typeof(TeamMemberCellController)),
-			"earningAmount", Part("EarningAmount", reward.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
+			"earningAmount", Part("EarningAmount", reward.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"pathSystem", SceneBuilder.Add<PathParticleSystem>(Part("PathSystem", reward.transform, typeof(ParticleSystem)))));
 
 		GameObject friend = Template("FriendCell", typeof(Image), typeof(UserCellController));
 		Part("Label", friend.GetComponent<UserCellController>().playButton.transform, typeof(Text));

@@ -34,10 +34,10 @@ public sealed class GameRun : IDisposable
 		GameScene.Load();
 	}
 
-	// A new start of the program has no listeners on the wallets' static events, where the wallet counters stay registered.
+	// A new start of the program has no listeners on the wallets' and products' static events, where the wallet counters and the shop stay registered.
 	static void ClearWalletListeners()
 	{
-		foreach (string name in new[] { "CoinWalletRefreshedEvent", "InkWalletRefreshedEvent", "ChipWalletRefreshedEvent" })
+		foreach (string name in new[] { "CoinWalletRefreshedEvent", "InkWalletRefreshedEvent", "ChipWalletRefreshedEvent", "CommerceDetailsReadEvent" })
 			typeof(Spitfire.CommerceMethods).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 

@@ -464,6 +464,11 @@ public class TeamJobTests
 			game.Run(1f);
 			TeamRewardPopup popup = GameRun.Top<TeamRewardPopup>();
 			Assert.Equal(TeamplayMethods.team.name, popup.GetComponentsInChildren<Text>(true).First(t => t.name == "teamNameText").text);
+			// The dashboard's team reads come back first (the queue runs in order), as they do in
+			// real time before a player presses claim; a read still out would bring the reward back.
+			bool read = false;
+			TeamplayMethods.ReadMyTeam((t, e) => read = true);
+			game.RunUntil(() => read);
 			popup.ClaimPressed();
 			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + reward);
 			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
