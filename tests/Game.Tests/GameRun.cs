@@ -22,21 +22,20 @@ public sealed class GameRun : IDisposable
 		typeof(EmojiDB).GetField("initializing", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
 		Spitfire.AchievementMethods.newlyCompletedAchievements.Clear();
 		Spitfire.AchievementMethods.achievementList = null;
-		// Nor the listeners that the dashboards of earlier runs left on the game lists.
-		typeof(Spitfire.GameMethods).GetField("GameListRefreshedEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		m_dataDir = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
 		Server = new GameServer.Server(GameServer.Server.FreePort());
 		Server.Start();
 		Ruzzle.Environment.Instance.parameters.First(p => p.key == "apiURL" && p.environment == Ruzzle.Environment.Instance.type)
 			.value = "http://127.0.0.1:" + Server.Port + "/api/";
-		ClearWalletListeners();
+		ClearListeners();
 		GameScene.Load();
 	}
 
-	// A new start of the program has no listeners on the wallets' and products' static events, where the wallet counters and the shop stay registered.
-	static void ClearWalletListeners()
+	// A new start of the program has no listeners on the static events where the wallet counters, the shop and the dashboard's list stay registered.
+	static void ClearListeners()
 	{
+		typeof(Spitfire.GameMethods).GetField("GameListRefreshedEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		foreach (string name in new[] { "CoinWalletRefreshedEvent", "InkWalletRefreshedEvent", "ChipWalletRefreshedEvent", "CommerceDetailsReadEvent" })
 			typeof(Spitfire.CommerceMethods).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
@@ -67,7 +66,7 @@ public sealed class GameRun : IDisposable
 			PlayerPrefs.DeleteAll();
 			foreach (string dir in Directory.GetDirectories(m_dataDir)) Directory.Delete(dir, true);
 		}
-		ClearWalletListeners();
+		ClearListeners();
 		GameScene.Load();
 	}
 

@@ -3,8 +3,9 @@ using Spitfire;
 using UnityEngine;
 using Xunit;
 
-// The scene's data: every script finds what the scene file gives it, so none throws at the start,
-// on the dashboard or in a main view (ExceptionHandler would send each exception to the server).
+// The scene's data: every script finds what the scene file gives it, so none throws at the start
+// (a new or a returning player's), on the dashboard or in a main view: ExceptionHandler would send
+// each exception to the server, as an event on every frame for a script's Update.
 [Collection("Engine")]
 public class SceneTests
 {
@@ -37,7 +38,15 @@ public class SceneTests
 					MainViewController.PopTo();
 					game.RunUntil(() => GameRun.Top<MainViewController>() != null);
 				}
-				game.Run(1f);
+				// A returning player with a game: the start opens the dashboard, which lists it.
+				NewGameController.Open();
+				game.RunUntil(() => GameRun.Top<NewGameController>() != null);
+				GameRun.Top<NewGameController>().GetRandomOpponent();
+				game.RunUntil(() => game.Server.State.Games.Count == 1);
+				game.Run(2f);
+				game.Relaunch(true);
+				game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+				game.Run(2f);
 			}
 		}
 		finally
