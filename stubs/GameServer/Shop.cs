@@ -61,9 +61,14 @@ namespace GameServer
             add("AddInk", new JArray(Price(State.Coins, 0)), Price(State.Ink, 0), "0.5");
             add("TournamentBoostExtraTime", new JArray(Price(State.Ink, 40)), null, null);
             add("TournamentBoostExtraBonus", new JArray(Price(State.Ink, 40)), null, null);
-            foreach (string feature in new[] { "AllWords", "AvatarPack1", "StatsPack1", "Replay", "Wallpapers", "WidgetSpeedometer1", "WidgetEqualizerSpeedometer", "WidgetGhostScore", "WidgetWordCount" })
+            foreach (string feature in new[] { "AllWords", "AvatarPack1", "StatsPack1", "Replay", "WidgetSpeedometer1", "WidgetWordCount" })
             {
                 add(feature, new JArray(Price(State.Coins, 100), Price(State.Ink, 150)), null, null);
+            }
+            // The later widgets cost ink alone, more than the first bottle holds. Wallpapers are free: no product sells them.
+            foreach (string feature in new[] { "WidgetEqualizerSpeedometer", "WidgetGhostScore" })
+            {
+                add(feature, new JArray(Price(State.Ink, 300)), null, null);
             }
             return products;
         }
@@ -217,7 +222,7 @@ namespace GameServer
             var properties = new Dictionary<string, string>
             {
                 ["unityTeamPlayEnabled"] = "true", ["BackButtonDialogEnabled"] = "1", ["unityPermissionPopupRoundsPlayed"] = "3",
-                ["unityRateUsPopupEnabled"] = "false", ["unityRateUsPopupDayInterval"] = "3",
+                ["unityRateUsPopupEnabled"] = "true", ["unityRateUsPopupDayInterval"] = "3",
                 ["unityRateUsPopupNewUserRoundInterval"] = "10", ["unityRateUsPopupReturningUserRoundInterval"] = "20",
                 ["doNotDisturbStartHours"] = "22", ["doNotDisturbStartMinutes"] = "0", ["doNotDisturbEndHours"] = "8", ["doNotDisturbEndMinutes"] = "0",
             };
