@@ -174,6 +174,8 @@ public class StoreJobTests
 			Assert.True(time.IsActivated());
 			game.RunUntil(() => Owns(user, CommerceMethods.TimeBoostProductName));
 			Assert.Equal(30L, (long)user["_wallet"]["6"]);
+			// The server's answer reaches the client's wallet a little after the server has it.
+			game.RunUntil(() => CommerceMethods.GetCachedCommerceWalletInk().amount == 30);
 
 			BoosterButton booster = GameRun.Top<TournamentWelcomeController>().bonusBoosterButton;
 			booster.BoosterButtonPressed();
