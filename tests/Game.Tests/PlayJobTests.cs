@@ -358,8 +358,11 @@ public class PlayJobTests
 	{
 		using (var run = new GameRun())
 		{
-			Spitfire.Game game = StartRandomGame(run);
-			PlayerPrefs.SetInt("developmentGameTime", 20);
+			Spitfire.Game game = ReadGame(run, StartRandomGame(run).id);
+			// A round that lasts past the opponent's first move.
+			Spitfire.GameRound round = game.CurrentRound;
+			int seconds = round.OpponentMoves.Min(m => m.TimeOffset) / 1000 + 2;
+			PlayerPrefs.SetInt("developmentGameTime", seconds);
 			FilePersistantManager.SetWidgetSlot1(GameFeature.WidgetWordCount.ToString());
 			FilePersistantManager.SetWidgetSlot2(GameFeature.WidgetGhostScore.ToString());
 			BaseWidgetController[] widgets = Object.FindObjectOfType<DashboardController>().GetComponentsInChildren<BaseWidgetController>(true);
@@ -373,10 +376,8 @@ public class PlayJobTests
 				Swipe(run, play.boardController, move.Sequence);
 			Assert.Equal("2", wordCount.wordcountText.text);
 			run.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
-			// The opponent's moves within the 20 seconds, give or take a tick.
-			Spitfire.GameRound round = GameResultData.Instance.currentGameRound;
-			var scores = new[] { 19950, 20050 }.Select(ms => round.OpponentMoves.Where(m => m.TimeOffset <= ms).Sum(m => play.board.TotalScoreForSequence(m.Sequence)).ToString());
-			Assert.Contains(ghost.wordcountText.text, scores);
+			// The opponent's moves within the round, give or take a tick.
+			Assert.Contains(ghost.wordcountText.text, ScoresBy(round.OpponentMoves, play.board, seconds * 1000 - 100, seconds * 1000 + 100));
 			Assert.NotEqual("0", ghost.wordcountText.text);
 			Assert.DoesNotContain(widgets, w => w.gameObject.activeInHierarchy);
 
