@@ -144,6 +144,9 @@ public static class GameScene
 
 		s_tilePrefab = ActivePrefab<TileController>();
 		RuzzleViewController gameOverView = View("GameOverView", false);
+		// The round's views leave the history: back from the statistics returns to the summary, not to the
+		// results, which would send the round again.
+		gameOverView.shouldKeepInHistory = false;
 		var meters = new System.Collections.Generic.List<object>();
 		foreach (string meter in new[] { "experienceMeter", "accuracyMeter", "longestWordMeter", "inkGanedMeter", "swipeDistanceMeter", "bestWordMeter" })
 			meters.AddRange(new object[] { meter, Meter(meter, gameOverView.transform) });
@@ -152,8 +155,9 @@ public static class GameScene
 			"m_gameOverStats", SceneBuilder.Add<GameOverStats>(SceneBuilder.Create("Stats", gameOverView.transform), meters.ToArray()));
 		SceneBuilder.Share(gameOver);
 		RuzzleViewController gameView = View("GameView", false);
-		// Leaving the round's view after the round shows an interstitial.
-		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);
+		gameView.shouldKeepInHistory = false;
+		// The round's end loads an interstitial; leaving its statistics for the summary shows it.
+		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject);
 		BoardController board = Board("Board", gameView.transform);
 		SceneBuilder.Add<BoardInputController>(board.gameObject);
 		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", gameView.transform));
@@ -167,6 +171,7 @@ public static class GameScene
 			"opponentBoardController", Board("OpponentBoard", replay.transform),
 			"playerPortrait", PlayerData("PlayerPortrait", replay.transform), "opponentPortrait", PlayerData("OpponentPortrait", replay.transform)));
 		RuzzleViewController stats = View("StatsController", false);
+		SceneBuilder.Add<AdsInterstitialController>(stats.gameObject, "showAdOnBack", true);
 		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
 		((RectTransform)mini.transform).sizeDelta = new Vector2(400f, 400f);
 		BoardMiniController miniBoard = SceneBuilder.Add<BoardMiniController>(mini, "tilePrefab", ActivePrefab<TileMiniController>(), "parentContent", mini);
@@ -209,6 +214,7 @@ public static class GameScene
 		foreach (Type type in s_modalViews) View(type.Name, true, type);
 		// The level-up popup's animator and its three feature cards.
 		RuzzleViewController levelUp = View(typeof(LevelUpController).Name, true, typeof(Animator));
+		levelUp.shouldKeepInHistory = false;
 		var cards = new System.Collections.Generic.List<LevelUpFeatureCardController>();
 		for (int i = 1; i <= 3; i++)
 			cards.Add(SceneBuilder.Add<LevelUpFeatureCardController>(SceneBuilder.Create("FeatureCard" + i, levelUp.transform)));
@@ -286,23 +292,38 @@ public static class GameScene
 
 		RuzzleViewController summary = View("TeamGameSummaryController", false);
 		GameObject boosters = SceneBuilder.Create("TeamBoosters", summary.transform);
-		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Booster(boosters.transform, "").gameObject);
+		// The team help booster, sold as the server's team boost: bought, it deals a card for each member who may help.
+		BoosterButton teamHelp = Booster(boosters.transform, "TeamBoostTeamHelp");
+		GameObject[] cards = new GameObject[4];
+		for (int i = 0; i < cards.Length; i++)
+		{
+			cards[i] = Part("MemberCard" + i, boosters.transform, typeof(Button), typeof(CanvasGroup));
+			Part("Back", cards[i].transform, typeof(Image));
+			Part("Member", cards[i].transform, typeof(TeamMemberCardController));
+		}
+		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", teamHelp.gameObject, "teamMemberCards", cards);
 		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
 		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>(),
 			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName),
-			// No product sells the team help booster (the client names none), so it is left unnamed.
-			"teamHelpBoosterButton", Booster(summary.transform, ""),
+			"teamHelpBoosterButton", teamHelp,
 			"roundController1", Round("Round1", summary.transform), "roundController2", Round("Round2", summary.transform), "roundController3", Round("Round3", summary.transform),
 			"mySide", PlayerData("MySide", summary.transform), "opponentSide", PlayerData("OpponentSide", summary.transform),
 			"gameSummaryBottomController", SceneBuilder.Add<GameSummaryBottomController>(bottom.gameObject,
 				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		// The result: the win panel splits the winnings and offers the claim; a loss or a draw shows its line.
 		RuzzleViewController won = View("TeamGameWonPopup", true);
-		SceneBuilder.Share(SceneBuilder.Add<TeamGameWonPopup>(won.gameObject,
-			"teamEarningAmount", Part("TeamEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
-			"userEarningAmount", Part("UserEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
-			"totalEarningAmount", Part("TotalEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
+		Transform win = SceneBuilder.Create("WinPopup", won.transform).transform;
+		GameObject claim = Part("ClaimButton", win, typeof(Image), typeof(Button));
+		GameObject defeat = SceneBuilder.Create("DefeatPopup", won.transform), draw = SceneBuilder.Create("DrawPopup", won.transform);
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameWonPopup>(won.gameObject, "m_winPopup", win.gameObject, "m_defeatPopup", defeat, "m_drawPopup", draw,
+			"teamname", Part("TeamName", win, typeof(Text)).GetComponent<Text>(), "splittingWinningsText", Part("SplittingWinnings", win, typeof(Text)).GetComponent<Text>(),
+			"teamEarningAmount", Part("TeamEarningAmount", win, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"userEarningAmount", Part("UserEarningAmount", win, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"totalEarningAmount", Part("TotalEarningAmount", win, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"claimButton", claim.GetComponent<Button>(), "claimButtonText", Part("Text", claim.transform, typeof(Text)).GetComponent<Text>(),
+			"m_defeatText", Part("Text", defeat.transform, typeof(Text)).GetComponent<Text>(), "m_drawText", Part("Text", draw.transform, typeof(Text)).GetComponent<Text>()));
 
 		RuzzleViewController welcome = View("TournamentWelcomeController", false);
 		SceneBuilder.Share(SceneBuilder.Add<TournamentWelcomeController>(welcome.gameObject,

@@ -289,10 +289,10 @@ namespace Spitfire {
 			// it is useful to do it before sending the request, in case the player closes the app before request finishes
 
 			// we emulate user experience
-			UserMethods.Player.userProgress.userExperience += result.Experience;
 			UserMethods.Player.userProgress.userExperienceLevel = UserMethods.WillLevelUp(result.Experience) ? 
 			                                                       UserMethods.GetCurrentLevelNumber() + 1 : 
 			                                                       UserMethods.GetCurrentLevelNumber();
+			UserMethods.Player.userProgress.userExperience += result.Experience;
 
 			// teamGame must already be set, from the cache or an accepted game, before a round is
 			// played; CurrentRound is read from it without a null check.

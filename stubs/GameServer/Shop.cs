@@ -37,7 +37,7 @@ namespace GameServer
 
         /// <summary>
         /// Coin stacks and removing ads cost real money; chips, upgrades and features cost coins
-        /// (features also ink); tournament boosts cost ink. RefillInk and AddInk are priced per ink
+        /// (features also ink); tournament and team boosts cost ink. RefillInk and AddInk are priced per ink
         /// (config: coins per ink).
         /// </summary>
         static JArray Products()
@@ -61,6 +61,7 @@ namespace GameServer
             add("AddInk", new JArray(Price(State.Coins, 0)), Price(State.Ink, 0), "0.5");
             add("TournamentBoostExtraTime", new JArray(Price(State.Ink, 40)), null, null);
             add("TournamentBoostExtraBonus", new JArray(Price(State.Ink, 40)), null, null);
+            add("TeamBoostTeamHelp", new JArray(Price(State.Ink, 40)), null, null);
             foreach (string feature in new[] { "AllWords", "AvatarPack1", "StatsPack1", "Replay", "Wallpapers", "WidgetSpeedometer1", "WidgetEqualizerSpeedometer", "WidgetGhostScore", "WidgetWordCount" })
             {
                 add(feature, new JArray(Price(State.Coins, 100), Price(State.Ink, 150)), null, null);

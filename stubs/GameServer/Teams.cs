@@ -459,16 +459,21 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A finished team game: the winner's bet comes back times the odds, and both teams and
-        /// the player's member entry get the result (3 points a win, 1 a draw).
+        /// A finished team game: a won bet times the odds is split as the client's result popup
+        /// shows it (the bet back to the player, the rest to the team), and both teams and the
+        /// player's member entry get the result (3 points a win, 1 a draw).
         /// </summary>
         public static void Settle(State state, JObject game)
         {
             JObject player = state.UserById((long)game["_p1"]), opponent = state.UserById((long)game["_p2"]);
-            int s1 = (int)game["player1Score"], s2 = (int)game["player2Score"];
-            if (s1 > s2) state.Credit(player, State.Chips, (long)((int)game["betAmount"] * (double)game["odds"]));
+            int s1 = (int)game["player1Score"], s2 = (int)game["player2Score"], bet = (int)game["betAmount"];
             JObject mine = state.Teams.FirstOrDefault(t => (long?)t["teamId"] == (long?)game["_team"]);
             JObject theirs = state.Teams.FirstOrDefault(t => t["_members"].Any(x => (long)x == (long)opponent["userId"]));
+            if (s1 > s2)
+            {
+                state.Credit(player, State.Chips, bet);
+                if (mine != null) mine["betAmount"] = (int)mine["betAmount"] + (int)(bet * (double)game["odds"]) - bet;
+            }
             foreach (var (team, user, us, them) in new[] { (mine, player, s1, s2), (theirs, opponent, s2, s1) })
             {
                 if (team == null) continue;

@@ -144,9 +144,6 @@ public class NotifyJobTests
 				GameRun.Top<GameController>().OnDoneButton();
 				game.RunUntil(() => GameRun.Top<StatsController>() != null);
 				game.Run(1f);
-				Input.PressKey(KeyCode.Escape);
-				game.RunUntil(() => GameRun.Top<GameController>() != null);
-				game.Run(1f);
 				Assert.Equal(0, interstitials);
 				Input.PressKey(KeyCode.Escape);
 				game.RunUntil(() => interstitials == 1);

@@ -381,60 +381,151 @@ public class TeamJobTests
 		return page;
 	}
 
-	// A team match: the offered opponents' cards, a bet of 20 chips paid on accepting, every round
-	// played from the summary with a scored word, and the result settled on the server.
+	// Offers a team match from the team home and accepts it with the bet of the given button; when
+	// scoreless, the opponent's rounds on the server count nothing. Leaves the match's summary on top.
+	static JObject StartTeamMatch(GameRun game, int betButton, bool scoreless)
+	{
+		PlayerPrefs.SetInt("developmentGameTime", 2);
+		JoinFirstTeam(game).ShowChooseOpponentView();
+		game.RunUntil(() => GameRun.Top<ChooseOpponentController>() != null);
+		ChooseOpponentController choose = GameRun.Top<ChooseOpponentController>();
+		game.RunUntil(() => choose.GetComponentsInChildren<TeamMemberCardController>().Length == 3);
+		game.Run(1f);
+		choose.GetComponentsInChildren<BettingButton>(true)[betButton].OnClick();
+		choose.OnPlayButtonClicked();
+		game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null && game.Server.State.Games.Any(g => (int)g["type"] == 2 && (int)g["state"] != 0));
+		JObject match = game.Server.State.Games.Single(g => (int)g["type"] == 2 && (int)g["state"] != 0);
+		if (scoreless)
+			lock (game.Server.State)
+				foreach (JToken round in match["rounds"]) round["player2Score"] = 0;
+		return match;
+	}
+
+	// Plays the match's round from its summary, with the longest word when asked, and goes back from
+	// the round's statistics to the summary; returns the number of words tried in the round.
+	static int PlayTeamRound(GameRun game, JObject match, int round, bool word, float seconds = 2f)
+	{
+		game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null && TeamplayMethods.teamGame.round == round);
+		game.Run(1f);
+		GameRun.Top<TeamGameSummaryController>().OnPlayClicked();
+		game.RunUntil(() => GameRun.Top<GameController>() != null);
+		Assert.Equal(seconds, Object.FindObjectOfType<TimeController>().GetTime());
+		game.RunUntil(() => GameRun.Top<GameController>().TimeController.isTimeRunning);
+		GameController play = GameRun.Top<GameController>();
+		if (word)
+		{
+			var words = new List<string>();
+			var moves = new List<GameRoundMove>();
+			new Solver().FindAllWords(play.board, words, moves);
+			Swipe(game, play.boardController, moves.OrderByDescending(m => m.Sequence.Count).First().Sequence);
+		}
+		game.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
+		int tried = GameResultData.Instance.numberOfRightWords + GameResultData.Instance.numberOfWrongWords;
+		game.RunUntil(() => (bool)match["rounds"][round]["player1Done"]);
+		Assert.Equal(GameResultData.Instance.totalScore, (int)match["rounds"][round]["player1Score"]);
+		game.Run(1f);
+		GameRun.Top<GameOverController>().Close();
+		game.RunUntil(() => GameRun.Top<StatsController>() != null);
+		game.Run(1f);
+		Input.PressKey(KeyCode.Escape);
+		game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null || GameRun.Top<TeamGameWonPopup>() != null);
+		return tried;
+	}
+
+	static GameObject Panel(Component popup, string name)
+	{
+		return popup.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+	}
+
+	// A won team match: a bet of 20 chips paid on accepting, the time booster in the first round,
+	// a team mate's help (a dealt card) in the last, each round played from the summary and back.
+	// The win shows its split of the winnings; the claim gives the bet back, as the server pays it,
+	// and the rest goes to the team.
 	[Fact]
-	public void TeamMatchBetsChipsPlaysItsRoundsAndShowsTheResult()
+	public void WonTeamMatchWithBoostersSplitsTheWinningsAndTheClaimMatchesTheServer()
 	{
 		using (var game = new GameRun())
 		{
 			SignUp(game, "Striker", 10);
-			PlayerPrefs.SetInt("developmentGameTime", 2);
-			TeamViewController home = JoinFirstTeam(game);
-			home.ShowChooseOpponentView();
-			game.RunUntil(() => GameRun.Top<ChooseOpponentController>() != null);
-			ChooseOpponentController choose = GameRun.Top<ChooseOpponentController>();
-			game.RunUntil(() => choose.GetComponentsInChildren<TeamMemberCardController>().Length == 3);
-			game.Run(1f);
-			long chips = game.Server.State.Balance(ServerUser(game), 8);
-			choose.GetComponentsInChildren<BettingButton>(true)[1].OnClick();
-			choose.OnPlayButtonClicked();
-			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
+			long chips = game.Server.State.Balance(ServerUser(game), 8), ink = game.Server.State.Balance(ServerUser(game), 6);
+			JObject match = StartTeamMatch(game, 1, true);
 			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 8) == chips - 20);
-			JObject match = game.Server.State.Games.Single(g => (int)g["type"] == 2 && (int)g["state"] != 0);
 			Assert.Equal(20, (int)match["betAmount"]);
+			Assert.Equal(chips - 20, CommerceMethods.AvailableChips);
 
-			for (int round = 0; round < 3; round++)
-			{
-				game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null && TeamplayMethods.teamGame != null && TeamplayMethods.teamGame.round == round);
-				game.Run(1f);
-				GameRun.Top<TeamGameSummaryController>().OnPlayClicked();
-				game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
-				GameController play = GameRun.Top<GameController>();
-				var words = new List<string>();
-				var moves = new List<GameRoundMove>();
-				new Solver().FindAllWords(play.board, words, moves);
-				Swipe(game, play.boardController, moves.OrderByDescending(m => m.Sequence.Count).First().Sequence);
-				game.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
-				int done = round;
-				game.RunUntil(() => (bool)match["rounds"][done]["player1Done"]);
-				Assert.Equal(GameResultData.Instance.totalScore, (int)match["rounds"][round]["player1Score"]);
-				game.Run(1f);
-				GameRun.Top<GameOverController>().Close();
-				game.RunUntil(() => GameRun.Top<StatsController>() != null);
-				game.Run(1f);
-				game.RunUntil(() => done == 2 ? TeamplayMethods.teamGame.ParsedState == GameState.FINISHED : TeamplayMethods.teamGame.round == done + 1);
-				TeamGameSummaryController.Open(TeamplayMethods.teamGame);
-			}
+			TeamGameSummaryController summary = GameRun.Top<TeamGameSummaryController>();
+			game.Run(1f);
+			Assert.False(summary.teamHelpBoosterButton.gameObject.activeSelf);
+			summary.timeBoosterButton.BoosterButtonPressed();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 6) == ink - 40);
+			PlayTeamRound(game, match, 0, true, 22f);
+			PlayTeamRound(game, match, 1, true);
+
+			game.RunUntil(() => TeamplayMethods.teamGame.round == 2);
+			game.Run(1f);
+			Assert.True(summary.teamHelpBoosterButton.gameObject.activeSelf);
+			ink = game.Server.State.Balance(ServerUser(game), 6);
+			summary.teamHelpBoosterButton.BoosterButtonPressed();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 6) == ink - 40);
+			TeamBoostersController deal = summary.teamHelpBoostersController;
+			TeamMemberCardController[] dealt = deal.GetComponentsInChildren<TeamMemberCardController>(true);
+			Assert.Equal(TeamplayMethods.team.members.Count - 1, dealt.Count(c => c.GetComponentsInChildren<Text>(true).Any(t => t.text.Length > 0)));
+			deal.SelectedCandidate(0);
+			// No word swiped: the team mate's words are tried for the player when the time runs out.
+			Assert.True(PlayTeamRound(game, match, 2, false) > 0);
+
+			game.RunUntil(() => GameRun.Top<TeamGameWonPopup>() != null);
+			TeamGameWonPopup popup = GameRun.Top<TeamGameWonPopup>();
+			Assert.True(Panel(popup, "WinPopup").activeSelf);
+			Assert.False(Panel(popup, "DefeatPopup").activeSelf);
+			Assert.Equal(2, (int)match["state"]);
+			Assert.Null(TeamplayMethods.teamGame);
+			game.RunUntil(() => popup.claimButton.gameObject.activeInHierarchy, 10f);
+			int won = (int)(20 * (double)match["odds"]);
+			Assert.Equal((won - 20).ToString(), popup.teamEarningAmount.text);
+			Assert.Equal("20", popup.userEarningAmount.text);
+			popup.ClaimPressed();
 			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
-			int mine = match["rounds"].Sum(r => (int)r["player1Score"]), theirs = match["rounds"].Sum(r => (int)r["player2Score"]);
-			long won = mine > theirs ? (long)(20 * (double)match["odds"]) : 0;
-			Assert.Equal(chips - 20 + won, game.Server.State.Balance(ServerUser(game), 8));
+			Assert.Equal(chips, CommerceMethods.AvailableChips);
+			Assert.Equal(chips, game.Server.State.Balance(ServerUser(game), 8));
 			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
-			Assert.Equal(1, (int)team["stats"]["played"]);
-			Assert.Equal(mine > theirs ? 3 : mine == theirs ? 1 : 0, (int)team["stats"]["score"]);
-			game.Run(2f);
+			Assert.Equal(won - 20, (int)team["betAmount"]);
+			Assert.Equal(1, (int)team["stats"]["won"]);
+			Assert.Equal(3, (int)team["stats"]["score"]);
 			Assert.False(TeamplayHelper.HasActiveTeamGame());
+		}
+	}
+
+	// A lost or drawn match shows its own line with the bet and no claim; back closes it, the bet
+	// stays paid and the team gets its points.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void LostOrDrawnTeamMatchShowsItsLineWithoutAClaim(bool draw)
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, draw ? "Evener" : "Loser", 10);
+			long chips = game.Server.State.Balance(ServerUser(game), 8);
+			JObject match = StartTeamMatch(game, 0, draw);
+			for (int round = 0; round < 3; round++)
+				PlayTeamRound(game, match, round, false);
+
+			game.RunUntil(() => GameRun.Top<TeamGameWonPopup>() != null);
+			TeamGameWonPopup popup = GameRun.Top<TeamGameWonPopup>();
+			GameObject line = Panel(popup, draw ? "DrawPopup" : "DefeatPopup");
+			Assert.True(line.activeSelf);
+			Assert.False(Panel(popup, "WinPopup").activeSelf);
+			string text = LocalizationManager.Localize(draw ? "TEAM_GAME_DRAW_DESCRIPTION_POPUP_VICTORY" : "TEAM_GAME_DEFEAT_DESCRIPTION_POPUP_VICTORY");
+			Assert.Equal(string.Format(text, 10), line.GetComponentInChildren<Text>().text);
+			game.Run(5f);
+			Assert.False(popup.claimButton.gameObject.activeInHierarchy);
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
+			Assert.Equal(chips - 10, game.Server.State.Balance(ServerUser(game), 8));
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			Assert.Equal(draw ? 1 : 0, (int)team["stats"]["score"]);
+			Assert.Equal(1, (int)team["stats"]["played"]);
 		}
 	}
 

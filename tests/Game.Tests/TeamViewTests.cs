@@ -75,4 +75,23 @@ public class TeamViewTests : IDisposable
 		RunUntil(() => left);
 		Assert.False(TeamplayHelper.IsInTeam());
 	}
+
+	// A team round's experience enters once: the level goes up only when the round passes the level's end.
+	[Fact]
+	public void TeamRoundXpBelowTheLevelsEndKeepsTheLevel()
+	{
+		Wait<DavinciConnector.SessionUser>(r => UserMethods.RegisterUser("Climber", "secret", "", r));
+		List<Team> teams = Wait<TeamResult>(r => TeamplayMethods.RequestAvailableTeams(FilePersistantManager.GetCurrentLanguage(), UserMethods.Player.ranking, r)).teams;
+		Wait<TeamResult>(r => TeamplayMethods.AutoJoinTeam(teams.ConvertAll(t => t.teamId), r));
+		// The header's chip counter listens to the wallet.
+		CommerceMethods.RegisterChipWalletListener(wallet => { });
+		TeamplayMethods.AcceptTeamGame(Wait<TeamResult>(TeamplayMethods.RequestTeamGame).games[0], 0);
+
+		TeamplayMethods.PlayTeamplayRound(new GameRoundResult { Experience = 60, Moves = new List<GameRoundMove>() }, null);
+		Assert.Equal(60, UserMethods.GetCurrentExperience());
+		Assert.Equal(1, UserMethods.GetCurrentLevelNumber());
+		TeamplayMethods.PlayTeamplayRound(new GameRoundResult { Experience = 50, Moves = new List<GameRoundMove>() }, null);
+		Assert.Equal(110, UserMethods.GetCurrentExperience());
+		Assert.Equal(2, UserMethods.GetCurrentLevelNumber());
+	}
 }
