@@ -62,9 +62,14 @@ namespace GameServer
             add("TournamentBoostExtraTime", new JArray(Price(State.Ink, 40)), null, null);
             add("TournamentBoostExtraBonus", new JArray(Price(State.Ink, 40)), null, null);
             add("TeamBoostTeamHelp", new JArray(Price(State.Ink, 40)), null, null);
-            foreach (string feature in new[] { "AllWords", "AvatarPack1", "StatsPack1", "Replay", "Wallpapers", "WidgetSpeedometer1", "WidgetEqualizerSpeedometer", "WidgetGhostScore", "WidgetWordCount" })
+            foreach (string feature in new[] { "AllWords", "AvatarPack1", "StatsPack1", "Replay", "WidgetSpeedometer1", "WidgetWordCount" })
             {
                 add(feature, new JArray(Price(State.Coins, 100), Price(State.Ink, 150)), null, null);
+            }
+            // The later widgets cost ink alone, more than the first bottle holds. Wallpapers are free: no product sells them.
+            foreach (string feature in new[] { "WidgetEqualizerSpeedometer", "WidgetGhostScore" })
+            {
+                add(feature, new JArray(Price(State.Ink, 300)), null, null);
             }
             return products;
         }
