@@ -337,7 +337,11 @@ public static class GameScene
 		GameObject opponent = Template("TournamentOpponentCell", typeof(RawImage), typeof(TournamentOpponentCell));
 		Controller(typeof(TournamentTopListController), false, "cellPrefab", opponent.GetComponent<TournamentOpponentCell>());
 		RuzzleViewController overview = View("TournamentOverviewController", false);
-		SceneBuilder.Share(SceneBuilder.Add<TournamentOverviewController>(overview.gameObject,
+		// The week's slider: a label a day.
+		GameObject days = SceneBuilder.Create("DayLabels", overview.transform);
+		for (int i = 1; i <= 7; i++)
+			Part("Day" + i, days.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<TournamentOverviewController>(overview.gameObject, "dayLabels", days,
 			"placeDaily", Part("PlaceDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
 			"scoreDaily", Part("ScoreDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
 			"placeTotal", Part("PlaceTotal", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
@@ -345,6 +349,8 @@ public static class GameScene
 			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", overview.transform), "cellPrefab", opponent),
 			"timeBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.TimeBoostProductName),
 			"bonusBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+		// A tournament round's statistics show the climb past the players near the player, an icon each.
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<TournamentStatsViewController>(), "indicatorPrefab", Template("ClimbingIcon", typeof(TournamentClimbingIcon)));
 		RuzzleViewController reward = View("TournamentRewardController", false);
 		SceneBuilder.Share(SceneBuilder.Add<TournamentRewardController>(reward.gameObject,
 			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", reward.transform), "cellPrefab", opponent)));

@@ -209,6 +209,78 @@ public class TeamJobTests
 		}
 	}
 
+	// From the dashboard's tournament cell: the day's standings with the player first, a row opening
+	// that player's page, and a replay with the bonus booster. A replay below the day's best leaves
+	// the week's score as it was, on the server and in the standings; back from its statistics
+	// returns to the standings.
+	[Fact]
+	public void ReplayFromTheDaysStandingsCountsOnlyTheDaysBest()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Replayer", 7);
+			PlayerPrefs.SetInt("developmentGameTime", 1);
+			string me = UserMethods.Player.userId.ToString();
+			lock (game.Server.State)
+			{
+				JObject week = game.Server.State.Tournaments.Last();
+				week["_scores"][me] = 9000;
+				week["_day"] = System.DateTime.UtcNow.ToString("yyyyMMdd");
+				week["_daily"] = new JObject { [me] = 5000 };
+			}
+			GameMethods.GetAllGameLists();
+			game.RunUntil(() => TournamentHelper.IsTournamentActive());
+			GameRun.Top<MainViewController>().GetComponentInChildren<MainTableViewContoller>(true).OnCellClick(MainTableViewContoller.CellKind.TournamentActive, null);
+			game.RunUntil(() => GameRun.Top<TournamentOverviewController>() != null);
+			game.Run(3f);
+			TournamentOverviewController overview = GameRun.Top<TournamentOverviewController>();
+			Assert.Equal("1", overview.placeDaily.text);
+			Assert.Equal("5000", overview.scoreDaily.text);
+			TournamentOpponentCell[] rows = overview.tableViewController.contentParent.GetComponentsInChildren<TournamentOpponentCell>();
+			Assert.Equal(TournamentHelper.GetNumberOfParticipants(), rows.Length);
+			Assert.Equal(UserMethods.Player.userId, rows[0].user.userId);
+			Assert.Equal("5000", rows[0].score.text);
+
+			rows[1].CellClicked();
+			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
+			game.Run(1f);
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<TournamentOverviewController>() != null);
+			game.Run(1f);
+
+			long ink = game.Server.State.Balance(ServerUser(game), 6);
+			overview.bonusBoosterButton.BoosterButtonPressed();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 6) == ink - 40);
+			overview.PlayTournament();
+			Assert.False(overview.bonusBoosterButton.IsActivated());
+			game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
+			GameController play = GameRun.Top<GameController>();
+			var words = new List<string>();
+			var moves = new List<GameRoundMove>();
+			new Solver().FindAllWords(play.board, words, moves);
+			Swipe(game, play.boardController, moves.OrderByDescending(m => m.Sequence.Count).First().Sequence);
+			game.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
+			// The round reached the server when the results offer to continue.
+			game.RunUntil(() => Panel(GameRun.Top<GameOverController>(), "m_clickToContinueText").activeSelf);
+			Assert.True(GameResultData.Instance.totalScore > 0);
+			JObject tournament = game.Server.State.Tournaments.Last();
+			Assert.Equal(9000, (int)tournament["_scores"][me]);
+			Assert.Equal(5000, (int)tournament["_daily"][me]);
+			Assert.Equal(9000, TournamentHelper.GetMyWeeklyTournamentParticipant().stats.score);
+			Assert.Equal(5000, TournamentHelper.GetMyDailyTournamentParticipant().stats.dailyScore);
+
+			game.Run(1f);
+			GameRun.Top<GameOverController>().Close();
+			game.RunUntil(() => GameRun.Top<StatsController>() != null);
+			game.Run(1f);
+			TournamentStatsViewController climb = GameRun.Top<StatsController>().GetComponentInChildren<TournamentStatsViewController>(true);
+			Assert.Equal(string.Format(LocalizationManager.Localize("TOURNAMENT_ROUND_SUMMARY_PLACE_X"), 1), climb.currentPlace.text);
+			Assert.Contains(climb.sliderContent.GetComponentsInChildren<TournamentClimbingIcon>(), icon => icon.participant.user.userId == UserMethods.Player.userId);
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<TournamentOverviewController>() != null);
+		}
+	}
+
 	// After the week ends the player's place is shown with its prize; claiming it pays the coins
 	// once on the server, and the tournament is no longer offered as finished.
 	[Fact]
