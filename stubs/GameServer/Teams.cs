@@ -13,7 +13,8 @@ namespace GameServer
         // A team's privacy: 1 is open to all, 0 by invitation; a team is full at 6, as the client counts.
         const int Open = 1, MaxMembers = 6;
         const long Week = 7L * 24 * 3600 * 1000;
-        static readonly int[] s_rewards = { 500, 250, 100 };
+        // The first three places' coins: the winner gets 100, as the client's standings tell.
+        static readonly int[] s_rewards = { 100, 50, 25 };
 
         public static void Register(Dictionary<string, Func<Call, JToken>> routes)
         {
@@ -224,7 +225,7 @@ namespace GameServer
                 ["user"] = state.Public(u, (int)team["language"]),
                 ["memberStatistics"] = state.Stats(u, (int)team["language"]).DeepClone(),
                 ["stats"] = team["_memberStats"][u["userId"].ToString()]?.DeepClone() ?? Stats(),
-                ["reward"] = new JObject { ["currency"] = State.Coins, ["amount"] = position >= 0 && position < s_rewards.Length ? s_rewards[position] / 5 : 10 },
+                ["reward"] = new JObject { ["currency"] = State.Coins, ["amount"] = position >= 0 && position < s_rewards.Length ? s_rewards[position] : 10 },
                 ["claimed"] = team["_claimed"]?.Any(x => (long)x == (long)u["userId"]) ?? false,
             }));
             return copy;

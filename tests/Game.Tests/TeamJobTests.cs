@@ -198,6 +198,9 @@ public class TeamJobTests
 			var scores = ((JObject)game.Server.State.Tournaments.Last()["_scores"]).Properties().Select(p => (int)p.Value).OrderByDescending(v => v).ToList();
 			Assert.True(scores.Count > 2);
 			Assert.Equal(scores.Count + 1, list.GetNumberOfRowsForTableView(list.tableView));
+			// The header's prize is the winner's.
+			string prize = ((TournamentTopListBarCell)list.GetCellForRowInTableView(list.tableView, 0)).winnerGets.text;
+			Assert.Equal(string.Format(LocalizationManager.Localize("TOURNAMENT_LEAGUE_DESCRIPTION"), TournamentMethods.tournament.participants[0].reward.amount), prize);
 
 			var rows = Enumerable.Range(1, scores.Count).Select(row => (TournamentOpponentCell)list.GetCellForRowInTableView(list.tableView, row)).ToList();
 			Assert.Equal(scores.Select(v => v.ToString()).ToList(), rows.Select(r => r.score.text).ToList());
@@ -303,17 +306,17 @@ public class TeamJobTests
 			game.RunUntil(() => GameRun.Top<TournamentRewardController>() != null);
 			game.Run(1f);
 			TournamentRewardController reward = GameRun.Top<TournamentRewardController>();
-			Assert.Equal("500", reward.claimAmount.text);
+			Assert.Equal("100", reward.claimAmount.text);
 			Assert.True(reward.claimButton.interactable);
 			reward.ClaimTournamentPrice();
-			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + 500);
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + 100);
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
 			game.RunUntil(() => TournamentHelper.IsTournamentActive());
 			Assert.False(TournamentHelper.IsTournamentFinished());
 
 			reward.ClaimTournamentPrice();
 			game.Run(2f);
-			Assert.Equal(coins + 500, game.Server.State.Balance(ServerUser(game), 1));
+			Assert.Equal(coins + 100, game.Server.State.Balance(ServerUser(game), 1));
 		}
 	}
 
@@ -569,7 +572,7 @@ public class TeamJobTests
 	}
 
 	// A lost or drawn match shows its own line with the bet and no claim; back closes it, the bet
-	// stays paid and the team gets its points.
+	// stays paid and the team gets its points. The next bet may not exceed the chips left.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -598,6 +601,14 @@ public class TeamJobTests
 			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
 			Assert.Equal(draw ? 1 : 0, (int)team["stats"]["score"]);
 			Assert.Equal(1, (int)team["stats"]["played"]);
+
+			// Back to the offers: a bet above the chips left opens the chip store instead.
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<ChooseOpponentController>() != null);
+			ChooseOpponentController choose = GameRun.Top<ChooseOpponentController>();
+			game.RunUntil(() => choose.GetComponentsInChildren<TeamMemberCardController>().Length == 3);
+			choose.GetComponentsInChildren<BettingButton>(true)[2].OnClick();
+			game.RunUntil(() => GameRun.Top<BuyChipsController>() != null);
 		}
 	}
 
