@@ -11,7 +11,7 @@ namespace GameServer
     {
         public const int TournamentRunning = 1, TournamentFinished = 2;
         // A team's privacy: 1 is open to all, 0 by invitation; a team is full at 6, as the client counts.
-        const int Open = 1, MaxMembers = 6;
+        const int Open = 1, MaxMembers = 6, Divisions = 4;
         const long Week = 7L * 24 * 3600 * 1000;
         // The first three places' coins: the winner gets 100, as the client's standings tell.
         static readonly int[] s_rewards = { 100, 50, 25 };
@@ -155,8 +155,9 @@ namespace GameServer
             {
                 league = new JObject { ["leagueId"] = division, ["division"] = division, ["promoteLimit"] = 2, ["demoteLimit"] = 2, ["startDate"] = State.Now, ["duration"] = Week };
                 state.Leagues.Add(league);
+                // The server's players' teams start in the first division.
                 var bots = state.Users.Where(u => u["_bot"] != null).ToList();
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < (division == 1 ? 3 : 0); i++)
                 {
                     JObject team = NewTeam(state, "Team " + bots[i * 3]["username"], i + 1, 0);
                     for (int j = 0; j < 3 && i * 3 + j < bots.Count; j++) Join(state, bots[i * 3 + j], team);
@@ -168,9 +169,14 @@ namespace GameServer
                 JObject archived = LeagueOut(state, league);
                 foreach (JObject team in TeamsOf(state, league)) team["_archived"] = archived;
                 archived = LeagueOut(state, league);
-                foreach (JObject team in TeamsOf(state, league))
+                // The first teams of the season go up a division and the last down (4 is the highest).
+                var places = archived["teams"].Select(t => (long)t["teamId"]).ToList();
+                foreach (JObject team in TeamsOf(state, league).ToList())
                 {
+                    int place = places.IndexOf((long)team["teamId"]), up = place < (int)league["promoteLimit"] ? 1 : place >= places.Count - (int)league["demoteLimit"] ? -1 : 0;
                     team["_archived"] = archived.DeepClone();
+                    team["division"] = team["leagueId"] = Math.Max(1, Math.Min(Divisions, division + up));
+                    foreach (JToken id in team["_members"]) state.UserById((long)id)["teamDetails"] = Details(team);
                     team["_claimed"] = new JArray();
                     team["stats"] = Stats();
                     foreach (JProperty member in ((JObject)team["_memberStats"]).Properties()) member.Value = Stats();

@@ -613,17 +613,22 @@ public class TeamJobTests
 	}
 
 	// When the league's season ends, the dashboard's reward cell opens the season's table and the
-	// player's share; claiming pays it once on the server and brings the team home back.
+	// player's share; claiming pays it once on the server and brings the team home back, where the
+	// season's winner learns of its promotion to the next division.
 	[Fact]
-	public void SeasonsLeagueRewardIsClaimedOnce()
+	public void SeasonsLeagueRewardIsClaimedOnceAndTheWinnerIsPromoted()
 	{
 		using (var game = new GameRun())
 		{
 			SignUp(game, "Seasoned", 10);
 			JoinFirstTeam(game);
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
 			lock (game.Server.State)
+			{
+				team["stats"]["score"] = 9;
 				foreach (JObject league in game.Server.State.Leagues)
 					league["startDate"] = (long)league["startDate"] - (long)league["duration"];
+			}
 			TeamplayMethods.ReadMyTeam();
 			game.RunUntil(() => TeamplayHelper.CanClaimReward());
 			long coins = game.Server.State.Balance(ServerUser(game), 1);
@@ -640,6 +645,11 @@ public class TeamJobTests
 			Assert.Equal(TeamplayMethods.team.name, popup.GetComponentsInChildren<Text>(true).First(t => t.name == "teamNameText").text);
 			popup.ClaimPressed();
 			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + reward);
+			game.RunUntil(() => GameRun.Top<TeamPromoteDemotePopup>() != null);
+			Assert.Equal(2, (int)team["division"]);
+			Assert.Equal(LocalizationManager.Localize("TEAM_PROMOTE_TITLE"), GameRun.Top<TeamPromoteDemotePopup>().GetComponentsInChildren<Text>(true).First(t => t.name == "congratulationText").text);
+			game.Run(1f);
+			GameRun.Top<TeamPromoteDemotePopup>().CloseDialog();
 			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
 			Assert.False(TeamplayHelper.CanClaimReward());
 
