@@ -30,12 +30,12 @@ public static class GameScene
 
 	static readonly Type[] s_views =
 	{
-		typeof(AboutController), typeof(GameStatisticsController), typeof(BeatFriendController), typeof(BlockedUserListController),
+		typeof(AboutController), typeof(BeatFriendController), typeof(BlockedUserListController),
 		typeof(FacebookInvitesController),
 		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
 		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
 		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsNotificationController),
-		typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TutorialViewController), typeof(TeamSettingsController),
+		typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TutorialIntroViewController), typeof(TeamSettingsController),
 		typeof(TeamMemberInfoController), typeof(PreviousOpponentsController),
 	};
 
@@ -192,6 +192,7 @@ public static class GameScene
 		SceneBuilder.Share(SceneBuilder.Add<ChatController>(chat.gameObject, "cellPrefabLeft", ChatCell("ChatCellLeft", ChatController.CellKind.LeftCell),
 			"cellPrefabRight", ChatCell("ChatCellRight", ChatController.CellKind.RightCell), "cellPrefabDayStamp", ChatCell("ChatCellDayStamp", ChatController.CellKind.DayStampCell)));
 		foreach (Type type in s_views) View(type.Name, false, type);
+		TutorialView();
 		ProfileView();
 		ShopView();
 		WallpaperView();
@@ -199,6 +200,7 @@ public static class GameScene
 		PlayerDetailView();
 		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
 			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		SceneBuilder.Set(GameObject.Find("SettingsAccountController").GetComponent<SettingsAccountController>(), "m_usernamePopupPrefab", multipleChoiceAlert);
 		// A language's row: its toggle first, then its name; the toggles share the list's group.
 		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
 		picker.languagePrefab = Template("LanguageCell", typeof(Button));
@@ -388,11 +390,29 @@ public static class GameScene
 		return sprites;
 	}
 
-	// My profile: four tabs, each a toggle (its second child the label) and a content.
+	// The interactive tutorial: a board and word label as in the round's view, the instruction on a
+	// background that fades, the hint's cursor and the score.
+	static void TutorialView()
+	{
+		RuzzleViewController view = View(typeof(TutorialViewController).Name, false);
+		BoardController board = Board("Board", view.transform);
+		SceneBuilder.Add<BoardInputController>(board.gameObject);
+		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", view.transform));
+		SceneBuilder.Set(board, "wordController", word);
+		SceneBuilder.Set(word.commentController, "wordController", word);
+		Part("Score", view.transform, typeof(Text), typeof(ScoreController));
+		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<TutorialViewController>(view.gameObject,
+			"boardController", board, "wordController", word, "wordControllerPosition", word.transform, "tileAimationDelay", 0.4f,
+			"instructionText", Part("Instruction", Panel("InstructionBackground", view.transform).transform, typeof(Text)).GetComponent<Text>(),
+			"cursor", Part("Cursor", view.transform, typeof(Image)).GetComponent<Image>()));
+	}
+
+	// My profile: four tabs, each a toggle of the view's group (its second child the label) and a content.
 	static void ProfileView()
 	{
 		RuzzleViewController view = View("ProfileController", false);
 		Transform t = view.transform;
+		SceneBuilder.Add<ToggleGroup>(view.gameObject);
 		TopBarButtonsController topBar = TopBar();
 		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
 		foreach (string label in new[] { "Title", "Arrow", "Text" })
@@ -409,14 +429,20 @@ public static class GameScene
 		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
 		rewards.pagingMoreLevelsPrefab = moreLevels;
 		rewards.tilePrefab = Template("RewardTile", typeof(Image), typeof(RewardTileController));
+		// The statistics against each opponent: a header row, then a row an opponent on its own background.
+		Controller(typeof(GameStatisticsController), false, "headerPrefab", Template("StatisticsHeaderCell", typeof(HeaderCellController)).GetComponent<HeaderCellController>(),
+			"userPrefab", Template("UserStatisticsCell", typeof(RawImage), typeof(UserStatisticsCell)).GetComponent<UserStatisticsCell>());
 	}
 
-	// Another player's page: their statistics and the play, add and block buttons, each with its label first.
+	// Another player's page: their statistics (without the player's own game statistics cell) and the play,
+	// add and block buttons, each with its label first.
 	static void PlayerDetailView()
 	{
 		RuzzleViewController view = View("PlayerDetailController", false);
 		Transform t = view.transform;
-		var fields = new object[] { "statsContent", StatsContent("StatsContent", t).GetComponent<StatContentController>() }.ToList();
+		StatContentController stats = StatsContent("StatsContent", t).GetComponent<StatContentController>();
+		stats.addGameStatisticsCell = false;
+		var fields = new object[] { "statsContent", stats }.ToList();
 		foreach (string holder in new[] { "playHolder", "addHolder", "blockHolder" })
 		{
 			GameObject button = Part(holder, t, typeof(Image), typeof(Button));
@@ -456,6 +482,11 @@ public static class GameScene
 			Spitfire.GameFeature.WidgetGhostScore, Spitfire.GameFeature.WidgetEqualizerSpeedometer })
 			SceneBuilder.Add<WidgetToggle>(Part(feature.ToString(), widgets.transform, typeof(Image), typeof(LayoutElement), typeof(Toggle)), "feature", feature);
 		SceneBuilder.Share(SceneBuilder.Add<SettingsMobileController>(view.gameObject, "m_widgetsController", SceneBuilder.Add<SettingsWidgetsController>(widgets)));
+		// The frame-rate meter that the developer tools hide: the first child of the object tagged fps.
+		GameObject fps = SceneBuilder.Create("FPS", s_canvas);
+		fps.tag = Tags.fpsCounter;
+		GameObject meter = Part("Meter", fps.transform, typeof(Text));
+		SceneBuilder.Add<FPSDisplay>(meter, "text", meter.GetComponent<Text>());
 	}
 
 	// A wallet counter's label: a number from the start, animated as the wallet changes.
@@ -537,6 +568,7 @@ public static class GameScene
 		GameObject go = Part(name, parent, typeof(Toggle));
 		Part("Background", go.transform, typeof(Image));
 		Part("Label", go.transform, typeof(Text));
+		go.GetComponent<Toggle>().group = parent.GetComponent<ToggleGroup>();
 		return go.GetComponent<Toggle>();
 	}
 

@@ -160,6 +160,10 @@ namespace GameServer
         /// </summary>
         static JToken PlayRound(Call c)
         {
+            // The tutorial's round names no game and no board: it comes back as the player's own game, and nothing is kept.
+            JObject sent = c.Obj("round");
+            if (((long?)sent["gameId"] ?? 0) == 0 && !(sent["board"] is JObject))
+                return new JObject { ["game"] = new JObject { ["id"] = 0, ["state"] = State.Running, ["rounds"] = new JArray(sent) }, ["userProgress"] = c.Me["userProgress"].DeepClone() };
             JObject game = ApplyRound(c);
             return new JObject { ["game"] = c.State.GameOut(game), ["userProgress"] = c.Me["userProgress"].DeepClone() };
         }
@@ -286,8 +290,8 @@ namespace GameServer
             user["ranking"] = ranking;
             var opponents = (JObject)stats["_opponents"];
             string key = opponent["userId"].ToString();
-            var against = opponents[key] as JObject ?? new JObject { ["matchesPlayed"] = 0, ["won"] = 0, ["lost"] = 0, ["draw"] = 0, ["language"] = stats["language"], ["type"] = 0 };
-            opponents[key] = against;
+            var against = opponents[key] as JObject;
+            if (against == null) opponents[key] = against = new JObject { ["matchesPlayed"] = 0, ["won"] = 0, ["lost"] = 0, ["draw"] = 0, ["language"] = stats["language"], ["type"] = 0 };
             against["matchesPlayed"] = (int)against["matchesPlayed"] + 1;
             against[outcome] = (int)against[outcome] + 1;
             stats["mostGamesWonAgainstOpponent"] = opponents.Properties().Max(p => (int)p.Value["won"]);
