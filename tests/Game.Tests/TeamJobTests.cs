@@ -387,6 +387,39 @@ public class TeamJobTests
 		}
 	}
 
+	// The team chat from the team home: a team mate's unread message shows on the chat button and
+	// in the chat; the player's reply reaches the team on the server, and the badge goes once read.
+	[Fact]
+	public void TeamChatShowsAMatesUnreadMessageAndSendsTheReply()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Chatter", 10);
+			TeamViewController home = JoinFirstTeam(game);
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			lock (game.Server.State)
+				((JArray)team["chatConversation"]["messages"]).Add(new JObject { ["message"] = "welcome", ["sender"] = team["_members"][0], ["timeSent"] = GameServer.State.Now, ["read"] = false });
+			TeamplayMethods.ReadMyTeam();
+			ChatButtonController button = home.GetComponentInChildren<ChatButtonController>(true);
+			GameObject badge = Panel(button, "m_notificationObject");
+			game.RunUntil(() => badge.activeSelf && Panel(button, "m_messageNumber").GetComponent<Text>().text == "1");
+
+			button.OpenChat();
+			game.RunUntil(() => GameRun.Top<ChatController>() != null);
+			game.Run(1f);
+			ChatController chat = GameRun.Top<ChatController>();
+			Assert.Contains(chat.tableView.GetComponentsInChildren<EmojiText>(), text => text.SourceText == "welcome");
+			chat.ShowKeyboard();
+			TouchScreenKeyboard.Submit("hello team");
+			game.RunUntil(() => team["chatConversation"]["messages"].Any(m => (string)m["message"] == "hello team" && (long)m["sender"] == UserMethods.Player.userId));
+
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
+			game.Run(2f);
+			Assert.False(badge.activeSelf);
+		}
+	}
+
 	// The captain's team home: two of the server's players join the new team; the captain edits
 	// the team, kicks one member and hands the captaincy to the other, who then has the actions.
 	[Fact]
