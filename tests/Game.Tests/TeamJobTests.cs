@@ -74,6 +74,44 @@ public class TeamJobTests
 		}
 	}
 
+	// The join view's search: a name no team has lists none; part of a team's name lists that team,
+	// whose page offers to join it; joining opens its home, and back leads to the dashboard.
+	[Fact]
+	public void PlayerFindsATeamByNameAndJoinsFromItsPage()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Seeker", 10);
+			GameRun.Top<MainViewController>().ShowTeamPlayView();
+			game.RunUntil(() => GameRun.Top<TeamTutorialController>() != null);
+			game.Run(1f);
+			GameRun.Top<TeamTutorialController>().JoinTeamClicked();
+			game.RunUntil(() => GameRun.Top<TeamJoinViewController>() != null);
+			TeamJoinViewController join = GameRun.Top<TeamJoinViewController>();
+			game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length > 0);
+			join.SearchTeam("Nobody's team");
+			game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length == 0);
+
+			JObject wanted = game.Server.State.Teams[1];
+			join.SearchTeam(((string)wanted["name"]).Substring(5).ToLower());
+			game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length == 1);
+			game.Run(1f);
+			join.GetComponentInChildren<TeamLeagueCellController>().OnClick();
+			game.RunUntil(() => GameRun.Top<TeamInfoViewController>() != null);
+			game.Run(1f);
+			TeamInfoViewController page = GameRun.Top<TeamInfoViewController>();
+			Assert.Equal((string)wanted["name"], page.GetComponentsInChildren<Text>(true).First(t => t.name == "teamName").text);
+			Assert.True(Panel(page, "joinTeamButton").activeSelf);
+			page.JoinTeam();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayHelper.IsTeamFetched());
+			Assert.Equal((long)wanted["teamId"], TeamplayMethods.team.teamId);
+			Assert.Contains(wanted["_members"], id => (long)id == UserMethods.Player.userId);
+			game.Run(1f);
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+		}
+	}
+
 	// The open single-button alert's title, or null.
 	static string AlertTitle()
 	{
