@@ -63,7 +63,7 @@ namespace DavinciConnector
 
 		public void RegisterCacheSerializer (Type type, CacheSerializer cacheSerializer)
 		{
-			cacheSerializers.Add (type, cacheSerializer);
+			cacheSerializers[type] = cacheSerializer;
 		}
 
 		public void ClearCacheEntry<T> (object id) where T : CachedResponse

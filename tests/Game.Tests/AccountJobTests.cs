@@ -203,8 +203,9 @@ public class AccountJobTests
 			GameRun.Top<SettingsAccountController>().LogoutClicked();
 			Login(game);
 			Assert.False(UserMethods.CanAutologin());
-			game.Relaunch(true);
-			Login(game);
+			// A login in the same run sets the session up again: the wallets are read anew.
+			UsernameLogin(game, "alice", "secret1");
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null && CommerceMethods.GetCachedCommerceWalletCoins() != null, 60f);
 		}
 	}
 
