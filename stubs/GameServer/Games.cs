@@ -284,9 +284,11 @@ namespace GameServer
             history.Add(new JObject { ["ranking"] = ranking, ["timestamp"] = State.Now });
             stats["subsetOfRankingOverTime"] = new JArray(history.Skip(Math.Max(0, history.Count - 10)).Select(t => t.DeepClone()));
             int played = (int)stats["matchesPlayed"];
-            stats["accuracy"] = Math.Round(100.0 * (int)stats["won"] / played, 1);
-            stats["creativity"] = Math.Round((double)(int)stats["_words"] / (3 * played), 1);
-            stats["speed"] = Math.Round((double)(int)stats["bestScoreInMatch"] / 3, 1);
+            // Chances from 0 to 1, as the team help booster reads them: matches won, words a round
+            // out of 100, the best match's score out of 1000.
+            stats["accuracy"] = Math.Round((double)(int)stats["won"] / played, 2);
+            stats["creativity"] = Math.Round(Math.Min(1.0, (double)(int)stats["_words"] / (3 * played) / 100), 2);
+            stats["speed"] = Math.Round(Math.Min(1.0, (double)(int)stats["bestScoreInMatch"] / 1000), 2);
             user["ranking"] = ranking;
             var opponents = (JObject)stats["_opponents"];
             string key = opponent["userId"].ToString();
