@@ -147,7 +147,8 @@ public static class GameScene
 		main.gameObject.SetActive(true);
 
 		s_tilePrefab = ActivePrefab<TileController>();
-		// The round's result over the round, and the level up after it: back from the statistics skips them.
+		// The round's result, a modal over the round, and the level up after it leave the history: back from the statistics
+		// returns to the summary, not to the results, which would send the round again.
 		RuzzleViewController gameOverView = View("GameOverView", true);
 		gameOverView.shouldKeepInHistory = false;
 		var meters = new System.Collections.Generic.List<object>();
@@ -159,12 +160,12 @@ public static class GameScene
 		SceneBuilder.Share(gameOver);
 		DashboardMode(gameOverView, DashboardController.DashboardMode.Hidden);
 		RuzzleViewController gameView = View("GameView", false);
-		// The header shows the round's score, from 0. Back from the statistics skips the round: showing it again would restart it.
+		// The header shows the round's score, from 0.
 		gameView.HeaderTitle = "0";
 		gameView.shouldKeepInHistory = false;
 		DashboardMode(gameView, DashboardController.DashboardMode.Game);
-		// Leaving the round's view after the round shows an interstitial.
-		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject, "showAdOnBack", true);
+		// The round's end loads an interstitial; leaving its statistics for the summary shows it.
+		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject);
 		BoardController board = Board("Board", gameView.transform);
 		SceneBuilder.Add<BoardInputController>(board.gameObject);
 		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", gameView.transform));
@@ -181,6 +182,7 @@ public static class GameScene
 			"storeCellToggler", StoreCell(replay.transform, Spitfire.GameFeature.Replay)));
 		RuzzleViewController stats = View("StatsController", false);
 		DashboardMode(stats, DashboardController.DashboardMode.Hidden);
+		SceneBuilder.Add<AdsInterstitialController>(stats.gameObject, "showAdOnBack", true);
 		GameObject mini = Part("MiniBoard", stats.transform, typeof(GridLayoutGroup));
 		((RectTransform)mini.transform).sizeDelta = new Vector2(400f, 400f);
 		BoardMiniController miniBoard = SceneBuilder.Add<BoardMiniController>(mini, "tilePrefab", ActivePrefab<TileMiniController>(), "parentContent", mini);
@@ -305,23 +307,38 @@ public static class GameScene
 
 		RuzzleViewController summary = View("TeamGameSummaryController", false);
 		GameObject boosters = SceneBuilder.Create("TeamBoosters", summary.transform);
-		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", Booster(boosters.transform, "").gameObject);
+		// The team help booster, sold as the server's team boost: bought, it deals a card for each member who may help.
+		BoosterButton teamHelp = Booster(boosters.transform, "TeamBoostTeamHelp");
+		GameObject[] cards = new GameObject[4];
+		for (int i = 0; i < cards.Length; i++)
+		{
+			cards[i] = Part("MemberCard" + i, boosters.transform, typeof(Button), typeof(CanvasGroup));
+			Part("Back", cards[i].transform, typeof(Image));
+			Part("Member", cards[i].transform, typeof(TeamMemberCardController));
+		}
+		SceneBuilder.Add<TeamBoostersController>(boosters, "teamHelpBooster", teamHelp.gameObject, "teamMemberCards", cards);
 		Transform bottom = SceneBuilder.Create("Bottom", summary.transform).transform;
 		SceneBuilder.Share(SceneBuilder.Add<TeamGameSummaryController>(summary.gameObject, "teamHelpBoostersController", boosters.GetComponent<TeamBoostersController>(),
 			"timeBoosterButton", Booster(summary.transform, Spitfire.CommerceMethods.TimeBoostProductName),
-			// No product sells the team help booster (the client names none), so it is left unnamed.
-			"teamHelpBoosterButton", Booster(summary.transform, ""),
+			"teamHelpBoosterButton", teamHelp,
 			"roundController1", Round("Round1", summary.transform), "roundController2", Round("Round2", summary.transform), "roundController3", Round("Round3", summary.transform),
 			"mySide", PlayerData("MySide", summary.transform), "opponentSide", PlayerData("OpponentSide", summary.transform),
 			"gameSummaryBottomController", SceneBuilder.Add<GameSummaryBottomController>(bottom.gameObject,
 				"playButton", Labelled("PlayButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"resignButton", Labelled("ResignButton", bottom, typeof(Button)).GetComponent<Button>(),
 				"rematchButton", Labelled("RematchButton", bottom, typeof(Button)).GetComponent<Button>())));
+		// The result: the win panel splits the winnings and offers the claim; a loss or a draw shows its line.
 		RuzzleViewController won = View("TeamGameWonPopup", true);
-		SceneBuilder.Share(SceneBuilder.Add<TeamGameWonPopup>(won.gameObject,
-			"teamEarningAmount", Part("TeamEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
-			"userEarningAmount", Part("UserEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
-			"totalEarningAmount", Part("TotalEarningAmount", won.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>()));
+		Transform win = SceneBuilder.Create("WinPopup", won.transform).transform;
+		GameObject claim = Part("ClaimButton", win, typeof(Image), typeof(Button));
+		GameObject defeat = SceneBuilder.Create("DefeatPopup", won.transform), draw = SceneBuilder.Create("DrawPopup", won.transform);
+		SceneBuilder.Share(SceneBuilder.Add<TeamGameWonPopup>(won.gameObject, "m_winPopup", win.gameObject, "m_defeatPopup", defeat, "m_drawPopup", draw,
+			"teamname", Part("TeamName", win, typeof(Text)).GetComponent<Text>(), "splittingWinningsText", Part("SplittingWinnings", win, typeof(Text)).GetComponent<Text>(),
+			"teamEarningAmount", Part("TeamEarningAmount", win, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"userEarningAmount", Part("UserEarningAmount", win, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"totalEarningAmount", Part("TotalEarningAmount", win, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
+			"claimButton", claim.GetComponent<Button>(), "claimButtonText", Part("Text", claim.transform, typeof(Text)).GetComponent<Text>(),
+			"m_defeatText", Part("Text", defeat.transform, typeof(Text)).GetComponent<Text>(), "m_drawText", Part("Text", draw.transform, typeof(Text)).GetComponent<Text>()));
 
 		RuzzleViewController welcome = View("TournamentWelcomeController", false);
 		SceneBuilder.Share(SceneBuilder.Add<TournamentWelcomeController>(welcome.gameObject,
@@ -335,7 +352,11 @@ public static class GameScene
 		GameObject opponent = Template("TournamentOpponentCell", typeof(RawImage), typeof(TournamentOpponentCell));
 		Controller(typeof(TournamentTopListController), false, "cellPrefab", opponent.GetComponent<TournamentOpponentCell>());
 		RuzzleViewController overview = View("TournamentOverviewController", false);
-		SceneBuilder.Share(SceneBuilder.Add<TournamentOverviewController>(overview.gameObject,
+		// The week's slider: a label a day.
+		GameObject days = SceneBuilder.Create("DayLabels", overview.transform);
+		for (int i = 1; i <= 7; i++)
+			Part("Day" + i, days.transform, typeof(Text));
+		SceneBuilder.Share(SceneBuilder.Add<TournamentOverviewController>(overview.gameObject, "dayLabels", days,
 			"placeDaily", Part("PlaceDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
 			"scoreDaily", Part("ScoreDaily", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
 			"placeTotal", Part("PlaceTotal", overview.transform, typeof(Text), typeof(AnimateLabel)).GetComponent<Text>(),
@@ -343,6 +364,8 @@ public static class GameScene
 			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", overview.transform), "cellPrefab", opponent),
 			"timeBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.TimeBoostProductName),
 			"bonusBoosterButton", Booster(overview.transform, Spitfire.CommerceMethods.BonusBoostProductName)));
+		// A tournament round's statistics show the climb past the players near the player, an icon each.
+		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<TournamentStatsViewController>(), "indicatorPrefab", Template("ClimbingIcon", typeof(TournamentClimbingIcon)));
 		RuzzleViewController reward = View("TournamentRewardController", false);
 		SceneBuilder.Share(SceneBuilder.Add<TournamentRewardController>(reward.gameObject,
 			"tableViewController", SceneBuilder.Add<TournamentTableViewController>(SceneBuilder.Create("Table", reward.transform), "cellPrefab", opponent)));

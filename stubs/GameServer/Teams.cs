@@ -11,9 +11,10 @@ namespace GameServer
     {
         public const int TournamentRunning = 1, TournamentFinished = 2;
         // A team's privacy: 1 is open to all, 0 by invitation; a team is full at 6, as the client counts.
-        const int Open = 1, MaxMembers = 6;
+        const int Open = 1, MaxMembers = 6, Divisions = 4;
         const long Week = 7L * 24 * 3600 * 1000;
-        static readonly int[] s_rewards = { 500, 250, 100 };
+        // The first three places' coins: the winner gets 100, as the client's standings tell.
+        static readonly int[] s_rewards = { 100, 50, 25 };
 
         public static void Register(Dictionary<string, Func<Call, JToken>> routes)
         {
@@ -154,8 +155,9 @@ namespace GameServer
             {
                 league = new JObject { ["leagueId"] = division, ["division"] = division, ["promoteLimit"] = 2, ["demoteLimit"] = 2, ["startDate"] = State.Now, ["duration"] = Week };
                 state.Leagues.Add(league);
+                // The server's players' teams start in the first division.
                 var bots = state.Users.Where(u => u["_bot"] != null).ToList();
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < (division == 1 ? 3 : 0); i++)
                 {
                     JObject team = NewTeam(state, "Team " + bots[i * 3]["username"], i + 1, 0);
                     for (int j = 0; j < 3 && i * 3 + j < bots.Count; j++) Join(state, bots[i * 3 + j], team);
@@ -167,9 +169,14 @@ namespace GameServer
                 JObject archived = LeagueOut(state, league);
                 foreach (JObject team in TeamsOf(state, league)) team["_archived"] = archived;
                 archived = LeagueOut(state, league);
-                foreach (JObject team in TeamsOf(state, league))
+                // The first teams of the season go up a division and the last down (4 is the highest).
+                var places = archived["teams"].Select(t => (long)t["teamId"]).ToList();
+                foreach (JObject team in TeamsOf(state, league).ToList())
                 {
+                    int place = places.IndexOf((long)team["teamId"]), up = place < (int)league["promoteLimit"] ? 1 : place >= places.Count - (int)league["demoteLimit"] ? -1 : 0;
                     team["_archived"] = archived.DeepClone();
+                    team["division"] = team["leagueId"] = Math.Max(1, Math.Min(Divisions, division + up));
+                    foreach (JToken id in team["_members"]) state.UserById((long)id)["teamDetails"] = Details(team);
                     team["_claimed"] = new JArray();
                     team["stats"] = Stats();
                     foreach (JProperty member in ((JObject)team["_memberStats"]).Properties()) member.Value = Stats();
@@ -224,7 +231,7 @@ namespace GameServer
                 ["user"] = state.Public(u, (int)team["language"]),
                 ["memberStatistics"] = state.Stats(u, (int)team["language"]).DeepClone(),
                 ["stats"] = team["_memberStats"][u["userId"].ToString()]?.DeepClone() ?? Stats(),
-                ["reward"] = new JObject { ["currency"] = State.Coins, ["amount"] = position >= 0 && position < s_rewards.Length ? s_rewards[position] / 5 : 10 },
+                ["reward"] = new JObject { ["currency"] = State.Coins, ["amount"] = position >= 0 && position < s_rewards.Length ? s_rewards[position] : 10 },
                 ["claimed"] = team["_claimed"]?.Any(x => (long)x == (long)u["userId"]) ?? false,
             }));
             return copy;
@@ -459,16 +466,21 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A finished team game: the winner's bet comes back times the odds, and both teams and
-        /// the player's member entry get the result (3 points a win, 1 a draw).
+        /// A finished team game: a won bet times the odds is split as the client's result popup
+        /// shows it (the bet back to the player, the rest to the team), and both teams and the
+        /// player's member entry get the result (3 points a win, 1 a draw).
         /// </summary>
         public static void Settle(State state, JObject game)
         {
             JObject player = state.UserById((long)game["_p1"]), opponent = state.UserById((long)game["_p2"]);
-            int s1 = (int)game["player1Score"], s2 = (int)game["player2Score"];
-            if (s1 > s2) state.Credit(player, State.Chips, (long)((int)game["betAmount"] * (double)game["odds"]));
+            int s1 = (int)game["player1Score"], s2 = (int)game["player2Score"], bet = (int)game["betAmount"];
             JObject mine = state.Teams.FirstOrDefault(t => (long?)t["teamId"] == (long?)game["_team"]);
             JObject theirs = state.Teams.FirstOrDefault(t => t["_members"].Any(x => (long)x == (long)opponent["userId"]));
+            if (s1 > s2)
+            {
+                state.Credit(player, State.Chips, bet);
+                if (mine != null) mine["betAmount"] = (int)mine["betAmount"] + (int)(bet * (double)game["odds"]) - bet;
+            }
             foreach (var (team, user, us, them) in new[] { (mine, player, s1, s2), (theirs, opponent, s2, s1) })
             {
                 if (team == null) continue;

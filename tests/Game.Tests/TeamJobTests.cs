@@ -74,6 +74,44 @@ public class TeamJobTests
 		}
 	}
 
+	// The join view's search: a name no team has lists none; part of a team's name lists that team,
+	// whose page offers to join it; joining opens its home, and back leads to the dashboard.
+	[Fact]
+	public void PlayerFindsATeamByNameAndJoinsFromItsPage()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Seeker", 10);
+			GameRun.Top<MainViewController>().ShowTeamPlayView();
+			game.RunUntil(() => GameRun.Top<TeamTutorialController>() != null);
+			game.Run(1f);
+			GameRun.Top<TeamTutorialController>().JoinTeamClicked();
+			game.RunUntil(() => GameRun.Top<TeamJoinViewController>() != null);
+			TeamJoinViewController join = GameRun.Top<TeamJoinViewController>();
+			game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length > 0);
+			join.SearchTeam("Nobody's team");
+			game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length == 0);
+
+			JObject wanted = game.Server.State.Teams[1];
+			join.SearchTeam(((string)wanted["name"]).Substring(5).ToLower());
+			game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length == 1);
+			game.Run(1f);
+			join.GetComponentInChildren<TeamLeagueCellController>().OnClick();
+			game.RunUntil(() => GameRun.Top<TeamInfoViewController>() != null);
+			game.Run(1f);
+			TeamInfoViewController page = GameRun.Top<TeamInfoViewController>();
+			Assert.Equal((string)wanted["name"], page.GetComponentsInChildren<Text>(true).First(t => t.name == "teamName").text);
+			Assert.True(Panel(page, "joinTeamButton").activeSelf);
+			page.JoinTeam();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayHelper.IsTeamFetched());
+			Assert.Equal((long)wanted["teamId"], TeamplayMethods.team.teamId);
+			Assert.Contains(wanted["_members"], id => (long)id == UserMethods.Player.userId);
+			game.Run(1f);
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+		}
+	}
+
 	// The open single-button alert's title, or null.
 	static string AlertTitle()
 	{
@@ -198,6 +236,9 @@ public class TeamJobTests
 			var scores = ((JObject)game.Server.State.Tournaments.Last()["_scores"]).Properties().Select(p => (int)p.Value).OrderByDescending(v => v).ToList();
 			Assert.True(scores.Count > 2);
 			Assert.Equal(scores.Count + 1, list.GetNumberOfRowsForTableView(list.tableView));
+			// The header's prize is the winner's.
+			string prize = ((TournamentTopListBarCell)list.GetCellForRowInTableView(list.tableView, 0)).winnerGets.text;
+			Assert.Equal(string.Format(LocalizationManager.Localize("TOURNAMENT_LEAGUE_DESCRIPTION"), TournamentMethods.tournament.participants[0].reward.amount), prize);
 
 			var rows = Enumerable.Range(1, scores.Count).Select(row => (TournamentOpponentCell)list.GetCellForRowInTableView(list.tableView, row)).ToList();
 			Assert.Equal(scores.Select(v => v.ToString()).ToList(), rows.Select(r => r.score.text).ToList());
@@ -206,6 +247,78 @@ public class TeamJobTests
 
 			rows[0].CellClicked();
 			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
+		}
+	}
+
+	// From the dashboard's tournament cell: the day's standings with the player first, a row opening
+	// that player's page, and a replay with the bonus booster. A replay below the day's best leaves
+	// the week's score as it was, on the server and in the standings; back from its statistics
+	// returns to the standings.
+	[Fact]
+	public void ReplayFromTheDaysStandingsCountsOnlyTheDaysBest()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Replayer", 7);
+			PlayerPrefs.SetInt("developmentGameTime", 1);
+			string me = UserMethods.Player.userId.ToString();
+			lock (game.Server.State)
+			{
+				JObject week = game.Server.State.Tournaments.Last();
+				week["_scores"][me] = 9000;
+				week["_day"] = System.DateTime.UtcNow.ToString("yyyyMMdd");
+				week["_daily"] = new JObject { [me] = 5000 };
+			}
+			GameMethods.GetAllGameLists();
+			game.RunUntil(() => TournamentHelper.IsTournamentActive());
+			GameRun.Top<MainViewController>().GetComponentInChildren<MainTableViewContoller>(true).OnCellClick(MainTableViewContoller.CellKind.TournamentActive, null);
+			game.RunUntil(() => GameRun.Top<TournamentOverviewController>() != null);
+			game.Run(3f);
+			TournamentOverviewController overview = GameRun.Top<TournamentOverviewController>();
+			Assert.Equal("1", overview.placeDaily.text);
+			Assert.Equal("5000", overview.scoreDaily.text);
+			TournamentOpponentCell[] rows = overview.tableViewController.contentParent.GetComponentsInChildren<TournamentOpponentCell>();
+			Assert.Equal(TournamentHelper.GetNumberOfParticipants(), rows.Length);
+			Assert.Equal(UserMethods.Player.userId, rows[0].user.userId);
+			Assert.Equal("5000", rows[0].score.text);
+
+			rows[1].CellClicked();
+			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
+			game.Run(1f);
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<TournamentOverviewController>() != null);
+			game.Run(1f);
+
+			long ink = game.Server.State.Balance(ServerUser(game), 6);
+			overview.bonusBoosterButton.BoosterButtonPressed();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 6) == ink - 40);
+			overview.PlayTournament();
+			Assert.False(overview.bonusBoosterButton.IsActivated());
+			game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
+			GameController play = GameRun.Top<GameController>();
+			var words = new List<string>();
+			var moves = new List<GameRoundMove>();
+			new Solver().FindAllWords(play.board, words, moves);
+			Swipe(game, play.boardController, moves.OrderByDescending(m => m.Sequence.Count).First().Sequence);
+			game.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
+			// The round reached the server when the results offer to continue.
+			game.RunUntil(() => Panel(GameRun.Top<GameOverController>(), "m_clickToContinueText").activeSelf);
+			Assert.True(GameResultData.Instance.totalScore > 0);
+			JObject tournament = game.Server.State.Tournaments.Last();
+			Assert.Equal(9000, (int)tournament["_scores"][me]);
+			Assert.Equal(5000, (int)tournament["_daily"][me]);
+			Assert.Equal(9000, TournamentHelper.GetMyWeeklyTournamentParticipant().stats.score);
+			Assert.Equal(5000, TournamentHelper.GetMyDailyTournamentParticipant().stats.dailyScore);
+
+			game.Run(1f);
+			GameRun.Top<GameOverController>().Close();
+			game.RunUntil(() => GameRun.Top<StatsController>() != null);
+			game.Run(1f);
+			TournamentStatsViewController climb = GameRun.Top<StatsController>().GetComponentInChildren<TournamentStatsViewController>(true);
+			Assert.Equal(string.Format(LocalizationManager.Localize("TOURNAMENT_ROUND_SUMMARY_PLACE_X"), 1), climb.currentPlace.text);
+			Assert.Contains(climb.sliderContent.GetComponentsInChildren<TournamentClimbingIcon>(), icon => icon.participant.user.userId == UserMethods.Player.userId);
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<TournamentOverviewController>() != null);
 		}
 	}
 
@@ -231,17 +344,17 @@ public class TeamJobTests
 			game.RunUntil(() => GameRun.Top<TournamentRewardController>() != null);
 			game.Run(1f);
 			TournamentRewardController reward = GameRun.Top<TournamentRewardController>();
-			Assert.Equal("500", reward.claimAmount.text);
+			Assert.Equal("100", reward.claimAmount.text);
 			Assert.True(reward.claimButton.interactable);
 			reward.ClaimTournamentPrice();
-			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + 500);
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + 100);
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
 			game.RunUntil(() => TournamentHelper.IsTournamentActive());
 			Assert.False(TournamentHelper.IsTournamentFinished());
 
 			reward.ClaimTournamentPrice();
 			game.Run(2f);
-			Assert.Equal(coins + 500, game.Server.State.Balance(ServerUser(game), 1));
+			Assert.Equal(coins + 100, game.Server.State.Balance(ServerUser(game), 1));
 		}
 	}
 
@@ -309,6 +422,39 @@ public class TeamJobTests
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
 			Assert.DoesNotContain(team["_members"], id => (long)id == UserMethods.Player.userId);
 			Assert.False(TeamplayHelper.IsInTeam());
+		}
+	}
+
+	// The team chat from the team home: a team mate's unread message shows on the chat button and
+	// in the chat; the player's reply reaches the team on the server, and the badge goes once read.
+	[Fact]
+	public void TeamChatShowsAMatesUnreadMessageAndSendsTheReply()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Chatter", 10);
+			TeamViewController home = JoinFirstTeam(game);
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			lock (game.Server.State)
+				((JArray)team["chatConversation"]["messages"]).Add(new JObject { ["message"] = "welcome", ["sender"] = team["_members"][0], ["timeSent"] = GameServer.State.Now, ["read"] = false });
+			TeamplayMethods.ReadMyTeam();
+			ChatButtonController button = home.GetComponentInChildren<ChatButtonController>(true);
+			GameObject badge = Panel(button, "m_notificationObject");
+			game.RunUntil(() => badge.activeSelf && Panel(button, "m_messageNumber").GetComponent<Text>().text == "1");
+
+			button.OpenChat();
+			game.RunUntil(() => GameRun.Top<ChatController>() != null);
+			game.Run(1f);
+			ChatController chat = GameRun.Top<ChatController>();
+			Assert.Contains(chat.tableView.GetComponentsInChildren<EmojiText>(), text => text.SourceText == "welcome");
+			chat.ShowKeyboard();
+			TouchScreenKeyboard.Submit("hello team");
+			game.RunUntil(() => team["chatConversation"]["messages"].Any(m => (string)m["message"] == "hello team" && (long)m["sender"] == UserMethods.Player.userId));
+
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
+			game.Run(2f);
+			Assert.False(badge.activeSelf);
 		}
 	}
 
@@ -381,75 +527,179 @@ public class TeamJobTests
 		return page;
 	}
 
-	// A team match: the offered opponents' cards, a bet of 20 chips paid on accepting, every round
-	// played from the summary with a scored word, and the result settled on the server.
+	// Offers a team match from the team home and accepts it with the bet of the given button; when
+	// scoreless, the opponent's rounds on the server count nothing. Leaves the match's summary on top.
+	static JObject StartTeamMatch(GameRun game, int betButton, bool scoreless)
+	{
+		PlayerPrefs.SetInt("developmentGameTime", 2);
+		JoinFirstTeam(game).ShowChooseOpponentView();
+		game.RunUntil(() => GameRun.Top<ChooseOpponentController>() != null);
+		ChooseOpponentController choose = GameRun.Top<ChooseOpponentController>();
+		game.RunUntil(() => choose.GetComponentsInChildren<TeamMemberCardController>().Length == 3);
+		game.Run(1f);
+		choose.GetComponentsInChildren<BettingButton>(true)[betButton].OnClick();
+		choose.OnPlayButtonClicked();
+		game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null && game.Server.State.Games.Any(g => (int)g["type"] == 2 && (int)g["state"] != 0));
+		JObject match = game.Server.State.Games.Single(g => (int)g["type"] == 2 && (int)g["state"] != 0);
+		if (scoreless)
+			lock (game.Server.State)
+				foreach (JToken round in match["rounds"]) round["player2Score"] = 0;
+		return match;
+	}
+
+	// Plays the match's round from its summary, with the longest word when asked, and goes back from
+	// the round's statistics to the summary; returns the number of words tried in the round.
+	static int PlayTeamRound(GameRun game, JObject match, int round, bool word, float seconds = 2f)
+	{
+		game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null && TeamplayMethods.teamGame.round == round);
+		game.Run(1f);
+		GameRun.Top<TeamGameSummaryController>().OnPlayClicked();
+		game.RunUntil(() => GameRun.Top<GameController>() != null);
+		Assert.Equal(seconds, Object.FindObjectOfType<TimeController>().GetTime());
+		game.RunUntil(() => GameRun.Top<GameController>().TimeController.isTimeRunning);
+		GameController play = GameRun.Top<GameController>();
+		if (word)
+		{
+			var words = new List<string>();
+			var moves = new List<GameRoundMove>();
+			new Solver().FindAllWords(play.board, words, moves);
+			Swipe(game, play.boardController, moves.OrderByDescending(m => m.Sequence.Count).First().Sequence);
+		}
+		game.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
+		int tried = GameResultData.Instance.numberOfRightWords + GameResultData.Instance.numberOfWrongWords;
+		game.RunUntil(() => (bool)match["rounds"][round]["player1Done"]);
+		Assert.Equal(GameResultData.Instance.totalScore, (int)match["rounds"][round]["player1Score"]);
+		game.Run(1f);
+		GameRun.Top<GameOverController>().Close();
+		game.RunUntil(() => GameRun.Top<StatsController>() != null);
+		game.Run(1f);
+		Input.PressKey(KeyCode.Escape);
+		game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null || GameRun.Top<TeamGameWonPopup>() != null);
+		return tried;
+	}
+
+	static GameObject Panel(Component popup, string name)
+	{
+		return popup.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+	}
+
+	// A won team match: a bet of 20 chips paid on accepting, the time booster in the first round,
+	// a team mate's help (a dealt card) in the last, each round played from the summary and back.
+	// The win shows its split of the winnings; the claim gives the bet back, as the server pays it,
+	// and the rest goes to the team.
 	[Fact]
-	public void TeamMatchBetsChipsPlaysItsRoundsAndShowsTheResult()
+	public void WonTeamMatchWithBoostersSplitsTheWinningsAndTheClaimMatchesTheServer()
 	{
 		using (var game = new GameRun())
 		{
 			SignUp(game, "Striker", 10);
-			PlayerPrefs.SetInt("developmentGameTime", 2);
-			TeamViewController home = JoinFirstTeam(game);
-			home.ShowChooseOpponentView();
-			game.RunUntil(() => GameRun.Top<ChooseOpponentController>() != null);
-			ChooseOpponentController choose = GameRun.Top<ChooseOpponentController>();
-			game.RunUntil(() => choose.GetComponentsInChildren<TeamMemberCardController>().Length == 3);
-			game.Run(1f);
-			long chips = game.Server.State.Balance(ServerUser(game), 8);
-			choose.GetComponentsInChildren<BettingButton>(true)[1].OnClick();
-			choose.OnPlayButtonClicked();
-			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
+			long chips = game.Server.State.Balance(ServerUser(game), 8), ink = game.Server.State.Balance(ServerUser(game), 6);
+			JObject match = StartTeamMatch(game, 1, true);
 			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 8) == chips - 20);
-			JObject match = game.Server.State.Games.Single(g => (int)g["type"] == 2 && (int)g["state"] != 0);
 			Assert.Equal(20, (int)match["betAmount"]);
+			Assert.Equal(chips - 20, CommerceMethods.AvailableChips);
 
-			for (int round = 0; round < 3; round++)
-			{
-				game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null && TeamplayMethods.teamGame != null && TeamplayMethods.teamGame.round == round);
-				game.Run(1f);
-				GameRun.Top<TeamGameSummaryController>().OnPlayClicked();
-				game.RunUntil(() => GameRun.Top<GameController>() != null && GameRun.Top<GameController>().TimeController.isTimeRunning);
-				GameController play = GameRun.Top<GameController>();
-				var words = new List<string>();
-				var moves = new List<GameRoundMove>();
-				new Solver().FindAllWords(play.board, words, moves);
-				Swipe(game, play.boardController, moves.OrderByDescending(m => m.Sequence.Count).First().Sequence);
-				game.RunUntil(() => GameRun.Top<GameOverController>() != null, 40f);
-				int done = round;
-				game.RunUntil(() => (bool)match["rounds"][done]["player1Done"]);
-				Assert.Equal(GameResultData.Instance.totalScore, (int)match["rounds"][round]["player1Score"]);
-				game.Run(1f);
-				GameRun.Top<GameOverController>().Close();
-				game.RunUntil(() => GameRun.Top<StatsController>() != null);
-				game.Run(1f);
-				game.RunUntil(() => done == 2 ? TeamplayMethods.teamGame.ParsedState == GameState.FINISHED : TeamplayMethods.teamGame.round == done + 1);
-				TeamGameSummaryController.Open(TeamplayMethods.teamGame);
-			}
+			TeamGameSummaryController summary = GameRun.Top<TeamGameSummaryController>();
+			game.Run(1f);
+			Assert.False(summary.teamHelpBoosterButton.gameObject.activeSelf);
+			summary.timeBoosterButton.BoosterButtonPressed();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 6) == ink - 40);
+			PlayTeamRound(game, match, 0, true, 22f);
+			PlayTeamRound(game, match, 1, true);
+
+			game.RunUntil(() => TeamplayMethods.teamGame.round == 2);
+			game.Run(1f);
+			Assert.True(summary.teamHelpBoosterButton.gameObject.activeSelf);
+			ink = game.Server.State.Balance(ServerUser(game), 6);
+			summary.teamHelpBoosterButton.BoosterButtonPressed();
+			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 6) == ink - 40);
+			TeamBoostersController deal = summary.teamHelpBoostersController;
+			TeamMemberCardController[] dealt = deal.GetComponentsInChildren<TeamMemberCardController>(true);
+			Assert.Equal(TeamplayMethods.team.members.Count - 1, dealt.Count(c => c.GetComponentsInChildren<Text>(true).Any(t => t.text.Length > 0)));
+			deal.SelectedCandidate(0);
+			// No word swiped: the team mate's words are tried for the player when the time runs out.
+			Assert.True(PlayTeamRound(game, match, 2, false) > 0);
+
+			game.RunUntil(() => GameRun.Top<TeamGameWonPopup>() != null);
+			TeamGameWonPopup popup = GameRun.Top<TeamGameWonPopup>();
+			Assert.True(Panel(popup, "WinPopup").activeSelf);
+			Assert.False(Panel(popup, "DefeatPopup").activeSelf);
+			Assert.Equal(2, (int)match["state"]);
+			Assert.Null(TeamplayMethods.teamGame);
+			game.RunUntil(() => popup.claimButton.gameObject.activeInHierarchy, 10f);
+			int won = (int)(20 * (double)match["odds"]);
+			Assert.Equal((won - 20).ToString(), popup.teamEarningAmount.text);
+			Assert.Equal("20", popup.userEarningAmount.text);
+			popup.ClaimPressed();
 			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
-			int mine = match["rounds"].Sum(r => (int)r["player1Score"]), theirs = match["rounds"].Sum(r => (int)r["player2Score"]);
-			long won = mine > theirs ? (long)(20 * (double)match["odds"]) : 0;
-			Assert.Equal(chips - 20 + won, game.Server.State.Balance(ServerUser(game), 8));
+			Assert.Equal(chips, CommerceMethods.AvailableChips);
+			Assert.Equal(chips, game.Server.State.Balance(ServerUser(game), 8));
 			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
-			Assert.Equal(1, (int)team["stats"]["played"]);
-			Assert.Equal(mine > theirs ? 3 : mine == theirs ? 1 : 0, (int)team["stats"]["score"]);
-			game.Run(2f);
+			Assert.Equal(won - 20, (int)team["betAmount"]);
+			Assert.Equal(1, (int)team["stats"]["won"]);
+			Assert.Equal(3, (int)team["stats"]["score"]);
 			Assert.False(TeamplayHelper.HasActiveTeamGame());
 		}
 	}
 
+	// A lost or drawn match shows its own line with the bet and no claim; back closes it, the bet
+	// stays paid and the team gets its points. The next bet may not exceed the chips left.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void LostOrDrawnTeamMatchShowsItsLineWithoutAClaim(bool draw)
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, draw ? "Evener" : "Loser", 10);
+			long chips = game.Server.State.Balance(ServerUser(game), 8);
+			JObject match = StartTeamMatch(game, 0, draw);
+			for (int round = 0; round < 3; round++)
+				PlayTeamRound(game, match, round, false);
+
+			game.RunUntil(() => GameRun.Top<TeamGameWonPopup>() != null);
+			TeamGameWonPopup popup = GameRun.Top<TeamGameWonPopup>();
+			GameObject line = Panel(popup, draw ? "DrawPopup" : "DefeatPopup");
+			Assert.True(line.activeSelf);
+			Assert.False(Panel(popup, "WinPopup").activeSelf);
+			string text = LocalizationManager.Localize(draw ? "TEAM_GAME_DRAW_DESCRIPTION_POPUP_VICTORY" : "TEAM_GAME_DEFEAT_DESCRIPTION_POPUP_VICTORY");
+			Assert.Equal(string.Format(text, 10), line.GetComponentInChildren<Text>().text);
+			game.Run(5f);
+			Assert.False(popup.claimButton.gameObject.activeInHierarchy);
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
+			Assert.Equal(chips - 10, game.Server.State.Balance(ServerUser(game), 8));
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			Assert.Equal(draw ? 1 : 0, (int)team["stats"]["score"]);
+			Assert.Equal(1, (int)team["stats"]["played"]);
+
+			// Back to the offers: a bet above the chips left opens the chip store instead.
+			Input.PressKey(KeyCode.Escape);
+			game.RunUntil(() => GameRun.Top<ChooseOpponentController>() != null);
+			ChooseOpponentController choose = GameRun.Top<ChooseOpponentController>();
+			game.RunUntil(() => choose.GetComponentsInChildren<TeamMemberCardController>().Length == 3);
+			choose.GetComponentsInChildren<BettingButton>(true)[2].OnClick();
+			game.RunUntil(() => GameRun.Top<BuyChipsController>() != null);
+		}
+	}
+
 	// When the league's season ends, the dashboard's reward cell opens the season's table and the
-	// player's share; claiming pays it once on the server and brings the team home back.
+	// player's share; claiming pays it once on the server and brings the team home back, where the
+	// season's winner learns of its promotion to the next division.
 	[Fact]
-	public void SeasonsLeagueRewardIsClaimedOnce()
+	public void SeasonsLeagueRewardIsClaimedOnceAndTheWinnerIsPromoted()
 	{
 		using (var game = new GameRun())
 		{
 			SignUp(game, "Seasoned", 10);
 			JoinFirstTeam(game);
+			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
 			lock (game.Server.State)
+			{
+				team["stats"]["score"] = 9;
 				foreach (JObject league in game.Server.State.Leagues)
 					league["startDate"] = (long)league["startDate"] - (long)league["duration"];
+			}
 			TeamplayMethods.ReadMyTeam();
 			game.RunUntil(() => TeamplayHelper.CanClaimReward());
 			long coins = game.Server.State.Balance(ServerUser(game), 1);
@@ -471,6 +721,11 @@ public class TeamJobTests
 			game.RunUntil(() => read);
 			popup.ClaimPressed();
 			game.RunUntil(() => game.Server.State.Balance(ServerUser(game), 1) == coins + reward);
+			game.RunUntil(() => GameRun.Top<TeamPromoteDemotePopup>() != null);
+			Assert.Equal(2, (int)team["division"]);
+			Assert.Equal(LocalizationManager.Localize("TEAM_PROMOTE_TITLE"), GameRun.Top<TeamPromoteDemotePopup>().GetComponentsInChildren<Text>(true).First(t => t.name == "congratulationText").text);
+			game.Run(1f);
+			GameRun.Top<TeamPromoteDemotePopup>().CloseDialog();
 			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
 			Assert.False(TeamplayHelper.CanClaimReward());
 
