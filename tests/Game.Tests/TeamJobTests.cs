@@ -228,7 +228,10 @@ public class TeamJobTests
 		using (var game = new GameRun())
 		{
 			SignUp(game, "Watcher", 7);
-			EnterTournament(game, 450);
+			// A score no other participant has, so the player's place is plain.
+			var others = ((JObject)game.Server.State.Tournaments.Last()["_scores"]).Properties().Select(p => (int)p.Value).ToList();
+			int mine = Enumerable.Range(450, 100).First(s => !others.Contains(s));
+			EnterTournament(game, mine);
 			GameRun.Top<MainViewController>().ShowTournamentView();
 			game.RunUntil(() => GameRun.Top<TournamentTopListController>() != null);
 			game.Run(1f);
@@ -243,7 +246,7 @@ public class TeamJobTests
 			var rows = Enumerable.Range(1, scores.Count).Select(row => (TournamentOpponentCell)list.GetCellForRowInTableView(list.tableView, row)).ToList();
 			Assert.Equal(scores.Select(v => v.ToString()).ToList(), rows.Select(r => r.score.text).ToList());
 			TournamentOpponentCell me = rows.Single(r => r.user.userId == UserMethods.Player.userId);
-			Assert.Equal((scores.IndexOf(450) + 1).ToString(), me.rank.text);
+			Assert.Equal((scores.IndexOf(mine) + 1).ToString(), me.rank.text);
 
 			rows[0].CellClicked();
 			game.RunUntil(() => GameRun.Top<PlayerDetailController>() != null);
