@@ -210,8 +210,10 @@ public static class GameScene
 		WallpaperView();
 		SettingsView();
 		PlayerDetailView();
-		SceneBuilder.Set(GameObject.Find("SelectAvatarController").GetComponent<SelectAvatarController>(), "prefab",
+		GameObject selectAvatar = GameObject.Find("SelectAvatarController");
+		SceneBuilder.Set(selectAvatar.GetComponent<SelectAvatarController>(), "prefab",
 			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
+		SceneBuilder.Set(selectAvatar.GetComponent<SelectAvatarController>(), "storeCellToggler", StoreCell(selectAvatar.transform, Spitfire.GameFeature.AvatarPack1));
 		SceneBuilder.Set(GameObject.Find("SettingsAccountController").GetComponent<SettingsAccountController>(), "m_usernamePopupPrefab", multipleChoiceAlert);
 		// A language's row: its toggle first, then its name; the toggles share the list's group.
 		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
@@ -590,7 +592,7 @@ public static class GameScene
 			"dataCellPrefab", Template("DataCell", typeof(RawImage), typeof(DataCellController)),
 			"gameStatsPrefab", Template("GameStatisticsCell", typeof(GameStatisticsCellController)));
 		GameObject content = SceneBuilder.Create(name, parent);
-		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page);
+		SceneBuilder.Add<StatContentController>(content, "pagingPrefab", page, "storeCellToggler", StoreCell(content.transform, Spitfire.GameFeature.StatsPack1));
 		return content;
 	}
 

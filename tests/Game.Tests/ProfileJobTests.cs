@@ -260,6 +260,9 @@ public class ProfileJobTests
 	{
 		using (var game = SignedIn("alice"))
 		{
+			// The statistics pack: its level, and bought.
+			PlayerPrefs.SetInt("developmentLevelOverride", 2);
+			UserMethods.AddLocallyToInventory(new DavinciConnector.CommerceProduct { name = GameFeature.StatsPack1.ToString() });
 			long alfie;
 			lock (game.Server.State)
 			{
@@ -377,7 +380,8 @@ public class ProfileJobTests
 			Assert.Equal("ALICE", profile.username.text);
 			var stats = profile.statsContent.GetComponent<StatContentController>();
 			Assert.Equal("English", stats.languageText.text);
-			Assert.Contains("1500", Texts(stats));
+			// The statistics pack is not owned: its shop cell stands over the pages.
+			Assert.Contains("Unlocks at level 2", Texts(stats));
 			Assert.Single(stats.parentPagingContent.GetComponentsInChildren<ProfileStatsView>());
 			Assert.Equal(new[] { 1, 1 }, Unlocked(game, profile));
 
