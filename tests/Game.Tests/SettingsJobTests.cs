@@ -54,12 +54,6 @@ public class SettingsJobTests
 		}
 	}
 
-	static void SetFacebookIdentity(string id, string name)
-	{
-		System.Environment.SetEnvironmentVariable("FB_USER_ID", id);
-		System.Environment.SetEnvironmentVariable("FB_USER_NAME", name);
-	}
-
 	// The toggle as its scene wiring moves it: on logs in through the Facebook stand-in (a
 	// cancelled login turns it back off), off logs out.
 	static void FlipFacebookToggle(GameRun game, SettingsMobileController settings, bool isOn)
@@ -73,29 +67,21 @@ public class SettingsJobTests
 	public void FacebookToggleLogsInAndOut()
 	{
 		var log = new List<string>();
-		try
+		using (var game = InSettings(log))
 		{
-			using (var game = InSettings(log))
-			{
-				var settings = GameRun.Top<SettingsMobileController>();
-				FlipFacebookToggle(game, settings, true);
-				Assert.False(Facebook.Unity.FB.IsLoggedIn);
-				Assert.False(settings.facebookToggle.isOn);
+			var settings = GameRun.Top<SettingsMobileController>();
+			FlipFacebookToggle(game, settings, true);
+			Assert.False(Facebook.Unity.FB.IsLoggedIn);
+			Assert.False(settings.facebookToggle.isOn);
 
-				SetFacebookIdentity("1001", "Alice Fb");
-				FlipFacebookToggle(game, settings, true);
-				Assert.True(Facebook.Unity.FB.IsLoggedIn);
-				Open(game, settings.onClickAbout);
-				Open(game, () => NavigationManager.Instance.Pop());
-				Assert.True(settings.facebookToggle.isOn);
-				FlipFacebookToggle(game, settings, false);
-				Assert.False(Facebook.Unity.FB.IsLoggedIn);
-			}
-		}
-		finally
-		{
-			Facebook.Unity.FB.LogOut();
-			SetFacebookIdentity(null, null);
+			GameRun.FacebookUser("1001", "Alice Fb");
+			FlipFacebookToggle(game, settings, true);
+			Assert.True(Facebook.Unity.FB.IsLoggedIn);
+			Open(game, settings.onClickAbout);
+			Open(game, () => NavigationManager.Instance.Pop());
+			Assert.True(settings.facebookToggle.isOn);
+			FlipFacebookToggle(game, settings, false);
+			Assert.False(Facebook.Unity.FB.IsLoggedIn);
 		}
 	}
 
@@ -215,14 +201,20 @@ public class SettingsJobTests
 	public void AvatarChosenFromSetOrFacebookPictureIsSaved()
 	{
 		var log = new List<string>();
-		try
-		{
 		using (var game = InSettings(log))
 		{
 			var account = OpenAccount(game);
 			Open(game, account.AvatarsMalesClicked);
 			var picker = GameRun.Top<SelectAvatarController>();
 			Assert.Equal(35, picker.GetComponentsInChildren<AvatarButtonController>().Length);
+			// The third set comes with the avatar pack, which is not owned: its avatars cannot be picked.
+			Open(game, () => NavigationManager.Instance.Pop());
+			Open(game, account.AvatarsHalloweenClicked);
+			AvatarButtonController[] packed = GameRun.Top<SelectAvatarController>().GetComponentsInChildren<AvatarButtonController>();
+			Assert.NotEmpty(packed);
+			Assert.All(packed, a => Assert.False(a.GetComponent<Button>().interactable));
+			Open(game, () => NavigationManager.Instance.Pop());
+			Open(game, account.AvatarsMalesClicked);
 			Open(game, () => picker.AvatarSelected(1003));
 			Assert.NotNull(GameRun.Top<SettingsAccountController>());
 			account.OnSave();
@@ -235,7 +227,7 @@ public class SettingsJobTests
 			account.OnSave();
 			game.Run(1.5f);
 			Assert.False((bool)ProfileJobTests.OnServer(game, "alice")["useFacebookImage"]);
-			SetFacebookIdentity("1001", "Alice Fb");
+			GameRun.FacebookUser("1001", "Alice Fb");
 			account.FacebookAvatarSelected(true);
 			game.Run(1f);
 			Assert.True(Facebook.Unity.FB.IsLoggedIn);
@@ -246,12 +238,6 @@ public class SettingsJobTests
 			account.OnSave();
 			game.Run(1.5f);
 			Assert.False((bool)ProfileJobTests.OnServer(game, "alice")["useFacebookImage"]);
-		}
-		}
-		finally
-		{
-			Facebook.Unity.FB.LogOut();
-			SetFacebookIdentity(null, null);
 		}
 	}
 
