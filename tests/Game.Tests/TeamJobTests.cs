@@ -58,17 +58,8 @@ public class TeamJobTests
 		using (var game = new GameRun())
 		{
 			SignUp(game, "Joiner", 10);
-			GameRun.Top<MainViewController>().ShowTeamPlayView();
 			Assert.True(TeamplayHelper.IsTeamPlayUnlocked());
-			game.RunUntil(() => GameRun.Top<TeamTutorialController>() != null);
-			game.Run(1f);
-			GameRun.Top<TeamTutorialController>().JoinTeamClicked();
-			game.RunUntil(() => GameRun.Top<TeamJoinViewController>() != null);
-			game.Run(1f);
-			TeamJoinViewController join = GameRun.Top<TeamJoinViewController>();
-			game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length > 0);
-			join.OnClickQuickJoin();
-			game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayHelper.IsTeamFetched());
+			JoinFirstTeam(game);
 			long teamId = TeamplayMethods.team.teamId;
 			Assert.Equal(teamId, (long)ServerUser(game)["teamDetails"]["teamId"]);
 		}
@@ -82,13 +73,7 @@ public class TeamJobTests
 		using (var game = new GameRun())
 		{
 			SignUp(game, "Seeker", 10);
-			GameRun.Top<MainViewController>().ShowTeamPlayView();
-			game.RunUntil(() => GameRun.Top<TeamTutorialController>() != null);
-			game.Run(1f);
-			GameRun.Top<TeamTutorialController>().JoinTeamClicked();
-			game.RunUntil(() => GameRun.Top<TeamJoinViewController>() != null);
-			TeamJoinViewController join = GameRun.Top<TeamJoinViewController>();
-			game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length > 0);
+			TeamJoinViewController join = OpenJoinView(game);
 			join.SearchTeam("Nobody's team");
 			game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length == 0);
 
@@ -127,13 +112,7 @@ public class TeamJobTests
 		using (var game = new GameRun())
 		{
 			SignUp(game, "Captain", 10);
-			GameRun.Top<MainViewController>().ShowTeamPlayView();
-			game.RunUntil(() => GameRun.Top<TeamTutorialController>() != null);
-			game.Run(1f);
-			GameRun.Top<TeamTutorialController>().JoinTeamClicked();
-			game.RunUntil(() => GameRun.Top<TeamJoinViewController>() != null && game.Server.State.Teams.Count > 0);
-			game.Run(1f);
-			GameRun.Top<TeamJoinViewController>().OnClickCreateTeam();
+			OpenJoinView(game).OnClickCreateTeam();
 			game.RunUntil(() => GameRun.Top<TeamCreateViewController>() != null);
 			game.Run(1f);
 			TeamCreateViewController create = GameRun.Top<TeamCreateViewController>();
@@ -361,8 +340,8 @@ public class TeamJobTests
 		}
 	}
 
-	// Quick-joins the first open team from the intro and waits on the team home.
-	static TeamViewController JoinFirstTeam(GameRun game)
+	// The team intro's join button, from the dashboard: the join view once it lists the open teams.
+	static TeamJoinViewController OpenJoinView(GameRun game)
 	{
 		GameRun.Top<MainViewController>().ShowTeamPlayView();
 		game.RunUntil(() => GameRun.Top<TeamTutorialController>() != null);
@@ -372,7 +351,13 @@ public class TeamJobTests
 		TeamJoinViewController join = GameRun.Top<TeamJoinViewController>();
 		game.RunUntil(() => join.GetComponentsInChildren<TeamLeagueCellController>().Length > 0);
 		game.Run(1f);
-		join.OnClickQuickJoin();
+		return join;
+	}
+
+	// Quick-joins the first open team from the intro and waits on the team home.
+	static TeamViewController JoinFirstTeam(GameRun game)
+	{
+		OpenJoinView(game).OnClickQuickJoin();
 		game.RunUntil(() => GameRun.Top<TeamViewController>() != null && TeamplayHelper.IsTeamFetched() && TeamplayMethods.teamLeague != null);
 		game.Run(1f);
 		return GameRun.Top<TeamViewController>();
