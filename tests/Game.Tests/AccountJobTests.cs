@@ -56,6 +56,15 @@ public class AccountJobTests
 		game.Run(1f);
 	}
 
+	// An account made on this device, then the game reinstalled: its start offers that account.
+	static MessageChoiceAlertView ReinstallOffersAccount(GameRun game, string username)
+	{
+		RegisterToDashboard(game, username, "secret1");
+		game.Relaunch(false);
+		WaitForAlert(game, "'" + username + "'");
+		return UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>();
+	}
+
 	static void UsernameLogin(GameRun game, string username, string password)
 	{
 		LoginViewController login = GameRun.Top<LoginViewController>();
@@ -117,10 +126,7 @@ public class AccountJobTests
 	{
 		using (var game = new GameRun())
 		{
-			RegisterToDashboard(game, "alice", "secret1");
-			game.Relaunch(false);
-			WaitForAlert(game, "'alice'");
-			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Confirm();
+			ReinstallOffersAccount(game, "alice").Confirm();
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
 			Assert.Equal("alice", UserMethods.Player.username);
 		}
@@ -131,10 +137,7 @@ public class AccountJobTests
 	{
 		using (var game = new GameRun())
 		{
-			RegisterToDashboard(game, "alice", "secret1");
-			game.Relaunch(false);
-			WaitForAlert(game, "'alice'");
-			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
+			ReinstallOffersAccount(game, "alice").Cancel();
 			Login(game);
 			UsernameLogin(game, "alice", "secret1");
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
@@ -147,10 +150,7 @@ public class AccountJobTests
 	{
 		using (var game = new GameRun())
 		{
-			RegisterToDashboard(game, "alice", "secret1");
-			game.Relaunch(false);
-			WaitForAlert(game, "'alice'");
-			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
+			ReinstallOffersAccount(game, "alice").Cancel();
 			Login(game).ForgotPassword();
 			game.Run(0.6f);
 			var panel = UnityEngine.Object.FindObjectOfType<ResetPasswordLoginView>();
@@ -231,10 +231,7 @@ public class AccountJobTests
 	{
 		using (var game = new GameRun())
 		{
-			RegisterToDashboard(game, "alice", "secret1");
-			game.Relaunch(false);
-			WaitForAlert(game, "'alice'");
-			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
+			ReinstallOffersAccount(game, "alice").Cancel();
 			Login(game);
 
 			UsernameLogin(game, "bob", "secret1");
@@ -288,10 +285,7 @@ public class AccountJobTests
 	{
 		using (var game = new GameRun())
 		{
-			RegisterToDashboard(game, "alice", "secret1");
-			game.Relaunch(false);
-			WaitForAlert(game, "'alice'");
-			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
+			ReinstallOffersAccount(game, "alice").Cancel();
 			Register(game, "alice", "other11", "other@example.com");
 			game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultipleChoiceAlertView>() != null, 60f);
 			string choice = Alert().Split('|')[2];
@@ -344,10 +338,7 @@ public class AccountJobTests
 	{
 		using (var game = new GameRun())
 		{
-			RegisterToDashboard(game, "Ann", "secret1");
-			game.Relaunch(false);
-			WaitForAlert(game, "'Ann'");
-			UnityEngine.Object.FindObjectOfType<MessageChoiceAlertView>().Cancel();
+			ReinstallOffersAccount(game, "Ann").Cancel();
 			GameRun.FacebookUser("1003", "Ann Lee");
 			Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
 			game.RunUntil(() => GameRun.Top<TutorialController>() != null, 60f);

@@ -52,6 +52,12 @@ public class TeamJobTests
 		return game.Server.State.UserById(UserMethods.Player.userId);
 	}
 
+	// The player's team as the server keeps it.
+	static JObject ServerTeam(GameRun game)
+	{
+		return game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+	}
+
 	[Fact]
 	public void NewPlayerJoinsAnOpenTeamFromTheIntro()
 	{
@@ -378,7 +384,7 @@ public class TeamJobTests
 		{
 			SignUp(game, "Member", 10);
 			TeamViewController home = JoinFirstTeam(game);
-			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			JObject team = ServerTeam(game);
 			var names = team["_members"].Select(id => (string)game.Server.State.UserById((long)id)["username"]).ToList();
 			game.RunUntil(() => SlotNames(home)[0] == "Member");
 			string[] slots = SlotNames(home);
@@ -422,7 +428,7 @@ public class TeamJobTests
 		{
 			SignUp(game, "Chatter", 10);
 			TeamViewController home = JoinFirstTeam(game);
-			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			JObject team = ServerTeam(game);
 			lock (game.Server.State)
 				((JArray)team["chatConversation"]["messages"]).Add(new JObject { ["message"] = "welcome", ["sender"] = team["_members"][0], ["timeSent"] = GameServer.State.Now, ["read"] = false });
 			TeamplayMethods.ReadMyTeam();
@@ -622,7 +628,7 @@ public class TeamJobTests
 			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
 			Assert.Equal(chips, CommerceMethods.AvailableChips);
 			Assert.Equal(chips, game.Server.State.Balance(ServerUser(game), 8));
-			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			JObject team = ServerTeam(game);
 			Assert.Equal(won - 20, (int)team["betAmount"]);
 			Assert.Equal(1, (int)team["stats"]["won"]);
 			Assert.Equal(3, (int)team["stats"]["score"]);
@@ -657,7 +663,7 @@ public class TeamJobTests
 			Input.PressKey(KeyCode.Escape);
 			game.RunUntil(() => GameRun.Top<TeamGameSummaryController>() != null);
 			Assert.Equal(chips - 10, game.Server.State.Balance(ServerUser(game), 8));
-			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			JObject team = ServerTeam(game);
 			Assert.Equal(draw ? 1 : 0, (int)team["stats"]["score"]);
 			Assert.Equal(1, (int)team["stats"]["played"]);
 
@@ -681,7 +687,7 @@ public class TeamJobTests
 		{
 			SignUp(game, "Seasoned", 10);
 			JoinFirstTeam(game);
-			JObject team = game.Server.State.Teams.First(t => (long)t["teamId"] == TeamplayMethods.team.teamId);
+			JObject team = ServerTeam(game);
 			lock (game.Server.State)
 			{
 				team["stats"]["score"] = 9;
