@@ -292,27 +292,17 @@ public class DashboardJobTests : System.IDisposable
 		{
 			LogIn(game, "ann");
 			OpenNewGameMenu(game);
-			var log = new List<string>();
-			System.Action<string, string, LogType> listen = (text, stack, type) => log.Add(text);
-			UnityEngine.Debug.Logged += listen;
-			try
-			{
-				NewGameController menu = GameRun.Top<NewGameController>();
-				menu.SendWhatsAppMessage();
-				Assert.Contains(log, l => l.StartsWith("Android: android.app.Activity.startActivity(android.content.Intent{")
-					&& l.Contains("action=android.intent.action.SEND") && l.Contains("type=text/plain")
-					&& l.Contains("android.intent.extra.TEXT=Play a word game with me! My username is ann."));
-				menu.SendTextMessage();
-				Assert.Contains(log, l => l.StartsWith("Application.OpenURL: sms:?subject=&body=Play%20a%20word%20game%20with%20me") && l.EndsWith("My%20username%20is%20ann."));
-				menu.SendEmailMessage();
-				Assert.Contains(log, l => l.StartsWith("Application.OpenURL: mailto:?subject=Play%20a%20word%20game%20with%20me") && l.EndsWith("&body=Play%20a%20word%20game%20with%20me!%20My%20username%20is%20ann."));
-				menu.TwitterFollowersClicked();
-				Assert.Contains(log, l => l.StartsWith("Android: se.meldenix.twitter.TwitterShareActivity.share(\"Play a word game with me! My username is ann.\""));
-			}
-			finally
-			{
-				UnityEngine.Debug.Logged -= listen;
-			}
+			NewGameController menu = GameRun.Top<NewGameController>();
+			menu.SendWhatsAppMessage();
+			Assert.Contains(game.Log, l => l.StartsWith("Android: android.app.Activity.startActivity(android.content.Intent{")
+				&& l.Contains("action=android.intent.action.SEND") && l.Contains("type=text/plain")
+				&& l.Contains("android.intent.extra.TEXT=Play a word game with me! My username is ann."));
+			menu.SendTextMessage();
+			Assert.Contains(game.Log, l => l.StartsWith("Application.OpenURL: sms:?subject=&body=Play%20a%20word%20game%20with%20me") && l.EndsWith("My%20username%20is%20ann."));
+			menu.SendEmailMessage();
+			Assert.Contains(game.Log, l => l.StartsWith("Application.OpenURL: mailto:?subject=Play%20a%20word%20game%20with%20me") && l.EndsWith("&body=Play%20a%20word%20game%20with%20me!%20My%20username%20is%20ann."));
+			menu.TwitterFollowersClicked();
+			Assert.Contains(game.Log, l => l.StartsWith("Android: se.meldenix.twitter.TwitterShareActivity.share(\"Play a word game with me! My username is ann.\""));
 		}
 	}
 

@@ -13,6 +13,8 @@ using Xunit;
 public sealed class GameRun : IDisposable
 {
 	public readonly GameServer.Server Server;
+	/// <summary>Every message the game logs during the run (links opened, Java calls, Facebook shares).</summary>
+	public readonly System.Collections.Generic.List<string> Log = new System.Collections.Generic.List<string>();
 	readonly string m_dataDir;
 
 	public GameRun()
@@ -29,7 +31,13 @@ public sealed class GameRun : IDisposable
 		Ruzzle.Environment.Instance.parameters.First(p => p.key == "apiURL" && p.environment == Ruzzle.Environment.Instance.type)
 			.value = "http://127.0.0.1:" + Server.Port + "/api/";
 		ClearListeners();
+		UnityEngine.Debug.Logged += KeepLog;
 		GameScene.Load();
+	}
+
+	void KeepLog(string message, string stack, LogType type)
+	{
+		lock (Log) Log.Add(message);
 	}
 
 	// A new start of the program has no listeners on the static events where the wallet counters, the shop and the dashboard's list stay registered.
@@ -86,6 +94,7 @@ public sealed class GameRun : IDisposable
 
 	public void Dispose()
 	{
+		UnityEngine.Debug.Logged -= KeepLog;
 		FacebookUser(null, null);
 		Facebook.Unity.FB.LogOut();
 		EngineLoop.Reset();

@@ -159,9 +159,6 @@ public class ProfileJobTests
 			game.Run(1f);
 			var details = GameRun.Top<AchievementDetailsController>();
 			Assert.Equal("NOOB I", details.title.text);
-			var log = new List<string>();
-			System.Action<string, string, LogType> listen = (m, st, t) => log.Add(m);
-			UnityEngine.Debug.Logged += listen;
 			details.ShareOnFacebook();
 			details.CloseAchievementsDetails();
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
@@ -192,10 +189,9 @@ public class ProfileJobTests
 			Assert.Equal(2, details.scrollContent.GetComponentsInChildren<LayoutElement>().Length);
 			// The page in view, the last level reached, is the one shared.
 			details.ShareOnFacebook();
-			UnityEngine.Debug.Logged -= listen;
 			Assert.Equal(new[] { "I UNLOCKED THE ACHIEVEMENT NOOB I!", "I UNLOCKED THE ACHIEVEMENT NOOB III!" },
-				log.Where(m => m.StartsWith("[FB] ShareLink")).Select(m => m.Split('"')[1]));
-			Assert.EndsWith("achievement_icon_noob.png", log.Last(m => m.StartsWith("[FB] ShareLink")));
+				game.Log.Where(m => m.StartsWith("[FB] ShareLink")).Select(m => m.Split('"')[1]));
+			Assert.EndsWith("achievement_icon_noob.png", game.Log.Last(m => m.StartsWith("[FB] ShareLink")));
 		}
 	}
 
@@ -207,24 +203,14 @@ public class ProfileJobTests
 		using (var game = SignedIn("alice"))
 		{
 			ProfileController profile = OpenProfile(game);
-			var log = new List<string>();
-			System.Action<string, string, LogType> listen = (m, st, t) => log.Add(m);
-			UnityEngine.Debug.Logged += listen;
-			try
-			{
-				Assert.False(FilePersistantManager.IsGameCenterActive());
-				profile.GameCenterClicked();
-				Assert.True(FilePersistantManager.IsGameCenterActive());
-				Assert.DoesNotContain("Social.ShowAchievementsUI", log);
-				profile.GameCenterClicked();
-				Assert.Contains("Social.ShowAchievementsUI", log);
-				Noob.UpdateNoobAchievement();
-				Assert.Contains("Social.ReportProgress: NOOB 100%", log);
-			}
-			finally
-			{
-				UnityEngine.Debug.Logged -= listen;
-			}
+			Assert.False(FilePersistantManager.IsGameCenterActive());
+			profile.GameCenterClicked();
+			Assert.True(FilePersistantManager.IsGameCenterActive());
+			Assert.DoesNotContain("Social.ShowAchievementsUI", game.Log);
+			profile.GameCenterClicked();
+			Assert.Contains("Social.ShowAchievementsUI", game.Log);
+			Noob.UpdateNoobAchievement();
+			Assert.Contains("Social.ReportProgress: NOOB 100%", game.Log);
 		}
 	}
 

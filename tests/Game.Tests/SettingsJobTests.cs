@@ -11,11 +11,10 @@ using Xunit;
 [Collection("Engine")]
 public class SettingsJobTests
 {
-	// A signed-up player in the settings menu, with the device's log (links, Java calls) kept.
-	static GameRun InSettings(List<string> log)
+	// A signed-up player in the settings menu.
+	static GameRun InSettings()
 	{
 		GameRun game = ProfileJobTests.SignedIn("alice");
-		UnityEngine.Debug.Logged += (m, st, t) => { if (t == LogType.Log) lock (log) log.Add(m); };
 		Open(game, SettingsMobileController.Open);
 		return game;
 	}
@@ -34,8 +33,7 @@ public class SettingsJobTests
 	[Fact]
 	public void SettingsSoundAndLinks()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			var settings = GameRun.Top<SettingsMobileController>();
 			settings.OnSoundButtonClicked(false);
@@ -46,9 +44,9 @@ public class SettingsJobTests
 			settings.onClickLikeUsOnFacebook();
 			settings.onClickFollowUsOnTwitter();
 			settings.onClickSupport();
-			Assert.Contains(log, l => l.StartsWith("Application.OpenURL: https://www.facebook.com/"));
-			Assert.Contains(log, l => l.StartsWith("Application.OpenURL: https://twitter.com/"));
-			Assert.Contains(log, l => l.StartsWith("Application.OpenURL: mailto:") && l.Contains("Username%3A%20alice"));
+			Assert.Contains(game.Log, l => l.StartsWith("Application.OpenURL: https://www.facebook.com/"));
+			Assert.Contains(game.Log, l => l.StartsWith("Application.OpenURL: https://twitter.com/"));
+			Assert.Contains(game.Log, l => l.StartsWith("Application.OpenURL: mailto:") && l.Contains("Username%3A%20alice"));
 			Open(game, settings.onClickAbout);
 			Assert.NotNull(GameRun.Top<AboutController>());
 		}
@@ -66,8 +64,7 @@ public class SettingsJobTests
 	[Fact]
 	public void FacebookToggleLogsInAndOut()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			var settings = GameRun.Top<SettingsMobileController>();
 			FlipFacebookToggle(game, settings, true);
@@ -88,8 +85,7 @@ public class SettingsJobTests
 	[Fact]
 	public void DeveloperToolsOnlyInDevelopment()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			var settings = GameRun.Top<SettingsMobileController>();
 			GameObject tools = (GameObject)typeof(SettingsMobileController).GetField("developerHolder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(settings);
@@ -138,8 +134,7 @@ public class SettingsJobTests
 	[Fact]
 	public void AccountRenameSavedOnServerAndTakenNameRefused()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			var account = OpenAccount(game);
 			account.UpdateUsername("bob");
@@ -166,8 +161,7 @@ public class SettingsJobTests
 	[Fact]
 	public void PasswordAndEmailChangeSavedAndMistakesRefused()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			var account = OpenAccount(game);
 			string before = (string)ProfileJobTests.OnServer(game, "alice")["password"];
@@ -200,8 +194,7 @@ public class SettingsJobTests
 	[Fact]
 	public void AvatarChosenFromSetOrFacebookPictureIsSaved()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			var account = OpenAccount(game);
 			Open(game, account.AvatarsMalesClicked);
@@ -244,8 +237,7 @@ public class SettingsJobTests
 	[Fact]
 	public void NotificationSettingsSavedAndPassedToDevice()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			Open(game, GameRun.Top<SettingsMobileController>().onClickNotificationsSettings);
 			var notifications = GameRun.Top<SettingsNotificationController>();
@@ -254,7 +246,7 @@ public class SettingsJobTests
 			Assert.False(notifications.IsNotificationsVibrateEnabled());
 			Assert.False(notifications.IsNotificationsSoundEnabled());
 			Assert.True(notifications.IsNotificationsEnabled());
-			Assert.Contains(log, l => l.Contains("setPushVibrateEnabled(False)"));
+			Assert.Contains(game.Log, l => l.Contains("setPushVibrateEnabled(False)"));
 
 			// Switched off, the view shows it off when opened again, and no reminder waits while away.
 			notifications.SetNotificationsEnabled(false);
@@ -271,8 +263,7 @@ public class SettingsJobTests
 	[Fact]
 	public void BlockedUsersListedAndUnblocked()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			JObject bob = ProfileJobTests.OnServer(game, "bob");
 			UserMethods.BlockUser(new DavinciConnector.User { userId = (long)bob["userId"], username = "bob" }, (u, e) => { });
@@ -290,8 +281,7 @@ public class SettingsJobTests
 	[Fact]
 	public void ChosenLanguageSavedShownAndUsedByTheBoard()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			Open(game, LanguagePickerViewController.Open);
 			var picker = GameRun.Top<LanguagePickerViewController>();
@@ -310,8 +300,7 @@ public class SettingsJobTests
 	[Fact]
 	public void TutorialPagesFromSettingsToTheEnd()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			var settings = GameRun.Top<SettingsMobileController>();
 			foreach (var entry in new[] { new { open = (System.Action)settings.onClickTutorial, pages = 5 }, new { open = (System.Action)settings.onClickLevelCoinsAndInk, pages = 6 } })
@@ -338,15 +327,14 @@ public class SettingsJobTests
 	[Fact]
 	public void RateUsHighStarsOpenStoreLowStarsAskFeedback()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			Open(game, GameRun.Top<SettingsMobileController>().onClickGiveUsRating);
 			var rate = GameRun.Top<RateUsController>();
 			rate.OnStarsClicked(4);
 			rate.OnSubmitReviewClicked();
 			game.Run(1f);
-			Assert.Contains(log, l => l.StartsWith("Application.OpenURL: market://details"));
+			Assert.Contains(game.Log, l => l.StartsWith("Application.OpenURL: market://details"));
 			lock (game.Server.State)
 				Assert.Contains(game.Server.State.Events, e => e.ToString().Contains("Rating"));
 			Open(game, rate.OnDoneClicked);
@@ -357,8 +345,7 @@ public class SettingsJobTests
 	[Fact]
 	public void RateUsLowStarsSendFeedbackToTheServer()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			Open(game, GameRun.Top<SettingsMobileController>().onClickGiveUsRating);
 			var rate = GameRun.Top<RateUsController>();
@@ -369,7 +356,7 @@ public class SettingsJobTests
 			game.Run(1f);
 			lock (game.Server.State)
 				Assert.Contains(game.Server.State.Events, e => e.ToString().Contains("Too hard"));
-			Assert.DoesNotContain(log, l => l.StartsWith("Application.OpenURL: market://"));
+			Assert.DoesNotContain(game.Log, l => l.StartsWith("Application.OpenURL: market://"));
 			Open(game, rate.OnCloseClicked);
 			Assert.NotNull(GameRun.Top<SettingsMobileController>());
 		}
@@ -380,8 +367,7 @@ public class SettingsJobTests
 	[Fact]
 	public void RateUsOnTheDashboardAfterEnoughRoundsOnceAVersion()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			Open(game, () => NavigationManager.Instance.Pop());
 			Assert.NotNull(GameRun.Top<MainViewController>());
@@ -406,8 +392,7 @@ public class SettingsJobTests
 	[Fact]
 	public void InfoTooltipOpensWithTextAndCloses()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			GameObject holder = new GameObject("Info");
 			InfoPopupButton button = holder.AddComponent<InfoPopupButton>();
@@ -434,8 +419,7 @@ public class SettingsJobTests
 	[Fact]
 	public void InteractiveTutorialGuidedWordsThenFreePlayEndInStats()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			Open(game, TutorialIntroViewController.Open);
 			Open(game, GameRun.Top<TutorialIntroViewController>().OnPlayPressed);
@@ -474,8 +458,7 @@ public class SettingsJobTests
 	[Fact]
 	public void InteractiveTutorialSkippedLeadsToNewGameMenu()
 	{
-		var log = new List<string>();
-		using (var game = InSettings(log))
+		using (var game = InSettings())
 		{
 			Open(game, TutorialIntroViewController.Open);
 			Open(game, GameRun.Top<TutorialIntroViewController>().OnSkipPressed);

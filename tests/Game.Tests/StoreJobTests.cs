@@ -397,16 +397,13 @@ public class StoreJobTests
 			game.Run(0.5f);
 			OnePF.Purchase owned = null;
 			Action<OnePF.Purchase> keep = p => owned = p;
-			bool refused = false;
-			Action<string, string, LogType> watch = (m, t, type) => refused |= m == "Purchase: Server Verification failed!";
 			OnePF.OpenIABEventManager.purchaseSucceededEvent += keep;
-			UnityEngine.Debug.Logged += watch;
 			OnePF.OpenIAB.TestPurchasesSucceed = true;
 			try
 			{
 				GameRun.Top<BuyCoinsController>().GetComponentsInChildren<CoinPackController>()[0].BuyCoinPack();
 				Assert.Equal(300L, CommerceMethods.AvailableCoins);
-				game.RunUntil(() => refused);
+				game.RunUntil(() => game.Log.Contains("Purchase: Server Verification failed!"));
 				game.Run(0.5f);
 				Assert.NotNull(GameRun.Top<BuyCoinsController>());
 				Assert.Equal(100L, (long)user["_wallet"]["1"]);
@@ -416,7 +413,6 @@ public class StoreJobTests
 			{
 				OnePF.OpenIAB.TestPurchasesSucceed = false;
 				OnePF.OpenIABEventManager.purchaseSucceededEvent -= keep;
-				UnityEngine.Debug.Logged -= watch;
 				if (owned != null) OnePF.OpenIAB.consumeProduct(owned);
 			}
 		}
