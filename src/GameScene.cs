@@ -166,15 +166,8 @@ public static class GameScene
 		DashboardMode(gameView, DashboardController.DashboardMode.Game);
 		// The round's end loads an interstitial; leaving its statistics for the summary shows it.
 		SceneBuilder.Add<AdsInterstitialController>(gameView.gameObject);
-		BoardController board = Board("Board", gameView.transform);
-		SceneBuilder.Add<BoardInputController>(board.gameObject);
-		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", gameView.transform));
-		SceneBuilder.Set(board, "wordController", word);
-		SceneBuilder.Set(word.commentController, "wordController", word);
-		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<GameController>(gameView.gameObject,
-			"boardController", board, "wordController", word, "wordControllerPosition", word.transform,
-			"gamePauseView", Panel("GamePauseView", gameView.transform),
-			"m_widgetController", SceneBuilder.Add<WidgetController>(SceneBuilder.Create("WidgetController", gameView.transform), "widgets", GameWidgets())));
+		PlayedBoard<GameController>(gameView, "gamePauseView", Panel("GamePauseView", gameView.transform),
+			"m_widgetController", SceneBuilder.Add<WidgetController>(SceneBuilder.Create("WidgetController", gameView.transform), "widgets", GameWidgets()));
 		RuzzleViewController replay = View("ReplayController", false);
 		SceneBuilder.Share(SceneBuilder.Add<ReplayController>(replay.gameObject, "boardController", Board("Board", replay.transform),
 			"opponentBoardController", Board("OpponentBoard", replay.transform),
@@ -457,16 +450,24 @@ public static class GameScene
 	static void TutorialView()
 	{
 		RuzzleViewController view = View(typeof(TutorialViewController).Name, false);
+		Part("Score", view.transform, typeof(Text), typeof(ScoreController));
+		PlayedBoard<TutorialViewController>(view, "tileAimationDelay", 0.4f,
+			"instructionText", Part("Instruction", Panel("InstructionBackground", view.transform).transform, typeof(Text)).GetComponent<Text>(),
+			"cursor", Part("Cursor", view.transform, typeof(Image)).GetComponent<Image>());
+	}
+
+	// A board that takes swipes and its word label, played by the view's controller of type T.
+	static T PlayedBoard<T>(RuzzleViewController view, params object[] fields) where T : Component
+	{
 		BoardController board = Board("Board", view.transform);
 		SceneBuilder.Add<BoardInputController>(board.gameObject);
 		WordController word = SceneBuilder.Add<WordController>(SceneBuilder.Create("WordController", view.transform));
 		SceneBuilder.Set(board, "wordController", word);
 		SceneBuilder.Set(word.commentController, "wordController", word);
-		Part("Score", view.transform, typeof(Text), typeof(ScoreController));
-		SceneBuilder.Set(board, "gameController", SceneBuilder.Add<TutorialViewController>(view.gameObject,
-			"boardController", board, "wordController", word, "wordControllerPosition", word.transform, "tileAimationDelay", 0.4f,
-			"instructionText", Part("Instruction", Panel("InstructionBackground", view.transform).transform, typeof(Text)).GetComponent<Text>(),
-			"cursor", Part("Cursor", view.transform, typeof(Image)).GetComponent<Image>()));
+		T controller = (T)SceneBuilder.Add(view.gameObject, typeof(T),
+			new object[] { "boardController", board, "wordController", word, "wordControllerPosition", word.transform }.Concat(fields).ToArray());
+		SceneBuilder.Set(board, "gameController", controller);
+		return controller;
 	}
 
 	// My profile: four tabs, each a toggle of the view's group (its second child the label) and a content.
