@@ -31,13 +31,12 @@ public static class GameScene
 
 	static readonly Type[] s_views =
 	{
-		typeof(AboutController), typeof(BeatFriendController), typeof(BlockedUserListController),
-		typeof(FacebookInvitesController),
-		typeof(InvitedListController), typeof(LanguagePickerViewController), typeof(NewGameController),
-		typeof(PlayerStatsController), typeof(RuzzleFriendsController),
-		typeof(SelectAvatarController), typeof(SettingsAccountController), typeof(SettingsNotificationController),
+		typeof(AboutController), typeof(BeatFriendController),
+		typeof(LanguagePickerViewController), typeof(NewGameController),
+		typeof(PlayerStatsController),
+		typeof(SettingsAccountController), typeof(SettingsNotificationController),
 		typeof(TeamInviteController), typeof(TeamTutorialController), typeof(TutorialIntroViewController), typeof(TeamSettingsController),
-		typeof(TeamMemberInfoController), typeof(PreviousOpponentsController),
+		typeof(TeamMemberInfoController),
 	};
 
 	[RuntimeInitializeOnLoadMethod]
@@ -203,10 +202,10 @@ public static class GameScene
 		WallpaperView();
 		SettingsView();
 		PlayerDetailView();
-		GameObject selectAvatar = GameObject.Find("SelectAvatarController");
-		SceneBuilder.Set(selectAvatar.GetComponent<SelectAvatarController>(), "prefab",
-			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)));
-		SceneBuilder.Set(selectAvatar.GetComponent<SelectAvatarController>(), "storeCellToggler", StoreCell(selectAvatar.transform, Spitfire.GameFeature.AvatarPack1));
+		RuzzleViewController selectAvatar = View(typeof(SelectAvatarController).Name, false);
+		SceneBuilder.Share(SceneBuilder.Add<SelectAvatarController>(selectAvatar.gameObject, "prefab",
+			Template("AvatarButton", typeof(Image), typeof(Button), typeof(AvatarButtonController)),
+			"storeCellToggler", StoreCell(selectAvatar.transform, Spitfire.GameFeature.AvatarPack1)));
 		SceneBuilder.Set(GameObject.Find("SettingsAccountController").GetComponent<SettingsAccountController>(), "m_usernamePopupPrefab", multipleChoiceAlert);
 		// A language's row: its toggle first, then its name; the toggles share the list's group.
 		LanguagePickerViewController picker = GameObject.Find("LanguagePickerViewController").GetComponent<LanguagePickerViewController>();
@@ -237,16 +236,15 @@ public static class GameScene
 		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
 		GameObject userCell = Part("UserCell", s_prefabs, typeof(Image));
 		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
-		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<BlockedUserListController>(), "friendPrefab", userCell.GetComponent<UserCellController>());
-		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<InvitedListController>(), UnityEngine.Object.FindObjectOfType<PreviousOpponentsController>() })
-			SceneBuilder.Set(list, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
-		foreach (MonoBehaviour list in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), UnityEngine.Object.FindObjectOfType<FacebookInvitesController>() })
-		{
-			SceneBuilder.Set(list, "friendPrefab", userCell.GetComponent<UserCellController>());
-			SceneBuilder.Set(list, "headerPrefab", Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>());
-		}
-		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<RuzzleFriendsController>(), "searchPrefab", Part("SearchCell", s_prefabs, typeof(Image), typeof(SearchFieldCellController)).GetComponent<SearchFieldCellController>());
-		SceneBuilder.Set(UnityEngine.Object.FindObjectOfType<FacebookInvitesController>(), "loadingPrefab", Part("LoadingCell", s_prefabs, typeof(EmptyCellController)).GetComponent<EmptyCellController>());
+		EmptyCellController loadingCell = Part("LoadingCell", s_prefabs, typeof(EmptyCellController)).GetComponent<EmptyCellController>();
+		Controller(typeof(BlockedUserListController), false, "friendPrefab", userCell.GetComponent<UserCellController>(), "loadingPrefab", loadingCell);
+		foreach (Type list in new[] { typeof(InvitedListController), typeof(PreviousOpponentsController) })
+			Controller(list, false, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
+		Controller(typeof(RuzzleFriendsController), false, "friendPrefab", userCell.GetComponent<UserCellController>(),
+			"headerPrefab", Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>(),
+			"searchPrefab", Part("SearchCell", s_prefabs, typeof(Image), typeof(SearchFieldCellController)).GetComponent<SearchFieldCellController>());
+		Controller(typeof(FacebookInvitesController), false, "friendPrefab", userCell.GetComponent<UserCellController>(),
+			"headerPrefab", Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>(), "loadingPrefab", loadingCell);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
@@ -287,6 +285,8 @@ public static class GameScene
 			"rightButtonText", Part("Text", right.transform, typeof(Text), typeof(Shadow)).GetComponent<Text>());
 		SceneBuilder.Share(SceneBuilder.Add<TeamViewController>(team.gameObject, "myTeamContent", TeamInfo("MyTeamContent", team.transform).gameObject,
 			"leaugeContent", league, "topButtonsController", topButtons));
+		// Beside the chips' refill timer, a tooltip that tells how the chips refill.
+		SceneBuilder.Add<InfoPopupButton>(Part("ChipsRefillInfo", team.transform, typeof(Image)), "message", "TEAM_CHIPS_REFILL_INFO");
 
 		RuzzleViewController info = View("TeamInfoViewController", false);
 		SceneBuilder.Share(SceneBuilder.Add<TeamInfoViewController>(info.gameObject, "teamContent", TeamInfo("TeamContent", info.transform)));
@@ -480,14 +480,20 @@ public static class GameScene
 		GameObject moreLevels = Template("MoreLevelsPage", typeof(LayoutElement));
 		foreach (string label in new[] { "Title", "Arrow", "Text" })
 			Part(label, moreLevels.transform, typeof(Text));
-		SceneBuilder.Share(SceneBuilder.Add<ProfileController>(view.gameObject,
+		ProfileController profile = SceneBuilder.Add<ProfileController>(view.gameObject,
 			"statsContent", StatsContent("StatsContent", t),
 			"rewardContent", Part("RewardsContent", t, typeof(RewardsContentContoller)),
 			"achivementsContent", Content<AchievementsContentController>("AchievementsContent", t, topBar, "achievementPrefab", AchievementCell()),
 			"topListContent", Content<TopListContentController>("TopListContent", t, topBar,
 				"userPrefab", Template("TopListCell", typeof(RawImage), typeof(TopListCellController)).GetComponent<TopListCellController>()),
 			"statsButton", Tab("StatsButton", t), "rewardButton", Tab("RewardsButton", t),
-			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t)));
+			"achivementsButton", Tab("AchievementsButton", t), "topListButton", Tab("TopListButton", t));
+		SceneBuilder.Share(profile);
+		// A tab's toggle shows its content as it turns on.
+		profile.statsButton.onValueChanged.AddListener(on => profile.ShowStatsContent());
+		profile.rewardButton.onValueChanged.AddListener(on => profile.ShowRewardsContent());
+		profile.achivementsButton.onValueChanged.AddListener(on => profile.ShowAchievementsContent());
+		profile.topListButton.onValueChanged.AddListener(on => profile.ShowTopListContent());
 		RewardsContentContoller rewards = view.GetComponentInChildren<RewardsContentContoller>();
 		rewards.pagingPrefab = Template("RewardsPage", typeof(LayoutElement), typeof(GridLayoutGroup));
 		rewards.pagingMoreLevelsPrefab = moreLevels;

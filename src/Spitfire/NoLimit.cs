@@ -38,7 +38,7 @@ namespace Spitfire
 						{
 							current.userAchievement.stepsComplete = current.steps;
 							current.userAchievement.completed = true;
-							AchievementMethods.CommitAchievement(achievementForKey[0], achievementForKey);
+							AchievementMethods.CommitAchievement(current, achievementForKey);
 						}
 					}
 				}

@@ -4,7 +4,10 @@
 //   show                 the top view, the header and any open alert: each active object with its
 //                        text, input, toggle and button state
 //   tap NAME             a pointer click on that object: a Button clicks, a Toggle flips
-//   call TYPE.METHOD ... a public method of the active component of that type (a scene button)
+//                        (NAME#2: the second object so named, in show's order)
+//   call TYPE.METHOD ... a public method of the active component of that type (a scene button);
+//   call NAME TYPE.METHOD ...  the one on that object or under it, e.g. a row's button:
+//                        call ShopTableViewCell_8/buyButton BuyButtonController.BuyProduct
 //   type NAME TEXT       an InputField's text, then its onEndEdit; else the on-screen keyboard's
 //   swipe ID ID ...      a finger down on the first tile (0-15, row by row), over each, up on the last
 //   back                 the Escape key
@@ -142,14 +145,19 @@ static class Program
 		return parts.Count > 0 ? string.Join(", ", parts) : null;
 	}
 
-	// An active object by name ("Parent/Child" for a path's end), on the screens first.
+	// An active object by name ("Parent/Child" for a path's end, "NAME#2" for the second so named
+	// in show's order), on the screens first.
 	static GameObject Find(string name)
 	{
+		int nth;
+		int hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
+		else nth = 1;
 		var candidates = Screens().SelectMany(s => s.GetComponentsInChildren<Transform>()).ToList();
 		candidates.AddRange(UnityEngine.Object.FindObjectsOfType<Transform>());
-		foreach (Transform t in candidates)
-			if (t.gameObject.activeInHierarchy && PathEndsWith(t, name)) return t.gameObject;
-		throw new ArgumentException("no active object named " + name);
+		Transform found = candidates.Distinct().Where(t => t.gameObject.activeInHierarchy && PathEndsWith(t, name)).Skip(nth - 1).FirstOrDefault();
+		if (found == null) throw new ArgumentException("no active object named " + name + (nth > 1 ? " #" + nth : ""));
+		return found.gameObject;
 	}
 
 	static bool PathEndsWith(Transform t, string path)
@@ -190,6 +198,9 @@ static class Program
 	static void Call(string rest)
 	{
 		string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		// An object named first (a name has no dot): the component is looked for on it and under it.
+		GameObject named = words.Length > 1 && !words[0].Contains('.') ? Find(words[0]) : null;
+		if (named != null) words = words.Skip(1).ToArray();
 		int dot = words[0].LastIndexOf('.');
 		Type type = s_game.GetTypes().First(t => t.Name == words[0].Substring(0, dot) || t.FullName == words[0].Substring(0, dot));
 		string[] args = words.Skip(1).ToArray();
@@ -198,8 +209,8 @@ static class Program
 		object target = null;
 		if (!method.IsStatic)
 		{
-			var active = Screens().SelectMany(s => s.GetComponentsInChildren(type)).ToList();
-			active.AddRange(UnityEngine.Object.FindObjectsOfType(type).Cast<Component>());
+			var active = (named != null ? new[] { named } : Screens()).SelectMany(s => s.GetComponentsInChildren(type)).ToList();
+			if (named == null) active.AddRange(UnityEngine.Object.FindObjectsOfType(type).Cast<Component>());
 			target = active.FirstOrDefault(c => ((Component)c).gameObject.activeInHierarchy);
 			if (target == null) throw new ArgumentException("no active " + type.Name);
 		}

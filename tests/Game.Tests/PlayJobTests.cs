@@ -70,6 +70,28 @@ public class PlayJobTests
 		return Enumerable.Range(from, to - from + 1).Select(ms => moves.Where(m => m.TimeOffset <= ms).Sum(m => board.TotalScoreForSequence(m.Sequence)).ToString()).Distinct();
 	}
 
+	// A round of 40 words reaches the first two tiers of the no-limit achievement: as the statistics view checks the
+	// round, each tier is reported to the server once.
+	[Fact]
+	public void NoLimitReportsEachTierReachedOnce()
+	{
+		using (var run = new GameRun())
+		{
+			SignUp(run);
+			run.RunUntil(() => AchievementMethods.achievementList != null);
+			var moves = Enumerable.Range(0, 40).Select(i => new GameRoundMove { Sequence = new[] { 0, 1, 2 }, TimeOffset = i * 1000, Word = "ABC" }).ToList();
+			AchievementHelper.CheckAchivementsForRound(new GameRound { player1Moves = GameHelper.EncodeMoves(moves), player1MoveTimes = GameHelper.EncodeMoveTimes(moves) });
+			JObject user = run.Server.State.UserById(UserMethods.Player.userId);
+			run.RunUntil(() => user["_achievements"]["NOLIMIT:2"]?["completed"]?.Value<bool>() == true);
+			run.Run(1f);
+			Assert.True((bool)user["_achievements"]["NOLIMIT:1"]["completed"]);
+			Assert.Null(user["_achievements"]["NOLIMIT:3"]);
+			var reported = run.Log.Where(m => m.StartsWith("Request(") && m.Contains("/reportAchievement)"))
+				.Select(m => JObject.Parse(m.Substring(m.IndexOf("):") + 2))["achievement"]).Where(a => a["name"].ToString() == "NOLIMIT");
+			Assert.Equal(new[] { 1, 2 }, reported.Select(a => (int)a["level"]));
+		}
+	}
+
 	// A round of 40 seconds on the server's board: the best words at once, one more after 20 seconds. The server takes the score;
 	// the statistics list the words on the mini board and report the best word's achievement; with the level reached and coins,
 	// all the board's words and the replay are bought, and the replay plays both players' moves as their clocks reach them.

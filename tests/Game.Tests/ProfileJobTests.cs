@@ -166,8 +166,8 @@ public class ProfileJobTests
 			Assert.Empty(AchievementMethods.newlyCompletedAchievements);
 
 			OpenProfile(game);
+			// The tab's toggle shows its content, as the scene joins them.
 			profile.achivementsButton.isOn = true;
-			profile.ShowAchievementsContent();
 			game.Run(1f);
 			var list = profile.achivementsContent.GetComponent<AchievementsContentController>();
 			var cells = list.tableView.GetComponentsInChildren<AchievementsCellController>();

@@ -452,6 +452,25 @@ public class TeamJobTests
 		}
 	}
 
+	// The tooltip beside the chips' refill timer tells how chips refill, and closes back to the team home.
+	[Fact]
+	public void ChipsTooltipOpensFromTheTeamHomeAndCloses()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Curious", 10);
+			TeamViewController home = JoinFirstTeam(game);
+			home.GetComponentInChildren<InfoPopupButton>().GetComponent<Button>().onClick.Invoke();
+			game.RunUntil(() => GameRun.Top<InfoPopupController>() != null);
+			InfoPopupController tooltip = GameRun.Top<InfoPopupController>();
+			Assert.Equal(LocalizationManager.Localize("TEAM_CHIPS_REFILL_INFO"), tooltip.description.text);
+			Assert.NotEqual("TEAM_CHIPS_REFILL_INFO", tooltip.description.text);
+			game.Run(1f);
+			tooltip.ConfirmClicked();
+			game.RunUntil(() => GameRun.Top<TeamViewController>() != null);
+		}
+	}
+
 	// The captain's team home: two of the server's players join the new team; the captain edits
 	// the team, kicks one member and hands the captaincy to the other, who then has the actions.
 	[Fact]
