@@ -1,8 +1,8 @@
 // Stand-in for the Unity player: loads the game (Game.dll), runs its start (the methods marked
 // [RuntimeInitializeOnLoadMethod]), runs the frames in real time, prints Debug output, and reads
 // a person's commands from standard input, one a line:
-//   show                 the top view, the header and any open alert: each active object with its
-//                        text, input, toggle and button state
+//   show                 the top view, the header, the dashboard and any open alert: each active
+//                        object with its text, input, toggle and button state, a list's rows by name
 //   tap NAME             a pointer click on that object: a Button clicks, a Toggle flips
 //                        (NAME#2: the second object so named, in show's order)
 //   call TYPE.METHOD ... a public method of the active component of that type (a scene button);
@@ -90,7 +90,7 @@ static class Program
 
 	#region Screen
 
-	// The objects a person sees: the open alert first, then the top view and the header.
+	// The objects a person sees: the open alert first, then the top view, the header and the dashboard.
 	static IEnumerable<GameObject> Screens()
 	{
 		var alerts = Fenlera.AlertViewManagerNew.Instance;
@@ -101,6 +101,9 @@ static class Program
 		if (navigation != null && navigation.CurrentView != null) yield return navigation.CurrentView.gameObject;
 		HeaderController header = UnityEngine.Object.FindObjectOfType<HeaderController>();
 		if (header != null) yield return header.gameObject;
+		// The dashboard under the view: the round's widgets.
+		DashboardController dashboard = UnityEngine.Object.FindObjectOfType<DashboardController>();
+		if (dashboard != null) yield return dashboard.gameObject;
 	}
 
 	static void Show()
@@ -126,6 +129,8 @@ static class Program
 		{
 			if (!child.gameObject.activeSelf) continue;
 			string state = State(child.gameObject);
+			// A list's row by its name, for `call NAME TYPE.METHOD`.
+			if (state == null && child.GetComponent<Tacticsoft.TableViewCell>() != null) state = "row";
 			if (state != null) Console.WriteLine(new string(' ', depth * 2) + child.name + ": " + state);
 			Print(child, state != null ? depth + 1 : depth);
 		}
