@@ -105,7 +105,8 @@ namespace GameServer
             JObject first = null;
             foreach (JObject friend in c.State.Users.Where(u => u["facebookId"] != null && ids.Contains((string)u["facebookId"]) && u != c.Me).ToList())
             {
-                first = first ?? Invite(c.State, c.Me, (long)friend["userId"], language, HeadToHead);
+                JObject game = Invite(c.State, c.Me, (long)friend["userId"], language, HeadToHead);
+                first = first ?? game;
             }
             return first == null ? new JObject() : c.State.GameOut(first);
         }
