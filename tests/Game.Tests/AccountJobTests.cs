@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DavinciConnector;
 using Fenlera;
+using Newtonsoft.Json.Linq;
 using Spitfire;
 using UnityEngine;
 using UnityEngine.UI;
@@ -173,6 +174,23 @@ public class AccountJobTests
 			Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null, 60f);
 			Assert.Equal("Ann", UserMethods.Player.username);
+		}
+	}
+
+	// The senders of the app requests that the player received get a game each once the Facebook sign-up is done.
+	[Fact]
+	public void FacebookSignUpStartsGamesWithTheSendersOfAppRequests()
+	{
+		using (var game = new GameRun())
+		{
+			var senders = new[] { game.Server.State.NewUser("Bo", "pw"), game.Server.State.NewUser("Cy", "pw") };
+			senders[0]["facebookId"] = "2001";
+			senders[1]["facebookId"] = "2002";
+			GameRun.FacebookUser("1001", "Ann Lee", null, "2001:Bo Ek,2002:Cy Dahl");
+			Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
+			game.RunUntil(() => senders.All(s => game.Server.State.Games.Any(g => game.Server.State.IsIn(g, s))), 60f);
+			JObject me = game.Server.State.UserByName("Ann");
+			Assert.All(senders, s => Assert.Contains(game.Server.State.Games, g => game.Server.State.IsIn(g, s) && game.Server.State.IsIn(g, me)));
 		}
 	}
 

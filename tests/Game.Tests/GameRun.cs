@@ -84,12 +84,13 @@ public sealed class GameRun : IDisposable
 		return Fenlera.NavigationManager.Instance.CurrentView.GetComponent<T>();
 	}
 
-	/// <summary>The Facebook stand-in's user (null: nobody) and friends ("id:name,..."); a run's end signs out and clears them.</summary>
-	public static void FacebookUser(string id, string name, string friends = null)
+	/// <summary>The Facebook stand-in's user (null: nobody), friends and senders of requests ("id:name,..."); a run's end signs out and clears them.</summary>
+	public static void FacebookUser(string id, string name, string friends = null, string appRequests = null)
 	{
 		System.Environment.SetEnvironmentVariable("FB_USER_ID", id);
 		System.Environment.SetEnvironmentVariable("FB_USER_NAME", name);
 		System.Environment.SetEnvironmentVariable("FB_FRIENDS", friends);
+		System.Environment.SetEnvironmentVariable("FB_APP_REQUESTS", appRequests);
 	}
 
 	public void Dispose()

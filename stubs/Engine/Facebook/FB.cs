@@ -2,8 +2,9 @@
  * Stand-in for the Facebook SDK's static FB class. No Facebook service is reached: Init succeeds
  * at once; a login signs in the local identity named by the settings FB_USER_ID and FB_USER_NAME
  * (FB_USER_EMAIL optional) and is cancelled when they are unset; Graph calls answer that identity
- * with the friends of the setting FB_FRIENDS (none when unset) and a blank picture; requests and
- * shares succeed and are logged.
+ * with the friends of the setting FB_FRIENDS, the friends who do not play of FB_INVITABLE_FRIENDS and
+ * the senders of requests of FB_APP_REQUESTS (each "id:name,id:name", none when unset) and a blank
+ * picture; requests and shares succeed and are logged.
  * Callbacks run before the call returns.
  */
 namespace Facebook.Unity
@@ -204,28 +205,40 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// The signed-in identity's friends are those of the setting FB_FRIENDS ("id:name,id:name"),
-        /// none when it is unset; it has no invitable friends and no requests.
+        /// The signed-in identity's friends are those of the setting FB_FRIENDS, its friends who do not
+        /// play those of FB_INVITABLE_FRIENDS, and the senders of its requests those of FB_APP_REQUESTS.
         /// </summary>
         private static object Edge(string edge)
         {
+            List<object> data;
             switch (edge)
             {
                 case "friends":
-                    var friends = new Dictionary<string, object>();
-                    friends["data"] = (System.Environment.GetEnvironmentVariable("FB_FRIENDS") ?? string.Empty)
-                        .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
-                        .Select(friend => (object)new Dictionary<string, object> { { "id", friend.Split(':')[0] }, { "name", friend.Substring(friend.IndexOf(':') + 1) } })
-                        .ToList();
-                    return friends;
+                    data = People("FB_FRIENDS");
+                    break;
                 case "invitable_friends":
+                    data = People("FB_INVITABLE_FRIENDS");
+                    break;
                 case "apprequests":
-                    var answer = new Dictionary<string, object>();
-                    answer["data"] = new List<object>();
-                    return answer;
+                    data = People("FB_APP_REQUESTS").Select(sender => (object)new Dictionary<string, object> { { "from", sender } }).ToList();
+                    break;
                 default:
                     return null;
             }
+            var answer = new Dictionary<string, object>();
+            answer["data"] = data;
+            return answer;
+        }
+
+        /// <summary>
+        /// The people of a setting "id:name,id:name", each as {id, name}; none when it is unset.
+        /// </summary>
+        private static List<object> People(string setting)
+        {
+            return (System.Environment.GetEnvironmentVariable(setting) ?? string.Empty)
+                .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(person => (object)new Dictionary<string, object> { { "id", person.Split(':')[0] }, { "name", person.Substring(person.IndexOf(':') + 1) } })
+                .ToList();
         }
 
         /// <summary>
