@@ -39,7 +39,7 @@ public class FacebookIntegration : MonoBehaviour {
 
 	/// <summary>
 	/// done gets false when the login fails or is cancelled; on success it runs once the profile
-	/// is in, before the friend lists are fetched.
+	/// and the app requests are in (the sign-in starts their games), before the friend lists are fetched.
 	/// </summary>
 	public void Login(Action<bool> done)
 	{
@@ -71,8 +71,7 @@ public class FacebookIntegration : MonoBehaviour {
 					Debug.LogError("Facebook profile: " + profileResult.Error);
 				}
 
-				done(true);
-				ReceiveFriends();
+				ReceiveAppRequests(() => { done(true); ReceiveFriends(); });
 			});
 		});
 	}
@@ -108,14 +107,18 @@ public class FacebookIntegration : MonoBehaviour {
 	{
 		FB.API("/me/invitable_friends" + m_friendFields, HttpMethod.GET, delegate(IGraphResult result) {
 			invitableFriends = FriendsFromResult(result);
-			ReceiveAppRequests();
+			if (onFacebookReceivedAllDataDone != null)
+			{
+				onFacebookReceivedAllDataDone();
+			}
 		});
 	}
 
 	/// <summary>
-	/// Keeps the senders of the player's app requests, so games with them start after the login.
+	/// Keeps the senders of the player's app requests, so games with them start after the login;
+	/// then next.
 	/// </summary>
-	private void ReceiveAppRequests()
+	private void ReceiveAppRequests(Action next)
 	{
 		FB.API("/me/apprequests", HttpMethod.GET, delegate(IGraphResult result) {
 			if (result.ResultList != null)
@@ -131,11 +134,7 @@ public class FacebookIntegration : MonoBehaviour {
 					}
 				}
 			}
-
-			if (onFacebookReceivedAllDataDone != null)
-			{
-				onFacebookReceivedAllDataDone();
-			}
+			next();
 		});
 	}
 

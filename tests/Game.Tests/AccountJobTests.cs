@@ -177,19 +177,22 @@ public class AccountJobTests
 		}
 	}
 
-	// The senders of the app requests that the player received get a game each once the Facebook sign-up is done.
+	// The senders of the app requests that the player received (one of them a friend who plays) get a game each once
+	// the Facebook login is done.
 	[Fact]
-	public void FacebookSignUpStartsGamesWithTheSendersOfAppRequests()
+	public void FacebookLoginStartsGamesWithTheSendersOfAppRequests()
 	{
 		using (var game = new GameRun())
 		{
+			JObject me = game.Server.State.NewUser("Ann", "pw");
+			me["facebookId"] = "1001";
 			var senders = new[] { game.Server.State.NewUser("Bo", "pw"), game.Server.State.NewUser("Cy", "pw") };
 			senders[0]["facebookId"] = "2001";
 			senders[1]["facebookId"] = "2002";
-			GameRun.FacebookUser("1001", "Ann Lee", null, "2001:Bo Ek,2002:Cy Dahl");
+			GameRun.FacebookUser("1001", "Ann Lee", "2001:Bo Ek", "2001:Bo Ek,2002:Cy Dahl");
 			Login(game).GetComponent<FacebookLogin>().LoginWithFacebookClicked();
-			game.RunUntil(() => senders.All(s => game.Server.State.Games.Any(g => game.Server.State.IsIn(g, s))), 60f);
-			JObject me = game.Server.State.UserByName("Ann");
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.RunUntil(() => senders.All(s => game.Server.State.Games.Any(g => game.Server.State.IsIn(g, s))), 10f);
 			Assert.All(senders, s => Assert.Contains(game.Server.State.Games, g => game.Server.State.IsIn(g, s) && game.Server.State.IsIn(g, me)));
 		}
 	}
