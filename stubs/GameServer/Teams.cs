@@ -12,7 +12,8 @@ namespace GameServer
         public const int TournamentRunning = 1, TournamentFinished = 2;
         // A team's privacy: 1 is open to all, 0 by invitation; a team is full at 6, as the client counts.
         const int Open = 1, MaxMembers = 6, Divisions = 4;
-        const long Week = 7L * 24 * 3600 * 1000;
+        // A tournament week and a league season last a week, or GAME_WEEK_SECONDS when set.
+        static readonly long Week = (long.TryParse(Environment.GetEnvironmentVariable("GAME_WEEK_SECONDS"), out long seconds) && seconds > 0 ? seconds : 7L * 24 * 3600) * 1000;
         // The first three places' coins: the winner gets 100, as the client's standings tell.
         static readonly int[] s_rewards = { 100, 50, 25 };
 
@@ -106,7 +107,8 @@ namespace GameServer
 
         /// <summary>
         /// Pays the reward of the player's place in a finished tournament once; the answer holds
-        /// the running tournament in its tournament field.
+        /// the running tournament in its tournament field, with the player entered (the client
+        /// then plays its rounds as a participant's).
         /// </summary>
         static JToken ClaimTournamentPrice(Call c)
         {
@@ -122,6 +124,7 @@ namespace GameServer
             }
             JObject current = Current(c.State);
             me["tournamentId"] = current["tournamentId"];
+            current["_scores"][id] = current["_scores"][id] ?? 0;
             JObject answer = TournamentOut(c.State, current);
             answer["tournament"] = TournamentOut(c.State, current);
             return answer;
@@ -138,7 +141,7 @@ namespace GameServer
 
         static JObject MyTeam(Call c)
         {
-            long id = (long?)c.Me["teamDetails"]?["teamId"] ?? 0;
+            long id = (long?)(c.Me["teamDetails"] as JObject)?["teamId"] ?? 0;
             return id > 0 ? TeamById(c.State, id) : null;
         }
 
