@@ -44,11 +44,13 @@ public class AchievementDetailsController : MonoBehaviour
     static Action<bool> ace;
 
     /// <summary>
-    /// Depends on Awake having set s_viewController, since calling it earlier dereferences null. A
-    /// second Open overwrites the list and callback on the same component.
+    /// Depends on Awake having set s_viewController, since calling it earlier dereferences null.
+    /// While the popup is open a second Open does nothing: the dashboard's show and the closed
+    /// popup's callback both open the next one.
     /// </summary>
     public static void Open(List<Achievement> achievements, OnCloseClicked onCloseClicked = null)
     {
+        if (Singleton<NavigationManager>.Instance.HasViewControllerInStack(s_viewController)) return;
         s_viewController.GetComponent<AchievementDetailsController>().achievements = achievements;
         s_viewController.GetComponent<AchievementDetailsController>().onCloseClicked = onCloseClicked;
         Singleton<NavigationManager>.Instance.Push(s_viewController);

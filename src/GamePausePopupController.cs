@@ -9,6 +9,8 @@ public class GamePausePopupController : MonoBehaviour
 
     public static void Open()
     {
+        // The dashboard asks again each time it shows, also while this popup is open beneath another.
+        if (NavigationManager.Instance.HasViewControllerInStack(s_viewController)) return;
         NavigationManager.Instance.Push(s_viewController);
     }
 

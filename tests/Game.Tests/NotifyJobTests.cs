@@ -232,6 +232,36 @@ public class NotifyJobTests
 		}
 	}
 
+	// Back on the dashboard with the pause popup due and two new achievements: the achievements
+	// show one at a time, then the pause popup, then the dashboard.
+	[Fact]
+	public void DashboardShowsNewAchievementsOneAtATimeThenThePausePopup()
+	{
+		using (var game = new GameRun())
+		{
+			ReadyForPausePopup(game, "vera");
+			GameAchievement[] kinds = { GameAchievement.TIE, GameAchievement.LEMON };
+			foreach (GameAchievement kind in kinds)
+				AchievementMethods.newlyCompletedAchievements.Add(new System.Collections.Generic.List<Achievement> { new Achievement { name = kind.ToString(),
+					achievement = kind, level = 1, steps = 1, userAchievement = new UserAchievement { completed = true, stepsComplete = 1 } } });
+			GameRun.Top<MainViewController>().ShowProfileView();
+			game.RunUntil(() => GameRun.Top<ProfileController>() != null);
+			game.Run(1f);
+			Input.PressKey(KeyCode.Escape);
+			foreach (GameAchievement kind in kinds)
+			{
+				game.RunUntil(() => GameRun.Top<AchievementDetailsController>()?.isActiveAndEnabled == true);
+				game.Run(1f);
+				Assert.Equal(kind, GameRun.Top<AchievementDetailsController>().achievements[0].achievement);
+				GameRun.Top<AchievementDetailsController>().CloseAchievementsDetails();
+			}
+			game.RunUntil(() => GameRun.Top<GamePausePopupController>() != null);
+			game.Run(1f);
+			GameRun.Top<GamePausePopupController>().OnLaterClicked();
+			game.RunUntil(() => GameRun.Top<MainViewController>()?.isActiveAndEnabled == true);
+		}
+	}
+
 	[Fact]
 	public void PhoneCallPausesTheRoundUntilResume()
 	{
