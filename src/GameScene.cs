@@ -236,15 +236,15 @@ public static class GameScene
 		SceneBuilder.Add<GenericUserCellController>(genericCell, "playButton", Labelled("PlayButton", genericCell.transform, typeof(Button)).GetComponent<Button>());
 		GameObject userCell = Part("UserCell", s_prefabs, typeof(Image));
 		SceneBuilder.Add<UserCellController>(userCell, "playButton", Labelled("PlayButton", userCell.transform, typeof(Button)).GetComponent<Button>());
+		UserCellController friendCell = userCell.GetComponent<UserCellController>();
+		HeaderCellController headerCell = Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>();
 		EmptyCellController loadingCell = Part("LoadingCell", s_prefabs, typeof(EmptyCellController)).GetComponent<EmptyCellController>();
-		Controller(typeof(BlockedUserListController), false, "friendPrefab", userCell.GetComponent<UserCellController>(), "loadingPrefab", loadingCell);
+		Controller(typeof(BlockedUserListController), false, "friendPrefab", friendCell, "loadingPrefab", loadingCell);
 		foreach (Type list in new[] { typeof(InvitedListController), typeof(PreviousOpponentsController) })
 			Controller(list, false, "cellPrefab", genericCell.GetComponent<GenericUserCellController>());
-		Controller(typeof(RuzzleFriendsController), false, "friendPrefab", userCell.GetComponent<UserCellController>(),
-			"headerPrefab", Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>(),
+		Controller(typeof(RuzzleFriendsController), false, "friendPrefab", friendCell, "headerPrefab", headerCell,
 			"searchPrefab", Part("SearchCell", s_prefabs, typeof(Image), typeof(SearchFieldCellController)).GetComponent<SearchFieldCellController>());
-		Controller(typeof(FacebookInvitesController), false, "friendPrefab", userCell.GetComponent<UserCellController>(),
-			"headerPrefab", Part("HeaderCell", s_prefabs, typeof(HeaderCellController)).GetComponent<HeaderCellController>(), "loadingPrefab", loadingCell);
+		Controller(typeof(FacebookInvitesController), false, "friendPrefab", friendCell, "headerPrefab", headerCell, "loadingPrefab", loadingCell);
 
 		SceneBuilder.Add<AlertViewManagerNew>(SceneBuilder.Create("AlertViewManager", s_canvas));
 		SceneBuilder.Add<RuzzleNavigationManager>(SceneBuilder.Create("NavigationManager"),
