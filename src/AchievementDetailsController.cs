@@ -83,6 +83,7 @@ public class AchievementDetailsController : MonoBehaviour
             CreateScrollPages();
             // The snapper reports the page it settles on, and SnapFinished passes that index to
             // the indicators.
+            snapper.onMoveToSnapFinished -= SnapFinished;
             snapper.onMoveToSnapFinished += SnapFinished;
             title.text = LocalizationManager.Localize(achivementInfo.title).ToUpper() + " " + ToRoman(achievements[0].level);
         }
@@ -102,14 +103,14 @@ public class AchievementDetailsController : MonoBehaviour
 
     /// <summary>
     /// Page 0 is the fixed content filled in OnWillShow, so the loop starts at 1 and page i shows
-    /// achievements[i]. The indicators start on the last unlocked page.
+    /// achievements[i]. The indicators start on the first page.
     /// </summary>
     void CreateScrollPages()
     {
         int numberOfDoneAchievements = AchievementMethods.AmountOfUnlockedAchievements(achievements);
 
         pageIndicators.Init(numberOfDoneAchievements);
-        pageIndicators.SetActivePage(numberOfDoneAchievements - 1);
+        pageIndicators.SetActivePage(0);
 
         mainDescription.text = string.Format(LocalizationManager.Localize("ACHIEVEMENT_DONE_DETAILS_MULTIPLE_FORMAT"), numberOfDoneAchievements);
 

@@ -187,9 +187,9 @@ public class ProfileJobTests
 			game.RunUntil(() => GameRun.Top<AchievementDetailsController>() != null);
 			game.Run(1f);
 			Assert.Equal(2, details.scrollContent.GetComponentsInChildren<LayoutElement>().Length);
-			// The page in view, the last level reached, is the one shared.
+			// The page in view, the first, is the one shared.
 			details.ShareOnFacebook();
-			Assert.Equal(new[] { "I UNLOCKED THE ACHIEVEMENT NOOB I!", "I UNLOCKED THE ACHIEVEMENT NOOB III!" },
+			Assert.Equal(new[] { "I UNLOCKED THE ACHIEVEMENT NOOB I!", "I UNLOCKED THE ACHIEVEMENT NOOB I!" },
 				game.Log.Where(m => m.StartsWith("[FB] ShareLink")).Select(m => m.Split('"')[1]));
 			Assert.EndsWith("achievement_icon_noob.png", game.Log.Last(m => m.StartsWith("[FB] ShareLink")));
 		}
