@@ -37,8 +37,7 @@ public class AdsInterstitialController : MonoBehaviour
         {
             return;
         }
-        // Team play has no branch here, so nothing is preloaded in that mode, although
-        // ShowInterstitialAds does handle it.
+        // Modes are checked in the same order as in ShowInterstitialAds.
         string[] placements = null;
         if (AbstractGameController.isPracticeMode)
         {
@@ -51,6 +50,10 @@ public class AdsInterstitialController : MonoBehaviour
         else if (AbstractGameController.isNormalGameMode)
         {
             placements = s_gamesummaryPlacements;
+        }
+        else if (AbstractGameController.isTeamPlayMode)
+        {
+            placements = s_teamplayPlacements;
         }
         if (placements != null)
         {

@@ -24,6 +24,8 @@ public sealed class GameRun : IDisposable
 		typeof(EmojiDB).GetField("initializing", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
 		Spitfire.AchievementMethods.newlyCompletedAchievements.Clear();
 		Spitfire.AchievementMethods.achievementList = null;
+		// The ad set-up starts empty too, so no ad counted in an earlier run counts toward today's cap.
+		ObvoTec.AdSupport.Clear();
 		m_dataDir = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_dataDir);
 		Server = new GameServer.Server(GameServer.Server.FreePort());
