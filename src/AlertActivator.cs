@@ -10,15 +10,15 @@ public class AlertActivator : CustomActivator
 {
     public override void Show(float? delay, Action callback)
     {
-        // The callback and delay are ignored, so callers get no completion notice.
+        // The delay is ignored; the callback runs when the tween completes.
         transform.localScale = Vector2.zero;
-        transform.DOScale(1, 0.2f);
+        transform.DOScale(1, 0.2f).OnComplete(() => callback?.Invoke());
     }
 
 
     public override void Hide(float? delay, Action callback)
     {
-        transform.DOScale(0, 0.2f);
+        transform.DOScale(0, 0.2f).OnComplete(() => callback?.Invoke());
     }
 
 }
