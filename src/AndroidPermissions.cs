@@ -81,12 +81,14 @@ public class AndroidPermissions : MonoBehaviour
 		{
 			string permissionId = s_permissionIds[(int)permission];
 			Debug.Log("CanShowAndroidPermissionDialog: " + permissionId);
-			AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			using (AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 			// The rationale check needs the current activity, which is read from the Unity player
 			// class's static field.
-			AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity");
-			bool result = permissionClass.CallStatic<bool>("shouldShowRequestPermissionRationale", activity, permissionId);
-			return result;
+			using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity"))
+			{
+				bool result = permissionClass.CallStatic<bool>("shouldShowRequestPermissionRationale", activity, permissionId);
+				return result;
+			}
 		}
 	}
 
