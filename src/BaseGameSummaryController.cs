@@ -150,9 +150,9 @@ public class BaseGameSummaryController : MonoBehaviour
             return;
         }
 
-        // This is a substring match, so an id contained inside a longer stored id also counts as
-        // already seen.
-        if (playedGameID.Contains(game.id.ToString()))
+        // Each stored id is matched whole, bounded by underscores, so a longer stored id that
+        // contains this id does not count as already seen.
+        if (("_" + playedGameID + "_").Contains("_" + game.id.ToString() + "_"))
         {
             return;
         }
