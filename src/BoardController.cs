@@ -256,9 +256,9 @@ public class BoardController : MonoBehaviour
 	private void SelectTile(TileController tile)
 	{
 		tile.SetSelected(true);
+		tile.AnimateSelect();
 		if (this.lastSelectedTile)
 		{
-			this.lastSelectedTile.AnimateSelect();
 			tile.ShowSelectLine(this.lastSelectedTile.transform.position);
 		}
 		this.gameController.SetCurrentlyPressedTile(tile);
