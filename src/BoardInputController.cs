@@ -103,8 +103,8 @@ public class BoardInputController : MonoBehaviour
 
 	/// <summary>
 	/// Walks from start to end in steps of about m_pixelsPerTouchIteration and returns the first
-	/// tile that can be selected. For example a distance of 35 with steps of 10 gives 3 samples at
-	/// t = 0, 1/3 and 2/3, so end itself is not sampled.
+	/// tile that can be selected. For example a distance of 35 with steps of 10 gives 4 samples at
+	/// t = 0, 1/3, 2/3 and 1, so end itself is sampled.
 	/// </summary>
 	private TileController SampleForTileFromPointToPoint(Vector2 start, Vector2 end)
 	{
@@ -115,7 +115,7 @@ public class BoardInputController : MonoBehaviour
 		}
 		float num = Vector2.Distance(start, end);
 		int num2 = Mathf.Max(1, (int)(num / this.m_pixelsPerTouchIteration));
-		for (int i = 0; i < num2; i++)
+		for (int i = 0; i <= num2; i++)
 		{
 			Vector2 point = Vector2.Lerp(start, end, 1f / (float)num2 * (float)i);
 			TileController tileFromPoint = this.GetTileFromPoint(point);
