@@ -22,9 +22,13 @@ public class BonusBooster : IBooster
 				num++;
 			}
 		}
+		if (num == 0)
+		{
+			return;
+		}
 		System.Random random = new System.Random();
-		// Next(num - 1) returns a value below num - 1, so the last free tile is never chosen.
-		int num2 = random.Next(num - 1);
+		// Next(num) returns a value below num, so any free tile may be chosen.
+		int num2 = random.Next(num);
 		board.bonus[array[num2]] = 'W';
 	}
 }
