@@ -33,6 +33,8 @@ public class ChartRankingProfileView : Tacticsoft.TableViewCell {
 	public void SetupChart(UserStatistic userStats) {
 		if (userStats != null && userStats.rankingOverTime != null) {
 			dataSet = new ChartData2D ();
+			max = float.MinValue;
+			min = float.MaxValue;
 			// The subset is the same list object as userStats.subsetOfRankingOverTime, so the
 			// Reverse in SetLineChartData also reorders what SetupLabelsXAxis receives. Keep this
 			// call order.
