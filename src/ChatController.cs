@@ -287,9 +287,9 @@ public class ChatController : MonoBehaviour, Tacticsoft.ITableViewDataSource {
                     prevCell.showAvatar = false;
                     m_cellsList.RemoveAt(m_cellsList.Count - 1);
                     m_cellsList.Add(prevCell);
-                } else {
-                    // Otherwise a day stamp is added before the new bubble, even when the last
-                    // message was sent the same day. When the list is empty, no stamp is added.
+                } else if (!SentSameDay(prevCell.message.timeSent, newChat.timeSent)) {
+                    // Otherwise a day stamp is added before the new bubble only when the day
+                    // changes. When the list is empty, no stamp is added.
                     m_numRows++;
                     m_cellsList.Add(new ChatCellDescription(newChat.timeSent));
                 }
@@ -352,6 +352,7 @@ public class ChatController : MonoBehaviour, Tacticsoft.ITableViewDataSource {
 
     void ChatRefreshed(GameChatConversation chatConversation) {
         this.chatConversation = chatConversation;
+        m_customRowHeights = new Dictionary<int, float>();
         m_cellsList.Clear();
         SetupCellList();
         tableView.ReloadData();
