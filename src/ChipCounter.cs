@@ -28,6 +28,9 @@ public class ChipCounter : MonoBehaviour
 
     void OnChipWalletUpdated(DavinciConnector.CommerceWallet wallet, bool animate = true)
     {
+        if (this == null || m_chipText == null)
+            return;
+
         if(wallet != null)
         {
             // The animation starts from the number currently shown, so the label must hold an
