@@ -167,6 +167,7 @@ public class ChooseOpponentController : MonoBehaviour
             spinner.gameObject.SetActive(false);
 
             teamResult = result;
+            gameIndex = Mathf.Min(opponentCards.Length, result.games.Count) - 1;
 
             // 10 is the smallest bet that enables Play here; a lower bet leaves the button as it
             // was.

@@ -655,6 +655,39 @@ public class TeamJobTests
 		}
 	}
 
+	// With two opponents left in the other teams only two cards are dealt; the bet and the match
+	// go by the top card, the second offer.
+	[Fact]
+	public void TwoOffersDealTwoCardsAndTheTopOneIsPlayed()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Pair", 10);
+			TeamViewController home = JoinFirstTeam(game);
+			lock (game.Server.State)
+			{
+				int left = 2;
+				foreach (JObject team in game.Server.State.Teams.Where(t => t != ServerTeam(game)))
+				{
+					var members = (JArray)team["_members"];
+					while (members.Count > left) members.RemoveAt(members.Count - 1);
+					left -= members.Count;
+				}
+			}
+			home.ShowChooseOpponentView();
+			game.RunUntil(() => GameRun.Top<ChooseOpponentController>() != null);
+			ChooseOpponentController choose = GameRun.Top<ChooseOpponentController>();
+			game.RunUntil(() => choose.GetComponentsInChildren<TeamMemberCardController>().Length == 2);
+			game.Run(1f);
+			List<JObject> offers = game.Server.State.Games.Where(g => g["_offer"] != null && g["_declined"] == null).ToList();
+			Assert.Equal(2, offers.Count);
+			choose.GetComponentsInChildren<BettingButton>(true)[0].OnClick();
+			choose.OnPlayButtonClicked();
+			game.RunUntil(() => (int)offers[1]["state"] != 0);
+			Assert.Equal(0, (int)offers[0]["state"]);
+		}
+	}
+
 	// A lost or drawn match shows its own line with the bet and no claim; back closes it, the bet
 	// stays paid and the team gets its points. The next bet may not exceed the chips left.
 	[Theory]
