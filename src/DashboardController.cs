@@ -82,11 +82,11 @@ public class DashboardController : MonoBehaviour
 
                                     // we do this here now because otherwise it would be difficult to get the animations to work
                                     if (iconFeature.Equals(widget1) || iconFeature.Equals(widget2))
-                                        newChild.CustomActivate(true);
+                                        child.gameObject.CustomActivate(true);
                                 }
                                 else
                                 {
-                                    newChild.CustomActivate(true);
+                                    child.gameObject.CustomActivate(true);
                                 }
 
                                 // Stops at the first name match, so duplicate names in the item
