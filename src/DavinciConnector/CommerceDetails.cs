@@ -38,7 +38,7 @@ namespace DavinciConnector
 		
 		public CommerceProductOffer GetOfferForProduct(CommerceProduct product)
 		{
-			return offers.FirstOrDefault(offer => offer.productNames.Contains(product.name));
+			return HasOffers() ? offers.FirstOrDefault(offer => offer.productNames.Contains(product.name)) : null;
 		}
 
 		public DateTime GetFurthestOfferEndDate() {
