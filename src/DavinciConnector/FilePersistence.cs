@@ -50,6 +50,7 @@ namespace DavinciConnector
 				File.WriteAllBytes (path, data);
 			} catch (Exception e) {
 				Debug.LogWarning (e);
+				throw;
 			}
 		}
 		
