@@ -50,9 +50,10 @@ namespace DavinciConnector
             {
                 get
                 {
+                    if (!www.responseHeaders.ContainsKey("STATUS")) return -1;
                     Match match = regex.Match(www.responseHeaders["STATUS"]);
 
-                    if (match.Groups["status"] == null) return -1;
+                    if (!match.Groups["status"].Success) return -1;
 
                     int status = System.Convert.ToInt32(match.Groups["status"].Value);
                     if (status == 200 && www.responseHeaders.ContainsKey("X-DAVINCI-ERROR") && "True".Equals(www.responseHeaders["X-DAVINCI-ERROR"]))
