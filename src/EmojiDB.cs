@@ -61,6 +61,7 @@ public class EmojiDB : MonoBehaviour {
                     Instantiate(ob);
                 }
             });
+            initializing = false;
         }
     }
 
