@@ -95,7 +95,7 @@ public class EmojiImage : MonoBehaviour, IPointerClickHandler {
         if (!image.IsActive())
             return;
 
-        foreach (var act in OnClickEvent) {
+        foreach (var act in OnClickEvent.ToArray()) {
             if (act != null) {
                 act(this);
             }
