@@ -200,8 +200,8 @@ public class EmojiText : BaseMeshEffect
         {
             sb.Append("　");
         }
-        // Balanced by the decrement in LoadImage's callback, or by the one in ModifyVertices when
-        // the key has no vertices.
+        // Balanced by the decrement in LoadImage's callback, or by one in ModifyVertices when the
+        // key has no vertices or its image arrived before them.
         emojisToUpdate++;
         return true;
     }
@@ -464,6 +464,10 @@ public class EmojiText : BaseMeshEffect
             {
                 if (emDic.TryGetValue(index, out ep))
                 {
+                    if (ep.verts == null && ep.ei != null)
+                    {
+                        emojisToUpdate--;
+                    }
                     //进度表情设置UIVertex verts
                     ep.verts = new UIVertex[]
                     {
@@ -583,7 +587,8 @@ public class EmojiText : BaseMeshEffect
         /// EmojiDB delivers the image through the callback, and any previous image is destroyed
         /// first. The new image stays hidden until it is placed. If both the owner and the spacer
         /// vertices are known, the image is counted as done, parented to the text and positioned;
-        /// otherwise it is destroyed.
+        /// with only the owner known it is parented and waits hidden for the vertices; otherwise
+        /// it is destroyed.
         /// </summary>
         void LoadImage()
         {
@@ -604,6 +609,10 @@ public class EmojiText : BaseMeshEffect
                     _parent.GetComponent<EmojiText>().emojisToUpdate--;
                     _ei.transform.SetParent(_parent);
                     UpdateParent();
+                }
+                else if (_parent != null)
+                {
+                    _ei.transform.SetParent(_parent);
                 }
                 else if (e != null)
                 {

@@ -57,5 +57,16 @@ public class ResourcesTests : EngineTest
 
 		text.DoEmojiText("Bob");
 		Assert.Equal("Bob", text.text);
+
+		// The label is hidden before its layout is built, so the image comes first; shown again,
+		// it places the image and still takes new content.
+		text.DoEmojiText("Ann \U0001F604!");
+		text.gameObject.SetActive(false);
+		EngineLoop.Run(0.5f);
+		text.gameObject.SetActive(true);
+		EngineLoop.Run(0.5f);
+		Assert.True(text.GetComponentInChildren<EmojiImage>().gameObject.activeInHierarchy);
+		text.DoEmojiText("Bob");
+		Assert.Equal("Bob", text.text);
 	}
 }
