@@ -24,10 +24,10 @@ public class FPSDisplay : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        timeleft -= Time.deltaTime;
+        timeleft -= Time.unscaledDeltaTime;
 		// Sums instantaneous FPS scaled by timeScale, so a paused game shows 0; the shown value is
 		// the mean over the frames in the interval.
-		accum += (Time.timeScale / Time.deltaTime);
+		accum += Time.deltaTime > 0f ? (Time.timeScale / Time.deltaTime) : 0f;
 		frames++;
 
 		// Interval ended - update GUI text and start new interval

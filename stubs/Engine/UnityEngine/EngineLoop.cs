@@ -39,6 +39,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledTime += seconds;
+            Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
 
