@@ -57,6 +57,7 @@ public class FacebookInvitesController : MonoBehaviour, ITableViewDataSource {
 			// Wait for the facebook callback if we need it. 
 			// If its already set just call it.
 			if(FacebookIntegration.ruzzleUsers == null) { 
+				facebook.onFacebookReceivedAllDataDone -= FacebookDone;
 				facebook.onFacebookReceivedAllDataDone += FacebookDone;
 			}
 			else {
@@ -197,6 +198,10 @@ public class FacebookInvitesController : MonoBehaviour, ITableViewDataSource {
 
 	public void FacebookDone()
 	{
+		if (facebook != null) {
+			facebook.onFacebookReceivedAllDataDone -= FacebookDone;
+		}
+
 		if (FacebookIntegration.ruzzleUsers != null) {
 			usersWithRuzzle = FacebookIntegration.ruzzleUsers;
 		}

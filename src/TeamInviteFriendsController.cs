@@ -65,6 +65,7 @@ public class TeamInviteFriendsController : MonoBehaviour, ITableViewDataSource
             {
                 if (FacebookIntegration.ruzzleUsers == null)
                 {
+                    facebook.onFacebookReceivedAllDataDone -= FacebookDone;
                     facebook.onFacebookReceivedAllDataDone += FacebookDone;
                 }
                 else
