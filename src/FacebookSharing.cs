@@ -33,6 +33,8 @@ public class FacebookSharing
 		if (result != null) {
 			Dictionary<string, object> responseObject =
 				Json.Deserialize(result.RawResult) as Dictionary<string, object>;
+			if (responseObject == null)
+				return;
 			object obj = new object();
 			if (responseObject.TryGetValue ("cancelled", out obj))
 				Debug.Log ("Request cancelled");
@@ -161,6 +163,7 @@ public class FacebookSharing
 		tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 		tex.Apply();
 		byte[] screenshot = tex.EncodeToPNG();
+		UnityEngine.Object.Destroy(tex);
 
 		var wwwForm = new WWWForm();
 		// The PNG bytes go out as a multipart "image" field with a fixed file name and a fixed
