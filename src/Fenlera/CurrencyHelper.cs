@@ -16,15 +16,15 @@ namespace Fenlera
             symbolsByCode.Add("en_GB", "GBP");
             symbolsByCode.Add( "de_DE", "EUR" );
             symbolsByCode.Add( "de_AT", "EUR" );
-            symbolsByCode.Add( "de_LI", "EUR" );
+            symbolsByCode.Add( "de_LI", "CHF" );
             symbolsByCode.Add( "de_LU", "EUR" );
-            symbolsByCode.Add( "de_CH", "EUR" );
+            symbolsByCode.Add( "de_CH", "CHF" );
             symbolsByCode.Add( "fr_FR", "EUR" );
             symbolsByCode.Add( "es_ES", "EUR" );
             symbolsByCode.Add( "it_IT", "EUR" );
-            symbolsByCode.Add( "it_CH", "EUR" );
-            symbolsByCode.Add( "en_CA", "CDN" );
-            symbolsByCode.Add( "fr_CA", "CDN" );
+            symbolsByCode.Add( "it_CH", "CHF" );
+            symbolsByCode.Add( "en_CA", "CAD" );
+            symbolsByCode.Add( "fr_CA", "CAD" );
             symbolsByCode.Add("pt_BR", "BRL");
             symbolsByCode.Add("en_AU", "AUD");
         }
@@ -35,9 +35,10 @@ namespace Fenlera
         /// </summary>
         public static string GetCurrencyCode( string locale )
         {
-            string code;
+            string code = null;
             // The value is null when the lookup misses, which the check below catches.
-            symbolsByCode.TryGetValue( locale, out code );
+            if ( locale != null )
+                symbolsByCode.TryGetValue( locale, out code );
             
             if ( string.IsNullOrEmpty( code ) )
             {
