@@ -23,7 +23,7 @@ namespace Fenlera
 
         public override void Hide(float? delay, Action callback)
         {
-            rectTransform.DOLocalMoveY(rectTransform.sizeDelta.y, duration)
+            rectTransform.DOLocalMoveY(rectTransform.sizeDelta.y, duration).SetDelay(delay.HasValue ? delay.Value : 0f)
             .OnComplete(() =>
             {
                 gameObject.SetActive(false);
@@ -41,7 +41,7 @@ namespace Fenlera
             var delayDuration = delay.HasValue == true ? 0.05f + delay.Value : 0.05f;
             // Placing the element one height up first means each Show drops from the same start no
             // matter where Hide left it.
-            rectTransform.position = new Vector2(0, rectTransform.sizeDelta.y);
+            rectTransform.localPosition = new Vector2(0, rectTransform.sizeDelta.y);
             rectTransform.DOLocalMoveY(0, duration).SetDelay(delayDuration).
               OnComplete(() =>
             {

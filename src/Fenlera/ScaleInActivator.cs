@@ -23,7 +23,7 @@ namespace Fenlera
 
         public override void Hide(float? delay, Action callback)
         {
-            transform.DOScale(0.0f, scaleDuration).OnComplete(() =>
+            transform.DOScale(0.0f, scaleDuration).SetDelay(delay.HasValue ? delay.Value : 0f).OnComplete(() =>
             {
                 gameObject.SetActive(false);
                 if (callback != null)
