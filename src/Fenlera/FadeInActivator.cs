@@ -24,7 +24,13 @@ namespace Fenlera
 
         public override void Hide(float? delay, Action callback)
         {
-            canvasGroup.DOFade(0.0f, fadeDuration).OnComplete(() =>
+            Tween fadeTween = canvasGroup.DOFade(0.0f, fadeDuration);
+            if (delay.HasValue && delay.Value > 0)
+            {
+                fadeTween.SetDelay(delay.Value);
+            }
+
+            fadeTween.OnComplete(() =>
             {
                 gameObject.SetActive(false);
                 if (callback != null)
