@@ -280,11 +280,11 @@ namespace Fenlera
 						viewControllersToRemove.Add(currentViewController);
 						if(lastNonModalPopped == null) lastNonModalPopped = currentViewController;
 					}
-					currentViewController = viewControllerStack[v--];
+					currentViewController = viewControllerStack[--v];
 				}
 				foreach(ViewController vc in viewControllersToRemove)
 					viewControllerStack.Remove(vc);
-				InvokePopOnViewController(lastNonModalPopped);
+				if(lastNonModalPopped != null) InvokePopOnViewController(lastNonModalPopped);
 				InvokePushOnViewController(targetViewController);
 			}
 			else
@@ -327,6 +327,11 @@ namespace Fenlera
 				if(!foundVCInCurrentStack)
 				{
 					Push(viewController);
+					if(viewControllerStack.Last() != viewController)
+					{
+						InvokePushOnViewController(viewController);
+						viewControllerStack.Add(viewController);
+					}
 				}
 				
 				foreach(ViewController c in gameObjectsToDestroy)

@@ -82,6 +82,23 @@ public class EngineCoreTests : IDisposable
 	}
 
 	[Fact]
+	public void NewRootSetWhileATransitionRunsIsShownAndTakesPushes()
+	{
+		m_navigation.Push(m_menu);
+		EngineLoop.Run(0.2f);
+		m_navigation.SetViewControllerAsRoot(m_settings);
+		EngineLoop.Run(1f);
+
+		Assert.Same(m_settings, m_navigation.CurrentView);
+		Assert.True(m_settings.gameObject.activeSelf);
+
+		m_navigation.Push(m_confirm);
+		EngineLoop.Run(1f);
+
+		Assert.Same(m_confirm, m_navigation.CurrentView);
+	}
+
+	[Fact]
 	public void ModalStaysOverTheScreenBeneathAndPopsBackToIt()
 	{
 		var shown = new List<ViewController>();
