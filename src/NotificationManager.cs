@@ -126,10 +126,10 @@ public class NotificationManager : MonoBehaviour
 
         if (NotificationManager.IsTimeBetweenTwoTimes(fireDate, doNotDisturbStart, doNotDisturbEnd))
         {
-            // Inside quiet hours, an evening time moves to the end time the next day and an
-            // early-morning time to the end time the same day; e.g. 23:30 becomes 07:00 tomorrow,
-            // 02:00 becomes 07:00 today.
-            if (fireDate.TimeOfDay > doNotDisturbStart)
+            // Inside quiet hours that pass midnight, an evening time moves to the end time the next
+            // day and an early-morning time to the end time the same day; e.g. 23:30 becomes 07:00
+            // tomorrow, 02:00 becomes 07:00 today. Quiet hours within one day end the same day.
+            if (fireDate.TimeOfDay > doNotDisturbStart && doNotDisturbStart >= doNotDisturbEnd)
             {
                 fireDate = fireDate.AddDays(1.0f).Date + doNotDisturbEnd;
             }
@@ -143,7 +143,8 @@ public class NotificationManager : MonoBehaviour
         // date; truncated to whole seconds.
         TimeSpan schedualSpan = fireDate - DateTime.Now;
 
-        using (AndroidJavaObject ajoActiavity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject ajoActiavity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
         using (AndroidJavaClass importClass = new AndroidJavaClass("se.meldenix.localnotifications.LocalNotificationHandler")) 
         {
             importClass.CallStatic("scheduleNotification", ajoActiavity, (int)schedualSpan.TotalSeconds, notificationTitle, notificationBody);
@@ -183,7 +184,8 @@ public class NotificationManager : MonoBehaviour
     {
         if (GetHasEnabledNotifications())
         {
-            using (AndroidJavaObject ajoActiavity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject ajoActiavity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             using (AndroidJavaClass importClass = new AndroidJavaClass("se.meldenix.localnotifications.LocalNotificationHandler"))
             {
                 importClass.CallStatic("cancelAllNotifications", ajoActiavity);

@@ -114,7 +114,7 @@ namespace Fenlera {
             // A fire time inside the quiet window is moved to the end of the window. For example,
             // 23:30 becomes 07:00 on the next day, and 02:00 becomes 07:00 on the same day.
             if (TimeUtils.IsTimeBetweenTwoTimes(fireDate, startTimeSpan, endTimeSpan)) { //schedule on next day!
-                if (fireDate.TimeOfDay > startTimeSpan) //before midnight
+                if (fireDate.TimeOfDay > startTimeSpan && startTimeSpan > endTimeSpan) //before midnight
                     fireDate = fireDate.AddDays(1).Date + endTimeSpan;
                 else //after midnight
                     fireDate = fireDate.Date + endTimeSpan;
@@ -127,7 +127,8 @@ namespace Fenlera {
 
             // The Java handler takes a delay in whole seconds, not an absolute time, and the
             // fractional part is dropped by the cast.
-            using (AndroidJavaObject javaActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject javaActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             using (AndroidJavaClass jc = new AndroidJavaClass("se.meldenix.localnotifications.LocalNotificationHandler"))
                 jc.CallStatic("scheduleNotification", javaActivity, (int)deltaTimeSpam.TotalSeconds, notificationTitle, notificationBody);
         }
@@ -150,7 +151,8 @@ namespace Fenlera {
             if (!HasEnabledNotifications)
                 return;
             
-            using (AndroidJavaObject javaActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject javaActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             using (AndroidJavaClass jc = new AndroidJavaClass("se.meldenix.localnotifications.LocalNotificationHandler"))
                 jc.CallStatic("cancelAllNotifications", javaActivity);
         }
