@@ -97,6 +97,7 @@ namespace Fenlera {
             Debug.Log("Pointer down");
             startMouse = Input.mousePosition;
             startTime = DateTime.Now.Ticks;
+            StopAllCoroutines();
         }
 
         public void PointerUp(BaseEventData data) {
@@ -111,7 +112,16 @@ namespace Fenlera {
             //check to see if it was a click
             if (dragDistance < scrollClickDistance) {
                 // A tap moves on to the next page, and GoToPage clamps it at the last page.
+                int previousPage = currentPage;
                 NextPage();
+                if (currentPage == previousPage) {
+                    if (horizontal)
+                        targetLocation.x = -pageSize.x * currentPage;
+                    else if (vertical)
+                        targetLocation.y = -pageSize.y * currentPage;
+                    StopAllCoroutines();
+                    StartCoroutine(SnapToPosition(targetLocation));
+                }
             } else {
                 // A fast swipe moves exactly one page against the direction of the drag, whatever
                 // the distance.
@@ -132,13 +142,14 @@ namespace Fenlera {
                     // A slow drag snaps to whichever page is closest to where the content was
                     // released.
                     if (horizontal) {
-                        currentPage = Mathf.RoundToInt(-position.x / pageSize.x);
+                        currentPage = Mathf.Clamp(Mathf.RoundToInt(-position.x / pageSize.x), 0, pages - 1);
                         targetLocation.x = -pageSize.x * currentPage;
                     } else if (vertical) {
-                        currentPage = Mathf.RoundToInt(-position.y / pageSize.y);
+                        currentPage = Mathf.Clamp(Mathf.RoundToInt(-position.y / pageSize.y), 0, pages - 1);
                         targetLocation.y = -pageSize.y * currentPage;
                     }
                 }
+                StopAllCoroutines();
                 StartCoroutine(SnapToPosition(targetLocation));
 
                 // PageChanged fires even when the page number did not change.
@@ -162,6 +173,7 @@ namespace Fenlera {
                 else if (vertical)
                     targetLocation.y = -pageSize.y * currentPage;
 
+                StopAllCoroutines();
                 if (animated)
                     StartCoroutine(SnapToPosition(targetLocation));
                 else {
@@ -193,6 +205,7 @@ namespace Fenlera {
                 scrollRect.content.localPosition = horizontal ? new Vector3(pos, 0, 0) : new Vector3(0, pos, 0);
                 yield return null;
             }
+            scrollRect.content.localPosition = horizontal ? new Vector3(targetPosition.x, 0, 0) : new Vector3(0, targetPosition.y, 0);
         }
     }
 }
