@@ -342,7 +342,9 @@ public class GameController : AbstractGameController {
             }
         }
         // Checks the move still in progress at time out before the labels are cleared.
-        this.CheckWord();
+        if (this.currentMove.Sequence.Count > 0) {
+            this.CheckWord();
+        }
         this.wordController.ResetWordScoreLabel();
         this.wordController.ResetWordLabel();
 

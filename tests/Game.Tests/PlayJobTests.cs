@@ -290,6 +290,8 @@ public class PlayJobTests
 				run.Run(7f);
 				Assert.Equal("+" + GameResultData.Instance.GetXPGained() + " XP", meters.experienceMeter.currentValueText.text);
 				Assert.Equal("+" + GameResultData.Instance.GetInkGained(), meters.inkGanedMeter.currentValueText.text);
+				// The one word swiped is right; the empty move at the time out is no try.
+				Assert.Equal("100%", meters.accuracyMeter.currentValueText.text);
 				Assert.Equal(round == 0, meters.bestWordMeter.levelUpBadge.activeSelf);
 				string side = game.IsPlayer1 ? "player1" : "player2", other = game.IsPlayer1 ? "player2" : "player1";
 				run.RunUntil(() => (bool)serverGame["rounds"][round][side + "Done"]);
