@@ -374,6 +374,7 @@ public class GameOverController : MonoBehaviour
         tempTex.Apply();
 
 		byte[] screenshot = tempTex.EncodeToPNG();
+		Destroy(tempTex);
 
         var filePath = DataPathResolver.ruzzlePersistentDataPath + "/" + s_fileName;
 
