@@ -185,7 +185,7 @@ public class GameOverStats : MonoBehaviour
 
 		if (Fenlera.Singleton<GameResultData>.Instance.GetPointsForHighestFoundWord() > FilePersistantManager.GetMigratableFloatSettingAndroidLong(wordScorePersistanceKey, "BEST_WORD", 0f))
 		{
-			PlayerPrefs.SetFloat(wordScorePersistanceKey, Fenlera.Singleton<GameResultData>.Instance.GetMoveWithMostPoints().TotalScore);
+			PlayerPrefs.SetFloat(wordScorePersistanceKey, Fenlera.Singleton<GameResultData>.Instance.GetPointsForHighestFoundWord());
 		}
 	}
 }
