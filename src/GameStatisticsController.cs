@@ -83,7 +83,7 @@ public class GameStatisticsController : MonoBehaviour, Tacticsoft.ITableViewData
 		}
 		else
 		{
-			(cell as UserStatisticsCell).SetCellData( row + 1, statsList.opponentStatistics [row - 1] );
+			(cell as UserStatisticsCell).SetCellData( row, statsList.opponentStatistics [row - 1] );
 		}
 		
 		return cell;
