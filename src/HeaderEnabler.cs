@@ -33,5 +33,10 @@ using Spitfire;
             m_header.CustomActivate(true);
             UserMethods.UnregisterUserProgressRefreshedListener(OnUserProgressRefreshed);
         }
+
+        private void OnDestroy()
+        {
+            UserMethods.UnregisterUserProgressRefreshedListener(OnUserProgressRefreshed);
+        }
     }
 #endregion
