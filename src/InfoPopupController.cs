@@ -54,24 +54,24 @@ public class InfoPopupController : MonoBehaviour {
         if (pointingPosition.x < transform.position.x - 100f)
         {
             bubbleRectTransform.pivot           = new Vector2(0f, 1f);
-            bubbleRectTransform.anchoredPosition  = new Vector2(-paddingSide, bubbleRectTransform.anchoredPosition.y);
-            bubbleRectTransform.anchorMin           = new Vector2(paddingSide, -paddingTop);
-            bubbleRectTransform.anchorMax           = new Vector2(paddingSide, -paddingTop);
+            bubbleRectTransform.anchorMin           = new Vector2(0.5f, 0.5f);
+            bubbleRectTransform.anchorMax           = new Vector2(0.5f, 0.5f);
+            bubbleRectTransform.anchoredPosition  = new Vector2(-paddingSide, -paddingTop);
         }
         else if (pointingPosition.x > transform.position.x + 100f)
         {
             bubbleRectTransform.pivot           = new Vector2(1f, 1f);
-            bubbleRectTransform.anchoredPosition  = new Vector2(paddingSide, bubbleRectTransform.anchoredPosition.y);
-            bubbleRectTransform.anchorMin           = new Vector2(paddingSide, -paddingTop);
-            bubbleRectTransform.anchorMax           = new Vector2(paddingSide, -paddingTop);
+            bubbleRectTransform.anchorMin           = new Vector2(0.5f, 0.5f);
+            bubbleRectTransform.anchorMax           = new Vector2(0.5f, 0.5f);
+            bubbleRectTransform.anchoredPosition  = new Vector2(paddingSide, -paddingTop);
         }
         else
         {
             // Top-centre pivot so the bubble hangs below the pointer, horizontally centred on it.
             bubbleRectTransform.pivot = new Vector2(0.5f, 1f);
-            bubbleRectTransform.anchoredPosition = new Vector2(0f, bubbleRectTransform.anchoredPosition.y);
-            bubbleRectTransform.anchorMin           = new Vector2(bubbleRectTransform.rect.width / 2, -paddingTop);
-            bubbleRectTransform.anchorMax           = new Vector2(bubbleRectTransform.rect.width / 2, -paddingTop);
+            bubbleRectTransform.anchorMin           = new Vector2(0.5f, 0.5f);
+            bubbleRectTransform.anchorMax           = new Vector2(0.5f, 0.5f);
+            bubbleRectTransform.anchoredPosition = new Vector2(0f, -paddingTop);
         }
     }
 
