@@ -36,7 +36,7 @@ public class InkCounter : MonoBehaviour
 
     private void OnInkWalletUpdated(CommerceWallet wallet, bool animate = true)
     {
-        if (wallet != null)
+        if (wallet != null && this != null)
         {
             if (animate)
             {
