@@ -13,6 +13,8 @@ public class LevelProgressBar : MonoBehaviour
     [SerializeField]
     private Slider m_xpSlider;
 
+    private IDisposable m_xpGainedSubscription;
+
     private void Awake()
     {
     }
@@ -22,14 +24,26 @@ public class LevelProgressBar : MonoBehaviour
         UserMethods.RegisterUserProgressRefreshedListener(OnUserProgressUpdated);
 
         // If we're gaining experience, tick up to the new number after a game is done
-        Fenlera.Singleton<GameResultData>.Instance.xpGained.Do((newXp) =>
+        m_xpGainedSubscription = Fenlera.Singleton<GameResultData>.Instance.xpGained.Do((newXp) =>
         {
             UpdateProgressBar(newXp);
         }).Subscribe();
     }
 
+    private void OnDestroy()
+    {
+        if (m_xpGainedSubscription != null)
+        {
+            m_xpGainedSubscription.Dispose();
+        }
+    }
+
     public void OnUserProgressUpdated(UserProgress userProgress)
     {
+        if (this == null)
+        {
+            return;
+        }
         UpdateProgressBar();
     }
 
