@@ -8,6 +8,8 @@ public class LocalizationManager : MonoBehaviour {
 	
 	static Dictionary<string, string> s_dictionary = new Dictionary<string, string>();
 
+	static Dictionary<Text, KeyValuePair<string, string>> s_labelKeys = new Dictionary<Text, KeyValuePair<string, string>>();
+
 	public static BoardConstants.Language s_languageInApp
 	{
 		get;
@@ -149,7 +151,7 @@ public class LocalizationManager : MonoBehaviour {
 			
 			for (int i = 0; i < lines.Length; i++) 
 			{
-				string[] kvp = lines[i].Split(new char[] {s_separator});
+				string[] kvp = lines[i].Split(new char[] {s_separator}, 2);
 				
 				if (lines[i].Length == 0 || lines[i].StartsWith("//") || lines[i].StartsWith("/*")) 
 				{
@@ -158,10 +160,10 @@ public class LocalizationManager : MonoBehaviour {
 				
 				if (kvp.Length != 2) 
 				{
-					return;
+					continue;
 				}
 				
-				s_dictionary.Add(kvp[0].Trim(new char[] {' ', '\"'}), kvp[1].Trim(new char[] {' ', '\"', ';'}).Replace("\\n", "\n"));
+				s_dictionary[kvp[0].Trim(new char[] {' ', '\"'})] = kvp[1].Trim(new char[] {' ', '\"', ';'}).Replace("\\n", "\n");
 			}
 		}
 	}
@@ -171,7 +173,15 @@ public class LocalizationManager : MonoBehaviour {
 		Object[] textObjects = FindObjectsOfType(typeof(Text));
 		for(int i=0;i<textObjects.Length;i++)
 		{
-			((Text)textObjects[i]).text = Localize(((Text)textObjects[i]).text);
+			Text label = (Text)textObjects[i];
+			string key = label.text;
+			KeyValuePair<string, string> entry;
+			if (s_labelKeys.TryGetValue(label, out entry) && entry.Value == label.text)
+			{
+				key = entry.Key;
+			}
+			label.text = Localize(key);
+			s_labelKeys[label] = new KeyValuePair<string, string>(key, label.text);
 		}
 	}
 
@@ -189,6 +199,7 @@ public class LocalizationManager : MonoBehaviour {
 	
 	public static void SwitchLanguage(int languageIndex)
 	{
+		s_languageInApp = (BoardConstants.Language)languageIndex;
 		SetUpDictionary();
 		
 		LocalizeLabels();
