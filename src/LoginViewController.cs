@@ -87,11 +87,12 @@ public class LoginViewController : MonoBehaviour {
 
     void Update()
     {
-        // Tab walks UI navigation downward from the selected object, so something must be selected
-        // and carry a Selectable when Tab is pressed.
-        if(Input.GetKeyDown(KeyCode.Tab))
+        // Tab walks UI navigation downward from the selected object, and does nothing unless
+        // something is selected and carries a Selectable.
+        if(Input.GetKeyDown(KeyCode.Tab) && m_system != null && m_system.currentSelectedGameObject != null)
         {
-            var selectable = m_system.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnDown();
+            var current = m_system.currentSelectedGameObject.GetComponent<Selectable>();
+            var selectable = current != null ? current.FindSelectableOnDown() : null;
             
             if (selectable != null)
             {
