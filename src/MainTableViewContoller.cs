@@ -290,7 +290,7 @@ public class MainTableViewContoller : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This is only true at row 0 when the next row is a header or footer. The last row of the list
+	/// This is only true at row 0 or after a header when the next row is a header or footer. The last row of the list
 	/// never matches, because it needs a row after it.
 	/// </summary>
 	private bool IsSingleCell(int row)
@@ -298,7 +298,7 @@ public class MainTableViewContoller : MonoBehaviour
 		// if it's the only cell, it's the top and the bottom
 		if (m_cells.Count > row + 1) {
 			// check for Header cells in between
-			if (row == 0) {
+			if (row == 0 || m_cells[row-1].cellKind == CellKind.Header) {
 				if (m_cells[row+1].cellKind == CellKind.Header ||
 				    m_cells[row+1].cellKind == CellKind.Footer) {
 					return true;
@@ -313,7 +313,7 @@ public class MainTableViewContoller : MonoBehaviour
 		// if it's the first cell in a group, but not the last, it's the top
 		if (m_cells.Count > row + 1) {
 			// check for Header cells in between
-			if (row == 0) {
+			if (row == 0 || m_cells[row-1].cellKind == CellKind.Header) {
 				if (m_cells[row+1].cellKind != CellKind.Header &&
 				    m_cells[row+1].cellKind != CellKind.Footer) {
 					return true;
