@@ -96,8 +96,9 @@ public class PlayerDetailController : MonoBehaviour {
 		this.userStats = userStats;
 
 		statsContent.SetupStatsView (userStats);
-		// This handler is added each time stats arrive, so repeated openings stack duplicate
-		// subscriptions on the same snapper.
+		// This handler is removed before being added each time stats arrive, so repeated openings
+		// keep a single subscription on the same snapper.
+		statsContent.snapper.onMoveToSnapFinished -= new ScrollViewSnapper.OnMoveToSnapFinished(SnapFinished);
 		statsContent.snapper.onMoveToSnapFinished += new ScrollViewSnapper.OnMoveToSnapFinished(SnapFinished);
 		// Page 0 is shown first after setup, so the rank text starts from the first statistics
 		// entry.
