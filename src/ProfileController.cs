@@ -103,6 +103,7 @@ public class ProfileController : MonoBehaviour {
 			// The view is rebuilt only when the new data has more statistics entries than the
 			// current data, so an equal-sized refresh is skipped.
 			if(this.userStats == null || userStats.statistics.Count > this.userStats.statistics.Count) {
+				this.userStats = userStats;
 				statsContent.GetComponent<StatContentController> ().SetupStatsView(userStats);
 			}
 		}
@@ -150,7 +151,8 @@ public class ProfileController : MonoBehaviour {
 	{
 		StatContentController statContoller = statsContent.GetComponent<StatContentController> ();
 		statContoller.SetupStatsView (userStats);
-		// Subscribed again on every stats setup, so each call adds another SnapFinished handler.
+		// Any earlier SnapFinished handler is removed first, so only one stays subscribed.
+		statContoller.snapper.onMoveToSnapFinished -= SnapFinished;
 		statContoller.snapper.onMoveToSnapFinished += SnapFinished;
 	}
 

@@ -265,8 +265,12 @@ public class ProfileJobTests
 			GameMethods.ResignGame(invite.id);
 			game.RunUntil(() => (int)game.Server.State.GameById(invite.id)["state"] == GameServer.State.Finished);
 
-			// The profile shows the statistics it has and reads them again for its next opening.
-			OpenProfile(game);
+			// The profile shows the statistics it has and reads them again for its next opening;
+			// those read while it is open are the ones a swipe shows.
+			ProfileController first = OpenProfile(game);
+			game.RunUntil(() => first.statsContent.GetComponent<StatContentController>().parentPagingContent.GetComponentsInChildren<ProfileStatsView>().Length == 2);
+			first.SnapFinished(1);
+			Assert.Equal("1484", first.rank.text);
 			NavigationManager.Instance.Pop();
 			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
 			game.Run(1f);
