@@ -24,7 +24,7 @@ public class PullToRefreshController : MonoBehaviour, IBeginDragHandler, IEndDra
 
     public void OnEndDrag(PointerEventData data)
     {
-        if(pullToRefreshCell.ShouldRefreshOnEndDrag())
+        if(!pullToRefreshCell.refreshing && pullToRefreshCell.ShouldRefreshOnEndDrag())
         {
             // The cell picks this flag up on its next Update and starts its loading animation.
             pullToRefreshCell.refreshing = true;
