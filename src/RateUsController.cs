@@ -100,6 +100,7 @@ public class RateUsController : MonoBehaviour
             }
             else
             {
+                m_stars[i].transform.GetChild(0).gameObject.SetActive(false);
                 m_stars[i].GetComponent<Image>().color = s_defaultColor;
                 m_stars[i].SetActive(true);
             }
