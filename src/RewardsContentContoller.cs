@@ -45,8 +45,9 @@ public class RewardsContentContoller : MonoBehaviour {
 		// pages.
 		indicators.Init (CalculatePages() + 1); 
 
-		// Each call adds another subscription, so the handler runs once per setup that has
-		// happened.
+		// Any earlier subscription is removed first, so the handler runs once however often setup
+		// has happened.
+		snapper.onMoveToSnapFinished -= SnapFinished;
 		snapper.onMoveToSnapFinished += SnapFinished;
 		indicators.SetActivePage (snapper.CurrentSnapIndex ());
 	}
@@ -143,6 +144,12 @@ public class RewardsContentContoller : MonoBehaviour {
 
 	public void SnapFinished(int activePage) {
 		indicators.SetActivePage (activePage);
+	}
+
+	private void OnDestroy() {
+		if (snapper != null) {
+			snapper.onMoveToSnapFinished -= SnapFinished;
+		}
 	}
 
 	private int GetActivePage () {
