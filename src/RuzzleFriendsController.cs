@@ -21,9 +21,10 @@ public class RuzzleFriendsController : MonoBehaviour, ITableViewDataSource
     /// </summary>
     private int numInstancesCreated = 0;
     /// <summary>
-    /// The row captured when the invite prompt opens; the confirm handler reads it later.
+    /// The row of the invited user; the confirm handler looks it up again by user.
     /// </summary>
     private int pendingInvitedUserRow = 0;
+    private Spitfire.RuzzleUser pendingInvitedUser = null;
     private static RuzzleViewController s_viewController = null;
     private List<CellDescription> cellList = new List<CellDescription>();
     private List<Spitfire.RuzzleUser> userList = new List<Spitfire.RuzzleUser>();
@@ -334,6 +335,7 @@ public class RuzzleFriendsController : MonoBehaviour, ITableViewDataSource
     public void InvitePlayerToGame(int row)
     {
         pendingInvitedUserRow = row;
+        pendingInvitedUser = cellList[row].user;
 
         MessageChoiceAlertData inviteAlertData = new MessageChoiceAlertData();
         inviteAlertData.OnConfirm = new System.Action(InviteConfirmDelegate);
@@ -350,15 +352,19 @@ public class RuzzleFriendsController : MonoBehaviour, ITableViewDataSource
     /// </summary>
     private void InviteConfirmDelegate()
     {
-        CellDescription cell = cellList[pendingInvitedUserRow];
-        cellList.RemoveAt(pendingInvitedUserRow);
-        cell.alreadyInvited = true;
-        cellList.Insert(pendingInvitedUserRow, cell);
+        pendingInvitedUserRow = cellList.FindIndex(c => c.user != null && c.user.userId == pendingInvitedUser.userId);
+        if (pendingInvitedUserRow >= 0)
+        {
+            CellDescription cell = cellList[pendingInvitedUserRow];
+            cellList.RemoveAt(pendingInvitedUserRow);
+            cell.alreadyInvited = true;
+            cellList.Insert(pendingInvitedUserRow, cell);
 
-        tableView.ReloadData();
+            tableView.ReloadData();
+        }
 
         // The invite is sent after the row already shows as invited.
-        Spitfire.GameMethods.SendGameInvite(cellList[pendingInvitedUserRow].user.userId, FilePersistantManager.GetCurrentLanguage());
+        Spitfire.GameMethods.SendGameInvite(pendingInvitedUser.userId, FilePersistantManager.GetCurrentLanguage());
     }
 
     

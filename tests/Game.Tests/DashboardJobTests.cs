@@ -268,6 +268,41 @@ public class DashboardJobTests : System.IDisposable
 		}
 	}
 
+	// The friends come back while the invite prompt of a found friend is open: the prompt still
+	// invites that friend.
+	[Fact]
+	public void AFoundFriendIsInvitedThoughTheListIsRebuiltUnderThePrompt()
+	{
+		using (var game = new GameRun())
+		{
+			JObject me = LogIn(game, "ann", "Dora", "Bea");
+			lock (game.Server.State)
+			{
+				JObject dora = game.Server.State.UserByName("Dora");
+				((JArray)me["_friends"]).Add(dora["userId"]);
+				((JArray)dora["_friends"]).Add(me["userId"]);
+			}
+			OpenNewGameMenu(game);
+			GameRun.Top<NewGameController>().RuzzleFriendsClicked();
+			game.RunUntil(() => Rows<UserCellController>("RuzzleFriendCellController_").Any(c => Shown(c.playerName) == "Dora"));
+			game.Run(1f);
+			SearchFieldCellController search = Rows<SearchFieldCellController>("RuzzleSearchCellController_").Single();
+			search.inputField.text = "bea";
+			search.OnFinishedTyping();
+			game.RunUntil(() => Rows<UserCellController>("RuzzleFriendCellController_").Any(c => Shown(c.playerName) == "Bea"));
+			// Bea is added, and Dora found and asked before the friends list comes back.
+			Rows<UserCellController>("RuzzleFriendCellController_").Single(c => Shown(c.playerName) == "Bea").OnPlayClicked();
+			search.inputField.text = "dora";
+			search.OnFinishedTyping();
+			game.RunUntil(() => Rows<UserCellController>("RuzzleFriendCellController_").Count(c => Shown(c.playerName) == "Dora") == 2);
+			Rows<UserCellController>("RuzzleFriendCellController_").First(c => Shown(c.playerName) == "Dora").OnPlayClicked();
+			game.RunUntil(() => Popup() != null && Rows<UserCellController>("RuzzleFriendCellController_").Count(c => Shown(c.playerName) == "Dora") == 1);
+			Popup().Confirm();
+			game.RunUntil(() => GamesBetween(game, me, "Dora").Count == 1);
+			Assert.Empty(GamesBetween(game, me, "Bea"));
+		}
+	}
+
 	[Fact]
 	public void APreviousOpponentIsListedAndInvitedAgain()
 	{
