@@ -260,7 +260,7 @@ public class ScrollViewSnapper : MonoBehaviour, IBeginDragHandler, IEndDragHandl
 			// Example: this object at y 0, snap at y 120 and content at y 300 give a target of 0 -
 			// (120 - 300) = 180.
 			float lerpedYValue = Mathf.Lerp(content.position.y, (transform.position - (currentSnap.position - content.position)).y, Time.deltaTime * snappingForce * snapSpeed);
-			content.position = new Vector2(content.position.x, lerpedYValue);
+			content.position = new Vector3(content.position.x, lerpedYValue, content.position.z);
 
 			// Both the remaining distance and the combined speed must be small before the view
 			// counts as at rest.
@@ -278,7 +278,7 @@ public class ScrollViewSnapper : MonoBehaviour, IBeginDragHandler, IEndDragHandl
         else
         {
             float lerpedXValue = Mathf.Lerp(content.position.x, (transform.position - (currentSnap.position - content.position)).x, Time.deltaTime * snappingForce * snapSpeed);
-			content.position = new Vector2(lerpedXValue, content.position.y);
+			content.position = new Vector3(lerpedXValue, content.position.y, content.position.z);
 			
 			if (Mathf.Abs(content.position.x - (transform.position - (currentSnap.position - content.position)).x) < restingDistance && ScrollRectVelocity() < restingVelocity)
 			{
