@@ -117,8 +117,8 @@ public class SettingsAccountController : MonoBehaviour
     private void OnWillShow()
     {
         // Checked before the reload below, so returning from the avatar picker with pending edits
-        // still shows the save button.
-        if (settingsDirty || settingsUsernameDirty)
+        // still shows the save button; a fresh open starts without it.
+        if (comingFromAvatarSelection && (settingsDirty || settingsUsernameDirty))
             m_saveHeaderButton.CustomActivate(true);
         else
             m_saveHeaderButton.SetActive(false);
@@ -338,12 +338,17 @@ public class SettingsAccountController : MonoBehaviour
     {
         if(error != null)
         {
-            // Only the already-exists server error gets a response, the suggestions popup; other
-            // errors show nothing.
+            // The already-exists server error gets the suggestions popup; other errors mark the
+            // username dirty again and show the save button so it can be resent.
             if (DUtility.IsServerError(error, "user already exists"))
             {
                 Debug.Log("User already exists");
                 ShowSuggestUsernamePopup(error);
+            }
+            else
+            {
+                settingsUsernameDirty = true;
+                m_saveHeaderButton.CustomActivate(true);
             }
         }
         else
@@ -456,13 +461,13 @@ public class SettingsAccountController : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes the chosen name straight onto the player and resends it with the same callback, so
+    /// Puts the chosen name on the edit user and resends it with the same callback, so
     /// another clash opens a new suggestions popup.
     /// </summary>
     private void SelectUsernameFromPopup(string username)
     {
-        UserMethods.Player.username = username;
-        UserMethods.UpdateUsername(UserMethods.Player, CallbackUpdateUsername);
+        editUser.username = username;
+        UserMethods.UpdateUsername(editUser, CallbackUpdateUsername);
     }
 
     private void IssuesWithPasswordPopup(string title, string message)
