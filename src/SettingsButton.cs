@@ -43,11 +43,15 @@ public class SettingsButton : MonoBehaviour
     {
         if (toggle)
         {
-            // A missing key counts as set. The toggle is only ever switched on here, and switching
-            // it fires OnToggleChanged, which writes setValue back.
+            // A missing key counts as set. The toggle is switched to match here, and switching
+            // it fires OnToggleChanged, which writes setValue or unsetValue back.
             if (PlayerPrefs.GetInt(settingKey, setValue) == setValue)
             {
                 toggle.isOn = true;
+            }
+            else
+            {
+                toggle.isOn = false;
             }
         }
     }
