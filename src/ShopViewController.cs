@@ -65,6 +65,7 @@ public class ShopViewController : MonoBehaviour, Tacticsoft.ITableViewDataSource
 		s_viewController.OnWillShow += OnWillShow;
 		s_viewController.OnShown += OnShow;
 		s_viewController.OnWillHide += OnWillHide;
+		Spitfire.CommerceMethods.RegisterCommerceDetailsReadListener(ReloadTableData);
 
 		m_tableView.dataSource = this;
 	}
@@ -78,9 +79,8 @@ public class ShopViewController : MonoBehaviour, Tacticsoft.ITableViewDataSource
 
     private void OnWillShow()
     {
-        // The commerce listener is registered on every show but never unregistered here, while the
-        // ink wallet handler is removed in OnWillHide.
-        Spitfire.CommerceMethods.RegisterCommerceDetailsReadListener(ReloadTableData);
+        // The commerce listener is registered once in Awake, while the ink wallet handler is
+        // added here and removed in OnWillHide.
         Spitfire.CommerceMethods.InkWalletRefreshedEvent += InkWalletUpdated;
 
         ReloadTableData();
@@ -102,6 +102,8 @@ public class ShopViewController : MonoBehaviour, Tacticsoft.ITableViewDataSource
 
     public void ReloadTableData()
     {
+        if (m_tableView == null)
+            return;
         m_tableView.ReloadData();
     }
 
