@@ -88,6 +88,7 @@ namespace Spitfire {
 		public static void ReportAchievementDone(Spitfire.Achievement achievement) {
 			QueueExecutor.QueueRequest(new RequestReportAchievement() { achievement = achievement }, delegate(Spitfire.Achievement achivement, Error error) {
 				if(error != null) {
+					Debug.LogWarning("Reporting achievement " + achievement.name + " failed: " + error);
 				}
 			});
 		}
