@@ -312,20 +312,23 @@ namespace Spitfire
 		}
 
 		/// <summary>
-		/// The event is raised without a null check, so calling this before any chip listener is
-		/// registered throws.
+		/// The event is raised only when a chip listener is registered.
 		/// </summary>
 		public static void UpdateChipsLocally(int chips) {
             if (chipWallet != null) {
 				chipWallet.amount += chips;
-				ChipWalletRefreshedEvent(chipWallet);
+				if (ChipWalletRefreshedEvent != null) {
+					ChipWalletRefreshedEvent(chipWallet);
+				}
 			}
 		}
 
 		public static void UpdateCoinsLocally(int coins) {
             if (coinWallet != null) {
 				coinWallet.amount += coins;
-				CoinWalletRefreshedEvent(coinWallet);
+				if (CoinWalletRefreshedEvent != null) {
+					CoinWalletRefreshedEvent(coinWallet);
+				}
 			}
 		}
 
