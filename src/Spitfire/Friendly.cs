@@ -10,8 +10,8 @@ namespace Spitfire {
 
 		public static void UpdateFriendlyAchievement() {
 			List<Achievement> achivement = AchievementMethods.GetAchievementForKey(GameAchievement.FRIENDLY);
-			// Only the first tier is checked; a missing key throws here since the list is null.
-			if(!achivement[0].userAchievement.completed) {  // achievement still not done?
+			// Every tier is checked; steps are added while any tier remains open.
+			if(achivement != null && !AchievementMethods.AchivementCompleted(achivement)) {  // achievement still not done?
 				AchievementMethods.UpdateStepsForAchievement(1, GameAchievement.FRIENDLY);
 			}
 		}
