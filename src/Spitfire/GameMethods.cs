@@ -386,9 +386,10 @@ namespace Spitfire
                                 GameList finishedGames = Cache.GetCacheEntry<GameList>("finishedGames");
                                 // finished games should always have a header cached
                                 int index = finishedGames.games.FindIndex(item => item.id == gameResponse.game.id);
-                                // FindIndex returns -1 if the game was never moved locally, which
-                                // makes this indexer throw.
-                                finishedGames.games[index] = gameResponse.game;
+                                // FindIndex returns -1 if the game was never moved locally; it is
+                                // then inserted at the front.
+                                if (index < 0) finishedGames.games.Insert(0, gameResponse.game);
+                                else finishedGames.games[index] = gameResponse.game;
                                 Cache.DoCache(finishedGames);
                             }
                             game.UpdateRounds();
@@ -402,7 +403,7 @@ namespace Spitfire
         {
             GameList gameList = Cache.GetCacheEntry<GameList>("requests");
             // A placeholder with no id and opponent -1 shows the pending request at once; it is
-            // not removed when the real game arrives.
+            // removed when the request fails or is matched.
             Game game = new Game
                 {
                     language = language,
@@ -451,6 +452,7 @@ namespace Spitfire
                     {
                         if (error != null)
                         {
+                            RemoveRandomOpponentPlaceholder(game);
                         }
                         else
                         {
@@ -458,6 +460,7 @@ namespace Spitfire
                             // running games; otherwise the request stays pending.
                             if (g != null && g.id > 0 && g.player2User != null && g.player2User.userId != -1)
                             {
+                                RemoveRandomOpponentPlaceholder(game);
                                 Cache.DoCache(g);
                                 gameList = Cache.GetCacheEntry<GameList>("games");
                                 gameList.games.Add(g);
@@ -465,6 +468,17 @@ namespace Spitfire
                             }
                         }
                     });
+        }
+
+        private static void RemoveRandomOpponentPlaceholder(Game placeholder)
+        {
+            GameList requests = Cache.GetCacheEntry<GameList>("requests");
+            if (requests == null || requests.games == null) return;
+            int index = requests.games.IndexOf(placeholder);
+            if (index < 0) index = requests.games.FindIndex(item => item.id <= 0 && item.player2User != null && item.player2User.userId == -1 && item.language == placeholder.language);
+            if (index < 0) return;
+            requests.games.RemoveAt(index);
+            Cache.DoCache(requests);
         }
 
         /// <summary>
