@@ -40,15 +40,19 @@ namespace Spitfire
 				if (achievementForKey != null && !achievementForKey[0].userAchievement.completed)
 				{
 					UserStatistics allPlayerStatisticFromCache = StatisticMethods.GetAllPlayerStatisticFromCache();
-					int wonCount = 0;
-					// With no cached statistics the count stays zero and is still written as
-					// progress.
+					// With no cached statistics nothing is written as progress.
+					if (allPlayerStatisticFromCache == null)
+					{
+						return;
+					}
+					// The language just won counts as one step, as the cache may not hold this win yet.
+					int wonCount = 1;
 					if (allPlayerStatisticFromCache != null)
 					{
 						foreach (UserStatistic current in allPlayerStatisticFromCache.statistics)
 						{
-							// Entries in this game's language are skipped, so that language adds
-							// no step here.
+							// Entries in this game's language are skipped, as that language is
+							// already counted above.
 							if (current.won > 0 && current.language != game.language)
 							{
 								wonCount++;
