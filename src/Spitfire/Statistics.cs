@@ -187,7 +187,7 @@ namespace Spitfire
                 } 
                 else
                 {
-                    Cache.DoCache( opponentStatsList );
+                    opponentStatsList = Cache.DoCache( opponentStatsList );
                     receiver( opponentStatsList, error );
                 }
             } );
