@@ -136,14 +136,14 @@ namespace Spitfire
 		/// <returns>Returns the score's placement.</returns>
 		public static int GetDailyPlacementFromScore(int score, List<TournamentParticipant> leaderboard)
 		{
-			// Returns the index of the first participant whose dailyScore is strictly greater than
+			// Returns the index of the first participant whose dailyScore is strictly less than
 			// score, or leaderboard.Count if there is none. Example: daily scores [300, 200, 100]
-			// and score 250 give 0; score 400 gives 3; an empty list gives 0.
+			// and score 250 give 1; score 400 gives 0; an empty list gives 0.
 			int currentPlacement = 0;
 			for (; currentPlacement < leaderboard.Count; ++currentPlacement)
 			{	
 				TournamentParticipant currentParticipant = leaderboard[currentPlacement];
-				if(currentParticipant.stats.dailyScore > score)
+				if(currentParticipant.stats.dailyScore < score)
 					break;
 			}
 
