@@ -179,11 +179,11 @@ namespace Spitfire
 				int index = tournament.participants.FindIndex(item => item.user.userId == UserMethods.Player.userId);
 				
 				// Is the score better than today's?
-				TournamentParticipant myScoreOnTournamentDay = tournament.participants[index];
+				TournamentParticipant myScoreOnTournamentDay = index >= 0 ? tournament.participants[index] : null;
 				
 				// Only a better score than today's best replaces it. Equal or lower scores leave
 				// the cache unchanged.
-				if(myScoreOnTournamentDay.stats.dailyScore < result.Score)
+				if(myScoreOnTournamentDay != null && myScoreOnTournamentDay.stats.dailyScore < result.Score)
 				{
 					// Update score
 					myScoreOnTournamentDay.stats.score -= myScoreOnTournamentDay.stats.dailyScore;
@@ -264,8 +264,9 @@ namespace Spitfire
 			// Update the wallet amount in cache, from tournament being won (optimistic update)
 			CommerceWallet currentWallet = CommerceMethods.GetCachedCommerceWalletCoins();
 			// The wallet is credited before the request is sent, using the reward at the player's
-			// weekly placement. An error response leaves the credit in place.
-			currentWallet.amount += weeklyLeaderboard[TournamentHelper.GetMeWeeklyPlacement()].reward.amount;
+			// weekly placement. An error response takes the credit back.
+			var claimedReward = weeklyLeaderboard[TournamentHelper.GetMeWeeklyPlacement()].reward.amount;
+			currentWallet.amount += claimedReward;
 			
 			// Notify about wallet stuff
 			Cache.DoCache(currentWallet);
@@ -287,6 +288,11 @@ namespace Spitfire
 			{
 				if (error != null)
 				{
+					CommerceWallet wallet = CommerceMethods.GetCachedCommerceWalletCoins();
+					wallet.amount -= claimedReward;
+					Cache.DoCache(wallet);
+					CommerceMethods.OnWalletUpdated(typeof(RequestGetBalance), wallet);
+					reciever(null, error);
 				}
 				else
 				{
@@ -296,7 +302,7 @@ namespace Spitfire
 					UpdateLeaderboards();
 					Cache.DoCache(newTournament.tournament);
                     
-                    reciever(tournament.tournament, error);
+                    reciever(tournament, error);
 				}
 			});
 		}
