@@ -42,7 +42,7 @@ namespace Spitfire
 			UserMethods.userProgressRefreshed = (System.Action<UserProgress> )System.Delegate.Combine(UserMethods.userProgressRefreshed, action);
 			if (UserMethods.Player != null && UserMethods.Player.userProgress != null && GameConfigurationMethods.gameConfiguration != null)
 			{
-				UserMethods.userProgressRefreshed(UserMethods.Player.userProgress);
+				action(UserMethods.Player.userProgress);
 			}
 		}
 
@@ -221,6 +221,10 @@ namespace Spitfire
 
 		public static void OnUpdateUserProgress (System.Type request, Response response)
 		{
+			if (Player == null)
+			{
+				return;
+			}
 			GameResponse gameResponse = (GameResponse)response;
 			if(gameResponse != null && gameResponse.userProgress != null)
 			{
