@@ -57,9 +57,8 @@ public class SpitfireGameObject : Singleton<SpitfireGameObject>
         
         QueueExecutor = new QueueExecutor( apiUrl, 1, Persistence, httpExecutor, sharedKey );
         QueueExecutor.Platform = "android";
-        // Version is read here before it is reassigned below, so the user agent carries the value
-        // QueueExecutor had before that assignment.
-        QueueExecutor.UserAgent = "AndroidUnity/Ruzzle/" + QueueExecutor.Version;
+        // The user agent carries the same bundle version that is assigned to Version below.
+        QueueExecutor.UserAgent = "AndroidUnity/Ruzzle/" + TrackedBundleVersion.Current.version;
         QueueExecutor.OSVersion = SystemInfo.operatingSystem;
         QueueExecutor.DeviceModel = SystemInfo.deviceModel;
         QueueExecutor.Version = TrackedBundleVersion.Current.version;
@@ -157,7 +156,10 @@ public class SpitfireGameObject : Singleton<SpitfireGameObject>
     /// </summary>
     void Update () 
     {
-        QueueExecutor.Update();
+        if ( QueueExecutor != null )
+        {
+            QueueExecutor.Update();
+        }
     }
 
     void Awake ()
