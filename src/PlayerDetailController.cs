@@ -277,7 +277,7 @@ public class PlayerDetailController : MonoBehaviour {
 	public void SnapFinished(int activePage)
 	{
 		// Pages beyond the available statistics leave the previous rank text unchanged.
-		if (userStats != null && userStats.statistics.Count > activePage) {
+		if (userStats != null && userStats.statistics != null && userStats.statistics.Count > activePage) {
 			rank.text = userStats.statistics [activePage].ranking.ToString ();
 		}
 	}

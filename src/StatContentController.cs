@@ -24,7 +24,7 @@ public class StatContentController : MonoBehaviour {
 
 	public void SetupStatsView(UserStatistics userStats) {
 
-		if (userStats == null)
+		if (userStats == null || userStats.statistics == null)
 			return;
 
 		this.userStats = userStats;
@@ -42,8 +42,9 @@ public class StatContentController : MonoBehaviour {
 		// One indicator per language page; there is no extra page here.
 		indicators.Init (userStats.statistics.Count); 
 
-		// Each call adds another subscription, so the handler runs once per setup that has
-		// happened.
+		// Only one subscription is kept, so the handler runs once per snap however often setup
+		// happens.
+		snapper.onMoveToSnapFinished -= SnapFinished;
 		snapper.onMoveToSnapFinished += SnapFinished;
 
 		if (userStats != null && userStats.statistics != null && userStats.statistics.Count > 0) {
