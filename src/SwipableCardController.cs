@@ -67,6 +67,10 @@ public class SwipableCardController : MonoBehaviour, UnityEngine.EventSystems.ID
 
 	public void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData)
     {
+		if (discarded)
+		{
+			return;
+		}
 		float cardWidth = (transform as RectTransform).rect.width;
 		float dragDist = transform.localPosition.x - dragStartPosition.x;
 
