@@ -45,6 +45,11 @@ public class TeamCreateViewController : MonoBehaviour
 
     private bool m_isEditMode;
 
+    private string m_prevName;
+    private int m_prevIcon;
+    private string m_prevDescription;
+    private int m_prevPrivacy;
+
     private static RuzzleViewController s_viewController;
 
     /// <summary>
@@ -152,15 +157,17 @@ public class TeamCreateViewController : MonoBehaviour
 
             if (m_isEditMode)
             {
-                // The shared team object is changed before the server answers, so a failed update
-                // still leaves these values in it.
+                // The shared team object is changed before the server answers; CreateTeamDone puts
+                // the previous values back if the update fails.
+                m_prevName = TeamplayMethods.team.name;
+                m_prevIcon = TeamplayMethods.team.icon;
+                m_prevDescription = TeamplayMethods.team.description;
+                m_prevPrivacy = TeamplayMethods.team.privacy;
                 TeamplayMethods.team.name = m_teamName.text;
                 TeamplayMethods.team.icon = m_iconId;
                 TeamplayMethods.team.description = m_description.text;
                 TeamplayMethods.team.privacy = m_visibilityOpen;
-                // The saved language is always the current app language, not the one shown on
-                // screen.
-                TeamplayMethods.team.language = FilePersistantManager.GetCurrentLanguage();
+                // The team's stored language is kept, as shown on screen.
                 TeamplayMethods.UpdateTeam(TeamplayMethods.team, CreateTeamDone);
             }
             else
@@ -218,6 +225,14 @@ public class TeamCreateViewController : MonoBehaviour
 
         if (error != null)
         {
+            if (m_isEditMode && TeamplayMethods.team != null)
+            {
+                TeamplayMethods.team.name = m_prevName;
+                TeamplayMethods.team.icon = m_prevIcon;
+                TeamplayMethods.team.description = m_prevDescription;
+                TeamplayMethods.team.privacy = m_prevPrivacy;
+            }
+
             if (Utils.IsServerError(error, "invalid teamname"))
             {
                 Debug.Log("Error: invalid teamname");

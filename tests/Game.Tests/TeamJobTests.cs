@@ -472,7 +472,8 @@ public class TeamJobTests
 	}
 
 	// The captain's team home: two of the server's players join the new team; the captain edits
-	// the team, kicks one member and hands the captaincy to the other, who then has the actions.
+	// the team (a taken name is refused, the team keeps its own), kicks one member and hands the
+	// captaincy to the other, who then has the actions.
 	[Fact]
 	public void CaptainEditsTheTeamKicksAMemberAndHandsOverTheCaptaincy()
 	{
@@ -503,6 +504,15 @@ public class TeamJobTests
 			game.Run(1f);
 			TeamCreateViewController edit = GameRun.Top<TeamCreateViewController>();
 			Assert.Equal("Boss Crew", edit.GetComponentsInChildren<InputField>(true).First(f => f.name == "m_teamName").text);
+			// A taken name is refused by the server, and the team keeps the name it has there.
+			InputField editName = edit.GetComponentsInChildren<InputField>(true).First(f => f.name == "m_teamName");
+			editName.text = (string)game.Server.State.Teams.First(t => t != created)["name"];
+			edit.OnClickCreateTeam();
+			game.RunUntil(() => AlertTitle() == LocalizationManager.Localize("TEAM_CREATE_NAME_ALREADY_TAKEN_TITLE"));
+			Object.FindObjectsOfType<SingleButtonAlertView>().First().Confirm();
+			game.Run(1f);
+			Assert.Equal("Boss Crew", TeamplayMethods.team.name);
+			editName.text = "Boss Crew";
 			edit.GetComponentsInChildren<InputField>(true).First(f => f.name == "m_description").text = "We play at night";
 			edit.OnClickPrivacy();
 			edit.OnClickCreateTeam();
