@@ -54,7 +54,7 @@ public class TeamHelpBooster : IBooster
 			GameRoundMove gameRoundMove2 = null;
 			// Creativity acts as the chance of taking a long word. The int Range excludes its
 			// upper bound, so the last entry of either pool is never picked.
-			if ((float)this.selectedTeamMember.memberStatistics.creativity > UnityEngine.Random.Range(0f, 1f))
+			if (list2.Count > 0 && (float)this.selectedTeamMember.memberStatistics.creativity > UnityEngine.Random.Range(0f, 1f))
 			{
 				gameRoundMove2 = list2[UnityEngine.Random.Range(0, list2.Count - 1)];
 			}

@@ -698,6 +698,18 @@ public class TeamJobTests
 		}
 	}
 
+	// A creative team mate's help on a board with no word of six letters or more deals the short
+	// words.
+	[Fact]
+	public void TeamHelpOnABoardWithoutLongWordsDealsShortWords()
+	{
+		var booster = new TeamHelpBooster { selectedTeamMember = new TeamMember { memberStatistics = new UserStatistic { creativity = 1, accuracy = 1 } } };
+		var moves = new List<GameRoundMove> { new GameRoundMove { Sequence = new List<int> { 0, 1, 2 }, Word = "ABC" }, new GameRoundMove { Sequence = new List<int> { 4, 5, 6, 7 }, Word = "EFGH" } };
+		List<GameRoundMove> dealt = booster.GetBoosterMovesWithPossibleMoves(moves);
+		Assert.NotEmpty(dealt);
+		Assert.All(dealt, m => Assert.Contains(m, moves));
+	}
+
 	// A lost or drawn match shows its own line with the bet and no claim; back closes it, the bet
 	// stays paid and the team gets its points. The next bet may not exceed the chips left.
 	[Theory]
