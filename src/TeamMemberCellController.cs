@@ -57,9 +57,11 @@ public class TeamMemberCellController : MonoBehaviour {
         score.text = teamMember.stats.score + string.Empty;
         // Only the player's own row pulses; Update reads this flag every frame.
         m_isPulsing = teamMember.user.userId == UserMethods.Player.userId;
-        // With no reward the coin text keeps whatever the prefab or an earlier call left in it.
+        // With no reward the coin text is cleared.
         if (teamMember.reward != null) {
             coinReward.text = teamMember.reward.amount.ToString();
+        } else {
+            coinReward.text = string.Empty;
         }
 
         avatar.SetImage(teamMember.user, false);
