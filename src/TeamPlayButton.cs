@@ -22,6 +22,10 @@ public class TeamPlayButton : MonoBehaviour {
         CommerceMethods.RegisterChipWalletListener(OnChipWalletUpdated);
     }
 
+    void OnDestroy() {
+        CommerceMethods.UnregisterChipWalletListener(OnChipWalletUpdated);
+    }
+
     public void OnWillShow() {
         CommerceWallet wallet = CommerceMethods.GetCachedCommerceWalletChips();
         if (wallet != null) {

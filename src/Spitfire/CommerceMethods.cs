@@ -182,6 +182,10 @@ namespace Spitfire
 			ChipWalletRefreshedEvent += action;
 		}
 
+		public static void UnregisterChipWalletListener(Action<DavinciConnector.CommerceWallet> action) {
+			ChipWalletRefreshedEvent -= action;
+		}
+
 		public static void RegisterCommerceDetailsReadListener(Action action) {
 			CommerceDetailsReadEvent += action;
 		}
