@@ -222,10 +222,11 @@ public class TeamRewardPopup : MonoBehaviour {
             teamChipCount.text = archivedTeam.stats.score.ToString();
 
             TeamMember myTeamMember = TeamplayHelper.GetPlayerTeamMemberFromTeam(archivedTeam);
-            // Without a reward the previous m_coinsGained carries over, which is 50 on the first
-            // use.
+            // Without a reward no coins are gained.
             if (myTeamMember.reward != null) {
                 m_coinsGained = (int) myTeamMember.reward.amount;
+            } else {
+                m_coinsGained = 0;
             }
 
             // Pass to promote/demote popup to decide if it should be shown or not
