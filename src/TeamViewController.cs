@@ -71,12 +71,12 @@ public class TeamViewController : MonoBehaviour {
         topButtonsController.ResetButtons();
         // Always starts on the team tab, which also destroys any league cells left from before.
         MyTeamToggleClicked();
-        // Without a team the previous m_team is kept, so the chat badge can still show for a team
-        // left earlier.
+        // Without a team m_team is cleared, so the chat badge is not set from a team left earlier.
         if (TeamplayMethods.team != null) {
             m_team = TeamplayMethods.team;
             myTeamContent.GetComponent<TeamInfoController>().SetTeamData(m_team);
         } else {
+            m_team = null;
             myTeamContent.GetComponent<TeamInfoController>().ResetTeamData();
         }
         SetChatNotification();
@@ -117,10 +117,11 @@ public class TeamViewController : MonoBehaviour {
     }
 
     void TeamUpdated(Team team) {
-        // Pop does not end this method, so the rest still runs with a null team.
+        // Pop does not end this method, so it returns right after with a null team.
         if (team == null) {
             // no team, leave this view
             Singleton<NavigationManager>.Instance.Pop();
+            return;
         }
 
         // Chips

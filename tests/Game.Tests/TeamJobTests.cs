@@ -419,6 +419,29 @@ public class TeamJobTests
 		}
 	}
 
+	// A member removed from the team while on the team home is taken back to the dashboard, and the
+	// team home's refresh ends there without an error.
+	[Fact]
+	public void MemberRemovedWhileOnTheTeamHomeReturnsToTheDashboard()
+	{
+		using (var game = new GameRun())
+		{
+			SignUp(game, "Removed", 10);
+			JoinFirstTeam(game);
+			JObject team = ServerTeam(game);
+			lock (game.Server.State)
+			{
+				team["_members"].Where(id => (long)id == UserMethods.Player.userId).ToList().ForEach(id => id.Remove());
+				game.Server.State.UserById(UserMethods.Player.userId)["teamDetails"] = null;
+			}
+			int logged = game.Log.Count;
+			TeamplayMethods.ReadMyTeam();
+			game.RunUntil(() => GameRun.Top<MainViewController>() != null);
+			game.Run(1f);
+			Assert.DoesNotContain(game.Log.Skip(logged), m => m.StartsWith("TargetInvocationException") || m.StartsWith("NullReferenceException"));
+		}
+	}
+
 	// The team chat from the team home: a team mate's unread message shows on the chat button and
 	// in the chat; the player's reply reaches the team on the server, and the badge goes once read.
 	[Fact]
