@@ -149,7 +149,7 @@ public class TimeController : MonoBehaviour {
 	/// </summary>
 	public void PlaySound()
 	{
-		InvokeRepeating ("PlayTickSound1", 0.0f, 1.0f);
-		InvokeRepeating ("PlayTickSound2", 1.0f, 1.0f);
+		InvokeRepeating ("PlayTickSound1", 0.0f, 2.0f);
+		InvokeRepeating ("PlayTickSound2", 1.0f, 2.0f);
 	}
 }
