@@ -252,7 +252,7 @@ public class ToggleUserImage : MonoBehaviour
 	{
 		if(string.IsNullOrEmpty(result.Error) && result.Texture != null)
 		{			
-			string textureKey = m_user.facebookId;
+			string textureKey = m_user != null ? m_user.facebookId : null;
 			if (largeImage)
 				textureKey += m_largeImageKey;
 			else
