@@ -187,6 +187,11 @@ public class TopListContentController : MonoBehaviour, ITableViewDataSource {
 			playerAdded = true;
 			friendsRanking.Add(new RuzzleUser() { userId = userStats.userId, avatarId = Spitfire.UserMethods.Player.avatarId, ranking = (int) userStats.ranking, 
 				username = UserMethods.Player.username });
+			friendsRanking.Sort(delegate(RuzzleUser x, RuzzleUser y) {                
+				return y.ranking.CompareTo(x.ranking);
+			});
+			if (friendsTopListVisible)
+				tableView.ReloadData ();
 		}
 	}
 

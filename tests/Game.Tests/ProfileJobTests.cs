@@ -384,6 +384,21 @@ public class ProfileJobTests
 		}
 	}
 
+	// The first opening of the friends list in a language new to the player: the player's own row
+	// comes with the friends.
+	[Fact]
+	public void TopListShowsThePlayerWithTheFriendsOnItsFirstOpening()
+	{
+		using (var game = SignedIn("alice"))
+		{
+			lock (game.Server.State) ((JArray)game.Server.State.UserByName("alice")["_friends"]).Add(OnServer(game, "bob")["userId"]);
+			FilePersistantManager.SetLanguage((int)BoardConstants.Language.German);
+			TopListContentController top = OpenTopList(game, OpenProfile(game));
+			game.RunUntil(() => top.tableView.GetComponentsInChildren<TopListCellController>().Length == 2);
+			Assert.Equal(new[] { "ALICE", "BOB" }, top.tableView.GetComponentsInChildren<TopListCellController>().Select(c => c.playerName.text).OrderBy(n => n));
+		}
+	}
+
 	[Fact]
 	public void TopListsShowFriendsAndEveryoneByRanking()
 	{
