@@ -104,10 +104,17 @@ public class TournamentRewardController : MonoBehaviour
 	{
 		if (TournamentMethods.tournament != null)
 		{
-			// The claim is marked locally before the server call, so the button stays disabled
-			// even if the call fails.
-			FilePersistantManager.SetTournamentRewardClaimed(TournamentMethods.tournament.tournamentId);
-			TournamentMethods.ClaimTournamentPrice(TournamentCallback);
+			// The claim is marked locally only once the server call succeeds, so a failed call
+			// can be retried.
+			var tournamentId = TournamentMethods.tournament.tournamentId;
+			TournamentMethods.ClaimTournamentPrice((t, e) =>
+			{
+				if (e == null)
+				{
+					FilePersistantManager.SetTournamentRewardClaimed(tournamentId);
+				}
+				TournamentCallback(t, e);
+			});
 			claimButton.interactable = false;
 		}
 
