@@ -198,7 +198,9 @@ public class TutorialController : MonoBehaviour
             // current position.
             m_pageContent.DOLocalMoveX(-((RectTransform)transform).rect.width * ((RectTransform)transform).localScale.x, .3f).SetRelative();
             m_indicatorController.SetActivePage(m_indicatorController.GetActivePage() + 1);
-            SetTitleDependingOnPage(m_indicatorController.GetActivePage());
+            if(!m_coinsInkView){
+                SetTitleDependingOnPage(m_indicatorController.GetActivePage());
+            }
             SetRightButtonDependingOnPage(m_indicatorController.GetActivePage());
         }
     }
