@@ -706,7 +706,7 @@ public class TutorialViewController : AbstractGameController {
 	
 	void ShowTilesInPopup(int[] word)
 	{
-		StartCoroutine("AnimateTiles", false);
+		StartCoroutine("AnimateTiles", true);
 	}
 	
 	void ResetTilesInPopup(int[] word)
