@@ -86,7 +86,15 @@ namespace UnityEngine.UI.Extensions
 			// upward for ancestors; with clamp (0, 0) everything stays here.
 			Vector2 delta = eventData.delta - clamped_delta;
 			eventData.delta = delta;
+			bool was_horizontal = horizontal;
+			bool was_vertical = vertical;
+			if (clamped_delta.x != 0.0f) horizontal = false;
+			if (clamped_delta.y != 0.0f) vertical = false;
 			base.OnDrag(eventData);
+			horizontal = was_horizontal;
+			vertical = was_vertical;
+			// Re-anchor the drag start so later frames continue from the current position.
+			base.OnBeginDrag(eventData);
 			// eventData is left holding the ancestors' share once this method returns.
 			eventData.delta = clamped_delta;
 			DoForParents<IDragHandler>((parent) => { parent.OnDrag(eventData); });
