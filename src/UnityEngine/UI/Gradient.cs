@@ -39,7 +39,7 @@ namespace UnityEngine.UI
 				}
 			}
 
-			// Zero when every vertex shares one y, giving a 0/0 lerp factor.
+			// Zero when every vertex shares one y; the lerp factor then falls back to 0.
 			float height = maxY - minY;
 
 			UIVertex vertex = new UIVertex();
@@ -48,7 +48,7 @@ namespace UnityEngine.UI
 				helper.PopulateUIVertex(ref vertex, i);
 				// The factor runs from 0 at the lowest vertex to 1 at the highest, so a quad
 				// spanning y 0..100 gets bottomColor at 0 and topColor at 100.
-				vertex.color = Color32.Lerp(bottomColor, topColor, (vertex.position.y - minY) / height);
+				vertex.color = Color32.Lerp(bottomColor, topColor, height > 0f ? (vertex.position.y - minY) / height : 0f);
 				helper.SetUIVertex(vertex, i);
 			}
 		}
