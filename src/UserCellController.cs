@@ -96,6 +96,8 @@ public class UserCellController : TableViewCell
         this.user = user;
         userImage.SetImage(user);
 
+        starImage.gameObject.SetActive(false);
+
         if (alreadyInvited)
         {
             playButton.transform.GetChild(0).GetComponent<Text>().text = LocalizationManager.Localize("Invited");
@@ -151,6 +153,8 @@ public class UserCellController : TableViewCell
     void SetCellForFacebook(int row, bool alreadyInvited, bool teamInvite = false)
     {
         this.row = row;
+
+        starImage.gameObject.SetActive(false);
 
         if (alreadyInvited)
         {
