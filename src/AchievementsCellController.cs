@@ -21,15 +21,15 @@ public class AchievementsCellController : Tacticsoft.TableViewCell {
 	private List<Spitfire.Achievement> listOfAchievements;
 	private AchievementInfo achivementInfo;
 	public delegate void OnAchievementCellClicked (List<Spitfire.Achievement> achievement);
-	private event OnAchievementCellClicked adt;
+	private event OnAchievementCellClicked m_onAchievementCellClicked;
 
 	
 	public event OnAchievementCellClicked onAchievementCellClicked{
 		add{
-			this.adt += value;
+			this.m_onAchievementCellClicked += value;
 		}
 		remove{
-			this.adt -= value;
+			this.m_onAchievementCellClicked -= value;
 		}
 	}
 	
@@ -134,7 +134,7 @@ public class AchievementsCellController : Tacticsoft.TableViewCell {
 	{
 		if (AchievementMethods.AchivementPartlyCompleted(listOfAchievements)) {
 			// Throws if no handler is subscribed.
-			adt.Invoke(listOfAchievements);
+			m_onAchievementCellClicked.Invoke(listOfAchievements);
 		}
 	}
 }

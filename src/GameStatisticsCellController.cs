@@ -6,14 +6,14 @@ public class GameStatisticsCellController : Tacticsoft.TableViewCell
 	public Text title;
 
 	public delegate void OnGameStatsClicked ();
-	private event OnGameStatsClicked adu;
+	private event OnGameStatsClicked m_onGameStatsClicked;
 
 	public event OnGameStatsClicked onGameStatsClicked{
 		add{
-			this.adu += value;
+			this.m_onGameStatsClicked += value;
 		}
 		remove{
-			this.adu -= value;
+			this.m_onGameStatsClicked -= value;
 		}
 	}
 
@@ -23,6 +23,6 @@ public class GameStatisticsCellController : Tacticsoft.TableViewCell
 	}
 	public void OnClicked(){
 		// Throws if no handler is subscribed.
-		adu.Invoke ();
+		m_onGameStatsClicked.Invoke ();
 	}
 }
