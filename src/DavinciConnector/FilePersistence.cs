@@ -68,15 +68,15 @@ namespace DavinciConnector
 			}
 			return def;
 		}
-		public override bool Put (string name, object pootis)
+		public override bool Put (string name, object value)
 		{
 			try {
-				SaveToFile (name, pootis);
+				SaveToFile (name, value);
 			} catch (Exception e) {
 				Debug.LogException(e);
 				return false;
 			}
-			return base.Put (name, pootis);
+			return base.Put (name, value);
 		}
 		public override bool Contains (string name)
 		{

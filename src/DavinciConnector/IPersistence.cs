@@ -13,7 +13,7 @@ namespace DavinciConnector
     {
         T Get<T>(string name, T def);
 
-        bool Put(string name, object pootis);
+        bool Put(string name, object value);
 
         bool Remove(string name);
 

@@ -13,9 +13,9 @@ namespace DavinciConnector
 			}
 			return def;
 		}
-		public virtual bool Put (string name, object pootis)
+		public virtual bool Put (string name, object value)
 		{
-			memcache [name] = pootis;
+			memcache [name] = value;
 			return true;
 		}
 		public virtual bool Contains (string name)
