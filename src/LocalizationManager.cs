@@ -136,9 +136,9 @@ public class LocalizationManager : MonoBehaviour {
 	
 	static void SetUpDictionary()
 	{
-		var tuxLanguageKey = s_languageInApp.ToString();
+		var languageKey = s_languageInApp.ToString();
 
-		TextAsset textAsset = Resources.Load("Localization/" + tuxLanguageKey, typeof(TextAsset)) as TextAsset;
+		TextAsset textAsset = Resources.Load("Localization/" + languageKey, typeof(TextAsset)) as TextAsset;
 		
 		if (textAsset == null) 
 		{
