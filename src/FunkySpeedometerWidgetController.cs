@@ -114,9 +114,9 @@ public class FunkySpeedometerWidgetController : BaseWidgetController
         int deltaWords = wordCountSlots[gameSecond] - wordCountSlots[fromSec];
         // Words per second over the last ten seconds at most. Scaled by 120/100*200 = 240, so 0.5
         // words/s gives 120, capped at 200.
-        double averageSecsPerWord = ((double)deltaWords) / ((double)diffSec);
+        double averageWordsPerSec = ((double)deltaWords) / ((double)diffSec);
         const int MIDDLE = 120;
-        int deltaWPM = ((int)((averageSecsPerWord * MIDDLE) / 100 * 200));
+        int deltaWPM = ((int)((averageWordsPerSec * MIDDLE) / 100 * 200));
 
         if(deltaWPM > 200)
             deltaWPM = 200;

@@ -44,10 +44,10 @@ public class SpeedometerWidgetController : BaseWidgetController {
             return;
 
         int deltaWords = wordCountSlots[gameSecond] - wordCountSlots[fromSec];
-        double averageSecsPerWord = ((double)deltaWords) / ((double)diffSec);
+        double averageWordsPerSec = ((double)deltaWords) / ((double)diffSec);
         // Same scaling as the funky speedometer: 0.5 words/s over the window gives 120, capped at
         // 200.
-        int deltaWPM = ((int)(((averageSecsPerWord * time) / 100)* 200));
+        int deltaWPM = ((int)(((averageWordsPerSec * time) / 100)* 200));
 
         if(deltaWPM > MAX_SPEED)
             deltaWPM = MAX_SPEED;
