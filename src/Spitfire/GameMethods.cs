@@ -320,7 +320,7 @@ namespace Spitfire
                     game.round = 2;
 
                     // Move game to finished games
-                    game.state = 2;
+                    game.state = GameState.FINISHED;
 
                     GameList games = Cache.GetCacheEntry<GameList>("games");
 
@@ -660,7 +660,7 @@ namespace Spitfire
             GameList games = Cache.GetCacheEntry<GameList>("games");
             // Throws if the game is not cached.
             Game game = GetGameFromCache(gameId);
-            game.state = 2;
+            game.state = GameState.FINISHED;
 
             if (game.IsPlayer1)
             {

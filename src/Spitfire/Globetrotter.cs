@@ -34,7 +34,7 @@ namespace Spitfire
 		public static void UpdateGlobetrotterAchievement(Game game)
 		{
 			// Runs only for a finished game, state 2, that the player won.
-			if (game.state == 2 && game.DidPlayerWin())
+			if (game.state == GameState.FINISHED && game.DidPlayerWin())
 			{
 				List<Achievement> achievementForKey = AchievementMethods.GetAchievementForKey(GameAchievement.GLOBETROTTER);
 				if (achievementForKey != null && !achievementForKey[0].userAchievement.completed)

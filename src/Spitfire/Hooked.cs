@@ -7,7 +7,7 @@ namespace Spitfire
 	{
 		public static void UpdateHookedAchievement(Game game)
 		{
-			if (game.state == 2)
+			if (game.state == GameState.FINISHED)
 			{
 				AchievementMethods.UpdateStepsForAchievement(1, GameAchievement.HOOKED);
 			}

@@ -323,7 +323,7 @@ namespace Spitfire {
 				teamGame.UpdateRounds();
 				if(teamGame.round > 2) {
 					teamGame.round = 2;
-					teamGame.state = 2;
+					teamGame.state = GameState.FINISHED;
 				}
 				teamGame = Cache.DoCache(teamGame);
 			}

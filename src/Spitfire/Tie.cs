@@ -16,7 +16,7 @@ namespace Spitfire
 		public static void UpdateTieAchievement(Game game)
 		{
             // A draw counts only when player2Score is above zero, so 0-0 games are excluded.
-            if (game.state == 2 && game.IsGameDraw() && game.player2Score>0)
+            if (game.state == GameState.FINISHED && game.IsGameDraw() && game.player2Score>0)
 			{
 				AchievementMethods.UpdateStepsForAchievement(1, GameAchievement.TIE);
 			}

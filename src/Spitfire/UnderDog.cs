@@ -6,7 +6,7 @@ namespace Spitfire
 	{
 		public static void UpdateUnderDogAchievement(Game game)
 		{
-			if (game.state == 2)
+			if (game.state == GameState.FINISHED)
 			{
 				if (game.DidPlayerWin())
 				{
