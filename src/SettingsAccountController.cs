@@ -377,19 +377,19 @@ public class SettingsAccountController : MonoBehaviour
     public void AvatarsMalesClicked()
     {
         comingFromAvatarSelection = true;
-        SelectAvatarController.Open(0, AvatarSelected);
+        SelectAvatarController.Open(ImageSet.MaleAvatars, AvatarSelected);
     }
 
     public void AvatarsFemalesClicked()
     {
         comingFromAvatarSelection = true;
-        SelectAvatarController.Open(1, AvatarSelected);
+        SelectAvatarController.Open(ImageSet.FemaleAvatars, AvatarSelected);
     }
 
     public void AvatarsHalloweenClicked()
     {
         comingFromAvatarSelection = true;
-        SelectAvatarController.Open(2, AvatarSelected);
+        SelectAvatarController.Open(ImageSet.HalloweenAvatars, AvatarSelected);
     }
 
     /// <summary>
