@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// ********************* STEP 4 *********************
 /// Copy this script to your project, this script knows how to animate the graphic elements of the cell. It has a few properties that
 /// need to be set by you so you should read this code carefully.
 /// </summary>

@@ -10,7 +10,6 @@ using DG.Tweening;
 public class PullToRefreshController : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 {
     /// <summary>
-    /// ********************* STEP 3 *********************
     /// You will place this script in the content of the Scroll View.
     /// </summary>
     public PullToRefreshCell pullToRefreshCell;
