@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>another player's page, my profile, achievements and rankings, from the dashboard.</summary>
+/// <summary>Another player's page, my profile, achievements and rankings, from the dashboard.</summary>
 [Collection("Engine")]
 public class ProfileJobTests
 {

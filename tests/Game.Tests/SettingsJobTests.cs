@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>settings, account and avatar, notifications, blocked users, language, tutorials, rate us and info tooltips.</summary>
+/// <summary>Settings, account and avatar, notifications, blocked users, language, tutorials, rate us and info tooltips.</summary>
 [Collection("Engine")]
 public class SettingsJobTests
 {
