@@ -21,8 +21,8 @@ public class BoardInputController : MonoBehaviour
 				{
 					if (Input.GetTouch(i).phase == TouchPhase.Began || Input.GetTouch(i).phase == TouchPhase.Moved)
 					{
-						Vector3 vector = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-						Vector2 position = new Vector2(vector.x, vector.y);
+						Vector3 worldPoint = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+						Vector2 position = new Vector2(worldPoint.x, worldPoint.y);
 						TileController tileFromPoint = this.GetTileFromPoint(position);
 						if (tileFromPoint != null)
 						{
@@ -36,14 +36,14 @@ public class BoardInputController : MonoBehaviour
 			}
 			else
 			{
-				bool flag = false;
+				bool trackedTouchActive = false;
 				for (int j = 0; j < Input.touchCount; j++)
 				{
 					Touch touch = Input.GetTouch(j);
 					if (touch.fingerId == this.m_currentTouchId)
 					{
-						Vector3 vector2 = Camera.main.ScreenToWorldPoint(Input.GetTouch(j).position);
-						Vector2 endPoint = new Vector2(vector2.x, vector2.y);
+						Vector3 worldPoint = Camera.main.ScreenToWorldPoint(Input.GetTouch(j).position);
+						Vector2 endPoint = new Vector2(worldPoint.x, worldPoint.y);
 						// Sampling from the last tile's centre catches tiles crossed by a fast
 						// swipe within a single frame.
 						TileController tileController = this.SampleForTileFromPointToPoint(this.m_lastTouchPosition, endPoint);
@@ -52,16 +52,16 @@ public class BoardInputController : MonoBehaviour
 							this.m_boardController.TrySelect(tileController);
 							this.m_lastTouchPosition = new Vector2(tileController.transform.position.x, tileController.transform.position.y);
 						}
-						flag = true;
+						trackedTouchActive = true;
 						// The tracked finger stays active until it ends or is cancelled; if it is
 						// no longer listed at all, the word is released as well.
 						if (touch.phase == TouchPhase.Ended || Input.GetTouch(j).phase == TouchPhase.Canceled)
 						{
-							flag = false;
+							trackedTouchActive = false;
 						}
 					}
 				}
-				if (!flag)
+				if (!trackedTouchActive)
 				{
 					this.m_currentTouchId = -1;
 					this.m_lastTouchPosition = Vector2.zero;
@@ -73,9 +73,9 @@ public class BoardInputController : MonoBehaviour
 		{
 			// With no touches, the mouse gives the same start, drag and release flow as a single
 			// finger.
-			Vector2 vector3 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			Vector2 position2 = new Vector2(vector3.x, vector3.y);
-			TileController tile = this.GetTileFromPoint(position2);
+			Vector2 worldPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Vector2 position = new Vector2(worldPoint.x, worldPoint.y);
+			TileController tile = this.GetTileFromPoint(position);
 			if (tile != null)
 			{
 				this.m_lastTouchPosition = new Vector2(tile.transform.position.x, tile.transform.position.y);
@@ -84,13 +84,13 @@ public class BoardInputController : MonoBehaviour
 		}
 		else if (Input.GetMouseButton(0))
 		{
-			Vector2 vector4 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			Vector2 endPoint2 = new Vector2(vector4.x, vector4.y);
-			TileController tileController2 = this.SampleForTileFromPointToPoint(this.m_lastTouchPosition, endPoint2);
-			if (tileController2 != null)
+			Vector2 worldPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Vector2 endPoint = new Vector2(worldPoint.x, worldPoint.y);
+			TileController tileController = this.SampleForTileFromPointToPoint(this.m_lastTouchPosition, endPoint);
+			if (tileController != null)
 			{
-				this.m_boardController.TrySelect(tileController2);
-				this.m_lastTouchPosition = new Vector2(tileController2.transform.position.x, tileController2.transform.position.y);
+				this.m_boardController.TrySelect(tileController);
+				this.m_lastTouchPosition = new Vector2(tileController.transform.position.x, tileController.transform.position.y);
 			}
 		}
 		else if (Input.GetMouseButtonUp(0))
@@ -113,11 +113,11 @@ public class BoardInputController : MonoBehaviour
 		{
 			return this.GetTileFromPoint(end);
 		}
-		float num = Vector2.Distance(start, end);
-		int num2 = Mathf.Max(1, (int)(num / this.m_pixelsPerTouchIteration));
-		for (int i = 0; i <= num2; i++)
+		float distance = Vector2.Distance(start, end);
+		int stepCount = Mathf.Max(1, (int)(distance / this.m_pixelsPerTouchIteration));
+		for (int i = 0; i <= stepCount; i++)
 		{
-			Vector2 point = Vector2.Lerp(start, end, 1f / (float)num2 * (float)i);
+			Vector2 point = Vector2.Lerp(start, end, 1f / (float)stepCount * (float)i);
 			TileController tileFromPoint = this.GetTileFromPoint(point);
 			if (tileFromPoint != null && this.m_boardController.CanSelectTile(tileFromPoint))
 			{
