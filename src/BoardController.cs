@@ -92,18 +92,18 @@ public class BoardController : MonoBehaviour
 			for (var column = 0; column < 4; column++)
 			{
 				GameObject result = UnityEngine.Object.Instantiate(this.tilePrefab, Vector3.zero, Quaternion.identity) as GameObject;
-				TileController component = result.GetComponent<TileController>();
-				component.SetStartValueForTile();
-				component.row = row;
-				component.column = column;
-				component.id = curId;
-				RectTransform rectTranform = result.transform as RectTransform;
-				rectTranform.SetParent(this.parentContent.transform, false);
+				TileController tile = result.GetComponent<TileController>();
+				tile.SetStartValueForTile();
+				tile.row = row;
+				tile.column = column;
+				tile.id = curId;
+				RectTransform rectTransform = result.transform as RectTransform;
+				rectTransform.SetParent(this.parentContent.transform, false);
 				// Lines are moved under lineHolder and put first so they draw beneath all tiles;
 				// RemoveExistingTiles clears lineHolder for this reason.
-				component.connectionLine.transform.SetParent(this.lineHolder.transform);
-				component.connectionLine.transform.SetAsFirstSibling();
-				this.tileArray[curId] = component;
+				tile.connectionLine.transform.SetParent(this.lineHolder.transform);
+				tile.connectionLine.transform.SetAsFirstSibling();
+				this.tileArray[curId] = tile;
 				curId++;
 			}
 		}
@@ -209,11 +209,11 @@ public class BoardController : MonoBehaviour
 		}
 		if (this.lastSelectedTile)
 		{
-			int num = tile.row - this.lastSelectedTile.row;
-			int num2 = tile.column - this.lastSelectedTile.column;
+			int rowDelta = tile.row - this.lastSelectedTile.row;
+			int columnDelta = tile.column - this.lastSelectedTile.column;
 			// Row and column deltas must both lie in -1..1; a zero delta on both can't occur
 			// because the tile would already be selected.
-			return num < 2 && num > -2 && num2 < 2 && num2 > -2;
+			return rowDelta < 2 && rowDelta > -2 && columnDelta < 2 && columnDelta > -2;
 		}
 		return true;
 	}
@@ -226,9 +226,9 @@ public class BoardController : MonoBehaviour
 		}
 		if (this.lastSelectedTile)
 		{
-			int num = tile.row - this.lastSelectedTile.row;
-			int num2 = tile.column - this.lastSelectedTile.column;
-			if (num < 2 && num > -2 && num2 < 2 && num2 > -2)
+			int rowDelta = tile.row - this.lastSelectedTile.row;
+			int columnDelta = tile.column - this.lastSelectedTile.column;
+			if (rowDelta < 2 && rowDelta > -2 && columnDelta < 2 && columnDelta > -2)
 			{
 				this.SelectTile(tile);
 			}
@@ -239,8 +239,8 @@ public class BoardController : MonoBehaviour
 			// position.
 			if (Ruzzle.Environment.IsMobile())
 			{
-				RectTransform component = tile.GetComponent<RectTransform>();
-				this.wordController.firstTileInWordPos = new Vector2(tile.transform.position.x, tile.transform.position.y - component.sizeDelta.y * 0.3f);
+				RectTransform rectTransform = tile.GetComponent<RectTransform>();
+				this.wordController.firstTileInWordPos = new Vector2(tile.transform.position.x, tile.transform.position.y - rectTransform.sizeDelta.y * 0.3f);
 			}
 			else
 			{
@@ -403,33 +403,31 @@ public class BoardController : MonoBehaviour
 	/// </summary>
 	private void UpdateTileArray()
 	{
-		TileController[] array = new TileController[16];
+		TileController[] tilesById = new TileController[16];
 		foreach (TileController tileController in this.tileArray)
 		{
 			if (tileController)
 			{
-				array[tileController.id] = tileController;
+				tilesById[tileController.id] = tileController;
 			}
 		}
-		this.tileArray = array;
+		this.tileArray = tilesById;
 	}
 
 	private void RemoveExistingTiles()
 	{
-		List<GameObject> list = new List<GameObject>();
+		List<GameObject> children = new List<GameObject>();
 		// Children of this object and of lineHolder are both collected, because connection lines
 		// were moved under lineHolder.
-		foreach (object obj in base.transform)
+		foreach (Transform child in base.transform)
 		{
-			Transform transform = (Transform)obj;
-			list.Add(transform.gameObject);
+			children.Add(child.gameObject);
 		}
-		foreach (object obj2 in this.lineHolder.transform)
+		foreach (Transform child in this.lineHolder.transform)
 		{
-			Transform transform2 = (Transform)obj2;
-			list.Add(transform2.gameObject);
+			children.Add(child.gameObject);
 		}
-		foreach (GameObject gameObject in list)
+		foreach (GameObject gameObject in children)
 		{
 			// Detaching first removes the object from the hierarchy at once, because Destroy only
 			// takes effect at the end of the frame.
