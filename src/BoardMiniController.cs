@@ -31,23 +31,23 @@ public class BoardMiniController : MonoBehaviour
 	{
 		this.RemoveExistingTiles();
 		tileArray = new TileMiniController[16];
-		GridLayoutGroup component = base.GetComponent<GridLayoutGroup>();
-		float x = component.cellSize.x;
+		GridLayoutGroup gridLayout = base.GetComponent<GridLayoutGroup>();
+		float x = gridLayout.cellSize.x;
 		float y = base.GetComponent<GridLayoutGroup>().cellSize.y;
 		this.tileSize = Mathf.Min(x, y);
-		int num = 0;
+		int tileId = 0;
 		for (int i = 0; i < 4; i++)
 		{
 			for (int j = 0; j < 4; j++)
 			{
 				GameObject result = UnityEngine.Object.Instantiate(this.tilePrefab, Vector3.zero, Quaternion.identity) as GameObject;
-				TileMiniController component2 = result.GetComponent<TileMiniController>();
-				component2.id = num;
-				component2.SetStartValueForTile();
-				RectTransform rectTranform = result.transform as RectTransform;
-				rectTranform.SetParent(this.parentContent.transform, false);
-				BoardMiniController.tileArray[num] = component2;
-				num++;
+				TileMiniController tile = result.GetComponent<TileMiniController>();
+				tile.id = tileId;
+				tile.SetStartValueForTile();
+				RectTransform rectTransform = result.transform as RectTransform;
+				rectTransform.SetParent(this.parentContent.transform, false);
+				BoardMiniController.tileArray[tileId] = tile;
+				tileId++;
 			}
 		}
 	}
@@ -67,17 +67,17 @@ public class BoardMiniController : MonoBehaviour
 	{
 		this.UnselectAll();
 		this.SetDefaultTextColorMiniBoard();
-		int num = 0;
+		int letterIndex = 0;
 		// Only the first Word.Length ids in Sequence are highlighted; any extra ids are skipped.
 		foreach (int id in move.Sequence)
 		{
-			if (move.Word.Length > num)
+			if (move.Word.Length > letterIndex)
 			{
 				TileMiniController tileFromId = this.GetTileFromId(id);
 				tileFromId.SetSelected(true);
 				tileFromId.label_Letter.color = Color.white;
 			}
-			num++;
+			letterIndex++;
 		}
 	}
 
@@ -114,13 +114,12 @@ public class BoardMiniController : MonoBehaviour
 
 	private void RemoveExistingTiles()
 	{
-		List<GameObject> list = new List<GameObject>();
-		foreach (object obj in base.transform)
+		List<GameObject> children = new List<GameObject>();
+		foreach (Transform child in base.transform)
 		{
-			Transform transform = (Transform)obj;
-			list.Add(transform.gameObject);
+			children.Add(child.gameObject);
 		}
-		foreach (GameObject gameObject in list)
+		foreach (GameObject gameObject in children)
 		{
 			gameObject.transform.SetParent(null, false);
 			UnityEngine.Object.Destroy(gameObject);
