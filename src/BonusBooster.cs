@@ -11,24 +11,24 @@ public class BonusBooster : IBooster
 	/// </summary>
 	public void UpdateWithBoard(Board board)
 	{
-		int[] array = new int[board.bonus.Length];
-		int num = 0;
+		int[] freeTiles = new int[board.bonus.Length];
+		int freeCount = 0;
 		for (int i = 0; i < board.bonus.Length; i++)
 		{
 			char c = board.bonus[i];
 			if (c != 'D' && c != 'T' && c != 'V' && c != 'W')
 			{
-				array[num] = i;
-				num++;
+				freeTiles[freeCount] = i;
+				freeCount++;
 			}
 		}
-		if (num == 0)
+		if (freeCount == 0)
 		{
 			return;
 		}
 		System.Random random = new System.Random();
-		// Next(num) returns a value below num, so any free tile may be chosen.
-		int num2 = random.Next(num);
-		board.bonus[array[num2]] = 'W';
+		// Next(freeCount) returns a value below freeCount, so any free tile may be chosen.
+		int pick = random.Next(freeCount);
+		board.bonus[freeTiles[pick]] = 'W';
 	}
 }
