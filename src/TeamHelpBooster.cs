@@ -19,61 +19,61 @@ public class TeamHelpBooster : IBooster
 	/// </summary>
 	public int GetBoosterMoveCount()
 	{
-		int num = 5;
-		int num2 = 10;
-		double num3 = 5.0;
-		int num4 = UnityEngine.Random.Range(-1, 1);
+		int baseMoves = 5;
+		int maxMoves = 10;
+		double speedFactor = 5.0;
+		int extraMoves = UnityEngine.Random.Range(-1, 1);
 		if (this.selectedTeamMember != null && this.selectedTeamMember.memberStatistics != null)
 		{
-			num4 += Mathf.RoundToInt((float)((double)this.selectedTeamMember.memberStatistics.speed * num3));
+			extraMoves += Mathf.RoundToInt((float)((double)this.selectedTeamMember.memberStatistics.speed * speedFactor));
 		}
-		return Mathf.Min(num + num4, num2);
+		return Mathf.Min(baseMoves + extraMoves, maxMoves);
 	}
 
 	public List<GameRoundMove> GetBoosterMovesWithPossibleMoves(List<GameRoundMove> allMoves)
 	{
-		List<GameRoundMove> list = new List<GameRoundMove>();
-		List<GameRoundMove> list2 = new List<GameRoundMove>();
-		int num = 6;
+		List<GameRoundMove> shortMoves = new List<GameRoundMove>();
+		List<GameRoundMove> longMoves = new List<GameRoundMove>();
+		int longWordLength = 6;
 		foreach (GameRoundMove gameRoundMove in allMoves)
 		{
 			// Words of 6 letters or more form the pool used for creative picks.
-			if (gameRoundMove.Word.Length >= num)
+			if (gameRoundMove.Word.Length >= longWordLength)
 			{
-				list2.Add(gameRoundMove);
+				longMoves.Add(gameRoundMove);
 			}
 			else
 			{
-				list.Add(gameRoundMove);
+				shortMoves.Add(gameRoundMove);
 			}
 		}
 		int boosterMoveCount = this.GetBoosterMoveCount();
-		List<GameRoundMove> list3 = new List<GameRoundMove>();
+		List<GameRoundMove> boosterMoves = new List<GameRoundMove>();
 		for (int i = 0; i < boosterMoveCount; i++)
 		{
-			GameRoundMove gameRoundMove2 = null;
+			GameRoundMove move = null;
 			// Creativity acts as the chance of taking a long word. The int Range excludes its
 			// upper bound, so the last entry of either pool is never picked.
-			if (list2.Count > 0 && (float)this.selectedTeamMember.memberStatistics.creativity > UnityEngine.Random.Range(0f, 1f))
+			if (longMoves.Count > 0 && (float)this.selectedTeamMember.memberStatistics.creativity > UnityEngine.Random.Range(0f, 1f))
 			{
-				gameRoundMove2 = list2[UnityEngine.Random.Range(0, list2.Count - 1)];
+				move = longMoves[UnityEngine.Random.Range(0, longMoves.Count - 1)];
 			}
 			else
 			{
-				gameRoundMove2 = list[UnityEngine.Random.Range(0, list.Count - 1)];
+				move = shortMoves[UnityEngine.Random.Range(0, shortMoves.Count - 1)];
 			}
 			// When the accuracy check fails, the move loses its last tile and letter.
 			if ((float)this.selectedTeamMember.memberStatistics.accuracy < UnityEngine.Random.Range(0f, 1f))
 			{
-				GameRoundMove gameRoundMove3 = new GameRoundMove();
-				gameRoundMove3.Sequence = new List<int>(gameRoundMove2.Sequence);
-				gameRoundMove3.Sequence.RemoveAt(gameRoundMove3.Sequence.Count - 1);
-				gameRoundMove3.Word = gameRoundMove2.Word.Substring(0, gameRoundMove2.Word.Length - 1);
-				gameRoundMove2 = gameRoundMove3;
+				GameRoundMove shortenedMove = new GameRoundMove();
+				shortenedMove.Sequence = new List<int>(move.Sequence);
+				shortenedMove.Sequence.RemoveAt(shortenedMove.Sequence.Count - 1);
+				shortenedMove.Word = move.Word.Substring(0, move.Word.Length - 1);
+				move = shortenedMove;
 			}
-			list3.Add(gameRoundMove2);
+			boosterMoves.Add(move);
 		}
-		return list3;
+		return boosterMoves;
 	}
 
 	public TeamMember selectedTeamMember;
