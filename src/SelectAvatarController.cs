@@ -53,18 +53,18 @@ public class SelectAvatarController : MonoBehaviour
 		{
 			GameObject cell = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
 			cell.transform.SetParent(content.transform, false);
-			int num = i+1;
+			int avatarNumber = i+1;
 			int avatarId;
-			if(num <= 9)
-				avatarId = Convert.ToInt32(""+imageSet+"00"+num+"");
+			if(avatarNumber <= 9)
+				avatarId = Convert.ToInt32(""+imageSet+"00"+avatarNumber+"");
 			else
-				avatarId = Convert.ToInt32(""+imageSet+"0"+num+"");
+				avatarId = Convert.ToInt32(""+imageSet+"0"+avatarNumber+"");
 			
 			// Looks up WorldScripts again for every cell; that object must exist with an
 			// AvatarFlagResources component.
-			Sprite spr = worldScript.GetComponent<AvatarFlagResources>().GetAvatarFromId(avatarId);
+			Sprite sprite = worldScript.GetComponent<AvatarFlagResources>().GetAvatarFromId(avatarId);
 			AvatarButtonController button = cell.GetComponent<AvatarButtonController>();
-			button.SetupButton (avatarId, spr, AvatarSelected);
+			button.SetupButton (avatarId, sprite, AvatarSelected);
 			cells.Add(cell);
 		}
 
