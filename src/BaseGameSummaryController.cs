@@ -66,7 +66,7 @@ public class BaseGameSummaryController : MonoBehaviour
             var round = game.rounds[i];
             if (round.OpponentDone && round.MeDone)
             {
-                score += (int)round.OpponentScore;
+                score += round.OpponentScore;
             }
         }
 

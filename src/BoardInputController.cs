@@ -117,7 +117,7 @@ public class BoardInputController : MonoBehaviour
 		int stepCount = Mathf.Max(1, (int)(distance / this.m_pixelsPerTouchIteration));
 		for (int i = 0; i <= stepCount; i++)
 		{
-			Vector2 point = Vector2.Lerp(start, end, 1f / (float)stepCount * (float)i);
+			Vector2 point = Vector2.Lerp(start, end, 1f / stepCount * i);
 			TileController tileFromPoint = this.GetTileFromPoint(point);
 			if (tileFromPoint != null && this.m_boardController.CanSelectTile(tileFromPoint))
 			{

@@ -163,7 +163,7 @@ public class EmojiImage : MonoBehaviour, IPointerClickHandler {
 
     public Texture mainTexture {
         // Falls back to the shared AlphaTexture when the Image has no texture.
-        get { return this.image.mainTexture != null ? this.image.mainTexture as Texture : AlphaTexture; }
+        get { return this.image.mainTexture != null ? this.image.mainTexture : AlphaTexture; }
     }
 
     public static Texture2D AlphaTexture {

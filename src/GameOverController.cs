@@ -88,7 +88,7 @@ public class GameOverController : MonoBehaviour
 		{
 			// The level-up check is made before submission, while the current experience does not
 			// yet include this round's XP.
-			m_didLevelUp = UserMethods.WillLevelUp((int)GameResultData.Instance.GetXPGained());
+			m_didLevelUp = UserMethods.WillLevelUp(GameResultData.Instance.GetXPGained());
 			SendDataToServer();
 		}
 
@@ -253,7 +253,7 @@ public class GameOverController : MonoBehaviour
 
         gameResult.Score = GameResultData.Instance.totalScore;
         gameResult.Moves = GameResultData.Instance.listMoves;
-		gameResult.Experience = (int) GameResultData.Instance.GetXPGained();
+		gameResult.Experience = GameResultData.Instance.GetXPGained();
 		gameResult.Ink = GameResultData.Instance.GetInkGained();
 
 		if (AbstractGameController.isTournamentMode)

@@ -220,7 +220,7 @@ public class MainTableViewContoller : MonoBehaviour
 		GameObject cell = (GameObject) Instantiate(prefab);
 		cell.transform.SetParent(m_parentContent,false);
 
-		GameCardCellController gameCardCellController = (GameCardCellController)cell.GetComponent<GameCardCellController>();
+		GameCardCellController gameCardCellController = cell.GetComponent<GameCardCellController>();
 		gameCardCellController.SetCell(game, cellkind);
 		gameCardCellController.onCellClicked = OnCellClick;
 

@@ -155,7 +155,7 @@ public class TeamGameWonPopup : MonoBehaviour {
 		// The bet is subtracted after truncation, so with odds below 1 the team share comes out
 		// negative.
 		teamEarningAmount.GetComponent<AnimateLabel>().Animate((int)(betAmount * odds) - betAmount, 0, 1.5f, 0f);
-		totalEarningAmount.GetComponent<AnimateLabel>().Animate((int)(betAmount), (int)(betAmount * odds), 1.5f, 0f);
+		totalEarningAmount.GetComponent<AnimateLabel>().Animate(betAmount, (int)(betAmount * odds), 1.5f, 0f);
 
 		Invoke("AnimateSplittingUser",1.5f);
 	}

@@ -25,7 +25,7 @@ public class TeamHelpBooster : IBooster
 		int extraMoves = UnityEngine.Random.Range(-1, 1);
 		if (this.selectedTeamMember != null && this.selectedTeamMember.memberStatistics != null)
 		{
-			extraMoves += Mathf.RoundToInt((float)((double)this.selectedTeamMember.memberStatistics.speed * speedFactor));
+			extraMoves += Mathf.RoundToInt((float)(this.selectedTeamMember.memberStatistics.speed * speedFactor));
 		}
 		return Mathf.Min(baseMoves + extraMoves, maxMoves);
 	}

@@ -192,7 +192,7 @@ public class ToggleUserImage : MonoBehaviour
             fbFrame.gameObject.SetActive(false);
         }
 
-        image.sprite = Resources.Load<Sprite>(imageName) as Sprite;
+        image.sprite = Resources.Load<Sprite>(imageName);
 	}
 	
 	public void SetImage(Sprite imageSprite)

@@ -263,7 +263,7 @@ namespace Spitfire {
 			// list.
 			List<System.Object> achievementCacheKeys = (dict["achievementCacheKeys"] is JArray) ? ((JArray)dict["achievementCacheKeys"]).ToObject<List<System.Object>> () : (List<System.Object>)dict["achievementCacheKeys"];
 			foreach(string achivementId in achievementCacheKeys) {
-				Spitfire.Achievement achivement = (Spitfire.Achievement)cache.GetCacheEntry<Spitfire.Achievement>(achivementId);
+				Spitfire.Achievement achivement = cache.GetCacheEntry<Spitfire.Achievement>(achivementId);
 				// Entries missing from the cache are skipped, so the list may come back shorter.
 				if(achivement == null) {
 					Debug.LogWarning("A statistic with statisticId " + achivementId + " was not found in the cache");
