@@ -86,8 +86,7 @@ public class AndroidPermissions : MonoBehaviour
 			// class's static field.
 			using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity"))
 			{
-				bool result = permissionClass.CallStatic<bool>("shouldShowRequestPermissionRationale", activity, permissionId);
-				return result;
+				return permissionClass.CallStatic<bool>("shouldShowRequestPermissionRationale", activity, permissionId);
 			}
 		}
 	}
@@ -139,9 +138,7 @@ public class AndroidPermissions : MonoBehaviour
 		{
 			string nativePermissionsJson = GetPermissionArrayJSON(permissions);
 			// The native side receives the whole set and returns a single bool for it.
-			bool hasPermission = requestPermissionClass.CallStatic<bool>("hasPermissions", nativePermissionsJson);
-			
-			return hasPermission;
+			return requestPermissionClass.CallStatic<bool>("hasPermissions", nativePermissionsJson);
 		}
 	}
 

@@ -160,8 +160,7 @@ public class NotificationManager : MonoBehaviour
     public bool GetHasEnabledNotifications()
     {
         // Notifications count as enabled until the player turns them off (default 1).
-        bool enabled = PlayerPrefs.GetInt(notificationEnabledKey, 1) == 1;
-        return enabled;
+        return PlayerPrefs.GetInt(notificationEnabledKey, 1) == 1;
     }
 
     void SetHasEnabledNotifications()

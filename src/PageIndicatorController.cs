@@ -51,8 +51,7 @@ public class PageIndicatorController : MonoBehaviour
 		float circleOffset = index * indicatorSize;
 
 		// indicatorSize / 2 is integer division, so odd sizes lose half a unit.
-		float value = startX + circleOffset + (indicatorSize / 2) + padding * index;
-		return value;
+		return startX + circleOffset + (indicatorSize / 2) + padding * index;
 	}
 
 	/// <summary>

@@ -56,9 +56,7 @@ public class PathParticleSystem : MonoBehaviour {
 		var L1a = (1 - t) * P0 + t * P1;
 		var L1b = (1 - t) * P1 + t * P2;
 
-		var BzCrv = (1 - t) * L1a + t * L1b;
-
-		return BzCrv;
+		return (1 - t) * L1a + t * L1b;
 	}
 	#endregion
 	

@@ -197,8 +197,7 @@ public class SolneRel
 
     public static string GetDeviceToken()
     {
-        string deviceToken = string.Empty;
-        return deviceToken;
+        return string.Empty;
     }
 
     public static string GetDeviceId()

@@ -84,8 +84,7 @@ namespace DavinciConnector
         internal static string DeserializeResponseToString(byte[] encryptionKey, byte[] encryptionSalt, byte[] responseBody)
         {
             byte[] rawResponse = Encryption.Decrypt(responseBody, encryptionKey, encryptionSalt);
-            string rawJsonResponse = Encoding.UTF8.GetString(rawResponse);
-            return rawJsonResponse;
+            return Encoding.UTF8.GetString(rawResponse);
         }
 
         public static T DeserializeResponse<T>(string responseBody) where T : Response
@@ -98,8 +97,7 @@ namespace DavinciConnector
         internal static ServerError DeserializeErrorResponse(string responseBody)
         {
             ServerError.ServerErrorResponse response = JsonConvert.DeserializeObject<ServerError.ServerErrorResponse>(responseBody);
-            ServerError serverError = new ServerError(response);
-            return serverError;
+            return new ServerError(response);
         }
         internal static string SerializeObjectToJson(object serializeObject)
         {

@@ -20,8 +20,7 @@ namespace Fenlera
         public static DateTime ToDateTimeFromUnixUtc( this long unixTime )
         {
             DateTime dateTimeRefUTC = new System.DateTime(1970, 1, 1, 0, 0, 0);
-            DateTime dateTimeUTC = dateTimeRefUTC.AddMilliseconds(unixTime);
-            return dateTimeUTC;
+            return dateTimeRefUTC.AddMilliseconds(unixTime);
         }
 
         /// <summary>

@@ -53,8 +53,7 @@ namespace Fenlera {
             float firstIndex = -(pageCount * (indicatorSize + padding) / 2f);
             float indexOffset = index * indicatorSize;
             // indicatorSize / 2 is integer division, so an odd size loses half a unit.
-            float pos = firstIndex + indexOffset + indicatorSize / 2 + padding * index;
-            return pos;
+            return firstIndex + indexOffset + indicatorSize / 2 + padding * index;
         }
 
         /// <summary>

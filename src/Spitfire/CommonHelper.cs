@@ -59,20 +59,17 @@ namespace Spitfire
 
 		private static TimeSpan GetLocalOffset(DateTime d)
 		{
-			TimeSpan offsetTime = TimeZone.CurrentTimeZone.GetUtcOffset(d);
-			return offsetTime;
+			return TimeZone.CurrentTimeZone.GetUtcOffset(d);
 		}
 		
 		private static DateTime GetStartDate(DateTime startDate)
 		{
-			DateTime d = startDate.Add(GetLocalOffset(startDate));
-			return d;
+			return startDate.Add(GetLocalOffset(startDate));
 		}
 		
 		private static DateTime GetEndDate(DateTime endDate)
 		{
-			DateTime d = endDate.Add(GetLocalOffset(endDate));
-			return d;
+			return endDate.Add(GetLocalOffset(endDate));
 		}
 	}
 }

@@ -80,14 +80,13 @@ namespace Spitfire
         /// </summary>
         public static GameLists GetAllGameListsFromCache()
         {
-            GameLists gameLists = new GameLists
+            return new GameLists
                 {
                     Requests = ProcessGames(Cache.GetCacheEntry<GameList>("requests"),"requests", doCache:false),
                     Invites = ProcessGames(Cache.GetCacheEntry<GameList>("invites"), "invites", doCache: false),
                     Games = ProcessGames(Cache.GetCacheEntry<GameList>("games"), "games", doCache: false),
                     FinishedGames = ProcessGames(Cache.GetCacheEntry<GameList>("finishedGames"), "finishedGames", doCache: false),
                 };
-            return gameLists;
         }
 
         static IList<Game> GetGamesFromGameList(GameList gameList)

@@ -376,9 +376,7 @@ namespace Spitfire
 			System.DateTime tournamentEndTime = Jan1970.AddMilliseconds(TournamentMethods.tournament.startDate + TournamentMethods.tournament.duration).ToLocalTime();
 			
 			// Becomes negative once the end time has passed.
-			System.TimeSpan remainingTime = tournamentEndTime - System.DateTime.Now;
-
-			return remainingTime;
+			return tournamentEndTime - System.DateTime.Now;
 		}
 
 		/// <summary>
