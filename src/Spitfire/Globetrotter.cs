@@ -40,13 +40,9 @@ namespace Spitfire
 				if (achievementForKey != null && !achievementForKey[0].userAchievement.completed)
 				{
 					UserStatistics allPlayerStatisticFromCache = StatisticMethods.GetAllPlayerStatisticFromCache();
-					// With no cached statistics nothing is written as progress.
-					if (allPlayerStatisticFromCache == null)
-					{
-						return;
-					}
 					// The language just won counts as one step, as the cache may not hold this win yet.
 					int wonCount = 1;
+					// With no cached statistics nothing is written as progress.
 					if (allPlayerStatisticFromCache != null)
 					{
 						foreach (UserStatistic current in allPlayerStatisticFromCache.statistics)
@@ -58,10 +54,10 @@ namespace Spitfire
 								wonCount++;
 							}
 						}
+						achievementForKey[0].userAchievement.stepsComplete = wonCount;
+						AchievementHelper.CheckAchievementCompleted(achievementForKey[0]);
+						AchievementMethods.CommitAchievement(achievementForKey[0], achievementForKey);
 					}
-					achievementForKey[0].userAchievement.stepsComplete = wonCount;
-					AchievementHelper.CheckAchievementCompleted(achievementForKey[0]);
-					AchievementMethods.CommitAchievement(achievementForKey[0], achievementForKey);
 				}
 			}
 		}
