@@ -32,6 +32,7 @@ public class LevelProgressBar : MonoBehaviour
 
     private void OnDestroy()
     {
+        UserMethods.UnregisterUserProgressRefreshedListener(OnUserProgressUpdated);
         if (m_xpGainedSubscription != null)
         {
             m_xpGainedSubscription.Dispose();
@@ -40,10 +41,6 @@ public class LevelProgressBar : MonoBehaviour
 
     public void OnUserProgressUpdated(UserProgress userProgress)
     {
-        if (this == null)
-        {
-            return;
-        }
         UpdateProgressBar();
     }
 
