@@ -24,13 +24,7 @@ namespace Fenlera
 
         public override void Hide(float? delay, Action callback)
         {
-            Tween fadeTween = canvasGroup.DOFade(0.0f, fadeDuration);
-            if (delay.HasValue && delay.Value > 0)
-            {
-                fadeTween.SetDelay(delay.Value);
-            }
-
-            fadeTween.OnComplete(() =>
+            canvasGroup.DOFade(0.0f, fadeDuration).SetDelay(delay.HasValue ? delay.Value : 0f).OnComplete(() =>
             {
                 gameObject.SetActive(false);
                 if (callback != null)
