@@ -162,14 +162,18 @@ public class TopListContentController : MonoBehaviour, ITableViewDataSource {
 			// The server list does not include the player, so the player is added again before
 			// sorting.
 			AddPlayer ();
-			// Highest ranking value first.
-			friendsRanking.Sort(delegate(RuzzleUser x, RuzzleUser y) {                
-				return y.ranking.CompareTo(x.ranking);
-			});
-
-			if (friendsTopListVisible)
-				tableView.ReloadData ();
+			SortFriendsRankingAndReload ();
 		}
+	}
+
+	private void SortFriendsRankingAndReload() {
+		// Highest ranking value first.
+		friendsRanking.Sort(delegate(RuzzleUser x, RuzzleUser y) {                
+			return y.ranking.CompareTo(x.ranking);
+		});
+
+		if (friendsTopListVisible)
+			tableView.ReloadData ();
 	}
 
 	private void AddPlayer() {
@@ -187,11 +191,7 @@ public class TopListContentController : MonoBehaviour, ITableViewDataSource {
 			playerAdded = true;
 			friendsRanking.Add(new RuzzleUser() { userId = userStats.userId, avatarId = Spitfire.UserMethods.Player.avatarId, ranking = (int) userStats.ranking, 
 				username = UserMethods.Player.username });
-			friendsRanking.Sort(delegate(RuzzleUser x, RuzzleUser y) {                
-				return y.ranking.CompareTo(x.ranking);
-			});
-			if (friendsTopListVisible)
-				tableView.ReloadData ();
+			SortFriendsRankingAndReload ();
 		}
 	}
 
