@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using SampleClassLibrary;
 
 namespace Spitfire {
@@ -16,8 +17,10 @@ namespace Spitfire {
  		}     
 
 		public static void SyncBookwormAchievement(UserStatistic unifiedStats){
-			// Adds a step on every login where the stored longest word qualifies.
-			if(unifiedStats.longestWord.Length >= 10) {
+			// The stored longest word shows one qualifying round, so a step is added only while none
+			// is recorded, not on every login.
+			List<Achievement> listOfAchievement = AchievementMethods.GetAchievementForKey(GameAchievement.BOOKWORM);
+			if(unifiedStats.longestWord.Length >= 10 && listOfAchievement != null && listOfAchievement[0].userAchievement.stepsComplete == 0) {
 				AchievementMethods.UpdateStepsForAchievement(1, GameAchievement.BOOKWORM);
 			}
 		}

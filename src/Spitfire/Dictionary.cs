@@ -17,15 +17,15 @@ namespace Spitfire {
 		public static void SyncDictionaryAchievement() {
 			// check if achivement is done, if not go on!
 			List<Spitfire.Achievement> achivement = AchievementMethods.GetAchievementForKey(GameAchievement.DICTIONARY);
-			// Cleared even when the achievement is already done, so later updates count from zero.
+			// The saved word list is always read back, so higher tiers keep counting from it.
 			uniqueWords.Clear();
+			string[] jsonParsed = PlayerPrefsX.GetStringArray("achievement.dictionary.words");
+			foreach(string word in jsonParsed) {
+				uniqueWords.Add(word, true);
+			}
 
-			// Only the first tier is read and synced from the saved word list.
+			// Only the first tier is synced from the saved word list.
 			if(achivement != null && !achivement[0].userAchievement.completed) {					
-				string[] jsonParsed = PlayerPrefsX.GetStringArray("achievement.dictionary.words");
-				foreach(string word in jsonParsed) {
-					uniqueWords.Add(word, true);
-				}
 				achivement[0].userAchievement.stepsComplete = jsonParsed.Length;
 				AchievementHelper.CheckAchievementCompleted(achivement[0]);
 				AchievementMethods.CommitAchievement(achivement[0], achivement);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 namespace Spitfire
 {
@@ -15,8 +16,10 @@ namespace Spitfire
 
 		public static void SyncTopNotchAchievement(UserStatistic unifiedStats)
 		{
-			// Any sync with a best word of 200 or more adds one step again.
-			if (unifiedStats.bestWordScore >= 200)
+			// A best word of 200 or more shows one qualifying round, so a step is added only while
+			// none is recorded, not on every sync.
+			List<Achievement> listOfAchievement = AchievementMethods.GetAchievementForKey(GameAchievement.TOPNOTCH);
+			if (unifiedStats.bestWordScore >= 200 && listOfAchievement != null && listOfAchievement[0].userAchievement.stepsComplete == 0)
 			{
 				AchievementMethods.UpdateStepsForAchievement(1, GameAchievement.TOPNOTCH);
 			}
