@@ -355,10 +355,11 @@ namespace Spitfire
                     },
                 (GameResponse gameResponse, Error error) =>
                 {
-                    // On error the receiver is never called and the optimistic local changes
+                    // On error the receiver gets the error and the optimistic local changes
                     // remain.
                     if (error != null)
                     {
+                        reciever(null, error);
                     }
                     else
                     {

@@ -232,9 +232,10 @@ namespace Spitfire
 			},
 			(GameResponse gameResponse, Error error) =>
 			{
-				// On error, the receiver is not called and the local update stays as it is.
+				// On error, the receiver gets the error and the local update stays as it is.
 				if (error != null)
 				{
+					reciever(null, error);
 				}
 				else
 				{

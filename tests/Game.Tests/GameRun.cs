@@ -80,6 +80,22 @@ public sealed class GameRun : IDisposable
 		GameScene.Load();
 	}
 
+	/// <summary>Puts a handler in the server stand-in's place for one path, as a server that answers it otherwise, and gives back the one it had.</summary>
+	public Func<GameServer.Call, Newtonsoft.Json.Linq.JToken> Route(string path, Func<GameServer.Call, Newtonsoft.Json.Linq.JToken> handler)
+	{
+		var routes = (System.Collections.Generic.Dictionary<string, Func<GameServer.Call, Newtonsoft.Json.Linq.JToken>>)typeof(GameServer.Server)
+			.GetField("m_routes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Server);
+		var old = routes[path];
+		routes[path] = handler;
+		return old;
+	}
+
+	/// <summary>A server error in answer to any call.</summary>
+	public static Newtonsoft.Json.Linq.JToken Refuse(GameServer.Call call)
+	{
+		throw new GameServer.ServerError("internal error");
+	}
+
 	/// <summary>The view on top of the navigation stack.</summary>
 	public static T Top<T>() where T : Component
 	{

@@ -92,6 +92,55 @@ public class PlayJobTests
 		}
 	}
 
+	// Each sign-in syncs the achievements from the statistics: a stored long word and a best word of 200 count as one
+	// round however often it runs, and the dictionary's saved words still count once its first tier is done.
+	[Fact]
+	public void LoginSyncCountsStoredBestsOnceAndKeepsTheDictionarysWords()
+	{
+		using (var run = new GameRun())
+		{
+			SignUp(run);
+			run.RunUntil(() => AchievementMethods.achievementList != null);
+			run.Run(1f);
+			Achievement firstWords = AchievementMethods.GetAchievementForKey(GameAchievement.DICTIONARY)[0];
+			firstWords.userAchievement.completed = true;
+			firstWords.userAchievement.stepsComplete = 1;
+			PlayerPrefsX.SetStringArray("achievement.dictionary.words", new[] { "CAT", "DOG", "EEL" });
+			var stats = new UserStatistics { statistics = new List<UserStatistic> { new UserStatistic { longestWord = "WATERMELONS", bestWordScore = 250 } } };
+			AchievementHelper.SyncAchivementsOnLogin(stats);
+			AchievementHelper.SyncAchivementsOnLogin(stats);
+			Assert.Equal(1, AchievementMethods.GetAchievementForKey(GameAchievement.BOOKWORM)[1].userAchievement.stepsComplete);
+			Assert.Equal(1, AchievementMethods.GetAchievementForKey(GameAchievement.TOPNOTCH)[1].userAchievement.stepsComplete);
+			AchievementHelper.CheckAchivementsForWord(new List<GameRoundMove> { new GameRoundMove { Word = "FOX" } });
+			Assert.Equal(4, AchievementMethods.GetAchievementForKey(GameAchievement.DICTIONARY)[1].userAchievement.stepsComplete);
+		}
+	}
+
+	// A round the server refuses (here its game is gone there) is answered all the same, so the player goes on from the
+	// round's end to the statistics; a refused tournament round is answered with the error too.
+	[Fact]
+	public void RoundRefusedByTheServerIsAnsweredSoThePlayerGoesOn()
+	{
+		using (var run = new GameRun())
+		{
+			Spitfire.Game game = StartRandomGame(run);
+			PlayerPrefs.SetInt("developmentGameTime", 1);
+			lock (run.Server.State) run.Server.State.Games.Remove(run.Server.State.GameById(game.id));
+			PlayFromSummary(run, game);
+			run.RunUntil(() => GameRun.Top<GameOverController>() != null, 30f);
+			run.RunUntil(() =>
+			{
+				GameRun.Top<GameOverController>()?.Close();
+				return GameRun.Top<StatsController>() != null || GameRun.Top<LevelUpController>() != null;
+			});
+
+			run.Route("tournament/playRound", GameRun.Refuse);
+			Error refused = null;
+			TournamentMethods.PlayTournamentRound(new GameRoundResult { Moves = new List<GameRoundMove>() }, (response, error) => refused = error);
+			run.RunUntil(() => refused != null);
+		}
+	}
+
 	// A round of 40 seconds on the server's board: the best words at once, one more after 20 seconds. The server takes the score;
 	// the statistics list the words on the mini board and report the best word's achievement; with the level reached and coins,
 	// all the board's words and the replay are bought, and the replay plays both players' moves as their clocks reach them.
