@@ -332,6 +332,13 @@ public class SettingsAccountController : MonoBehaviour
 
     private void CallbackUpdateUser(SessionUser user, Error error)
     {
+        // A failed update marks the settings dirty again and shows the save button so they can be
+        // resent.
+        if (error != null)
+        {
+            settingsDirty = true;
+            m_saveHeaderButton.CustomActivate(true);
+        }
     }
 
     private void CallbackUpdateUsername(SessionUser user, Error error)

@@ -184,6 +184,15 @@ public class SettingsJobTests
 			account.OnSave();
 			game.Run(1.5f);
 			Assert.Equal("a2@example.com", (string)ProfileJobTests.OnServer(game, "alice")["email"]);
+			// A change the server refuses can be saved again.
+			var updateUser = game.Route("user/updateUser", GameRun.Refuse);
+			account.SetEmail("a3@example.com");
+			account.OnSave();
+			game.Run(1.5f);
+			game.Route("user/updateUser", updateUser);
+			account.OnSave();
+			game.Run(1.5f);
+			Assert.Equal("a3@example.com", (string)ProfileJobTests.OnServer(game, "alice")["email"]);
 			DavinciConnector.Error error = new DavinciConnector.Error("not answered");
 			UserMethods.LoginWithUsername("alice", "secret2", (u, e) => error = e);
 			game.Run(1.5f);
