@@ -213,9 +213,11 @@ public class MainViewController : MonoBehaviour
 				}
 				else
 				{
-					// Decline team play invites if feature is not unlocked
+					// Decline team play invites if feature is not unlocked, and offer the rest
 					GameMethods.DeclineGameInvite(m_processedGameInvites[0].id, m_processedGameInvites[0].language);
 					m_processedGameInvites.RemoveAll(x => x.id == m_processedGameInvites[0].id);
+					InvitesPopupHidden();
+					return;
 				}
 			}
 			else

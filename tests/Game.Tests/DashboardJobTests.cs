@@ -137,6 +137,22 @@ public class DashboardJobTests : System.IDisposable
 		}
 	}
 
+	// A team invite while team play is still locked is declined without asking, and the game invite after it is offered.
+	[Fact]
+	public void ATeamInviteWhileTeamPlayIsLockedIsDeclinedAndTheNextInviteOffered()
+	{
+		using (var game = new GameRun())
+		{
+			JObject me = LogIn(game, "ann", "Dora", "Eve");
+			GameServer.State state = game.Server.State;
+			JObject toTeam = GameServer.Games.Invite(state, state.UserByName("Dora"), (long)me["userId"], 0, GameServer.Games.TeamInvite);
+			GameServer.Games.Invite(state, state.UserByName("Eve"), (long)me["userId"], 0, 0);
+			PullToRefresh();
+			game.RunUntil(() => Declined(game, toTeam) && Popup() != null);
+			Assert.Contains(Popup().GetComponentsInChildren<Text>(), t => t.text.StartsWith("Eve has invited you"));
+		}
+	}
+
 	[Fact]
 	public void SentInvitesAreListedAndCancelledOneByOne()
 	{
