@@ -31,7 +31,7 @@ public class ChartRankingProfileView : Tacticsoft.TableViewCell {
 
 
 	public void SetupChart(UserStatistic userStats) {
-		if (userStats != null && userStats.rankingOverTime != null) {
+		if (userStats != null && userStats.rankingOverTime != null && userStats.rankingOverTime.Count > 0) {
 			dataSet = new ChartData2D ();
 			max = float.MinValue;
 			min = float.MaxValue;

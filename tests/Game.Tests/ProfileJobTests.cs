@@ -238,6 +238,13 @@ public class ProfileJobTests
 		return new[] { row.username.text, row.wins.text, row.draws.text, row.losses.text };
 	}
 
+	// A player whose ranking history is still empty gets the chart's cell with nothing drawn.
+	[Fact]
+	public void RankingChartOfAnEmptyHistoryIsLeftBlank()
+	{
+		new GameObject("Chart").AddComponent<ChartRankingProfileView>().SetupChart(new UserStatistic { rankingOverTime = new List<UserRankingEntry>() });
+	}
+
 	// A page a language, most played first, with the ranking chart and the numbers; each page's
 	// game statistics list the player's wins, draws and losses against each opponent in that
 	// language, and a row opens the opponent's page.
