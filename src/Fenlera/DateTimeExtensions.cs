@@ -24,13 +24,12 @@ namespace Fenlera
         }
 
         /// <summary>
-        /// Returns seconds, while the readers take milliseconds. The subtraction ignores Kind, so a
-        /// local date is treated as UTC.
+        /// Returns milliseconds, as the readers take them; a local date is converted to UTC first.
         /// </summary>
         public static long ToUnixTime( this DateTime date )
         {
             DateTime unixReference = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            return Convert.ToInt64((date - unixReference).TotalSeconds);
+            return Convert.ToInt64((date.ToUniversalTime() - unixReference).TotalMilliseconds);
         }
 
         public static TimeSpan GetUtcOffset( this DateTime utcDateTime )

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace Fenlera
@@ -102,9 +103,9 @@ namespace Fenlera
             if (PlayerPrefs.HasKey(m_key))
             {
                 string str = PlayerPrefs.GetString(m_key);
-                // Parses with the current culture, the same one ToString used when saving.
-                // Changing the device culture between runs can make this throw.
-                timeToCheck = DateTime.Parse(str);
+                // Parses with the invariant culture that ToString used when saving, so a change of
+                // the device's culture between runs reads it the same.
+                timeToCheck = DateTime.Parse(str, CultureInfo.InvariantCulture);
                 timeToCheck = timeToCheck.Add(m_intervals[interval].ToTimeSpan());
             }
 
@@ -121,7 +122,7 @@ namespace Fenlera
         {
             // Stores local time. The index is incremented after it is read, so the first call
             // stores 0.
-            PlayerPrefs.SetString(m_key, DateTime.Now.ToString());
+            PlayerPrefs.SetString(m_key, DateTime.Now.ToString(CultureInfo.InvariantCulture));
             int intervalIndex = GetIntervalIndex();
             PlayerPrefs.SetInt(m_key + INTERVAL_INDEX_POSTFIX, ++intervalIndex);
         }

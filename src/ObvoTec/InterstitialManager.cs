@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using DavinciConnector;
 using UnityEngine;
 using Newtonsoft.Json;
@@ -442,15 +443,15 @@ namespace ObvoTec {
       public uint totalTickCount;
       public uint todayImpressionCount;
       /// <summary>
-      /// Dates are stored as culture-dependent strings; parsing relies on the same culture that
-      /// wrote them.
+      /// Dates are stored as strings in the invariant culture, so a change of the device's culture
+      /// reads them the same.
       /// </summary>
       public string lastImpressionDateString;
       public string todayImpressionCountDateString;
 
       public AdIntervalData() {
-        lastImpressionDateString = DateTime.MinValue.ToString();
-        todayImpressionCountDateString = DateTime.MinValue.ToString();
+        lastImpressionDateString = DateTime.MinValue.ToString(CultureInfo.InvariantCulture);
+        todayImpressionCountDateString = DateTime.MinValue.ToString(CultureInfo.InvariantCulture);
       }
     }
 
@@ -490,7 +491,7 @@ namespace ObvoTec {
 
     public DateTime LastImpressionDate {
       get {
-        return DateTime.Parse(intervalData.lastImpressionDateString);
+        return DateTime.Parse(intervalData.lastImpressionDateString, CultureInfo.InvariantCulture);
       }
     }
 
@@ -509,12 +510,12 @@ namespace ObvoTec {
     /// </summary>
     public void Shown() {
       intervalData.tickCount = 0;
-      intervalData.lastImpressionDateString = DateTime.Now.ToString();
-      DateTime todayImpressionCountDateString = DateTime.Parse(intervalData.todayImpressionCountDateString);
+      intervalData.lastImpressionDateString = DateTime.Now.ToString(CultureInfo.InvariantCulture);
+      DateTime todayImpressionCountDateString = DateTime.Parse(intervalData.todayImpressionCountDateString, CultureInfo.InvariantCulture);
       // Compares only day of year, so the same date a year later counts as the same day.
       if(todayImpressionCountDateString.DayOfYear != DateTime.Now.DayOfYear) {
         AdSupport.Log("Reset today impression counter for interval " + intervalId);
-        intervalData.todayImpressionCountDateString = DateTime.Now.ToString();
+        intervalData.todayImpressionCountDateString = DateTime.Now.ToString(CultureInfo.InvariantCulture);
         intervalData.todayImpressionCount = 0;
       }
       intervalData.todayImpressionCount += 1;
@@ -550,7 +551,7 @@ namespace ObvoTec {
         intervalData = JsonConvert.DeserializeObject<AdIntervalData>(adIntervalJson);
         AdSupport.Log("Loaded interval data with key: " + adIntervalKey + " and json: " + adIntervalJson);
 
-        DateTime todayImpressionCountDateString = DateTime.Parse(intervalData.todayImpressionCountDateString);
+        DateTime todayImpressionCountDateString = DateTime.Parse(intervalData.todayImpressionCountDateString, CultureInfo.InvariantCulture);
 
         // Day change on load resets the daily count but keeps the old date string, so Shown resets
         // it again later.

@@ -55,6 +55,40 @@ public class EnginePlatformTests : EngineTest
 		Assert.False(config.IsTimeToRetry());
 	}
 
+	// The dates that the retry and the ad interval counters keep are read the same after the device's culture changes.
+	[Fact]
+	public void SavedDatesAreReadTheSameAfterTheCultureChanges()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			RetryConfig config = JsonConvert.DeserializeObject<RetryConfig>("{\"Key\":\"rateUs\",\"Type\":\"Custom\",\"Intervals\":[{\"Hours\":1}]}");
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			config.ScheduleNextRetryTime();
+			ObvoTec.AdInterval.Create("dashboard").Shown();
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+			Assert.False(config.IsTimeToRetry());
+			Assert.Equal(1u, ObvoTec.AdInterval.Create("dashboard").TodayImpressionCount);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void DelayConfigKeepsTheMinutesOfItsJson()
+	{
+		Assert.Equal(15, JsonConvert.DeserializeObject<EnableDelayConfig>("{\"Enabled\":true,\"MinuteDelay\":15}").MinuteDelay);
+	}
+
+	[Fact]
+	public void NowInUnixTimeReadsBackAsNow()
+	{
+		DateTime now = DateTime.Now;
+		Assert.True(Math.Abs((now.ToUnixTime().ToDateTimeFromUnix() - now).TotalSeconds) < 1);
+	}
+
 	[Fact]
 	public void BackKeyClosesAnOpenAlertOnlyAndAViewThatStaysOnBackIsToldButStays()
 	{
