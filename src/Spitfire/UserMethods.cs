@@ -418,6 +418,9 @@ namespace Spitfire
 			Player = null;
 			PlayerPrefs.SetString("username", null);
 			PlayerPrefs.SetString("password", null);
+			// The legacy copies are cleared too, else the getters would migrate them back.
+			SolneRel.SetAndroidPreferenceString("USERNAME", null);
+			SolneRel.SetAndroidPreferenceString("PASSWORD", null);
             string userId = PlayerPrefs.GetString ("userId", "0");
             PlayerPrefs.SetString(userId + "_FBAccessTokenKey", string.Empty);
             PlayerPrefs.SetString("userId", string.Empty);
